@@ -1,0 +1,42 @@
+using System.Collections;
+using UT;
+
+/// <summary>
+/// Disbands the player's corps; force is refreshed when returned.
+/// </summary>
+public class DisabandCorps : RPCRequest
+{
+    public Response response;
+
+    public DisabandCorps()
+    {
+        uri = "/api/disaband-corps";
+    }
+
+    public override void Parse(System.Collections.Hashtable h)
+    {
+        UT.JSON.Loader.Parse(h, out this.response);
+    }
+
+    public override IEnumerator HandleResponse(RPCClient client)
+    {
+        if (this.response != null)
+        {
+            if (this.response.force != null)
+            {
+                client.me.force = this.response.force;
+            }
+
+            if (this.response.events != null)
+            {
+                yield return client.StartCoroutine(client.OnEvents(this.response.events));
+            }
+        }
+    }
+
+    public class Response
+    {
+        public JsonForce force;
+        public JsonEvent[] events;
+    }
+}

@@ -1,0 +1,13 @@
+using UnityEngine;
+
+using P31RestKit;
+
+/// <summary>
+/// Removes itself as soon as it starts, so the object never stays in the scene.
+/// </summary>
+public class FakeDebug : MonoBehaviour
+{
+	void Start() {
+		Destroy(gameObject);
+	}
+}

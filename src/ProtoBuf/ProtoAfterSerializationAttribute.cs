@@ -1,0 +1,16 @@
+using System;
+using System.Runtime.CompilerServices;
+using System.Security;
+using System.ComponentModel;
+using System.Diagnostics.CodeAnalysis;
+
+namespace ProtoBuf
+{
+	/// <summary>
+	/// Raised after a  Object is serialized. 
+	/// </summary>
+    [ImmutableObject(true), AttributeUsage(AttributeTargets.Method, AllowMultiple = false, Inherited = false)]
+    public sealed class ProtoAfterSerializationAttribute : Attribute
+    {
+	}
+}

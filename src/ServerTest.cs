@@ -1,0 +1,21 @@
+using UnityEngine;
+
+public class ServerTest : MonoBehaviour
+{
+    void Start()
+    {
+
+    }
+
+    void Update()
+    {
+
+    }
+
+    void OnExecute()
+    {
+        if (DebugHelper.enableLog) {
+            Debug.Log("OnExecute");
+        }
+    }
+}

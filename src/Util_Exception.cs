@@ -1,0 +1,10 @@
+using P31RestKit;
+using UnityEngine;
+
+/// <summary>
+/// Empty class.
+/// </summary>
+public class Util_Exception
+{
+	
+}
