@@ -1,6 +1,5 @@
 using System.Collections;
 using UnityEngine;
-using LitJson;
 
 /// <summary>
 /// Holds the server building data, its type and its scene object.

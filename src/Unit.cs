@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using HoloJson;
 
 /// <summary>
 /// Client-side mirror of the player's units, keyed both by numeric id and by string key; the two

@@ -1,5 +1,4 @@
 using UnityEngine;
-using JsonFx.Json;
 
 /// <summary>
 /// Grid of medal or level slots for a unit, an NPC aide or a corps; bonusType picks which help text

@@ -5,7 +5,6 @@ using System.Text;
 using Helper;
 using Wr_;
 using Facebook;
-using Facebook.MiniJSON;
 using P31;
 
 public partial class Util

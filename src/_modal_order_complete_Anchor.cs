@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Facebook.MiniJSON;
 using Facebook;
 
 public class _SendMissionReward : UI.ClickHandler<_modal_order_complete_Anchor>

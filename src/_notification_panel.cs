@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Nightmare;
-using SmallJSON;
 using UI;
 
 public class _notification_panel : ScriptBase

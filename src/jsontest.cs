@@ -1,5 +1,4 @@
 using System.Collections;
-using JsonExSerializer;
 using P31RestKit;
 using P31RestKit.JSON;
 using UT;

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using LitJson;
 
 /// <summary>
 /// Battle-history tab that keeps at most totalColumnCount column objects and recycles them as the

@@ -6,7 +6,6 @@ using Neighbor;
 using Network;
 using Gameplay;
 using System.Linq;
-using Json;
 
 /// <summary>
 /// Panel shown while visiting a neighbor's base. Toggles attack mode, throws bomb items singly or

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using JsonFx.Json;
 using WarcloudCommon;
 
 namespace UI.TooltipHelper

@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using JsonExSerializer;
 using UT.JSON;
 using P31RestKit;
 
