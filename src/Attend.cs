@@ -25,7 +25,7 @@ public class Attend : RPCRequest
 
     public override void Parse(Hashtable h)
     {
-        JSON.Loader.Parse(h, out this.response);
+        UT.JSON.Loader.Parse(h, out this.response);
     }
 
     public override IEnumerator HandleResponse(RPCClient client)

@@ -1662,7 +1662,7 @@ public class BuildingControl : ScriptBase
 		}
 		if (isRefinery)
 		{
-			TooltipHelper.BCCenterHelp.Show("RefineryConstructStart", 5f);
+			UI.TooltipHelper.BCCenterHelp.Show("RefineryConstructStart", 5f);
 		}
 		WarcloudApp.Main.Script.uiState.SetState(UIState.State.Building_Construct);
 	}
@@ -1743,7 +1743,7 @@ public class BuildingControl : ScriptBase
 		Util.ShowSelectTile();
 		Util.AdjustSelectTile(base.gameObject, buildingSize, -WarcloudApp.TileHeightHalf);
 		ShowSelectTooltip();
-		TooltipHelper.CommonTooltip.Show(this);
+		UI.TooltipHelper.CommonTooltip.Show(this);
 		PopupScale();
 		focusTime = 5f;
 		groundDragCount = DragCamera.pressCount;
@@ -2300,7 +2300,7 @@ public class BuildingControl : ScriptBase
 		if (gameObject != null)
 		{
 			WarcloudApp.Main.Script.uiState.SetState(UIState.State.Popup_CommonBuildingMenu);
-			TooltipHelper.CommonTooltip.SlideDownBy(gameObject);
+			UI.TooltipHelper.CommonTooltip.SlideDownBy(gameObject);
 		}
 	}
 
@@ -2327,7 +2327,7 @@ public class BuildingControl : ScriptBase
 		if (isSelect && !mConstruct)
 		{
 			mMoving = !mMoving;
-			TooltipHelper.CommonTooltip.Show(this);
+			UI.TooltipHelper.CommonTooltip.Show(this);
 			if (mMoving)
 			{
 				AttachMoveArrow();
@@ -2619,7 +2619,7 @@ public class BuildingControl : ScriptBase
 			if (gameObject != null)
 			{
 				WarcloudApp.Main.Script.uiState.SetState(UIState.State.Popup_CommonBuildingMenu);
-				TooltipHelper.CommonTooltip.SlideDownBy(gameObject);
+				UI.TooltipHelper.CommonTooltip.SlideDownBy(gameObject);
 			}
 		}
 	}
@@ -4721,7 +4721,7 @@ public class BuildingControl : ScriptBase
 		if (Request_Help("help-building"))
 		{
 			Support.AddSupported(this);
-			TooltipHelper.CommonTooltip.Show(this);
+			UI.TooltipHelper.CommonTooltip.Show(this);
 			ShowTooltipHelp();
 		}
 	}
@@ -4735,7 +4735,7 @@ public class BuildingControl : ScriptBase
 		if (Request_Help("help-building"))
 		{
 			Support.AddSupported(this);
-			TooltipHelper.CommonTooltip.Show(this);
+			UI.TooltipHelper.CommonTooltip.Show(this);
 			ShowTooltipHelp();
 		}
 	}
@@ -4749,7 +4749,7 @@ public class BuildingControl : ScriptBase
 		if (Request_Help("help-building"))
 		{
 			Support.AddSupported(this);
-			TooltipHelper.CommonTooltip.Show(this);
+			UI.TooltipHelper.CommonTooltip.Show(this);
 			ShowTooltipHelp();
 		}
 	}

@@ -1,5 +1,4 @@
 using UI;
-using ZenranexApp.BF;
 /// <summary>
 /// Score values for the result screen, indexed by the Score enum.
 /// </summary>

@@ -1,6 +1,5 @@
 using System;
 
-using p31.widget;
 
 public class JDirectionSoundType
 {

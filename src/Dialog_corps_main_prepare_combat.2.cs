@@ -3,7 +3,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System;
-using P31RestKit;
 
 public class _CorpsFameItemClick : ClickHandler<dialog_corps_main_tab_fame>
 {

@@ -3,10 +3,9 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using UT.RPCProtocol;
 using Kakao;
 using UT.JSON;
-using Delegate;
+using static Delegate;
 using Facebook;
 
 /// <summary>

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using P31RestKit;
 
 /// <summary>
 /// Removes itself as soon as it starts, so the object never stays in the scene.

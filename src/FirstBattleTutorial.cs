@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Linq;
 
-using P31RestKit;       // for RPCHandlers
 
 // 튜토리얼의 transaction되어야 할 분기를 따로 관리한다. 
 public class FirstBattleTutorial : Tutorial

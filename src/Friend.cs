@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using PandoraResources.Raid;
 
 /// <summary>
 /// Holds another player's data as raw JSON arrays per kind, plus a Units table reached through

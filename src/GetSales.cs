@@ -16,7 +16,7 @@ public class GetSales : RPCRequest
 
     public override void Parse(Hashtable h)
     {
-        JSON.Loader.Parse(h, out this.response);
+        UT.JSON.Loader.Parse(h, out this.response);
     }
 
     /// <summary>

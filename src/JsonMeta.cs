@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 
-using p31.widget;
 
 public class CheckBuildingSlotInfo
 {

@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 
 using UT_JSON = UT.JSON;
-using UT_HTTP = UT.HTTP;
 
 /// <summary>
 /// Exchanges medals for one item type; only force state comes back, so the account is left

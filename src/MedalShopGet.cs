@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 
 using UT_JSON = UT.JSON;
-using UT_HTTP = UT.HTTP;
 
 /// <summary>
 /// Requests the medal shop contents for one product and applies the returned account and force

@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 
 using UT_JSON = UT.JSON;
-using UT_HTTP = UT.HTTP;
 
 /// <summary>
 /// Asks the server to reset the medal shop; the server returns the resulting account and force.

@@ -1,8 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using ZenranexApp;
-using ZenranexApp.BC;
+using static WarcloudApp;
 
 public class MysteryBoxDialog : MonoBehaviour {
 	enum State {
@@ -217,7 +216,7 @@ public class MysteryBoxDialog : MonoBehaviour {
 						if (i == selectIndex) {
 							box.Icon_Box.alpha = 1f;
 							box.Icon_Box.color = Color.white;
-							box.mBoxFX = Util.AddFX (box.Panel, FX.MysteryBox, Vector3.zero);
+							box.mBoxFX = Util.AddFX (box.Panel, BC.FX.MysteryBox, Vector3.zero);
 						} else {
 							// Unselected boxes are dimmed to 30% gray with full opacity.
 							box.Icon_Box.color = new Color (0.3f, 0.3f, 0.3f, 1f);
@@ -435,7 +434,7 @@ public class MysteryBoxDialog : MonoBehaviour {
 		bool uniqueBox = itemID.StartsWith ("unique-");
 		if (uniqueBox) {
 			if (Mode.abs_me.force.leadership >= Mode.abs_me.force.leadership_max) {
-				ZenranexApp.BC.SFXTable.Play(SFX.TOO_BAD_2);
+				SFXTable.Play(SFX.TOO_BAD_2);
 				Helper.View.Modal.ShowSimpleConfirm ("text_dont_have_enough_leadership_max", null);
 				return;
 			}
@@ -450,7 +449,7 @@ public class MysteryBoxDialog : MonoBehaviour {
 
 			if (selectIndex >= 0 && selectIndex < ItemBoxes.Length) {
 				ItemBox box = ItemBoxes [selectIndex];
-				mRequestFX = Util.AddFX (box.Panel, FX.MysteryBoxRequest, Vector3.zero);
+				mRequestFX = Util.AddFX (box.Panel, BC.FX.MysteryBoxRequest, Vector3.zero);
 			}
 
 			// A nonzero start time makes CO_ShowResult play the 3-second request shake before
@@ -704,7 +703,7 @@ public class MysteryBoxDialog : MonoBehaviour {
 		if (state == State.OpenRequest || state == State.OpenProgress)
 			return;
 		try {
-			if (ZenranexApp.BC != null && ZenranexApp.BC.UI != null && ZenranexApp.BC.UI.Menu != null) { 
+			if (WarcloudApp.BC != null && WarcloudApp.BC.UI != null && WarcloudApp.BC.UI.Menu != null) { 
 				// Force and reward from the response are applied only when the dialog closes;
 				// AlreadyAddDropped marks drops added during the reveal.
 				if (mResultResponse != null) {
@@ -790,9 +789,9 @@ public class MysteryBoxDialog : MonoBehaviour {
 		if (selectedBox != null) {
 			if (isSteelBox) {
 				DestroyRequestFX ();
-				Util.AddFX (selectedBox.Panel, FX.MysteryBoxExplode, Vector3.zero);
+				Util.AddFX (selectedBox.Panel, BC.FX.MysteryBoxExplode, Vector3.zero);
 			} else {
-				Util.AddFX (selectedBox.Panel, FX.MysteryBoxOpen, Vector3.zero);
+				Util.AddFX (selectedBox.Panel, BC.FX.MysteryBoxOpen, Vector3.zero);
 			}
 
 			selectedBox.Icon_Box.alpha = 1f;
@@ -1116,7 +1115,7 @@ public class MysteryBoxDialog : MonoBehaviour {
 		if (CashIcon)
 			UIHelper.SetActive (CashIcon.gameObject, false);
 
-		if (ZenranexApp.Main.Script.isBasecamp) {
+		if (WarcloudApp.Main.Script.isBasecamp) {
 			UILocalize loc = Button_PremiumBuy.GetComponentInChildren<UILocalize> ();
 			// With a box left, the button reopens instead of buying.
 			if (loc.key == "open_box_again") {
@@ -1131,7 +1130,7 @@ public class MysteryBoxDialog : MonoBehaviour {
 					return;
 				}
 
-				ZenranexApp.Util.ShowLoadingWait (true);
+				Util.ShowLoadingWait (true);
 				BuyProduct req = new BuyProduct (jpt.id, 1, 0);
 				req._target = jpt;
 
@@ -1139,7 +1138,7 @@ public class MysteryBoxDialog : MonoBehaviour {
 				new Delegate.MyOKHandler (delegate (object hreq, RPCClient client) {
 						var req2 = (BuyProduct)hreq;
 
-						ZenranexApp.Util.ShowLoadingWait (false);
+						Util.ShowLoadingWait (false);
 
 						Helper.Net.update_force (req2.response.force);
 
@@ -1165,7 +1164,7 @@ public class MysteryBoxDialog : MonoBehaviour {
 					}),
 
 					new Delegate.MyErrorHandler (delegate (object hreq, RPCClient client) {
-						ZenranexApp.Util.ShowLoadingWait (false);
+						Util.ShowLoadingWait (false);
 					})));
 			} else if (isSingleBox && state == State.OpenDone || !isSingleBox && state == State.OpenOthersDone) {
 				ShowAddUnitNotification ();

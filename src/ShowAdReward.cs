@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 
 using UT_JSON = UT.JSON;
-using UT_HTTP = UT.HTTP;
 
 /// <summary>
 /// Claims the server reward for a watched ad of the given type; the server decides what is granted.

@@ -2,9 +2,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System;
-using UI.Camp;
-using P31RestKit;
-using Protocol;
 using UI;
 
 /// <summary>

@@ -1,5 +1,4 @@
 using UnityEngine;
-using NDrone;
 
 /// <summary>
 /// Chooses the sprite name once at Start from the player's nationality: "us" gets IfAllies,

@@ -1,22 +1,6 @@
 using System.Collections;
 using UnityEngine;
 
-/// <summary>
-/// Values are used as bit indexes into UIState.properties, so they must stay below its size of 9.
-/// </summary>
-public enum UIProperty : int
-{
-	SelectBuilding,
-	DeselectBuilding,
-	SelectUnit,
-	DeselectUnit,
-	MoveBuilding,
-	MoveUnit,
-	ClickCommonTooltip,
-	ClickPopupTooltip,
-	DragMap
-}
-
 public class UIState
 {
 	/// <summary>

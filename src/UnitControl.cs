@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System;
 
-using Reusables.Extensions;
 
 public class UnitControl: UI.ScriptBase
 {

@@ -26,7 +26,7 @@ public class UseVIP : RPCRequest
 
     public override void Parse(Hashtable h)
     {
-        JSON.Loader.Parse(h, out this.response);
+        UT.JSON.Loader.Parse(h, out this.response);
     }
 
     public override IEnumerator HandleResponse(RPCClient client)

@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using UI;
-using GameMessages;
 
 public partial class Util
 {

@@ -3,9 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using Helper;
-using Wr_;
 using Facebook;
-using P31;
 
 public partial class Util
 {

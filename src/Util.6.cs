@@ -7,10 +7,8 @@ using UnityEngine;
 using System.Diagnostics;
 using Debug = UnityEngine.Debug;
 
-using UT = UnitTable;
 
-using Helper.Function;
-using Helper.View;
+using static Helper.View;
 
 public partial class Util {
 
@@ -699,7 +697,7 @@ public partial class Util {
     }
 
     public static bool CanShowNotification() {
-        if ( Helper.Function.ObjectTag.HasTagType ( Helper.Function.ObjectType.Dialog, "notification") == false )
+        if ( ObjectTag.HasTagType ( ObjectType.Dialog, "notification") == false )
             return false;
 
         if (WarcloudApp.BC != null 
@@ -711,7 +709,7 @@ public partial class Util {
     }
 
     public static bool CanShowScrollNotice() {
-        if (Helper.Function.ObjectTag.HasTagType(Helper.Function.ObjectType.Dialog, "scroll_notice") == false)
+        if (ObjectTag.HasTagType(ObjectType.Dialog, "scroll_notice") == false)
             return false;
 
         if (WarcloudApp.BC != null

@@ -5,10 +5,7 @@ using System.Collections.Generic;
 using System.Xml.Serialization;
 using Hashtable = System.Collections.Hashtable;
 using Helper;
-using Helper.Actor;
-using Helper.Actor.Component;
-using Helper.Component.Sprite;
-using Helper.View;
+using static Helper.View;
 using UT;
 
 public partial class Util

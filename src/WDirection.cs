@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Security.Cryptography;
-using P31RestKit;
 using UT;
 using UT.JSON;
 

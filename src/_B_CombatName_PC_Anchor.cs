@@ -1,20 +1,9 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using ZenranexApp;
-using ZenranexApp.BF;
-using ZenranexApp.BF.UI;
-using ZenranexApp.BF.SE;
 using System;
-using ZenranexApp.BF.GD;
 using UT;
 using UI;
-using ZenranexApp.Facebook;
-using OthelloRapid.Platform;
-using P31RestKit;
-using Rconfig;
-using BF;
-using ZenranexApp.BF.EN;
 /// <summary>
 /// Battle overlay: shows the battle name, objective and corps names, and for total war animates
 /// fuel, supply and score toward targets set by UpdateTotalWar.
@@ -363,7 +352,7 @@ public class _B_CombatName_PC_Anchor : MonoBehaviour {
 
         // The objective label hides while Capacity is active; otherwise an open detail panel
         // schedules its own shrink.
-        if (ZenranexApp.BF.UI.Capacity != null && ZenranexApp.BF.UI.Capacity.active)
+        if (WarcloudApp.BF.UI.Capacity != null && WarcloudApp.BF.UI.Capacity.active)
         {
             UIHelper.SetActive(mCombatObjectLabel.gameObject, false);
         }

@@ -4,7 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UT;
 using UI;
-using Delegate;
+using static Delegate;
 using Modal = Helper.View.Modal;
 using Combat = Helper.View.Combat;
 using CommonDialog = Helper.View.CommonDialog;
@@ -184,7 +184,7 @@ public class _B_MenuNew_Anchor : MonoBehaviour {
 		// so later steps read a settled deployment.
 		Combat.ForceReleaseDeployDragUnit();
 		if (DebugConfig.isBattleEditor) {
-			TooltipHelper.StaticBase<_tooltip_common_anchor>.Hide();
+			UI.TooltipHelper.StaticBase<_tooltip_common_anchor>.Hide();
 			CombatStartEditBattle();
 			return;
 		}

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using UT;
-using Dialog;
 using System;
 using System.Collections.Generic;
 

@@ -2,9 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using HANGOUT;
 using Helper;
-using WarCloud.Model.Operation;
 
 public class _dialog_operation_map_Anchor : ScriptBase
 {

@@ -1,13 +1,11 @@
 using Facebook;
-using FacebookVK;
-using Helper.View;
+using static Helper.View;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using UI;
 using UI.TooltipHelper;
 using UnityEngine;
-using WCCSharp;
 
 public class _dialog_unit_info_anchor : GameObjectTooltipBase
 {

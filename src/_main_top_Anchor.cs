@@ -2,8 +2,8 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using WarcloudApp;
-using Delegate;
+using static WarcloudApp;
+using static Delegate;
 
 public class _main_top_Anchor : MonoBehaviour {
 	public _HudObjects Exp;

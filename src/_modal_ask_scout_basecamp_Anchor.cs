@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UI;
-using SPACE;
 
 public class _modal_ask_scout_basecamp_Anchor : MonoBehaviour {
 	public _column_tooltip_need_cost	fuelCost;

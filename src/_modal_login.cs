@@ -11,7 +11,7 @@ public class _BaseLoginHandler : ScriptBase
 	{
 		UIHelper.ShowByLayer( _owner , false );
 		GameObject nationalitySelectPrefab = ( GameObject )Resources.Load("Prefabs_UI/modal_select_national_Anchor");
-		nationalitySelectDialog = AddPrefab(ZenranexApp.UICam.mainObject, nationalitySelectPrefab, "modal_select_national_anchor");
+		nationalitySelectDialog = AddPrefab(WarcloudApp.UICam.mainObject, nationalitySelectPrefab, "modal_select_national_anchor");
 		yield return null;
 		
 		_modal_select_national_anchor comp = nationalitySelectDialog.GetComponent<_modal_select_national_anchor>();
@@ -97,7 +97,7 @@ public class _LoginButtonHandler_KOR : _BaseLoginHandler
     
     void Start ()
     {
-        mMain        = ZenranexApp.Main.Script;
+        mMain        = WarcloudApp.Main.Script;
         mInput       = Login_Input.GetComponent< UIInput >();
 		mInput.text = PConf.Ins.Value.userid;
 		mMain.phase = _Main.Phase.ServerLogin;
@@ -312,7 +312,7 @@ public class _LoginButtonHandler_KOR : _BaseLoginHandler
 		else
 		{
 			if ( DebugHelper.enableLog ) Debug.Log( "--> LoadBasecamp()" );
-			ZenranexApp.Main.Script.ReloadBasecamp();
+			WarcloudApp.Main.Script.ReloadBasecamp();
 			
 			Util.ShowLoadingText( "txt_loading_login_ok" );
 			
@@ -322,7 +322,7 @@ public class _LoginButtonHandler_KOR : _BaseLoginHandler
 		}
 		
 		GameObject.Destroy(Login_Anchor);
-		ZenranexApp.Common.LoginDialog = null;
+		WarcloudApp.Common.LoginDialog = null;
 		GameObject.Destroy(nationalitySelectDialog);
 		if(!firstLogin)
 			Util.ShowLoadingWait( false );

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Nightmare;
 using UI;
 
 public class _notification_panel : ScriptBase

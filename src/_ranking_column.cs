@@ -2,7 +2,6 @@ using System;
 using Kakao;
 using Facebook;
 using UnityEngine;
-using P31RestKit;
 
 /// <summary>
 /// One row of a ranking list, filled by SetCorps or one of the SetUser overloads, or blanked by

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Helper;
-using Multiplay;
 using UI;
 using UT;
 using UnityEngine;

@@ -1,6 +1,4 @@
 using System.Collections;
-using P31RestKit;
-using P31RestKit.JSON;
 using UT;
 using UT.JSON;
 

@@ -1,5 +1,4 @@
 using UnityEngine;
-using ZenranexApp;
 using System;
 
 /// <summary>

@@ -2,7 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using ZenranexApp;
+using static WarcloudApp;
 
 /// <summary>
 /// Profile tab: force info, account ID, invite code, Facebook login state, logout, unregister,

@@ -1,5 +1,5 @@
 using UnityEngine;
-using ZenranexApp;
+using static WarcloudApp;
 
 /// <summary>
 /// Sound, push and vibration tab; local options are saved on close only if something changed.

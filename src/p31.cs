@@ -968,7 +968,7 @@ public class _StartCombatHandler : UI.ClickHandler<_modal_combat_start>
 	{
 		if (DebugHelper.enableLog) Debug.Log("Start Combat");
 
-		Util.StartCoroutine(ZenranexApp.Main.Script.CO_LoadBattlefield(_combatIssue));
+		Util.StartCoroutine(WarcloudApp.Main.Script.CO_LoadBattlefield(_combatIssue));
 
 		yield return null;
 	}

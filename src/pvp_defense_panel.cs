@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.Collections.Generic;
 using Facebook;
-using Helper.View;
+using static Helper.View;
 
 /**
  * 防御用戦闘開始UI **/

@@ -1,6 +1,6 @@
 using UnityEngine;
 using Facebook;
-using Helper.View;
+using static Helper.View;
 
 /**
  * 攻撃用戦闘開始UI（相手の情報を含む） **/

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using ClickHandler = UI.ClickHandler<pvp_looting_panel>;
 using Facebook;
-using Helper.View;
+using static Helper.View;
 
 /**
  * PvP戦闘開始UI(ネタ選択！)

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using C9;
 
 public class pvp_start_panel : MonoBehaviour
 {

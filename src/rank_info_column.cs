@@ -1,5 +1,4 @@
 using UnityEngine;
-using C9;
 
 public class rank_info_column : MonoBehaviour
 {

@@ -2,23 +2,11 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Facebook;
-using GameDataEditor;
 
 
-using WarcloudApp;
-using WarcloudApp.BC;
-using WarcloudApp.BC.Net;
-using WarcloudApp.BC.Net.Ranking;
-using WarcloudApp.BC.Net.User;
-using WarcloudApp.BC.Net.Battle;
-using WarcloudApp.BC.Net.Quest;
-using WarcloudApp.BC.Net.Market;
-using WarcloudApp.BC.Net.Corps;
-using WarcloudApp.BC.Net.Mail;
 
 
 using UI;
-using NetWarcloudServer;
 
 
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using C9;
 
 [Serializable]
 public class ranking_tab

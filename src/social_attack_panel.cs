@@ -2,9 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Neighbor;
-using Network;
-using Gameplay;
 using System.Linq;
 
 /// <summary>

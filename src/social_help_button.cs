@@ -1,5 +1,4 @@
 using UnityEngine;
-using Neighbor;
 
 /// <summary>
 /// Slot button for the help panel. A click forwards its index to the owner's ThrowItem.

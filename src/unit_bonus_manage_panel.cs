@@ -1,12 +1,9 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using ZenranexApp;
-using ZenranexApp.BC;
-using ZenranexApp.Sound;
 using UI;
 using Helper;
-using Helper.View;
+using static Helper.View;
 
 public class unit_bonus_manage_panel : MonoBehaviour {
     public _button_unit_bonus       Button_Bonus;
@@ -667,7 +664,7 @@ public class unit_bonus_manage_panel : MonoBehaviour {
             // effect but still waits one second.
             btn = owner.bonusGrid.GetButton( index );
             if( btn != null ) {
-                Util.AddFX( btn.gameObject, FX.RemoveUnitBonusPrefab, Vector3.zero );
+                Util.AddFX( btn.gameObject, WarcloudApp.BC.FX.RemoveUnitBonusPrefab, Vector3.zero );
                 SFXTable.Play( SFX.STAMP );
                 btn.SetNewButton( );
             }
@@ -707,7 +704,7 @@ public class unit_bonus_manage_panel : MonoBehaviour {
         try {
             btn = owner.bonusGrid.GetButton( index );
             if( btn != null ) {
-                Util.AddFX( btn.gameObject, FX.AwardUnitBonusPrefab, Vector3.zero );
+                Util.AddFX( btn.gameObject, WarcloudApp.BC.FX.AwardUnitBonusPrefab, Vector3.zero );
                 SFXTable.Play( SFX.STAMP );
                 btn.SetButton( newMedalID );
             }

@@ -21,7 +21,7 @@ namespace Helper
 			}
 			catch(System.Exception e)
 			{
-				if(DebugHelper.enableLog) Debug.Log(e);
+				if(DebugHelper.enableLog) UnityEngine.Debug.Log(e);
 			}
 			
 			// application을 종료 한다.

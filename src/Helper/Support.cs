@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
-using P31RestKit;
 
 namespace Helper {
     public static class Support {

@@ -4,8 +4,6 @@ namespace UI
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityConstEnum;
-using UIGeneral;
 
 /// <summary>
 /// Category button handler; rebuilds the product list for its index.

@@ -3,7 +3,6 @@ namespace UI
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityConstEnum;
 
 /// <summary>
 /// Close-button handler; waits one frame before closing so the click finishes processing first.

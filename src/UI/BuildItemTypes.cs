@@ -40,7 +40,7 @@ namespace UI
 
 
 			if(DebugHelper.enableLog) { Debug.Log (jai + " :  : " + jai.name); }
-			_col.ProductImage.nsprite.atlas	= ZenranexApp.Main.Script.atlasBasecamp;
+			_col.ProductImage.nsprite.atlas	= WarcloudApp.Main.Script.atlasBasecamp;
 
 			_col.ProductImage.SetSprite( jai.sprite );
 

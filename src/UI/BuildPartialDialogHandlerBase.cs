@@ -88,7 +88,7 @@ namespace UI
                 int startIndex = 0;
                 try
                 {
-                    var cam = ZenranexApp.UICam.mainObject.camera;
+                    var cam = WarcloudApp.UICam.mainObject.camera;
                     int minX = Screen.width;
                     foreach (var kv in mColumns)
                     {
@@ -374,7 +374,7 @@ namespace UI
                 maxIndex = maxIndex < 0 ? idx : Mathf.Max(maxIndex, idx);
             }
 
-            var cam = ZenranexApp.UICam.mainObject.camera;
+            var cam = WarcloudApp.UICam.mainObject.camera;
             GameObject minColumn = null;
             GameObject maxColumn = null;
             mColumns.TryGetValue(minIndex, out minColumn);

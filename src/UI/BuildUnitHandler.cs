@@ -4,7 +4,6 @@ namespace UI
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityConstEnum;
 
 public class _UnitCategory : ClickHandler<BuildUnitHandler>
 {

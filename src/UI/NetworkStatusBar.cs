@@ -1,6 +1,5 @@
 namespace UI {
 using UnityEngine;
-using UnityConstEnum;
 
 /// <summary>
 /// No members; nothing depends on this type.

@@ -1,5 +1,4 @@
 using System;
-using ZenranexApp;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -240,7 +239,7 @@ namespace UI
 			bool isReachable = true;
 			if ("GameItemType" == _pt.kind_)
 			{
-				_col.ProductImage.nsprite.atlas = ZenranexApp.Main.Script.atlasBasecamp;
+				_col.ProductImage.nsprite.atlas = WarcloudApp.Main.Script.atlasBasecamp;
 				_col.ProductImage.SetBuildingSprite(_pt.image_);
 				if (_pt.Items != null && _pt.Items.Count > 0)
 				{
@@ -319,7 +318,7 @@ namespace UI
 			}
 			else
 			{
-				_col.ProductImage.nsprite.atlas = ZenranexApp.Main.Script.atlasBuilding;
+				_col.ProductImage.nsprite.atlas = WarcloudApp.Main.Script.atlasBuilding;
 				_col.ProductImage.SetSprite(_pt.image_);
 			}
 
@@ -487,7 +486,7 @@ namespace UI
 			if ( !isRefresh )
 			{
 				var scale = new Vector3(200, 130, 1);
-				_col.ProductImage.tsprite.Collection = ZenranexApp.Main.Script.collectionNPC;
+				_col.ProductImage.tsprite.Collection = WarcloudApp.Main.Script.collectionNPC;
 				_col.ProductImage.orgNSpriteScale = scale;
 				_col.ProductImage.SetTSprite(_jn.sprite);
 
@@ -641,7 +640,7 @@ namespace UI
 			}
 			else if ("badge" == _gt.category)
 			{
-				_col.ProductImage.nsprite.atlas = ZenranexApp.Main.Script.atlasRank;
+				_col.ProductImage.nsprite.atlas = WarcloudApp.Main.Script.atlasRank;
 				_col.ProductImage.SetSprite(_gt.sprite);
 
 				// 아이콘 기본값을 제거
@@ -668,12 +667,12 @@ namespace UI
 					}
 				}
 
-				_col.ProductImage.nsprite.atlas = ZenranexApp.Main.Script.atlasBuilding;
+				_col.ProductImage.nsprite.atlas = WarcloudApp.Main.Script.atlasBuilding;
 				_col.ProductImage.SetUnitSprite( jut.id );				
 			}
 			else
 			{
-				_col.ProductImage.nsprite.atlas = ZenranexApp.Main.Script.atlasBasecamp;
+				_col.ProductImage.nsprite.atlas = WarcloudApp.Main.Script.atlasBasecamp;
 				_col.ProductImage.SetSprite( _gt.sprite );
 			}
 
@@ -796,7 +795,7 @@ namespace UI
 
 
 
-			_col.ProductImage.nsprite.atlas	= ZenranexApp.Main.Script.atlasBuilding;
+			_col.ProductImage.nsprite.atlas	= WarcloudApp.Main.Script.atlasBuilding;
 			_col.ProductImage.SetUnitSprite( _jut.id );
 
 			if( _ju.isUnique )

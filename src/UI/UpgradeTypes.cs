@@ -1,4 +1,3 @@
-using NDrone;
 
 using UnityEngine;
 

@@ -1,12 +1,9 @@
-using Neighbor;
 
 using System.Collections;
 using System.Collections.Generic;
 
-using ZenranexApp.BC;
 
 using UnityEngine;
-using GameDataHelper = Helper.GameDataHelper;
 
 
 namespace UI
@@ -112,7 +109,7 @@ namespace UI
                                             try
                                             {
                                                 Helper.Net.update_force(sendKakaoMsgReq.response.force);
-                                                Helper.Net.update_reward(sendKakaoMsgReq.response.reward, ZenranexApp.BC.UI.Menu);
+                                                Helper.Net.update_reward(sendKakaoMsgReq.response.reward, WarcloudApp.BC.UI.Menu);
                                             }
                                             catch (System.Exception ex)
                                             {

@@ -1,4 +1,3 @@
-using Delegate = P31.Delegate;
 using System.Collections;
 
 using UI;

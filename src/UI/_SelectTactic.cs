@@ -4,8 +4,6 @@ using System.IO;
 using System.Collections;
 using System.Collections.Generic;
 
-using P31RestKit;
-using protocol = Protocol;
 
 namespace UI
 {

@@ -1,7 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using WarcloudApp.MyEntity;
-using WarcloudApp.BF;
 
 namespace UT
 {

@@ -1,4 +1,4 @@
-namespace DRAVALIN.JSON
+namespace UT.JSON
 {
     public partial class Loader
     {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using UT.JSON;
-using P31RestKit;
 
 namespace UT.JSON
 {
