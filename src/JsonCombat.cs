@@ -1176,3 +1176,38 @@ public class JsonCombatUnit
 		extraVisual = jcu.extraVisual != null ? (string[])jcu.extraVisual.Clone() : null;
 	}
 }
+
+// ------------------------------------------------------------
+// A combat of the player: how often it was won, lost or left, and its state.
+public class JsonCombat
+{
+	public string id;
+	public string category;
+	public string status;
+	public int win_count;
+	public int lose_count;
+	public int retreat_count;
+	public int cooltime;
+	public string last_status;
+	public string last_difficulty;
+	public string difficulty;
+	public int win_general;
+	public int win_elite;
+
+	public string combat_type { get { return id; } }
+
+	public int play_count { get { return win_count + lose_count + retreat_count; } }
+
+	public bool clear { get { return win_count > 0; } }
+
+	// When the record was read, the base for cooltime.
+	float mReadTime = Time.realtimeSinceStartup;
+
+	// A combat can be played again once its cooltime has passed.
+	public bool available
+	{
+		get {
+			return mReadTime + cooltime <= Time.realtimeSinceStartup;
+		}
+	}
+}

@@ -1,0 +1,6 @@
+public class JsonChatObj
+{
+	public string nickname;
+	public string msg;
+	public string id;
+}

@@ -1,0 +1,7 @@
+public class JsonCombatLog
+{
+	public string turn;
+	public string mode;
+	public string action;
+	public JsonPosition target;
+}

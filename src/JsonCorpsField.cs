@@ -1,0 +1,6 @@
+public class JsonCorpsField
+{
+	public string id;
+	public JsonDefenseUnit[] units;
+	public JsonDefenseObstacle[] obstacles;
+}

@@ -1,0 +1,6 @@
+public class JsonDefenseObstacle
+{
+	public string id;
+	public int x;
+	public int y;
+}

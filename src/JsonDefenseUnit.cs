@@ -1,0 +1,6 @@
+public class JsonDefenseUnit
+{
+	public int id;
+	public int x;
+	public int y;
+}

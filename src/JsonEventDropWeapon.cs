@@ -1,0 +1,5 @@
+public class JsonEventDropWeapon
+{
+	public string unit;
+	public string weapon;
+}

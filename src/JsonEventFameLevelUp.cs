@@ -1,0 +1,5 @@
+public class JsonEventFameLevelUp
+{
+	public int level;
+	public JsonRewardType reward;
+}

@@ -1,0 +1,5 @@
+public class JsonEventInGameNotice
+{
+	public string id;
+	public string notice;
+}

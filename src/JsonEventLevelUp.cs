@@ -1,0 +1,5 @@
+public class JsonEventLevelUp
+{
+	public int level;
+	public JsonRewardType reward;
+}

@@ -1,0 +1,4 @@
+public class JsonEventMissionCompleted
+{
+	public string id;
+}

@@ -1,0 +1,4 @@
+public class JsonEventNeighborFirstVisitReward
+{
+	public JsonRewardType reward;
+}

@@ -1,0 +1,4 @@
+public class JsonEventNeighborSupportReward
+{
+	public JsonRewardType reward;
+}

@@ -1,0 +1,5 @@
+public class JsonEventRankChanged
+{
+	public string prev;
+	public string next;
+}

@@ -1,0 +1,4 @@
+public class JsonEventRankChanging
+{
+	public string category;
+}

@@ -1,0 +1,6 @@
+public class JsonLadderField
+{
+	public string id;
+	public JsonDefenseUnit[] units;
+	public JsonDefenseObstacle[] obstacles;
+}

@@ -1,0 +1,5 @@
+public class JsonOrder
+{
+	public string id;
+	public string status;
+}

@@ -1,0 +1,4 @@
+public class JsonPlay168Charge
+{
+	public string[] amounts;
+}

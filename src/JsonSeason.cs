@@ -1,0 +1,5 @@
+public class JsonSeason
+{
+	public string current_season;
+	public bool active;
+}

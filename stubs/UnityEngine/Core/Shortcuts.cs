@@ -1,0 +1,39 @@
+// Stands in for the Unity engine: the old shortcut properties to an object's renderer, collider, light and text.
+namespace UnityEngine
+{
+	public sealed partial class GameObject
+	{
+		public Renderer renderer
+		{
+			get { return GetComponent<Renderer>(); }
+		}
+
+		public Collider collider
+		{
+			get { return GetComponent<Collider>(); }
+		}
+
+		public Light light
+		{
+			get { return GetComponent<Light>(); }
+		}
+	}
+
+	public partial class Component
+	{
+		public Renderer renderer
+		{
+			get { return GetComponent<Renderer>(); }
+		}
+
+		public Collider collider
+		{
+			get { return GetComponent<Collider>(); }
+		}
+
+		public GUIText guiText
+		{
+			get { return GetComponent<GUIText>(); }
+		}
+	}
+}
