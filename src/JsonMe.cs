@@ -1,5 +1,10 @@
+// The login reply: the player's whole camp.
 public class JsonMe
 {
+	public JsonAccount account;
+	public JsonForce force;
+	public JsonShield shield;
+	public JsonRating rating;
 	public JsonBuilding[] buildings;
 	public JsonUnit[] units;
 	public JsonGameItem[] items;
@@ -17,8 +22,4 @@ public class JsonMe
 	public JsonEvent[] events;
 	public JsonAide[] aides;
 	public JsonGooglePayload[] google_payloads;
-	public JsonAccount account;
-	public JsonForce force;
-	public JsonShield shield;
-	public JsonRating rating;
 }

@@ -1,4 +1,4 @@
-// Stands in for the Unity engine: editor and serialization attributes, which do nothing here.
+// Stands in for the Unity engine: editor and serialization attributes; only RequireComponent does something (AddComponent adds the type it names).
 using System;
 
 namespace UnityEngine
@@ -23,10 +23,11 @@ namespace UnityEngine
 	{
 		public AddComponentMenu(string menuName)
 		{
-			componentMenu = menuName;
 		}
 
-		public string componentMenu { get; private set; }
+		public AddComponentMenu(string menuName, int order)
+		{
+		}
 	}
 
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]

@@ -11,7 +11,7 @@ namespace UnityEngine
 	{
 		const BindingFlags Flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
-		internal static Object Clone(Object original, Vector3? position, Quaternion? rotation)
+		internal static Object Clone(Object original)
 		{
 			if (ReferenceEquals(original, null) || original.mDestroyed)
 				throw new ArgumentException("The Object you want to instantiate is null.");
@@ -31,8 +31,8 @@ namespace UnityEngine
 					CopyFields(pair.Key, pair.Value, map);
 			}
 			copy.mName = go.mName + "(Clone)";
-			copy.transform.localPosition = position ?? go.transform.position;
-			copy.transform.localRotation = rotation ?? go.transform.rotation;
+			copy.transform.localPosition = go.transform.position;
+			copy.transform.localRotation = go.transform.rotation;
 			foreach (GameObject g in copy.Subtree())
 				g.ActiveChanged(false);
 			return component != null ? map[component] : copy;
@@ -109,7 +109,7 @@ namespace UnityEngine
 
 		static bool IsSerialized(FieldInfo f)
 		{
-			if (f.IsInitOnly || f.IsLiteral || f.IsNotSerialized)
+			if (f.IsInitOnly || f.IsLiteral || f.IsDefined(typeof(NonSerializedAttribute), false))
 				return false;
 			if (!f.IsPublic && !f.IsDefined(typeof(SerializeField), true))
 				return false;
@@ -128,7 +128,7 @@ namespace UnityEngine
 				return false;
 			if (type.IsValueType && type.Namespace == "UnityEngine")
 				return true;
-			return type.IsSerializable;
+			return type.IsDefined(typeof(SerializableAttribute), false);
 		}
 
 		// Engine objects in the copied tree point at their copies; arrays, lists and serializable classes are copied.
@@ -162,14 +162,14 @@ namespace UnityEngine
 					list.Add(CopyValue(item, map, depth + 1));
 				return list;
 			}
-			if (map != null && !type.IsValueType && type.IsSerializable && !(value is Delegate))
+			if (map != null && !type.IsValueType && type.IsDefined(typeof(SerializableAttribute), false) && !(value is Delegate))
 			{
 				object copy = RuntimeHelpers.GetUninitializedObject(type);
 				for (Type t = type; t != null && t != typeof(object); t = t.BaseType)
 				{
 					foreach (FieldInfo f in t.GetFields(Flags))
 					{
-						if (!f.IsNotSerialized)
+						if (!f.IsDefined(typeof(NonSerializedAttribute), false))
 							f.SetValue(copy, CopyValue(f.GetValue(value), map, depth + 1));
 					}
 				}

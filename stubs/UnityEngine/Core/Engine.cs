@@ -8,49 +8,25 @@ namespace UnityEngine
 	// The host's part: the start example and the tests drive frames with this; the scripts never call it.
 	public static class Engine
 	{
-		// Raised after LoadLevel has cleared the scene, with the level's name, so the host can build it.
-		public static event Action<string> LevelLoaded;
-
-		// Runs one frame: Start, FixedUpdate, Update, Invoke, coroutines, LateUpdate, end-of-frame waits, then destruction.
+		// Runs one frame: Start, FixedUpdate, Update, coroutines, LateUpdate, end-of-frame waits, then destruction.
 		public static void Step(float deltaTime = 1f / 30f)
 		{
 			Time.frameCount++;
-			Time.deltaTime = deltaTime * Time.timeScale;
+			Time.deltaTime = deltaTime;
 			Time.time += Time.deltaTime;
 
 			RunStarts();
 			sFixedTime += Time.deltaTime;
-			while (Time.fixedDeltaTime > 0f && sFixedTime >= Time.fixedDeltaTime)
+			while (sFixedTime >= FixedDeltaTime)
 			{
-				sFixedTime -= Time.fixedDeltaTime;
+				sFixedTime -= FixedDeltaTime;
 				CallAll("FixedUpdate");
 			}
 			CallAll("Update");
-			RunInvokes();
 			RunCoroutines(false);
 			CallAll("LateUpdate");
 			RunCoroutines(true);
 			RunDestroyQueue();
-
-			if (sPendingLevel != null)
-			{
-				string level = sPendingLevel;
-				sPendingLevel = null;
-				foreach (GameObject go in SceneObjects())
-				{
-					if (go.transform.mParent == null && !go.mDontDestroyOnLoad && !go.mDestroyed)
-						DestroyNow(go);
-				}
-				sLevelLoadTime = Time.time;
-				if (LevelLoaded != null)
-					LevelLoaded(level);
-			}
-		}
-
-		// Unloads the scene at the end of this frame, keeping objects marked DontDestroyOnLoad.
-		public static void LoadLevel(string name)
-		{
-			sPendingLevel = name;
 		}
 
 		// The application went to the background (true) or came back (false).
@@ -78,39 +54,20 @@ namespace UnityEngine
 			sBehaviours.Clear();
 			sCoroutines.Clear();
 			sDestroyQueue.Clear();
-			sInvokes.Clear();
-			sPendingLevel = null;
 			sFixedTime = 0f;
-			sLevelLoadTime = 0f;
 			Time.time = 0f;
 			Time.deltaTime = 0f;
 			Time.frameCount = 0;
-			Time.timeScale = 1f;
 		}
 
 		// ---- engine internals ----
 
-		class DestroyEntry
-		{
-			public Object target;
-			public float time;
-		}
-
-		class InvokeEntry
-		{
-			public MonoBehaviour owner;
-			public string method;
-			public float time;
-		}
-
 		static readonly List<GameObject> sObjects = new List<GameObject>();
 		static readonly List<MonoBehaviour> sBehaviours = new List<MonoBehaviour>();
 		static readonly List<Coroutine> sCoroutines = new List<Coroutine>();
-		static readonly List<DestroyEntry> sDestroyQueue = new List<DestroyEntry>();
-		static readonly List<InvokeEntry> sInvokes = new List<InvokeEntry>();
-		static string sPendingLevel;
+		static readonly List<Object> sDestroyQueue = new List<Object>();
+		const float FixedDeltaTime = 0.02f;
 		static float sFixedTime;
-		internal static float sLevelLoadTime;
 		static bool sEndOfFrame;
 
 		internal static void Register(GameObject go)
@@ -162,29 +119,20 @@ namespace UnityEngine
 
 		// ---- Destroy ----
 
-		internal static void QueueDestroy(Object obj, float delay)
+		internal static void QueueDestroy(Object obj)
 		{
-			DestroyEntry e = new DestroyEntry();
-			e.target = obj;
-			e.time = Time.time + delay;
-			sDestroyQueue.Add(e);
+			sDestroyQueue.Add(obj);
 		}
 
+		// What OnDestroy destroys goes in the same frame.
 		static void RunDestroyQueue()
 		{
-			bool any = true;
-			while (any)
+			while (sDestroyQueue.Count > 0)
 			{
-				any = false;
-				foreach (DestroyEntry e in sDestroyQueue.ToArray())
-				{
-					if (e.time > Time.time)
-						continue;
-					sDestroyQueue.Remove(e);
-					any = true;
-					if (!e.target.mDestroyed)
-						DestroyNow(e.target);
-				}
+				Object target = sDestroyQueue[0];
+				sDestroyQueue.RemoveAt(0);
+				if (!target.mDestroyed)
+					DestroyNow(target);
 			}
 		}
 
@@ -260,30 +208,6 @@ namespace UnityEngine
 		{
 			sBehaviours.Remove(mb);
 			StopCoroutines(mb, null);
-			sInvokes.RemoveAll(e => e.owner == mb);
-		}
-
-		// ---- Invoke ----
-
-		internal static void AddInvoke(MonoBehaviour owner, string method, float time)
-		{
-			InvokeEntry e = new InvokeEntry();
-			e.owner = owner;
-			e.method = method;
-			e.time = Time.time + time;
-			sInvokes.Add(e);
-		}
-
-		static void RunInvokes()
-		{
-			foreach (InvokeEntry e in sInvokes.ToArray())
-			{
-				if (e.time > Time.time || !sInvokes.Contains(e))
-					continue;
-				sInvokes.Remove(e);
-				if (e.owner.mGameObject.activeInHierarchy && e.owner.enabled)
-					Messages.Call(e.owner, e.method);
-			}
 		}
 
 		// ---- Coroutines ----

@@ -8,7 +8,6 @@ namespace UnityEngine
 	{
 		internal readonly List<Component> mComponents = new List<Component>();
 		internal bool mActiveSelf = true;
-		internal bool mDontDestroyOnLoad;
 		Transform mTransform;
 		string mTag = "Untagged";
 
@@ -131,7 +130,7 @@ namespace UnityEngine
 			return (T)AddComponent(typeof(T));
 		}
 
-		public Component AddComponent(Type componentType)
+		internal Component AddComponent(Type componentType)
 		{
 			if (componentType == typeof(Transform))
 				return mTransform;
@@ -195,7 +194,7 @@ namespace UnityEngine
 			return list.ToArray();
 		}
 
-		public Component[] GetComponents(Type type)
+		internal Component[] GetComponents(Type type)
 		{
 			List<Component> list = new List<Component>();
 			foreach (Component c in mComponents)
@@ -211,7 +210,7 @@ namespace UnityEngine
 			return (T)(object)GetComponentInChildren(typeof(T));
 		}
 
-		public Component GetComponentInChildren(Type type)
+		Component GetComponentInChildren(Type type)
 		{
 			foreach (GameObject go in Subtree())
 			{
@@ -237,16 +236,6 @@ namespace UnityEngine
 			return list.ToArray();
 		}
 
-		public Component[] GetComponentsInChildren(Type type)
-		{
-			return GetComponentsInChildren(type, false);
-		}
-
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive)
-		{
-			return ComponentsInChildren(type, includeInactive).ToArray();
-		}
-
 		List<Component> ComponentsInChildren(Type type, bool includeInactive)
 		{
 			List<Component> list = new List<Component>();
@@ -264,7 +253,7 @@ namespace UnityEngine
 			return (T)(object)GetComponentInParent(typeof(T));
 		}
 
-		public Component GetComponentInParent(Type type)
+		Component GetComponentInParent(Type type)
 		{
 			for (Transform t = mTransform; t != null; t = t.mParent)
 			{
@@ -297,43 +286,6 @@ namespace UnityEngine
 			bool received = activeInHierarchy && Messages.Send(this, methodName, value);
 			if (!received && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
-		}
-
-		public void SendMessageUpwards(string methodName)
-		{
-			SendMessageUpwards(methodName, null, SendMessageOptions.RequireReceiver);
-		}
-
-		public void SendMessageUpwards(string methodName, object value)
-		{
-			SendMessageUpwards(methodName, value, SendMessageOptions.RequireReceiver);
-		}
-
-		public void SendMessageUpwards(string methodName, SendMessageOptions options)
-		{
-			SendMessageUpwards(methodName, null, options);
-		}
-
-		public void SendMessageUpwards(string methodName, object value, SendMessageOptions options)
-		{
-			bool received = false;
-			for (Transform t = mTransform; t != null; t = t.mParent)
-			{
-				if (t.mGameObject.activeInHierarchy && Messages.Send(t.mGameObject, methodName, value))
-					received = true;
-			}
-			if (!received && options == SendMessageOptions.RequireReceiver)
-				Debug.LogError("SendMessage " + methodName + " has no receiver!");
-		}
-
-		public void BroadcastMessage(string methodName)
-		{
-			BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver);
-		}
-
-		public void BroadcastMessage(string methodName, object parameter)
-		{
-			BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver);
 		}
 
 		public void BroadcastMessage(string methodName, SendMessageOptions options)

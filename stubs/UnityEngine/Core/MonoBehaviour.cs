@@ -73,24 +73,9 @@ namespace UnityEngine
 			Engine.StopCoroutines(this, c => c.mMethodName == methodName);
 		}
 
-		public void StopCoroutine(IEnumerator routine)
-		{
-			Engine.StopCoroutines(this, c => c.mRoutine == routine);
-		}
-
-		public void StopCoroutine(Coroutine routine)
-		{
-			Engine.StopCoroutines(this, c => c == routine);
-		}
-
 		public void StopAllCoroutines()
 		{
 			Engine.StopCoroutines(this, null);
-		}
-
-		public void Invoke(string methodName, float time)
-		{
-			Engine.AddInvoke(this, methodName, time);
 		}
 
 		public static void print(object message)

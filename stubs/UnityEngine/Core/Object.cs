@@ -95,24 +95,15 @@ namespace UnityEngine
 
 		public static Object Instantiate(Object original)
 		{
-			return Cloner.Clone(original, null, null);
+			return Cloner.Clone(original);
 		}
 
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-		{
-			return Cloner.Clone(original, position, rotation);
-		}
-
+		// The object goes at the end of the frame.
 		public static void Destroy(Object obj)
-		{
-			Destroy(obj, 0f);
-		}
-
-		public static void Destroy(Object obj, float t)
 		{
 			if (IsNull(obj))
 				return;
-			Engine.QueueDestroy(obj, t);
+			Engine.QueueDestroy(obj);
 		}
 
 		public static void DestroyImmediate(Object obj)
@@ -122,15 +113,9 @@ namespace UnityEngine
 			Engine.DestroyNow(obj);
 		}
 
+		// The stand-in has one scene that no level load replaces, so every object already outlives loads.
 		public static void DontDestroyOnLoad(Object target)
 		{
-			if (IsNull(target))
-				return;
-			GameObject go = target as GameObject;
-			if (go == null && target is Component)
-				go = ((Component)target).gameObject;
-			if (go != null)
-				go.transform.root.gameObject.mDontDestroyOnLoad = true;
 		}
 
 		public static Object FindObjectOfType(Type type)

@@ -6,26 +6,18 @@ namespace UnityEngine
 	public static class Time
 	{
 		static readonly Stopwatch sClock = Stopwatch.StartNew();
-		static float sTimeScale = 1f;
 
 		public static float time { get; internal set; }
 
 		public static float deltaTime { get; internal set; }
 
+		// There is one scene, loaded at the start.
 		public static float timeSinceLevelLoad
 		{
-			get { return time - Engine.sLevelLoadTime; }
+			get { return time; }
 		}
 
 		public static int frameCount { get; internal set; }
-
-		public static float fixedDeltaTime { get; set; } = 0.02f;
-
-		public static float timeScale
-		{
-			get { return sTimeScale; }
-			set { sTimeScale = value < 0f ? 0f : value; }
-		}
 
 		public static float realtimeSinceStartup
 		{

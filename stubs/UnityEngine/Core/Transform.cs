@@ -83,12 +83,6 @@ namespace UnityEngine
 			set { mLocalScale = value; }
 		}
 
-		public Vector3 localEulerAngles
-		{
-			get { return mLocalRotation.eulerAngles; }
-			set { mLocalRotation = Quaternion.Euler(value); }
-		}
-
 		public Vector3 position
 		{
 			get { return mParent == null ? mLocalPosition : mParent.TransformPoint(mLocalPosition); }
@@ -99,12 +93,6 @@ namespace UnityEngine
 		{
 			get { return mParent == null ? mLocalRotation : mParent.rotation * mLocalRotation; }
 			set { mLocalRotation = mParent == null ? value : Quaternion.Inverse(mParent.rotation) * value; }
-		}
-
-		public Vector3 eulerAngles
-		{
-			get { return rotation.eulerAngles; }
-			set { rotation = Quaternion.Euler(value); }
 		}
 
 		public Vector3 lossyScale

@@ -35,6 +35,12 @@ namespace UnityEngine
 			Write(LogType.Warning, "Warning: ", message == null ? "Null" : message.ToString(), null);
 		}
 
+		// The context object only selects the object in the editor's console.
+		public static void LogWarning(object message, Object context)
+		{
+			LogWarning(message);
+		}
+
 		public static void LogError(object message)
 		{
 			Write(LogType.Error, "Error: ", message == null ? "Null" : message.ToString(), null);

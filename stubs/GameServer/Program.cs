@@ -1,0 +1,362 @@
+// Stands in for the game server: HTTP on the loopback, each request uri of src/ answered from its reply file, the player's data and the game tables; it runs no game rules.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using System.Security.Cryptography;
+using System.Text;
+using System.Text.Encodings.Web;
+using System.Text.Json;
+using System.Text.Json.Nodes;
+using System.Text.RegularExpressions;
+using System.Threading.Tasks;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Hosting;
+using Microsoft.AspNetCore.Http;
+using Microsoft.Extensions.Configuration;
+using Microsoft.Extensions.Logging;
+
+namespace GameServer
+{
+	public static class Program
+	{
+		// Calls that come before login, so without the WCSID cookie.
+		static readonly string[] sOpenUris = { "/api/version", "/api/login", "/sys/ad", "/sys/notice", "/api/error-report" };
+
+		static readonly JsonSerializerOptions sJsonOptions = new JsonSerializerOptions { Encoder = JavaScriptEncoder.UnsafeRelaxedJsonEscaping };
+
+		static readonly HashSet<string> sSessions = new HashSet<string>();
+
+		static string sRoot;
+
+		// Serves on 127.0.0.1 (and ::1, so that "localhost" answers too), port from --port, 8088 by default.
+		// With --bundle DIR it writes the tables compressed as the client bundles them (src/Resources/meta) and stops.
+		public static int Main(string[] args)
+		{
+			sRoot = AppContext.BaseDirectory;
+			WebApplicationBuilder builder = WebApplication.CreateSlimBuilder(args);
+
+			string bundle = builder.Configuration["bundle"];
+			if (!string.IsNullOrEmpty(bundle))
+			{
+				WriteBundle(bundle);
+				return 0;
+			}
+
+			int port = int.Parse(builder.Configuration["port"] ?? "8088");
+			builder.WebHost.ConfigureKestrel(options => options.ListenLocalhost(port));
+			builder.Logging.SetMinimumLevel(LogLevel.Warning);
+			WebApplication app = builder.Build();
+			app.Run(Answer);
+			Console.WriteLine("game server stand-in on http://localhost:" + port + "/ (" + sRoot + ")");
+			app.Run();
+			return 0;
+		}
+
+		static async Task Answer(HttpContext ctx)
+		{
+			string uri = ctx.Request.Path.Value ?? "/";
+			Dictionary<string, string> fields = new Dictionary<string, string>();
+			foreach (KeyValuePair<string, Microsoft.Extensions.Primitives.StringValues> q in ctx.Request.Query)
+				fields[q.Key] = q.Value.ToString();
+			if (ctx.Request.HasFormContentType)
+			{
+				IFormCollection form = await ctx.Request.ReadFormAsync();
+				foreach (KeyValuePair<string, Microsoft.Extensions.Primitives.StringValues> f in form)
+					fields[f.Key] = f.Value.ToString();
+			}
+			Console.WriteLine(ctx.Request.Method + " " + uri + " " + string.Join(" ", fields.Keys));
+
+			if (uri.StartsWith("/meta/"))
+			{
+				await AnswerTable(ctx, uri.Substring("/meta/".Length), fields);
+				return;
+			}
+			if (uri == "/api/version")
+			{
+				await Write(ctx, "text/csv", VersionList());
+				return;
+			}
+
+			string replyFile = ReplyPath(uri);
+			if (replyFile == null)
+			{
+				await WriteError(ctx, "ServerError", "unknown uri: " + uri, 404);
+				return;
+			}
+			string session;
+			bool authorized = ctx.Request.Cookies.TryGetValue("WCSID", out session) && IsSession(session);
+			if (!authorized && Array.IndexOf(sOpenUris, uri) < 0)
+			{
+				await WriteError(ctx, "ServerError", "not logged in", 401);
+				return;
+			}
+
+			JsonNode reply;
+			try
+			{
+				Reply r = new Reply(fields, JsonNode.Parse(File.ReadAllText(Path.Combine(sRoot, "data", "player.json"))));
+				reply = r.Render(JsonNode.Parse(File.ReadAllText(replyFile)));
+			}
+			catch (ReplyException e)
+			{
+				await WriteError(ctx, "GameError", e.Message, 400);
+				return;
+			}
+
+			if (uri == "/api/login")
+			{
+				session = Guid.NewGuid().ToString("N");
+				lock (sSessions)
+					sSessions.Add(session);
+				ctx.Response.Headers["Set-Cookie"] = "WCSID=" + session + "; Path=/";
+			}
+			await Write(ctx, "application/json", reply.ToJsonString(sJsonOptions));
+		}
+
+		static bool IsSession(string session)
+		{
+			lock (sSessions)
+				return sSessions.Contains(session);
+		}
+
+		// replies/<uri>.json, or null for a uri with no reply file.
+		static string ReplyPath(string uri)
+		{
+			if (uri.Contains("..") || !Regex.IsMatch(uri, @"^(/[a-z0-9\-]+)+$"))
+				return null;
+			string file = Path.Combine(sRoot, "replies", uri.Substring(1) + ".json");
+			return File.Exists(file) ? file : null;
+		}
+
+		// The error in the shape JsonError reads; the status stays 200 so that the client reads the body.
+		static Task WriteError(HttpContext ctx, string type, string message, int code)
+		{
+			JsonObject error = new JsonObject { ["type"] = type, ["message"] = message, ["code"] = code };
+			return Write(ctx, "application/json", new JsonObject { ["error"] = error }.ToJsonString(sJsonOptions));
+		}
+
+		// Gzipped when the client accepts it, as RPCClient unpacks by Content-Encoding.
+		static async Task Write(HttpContext ctx, string contentType, string text)
+		{
+			byte[] body = Encoding.UTF8.GetBytes(text);
+			ctx.Response.ContentType = contentType + "; charset=utf-8";
+			if (ctx.Request.Headers.AcceptEncoding.ToString().Contains("gzip"))
+			{
+				MemoryStream packed = new MemoryStream();
+				using (GZipStream gz = new GZipStream(packed, CompressionLevel.Optimal, true))
+					gz.Write(body, 0, body.Length);
+				body = packed.ToArray();
+				ctx.Response.Headers.ContentEncoding = "gzip";
+			}
+			ctx.Response.ContentLength = body.Length;
+			await ctx.Response.Body.WriteAsync(body, 0, body.Length);
+		}
+
+		//////////////////////////////////////////////////////////////////////////
+		// tables
+		//////////////////////////////////////////////////////////////////////////
+
+		static string[] TableFiles()
+		{
+			string[] files = Directory.GetFiles(Path.Combine(sRoot, "tables"), "*.csv");
+			Array.Sort(files, StringComparer.Ordinal);
+			return files;
+		}
+
+		// CSV with the columns kind and version: each table's MD5 over its plain text, as VersionManager.Hash takes it.
+		static string VersionList()
+		{
+			StringBuilder sb = new StringBuilder("kind,version\n");
+			foreach (string file in TableFiles())
+				sb.Append(Path.GetFileNameWithoutExtension(file)).Append(',').Append(Convert.ToHexStringLower(MD5.HashData(File.ReadAllBytes(file)))).Append('\n');
+			return sb.ToString();
+		}
+
+		// A table zlib-compressed, as the client caches it; plain CSV when format=csv is asked.
+		static async Task AnswerTable(HttpContext ctx, string kind, Dictionary<string, string> fields)
+		{
+			string file = TableFiles().FirstOrDefault(f => Path.GetFileNameWithoutExtension(f) == kind);
+			if (file == null)
+			{
+				await WriteError(ctx, "ServerError", "unknown table: " + kind, 404);
+				return;
+			}
+			string format;
+			if (fields.TryGetValue("format", out format) && format == "csv")
+			{
+				await Write(ctx, "text/csv", File.ReadAllText(file));
+				return;
+			}
+			byte[] body = Compress(File.ReadAllBytes(file));
+			ctx.Response.ContentType = "application/octet-stream";
+			ctx.Response.ContentLength = body.Length;
+			await ctx.Response.Body.WriteAsync(body, 0, body.Length);
+		}
+
+		static byte[] Compress(byte[] data)
+		{
+			MemoryStream packed = new MemoryStream();
+			using (ZLibStream z = new ZLibStream(packed, CompressionLevel.Optimal, true))
+				z.Write(data, 0, data.Length);
+			return packed.ToArray();
+		}
+
+		static void WriteBundle(string dir)
+		{
+			Directory.CreateDirectory(dir);
+			foreach (string file in TableFiles())
+			{
+				string target = Path.Combine(dir, Path.GetFileNameWithoutExtension(file) + ".bytes");
+				File.WriteAllBytes(target, Compress(File.ReadAllBytes(file)));
+				Console.WriteLine(target);
+			}
+		}
+	}
+
+	public class ReplyException : Exception
+	{
+		public ReplyException(string message) : base(message)
+		{
+		}
+	}
+
+	/// <summary>
+	/// Builds a reply from its file. In a string of the file, {{param:NAME}} is the request's field;
+	/// a string that is all {{number:NAME}} is the field as a number; a string that is all
+	/// {{player:PATH}} is that part of the player's data, where PATH is names joined by dots, each
+	/// name maybe followed by [key=value] (the element of the list whose key is value) or
+	/// [key in v1,v2] (the list of those elements). An object with "$base" is the object that
+	/// "$base" names, with the object's other keys put over it.
+	/// </summary>
+	public class Reply
+	{
+		static readonly Regex sParam = new Regex(@"\{\{param:([^{}]+)\}\}");
+		static readonly Regex sNumber = new Regex(@"^\{\{number:([^{}]+)\}\}$");
+		static readonly Regex sPlayer = new Regex(@"^\{\{player:([^{}]+)\}\}$");
+		static readonly Regex sSegment = new Regex(@"^(\w+)(?:\[(\w+)(=| in )([^\]]*)\])?$");
+
+		readonly Dictionary<string, string> mFields;
+		readonly JsonNode mPlayer;
+
+		public Reply(Dictionary<string, string> fields, JsonNode player)
+		{
+			mFields = fields;
+			mPlayer = player;
+		}
+
+		public JsonNode Render(JsonNode node)
+		{
+			JsonObject obj = node as JsonObject;
+			if (obj != null)
+			{
+				JsonObject result = new JsonObject();
+				JsonNode baseNode;
+				if (obj.TryGetPropertyValue("$base", out baseNode))
+				{
+					result = Render(baseNode) as JsonObject;
+					if (result == null)
+						throw new ReplyException("$base is no object: " + baseNode.ToJsonString());
+				}
+				foreach (KeyValuePair<string, JsonNode> kv in obj)
+				{
+					if (kv.Key != "$base")
+						result[kv.Key] = kv.Value == null ? null : Render(kv.Value);
+				}
+				return result;
+			}
+			JsonArray array = node as JsonArray;
+			if (array != null)
+			{
+				JsonArray result = new JsonArray();
+				foreach (JsonNode e in array)
+					result.Add(e == null ? null : Render(e));
+				return result;
+			}
+			string text;
+			if (node is JsonValue && node.GetValueKind() == JsonValueKind.String && (text = node.GetValue<string>()).Contains("{{"))
+				return RenderString(text);
+			return node.DeepClone();
+		}
+
+		JsonNode RenderString(string text)
+		{
+			Match m = sNumber.Match(text);
+			if (m.Success)
+			{
+				string value = Field(m.Groups[1].Value);
+				long l;
+				double d;
+				if (long.TryParse(value, System.Globalization.NumberStyles.AllowLeadingSign, System.Globalization.CultureInfo.InvariantCulture, out l))
+					return JsonValue.Create(l);
+				if (double.TryParse(value, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out d))
+					return JsonValue.Create(d);
+				throw new ReplyException("field " + m.Groups[1].Value + " is no number: " + value);
+			}
+			text = sParam.Replace(text, p => Field(p.Groups[1].Value));
+			m = sPlayer.Match(text);
+			if (m.Success)
+				return Find(m.Groups[1].Value).DeepClone();
+			return JsonValue.Create(text);
+		}
+
+		string Field(string name)
+		{
+			string value;
+			if (!mFields.TryGetValue(name, out value))
+				throw new ReplyException("missing field: " + name);
+			return value;
+		}
+
+		JsonNode Find(string path)
+		{
+			JsonNode node = mPlayer;
+			foreach (string segment in path.Split('.'))
+			{
+				Match m = sSegment.Match(segment);
+				if (!m.Success)
+					throw new ReplyException("bad path: " + path);
+				JsonObject obj = node as JsonObject;
+				if (obj == null || !obj.TryGetPropertyValue(m.Groups[1].Value, out node) || node == null)
+					throw new ReplyException("no " + m.Groups[1].Value + " in the player's data");
+				if (!m.Groups[2].Success)
+					continue;
+
+				string key = m.Groups[2].Value;
+				JsonArray list = node as JsonArray;
+				if (list == null)
+					throw new ReplyException(m.Groups[1].Value + " is no list");
+				if (m.Groups[3].Value == "=")
+				{
+					string value = m.Groups[4].Value;
+					node = list.FirstOrDefault(e => KeyText(e, key) == value);
+					if (node == null)
+						throw new ReplyException("no " + m.Groups[1].Value + " with " + key + " " + value);
+				}
+				else
+				{
+					JsonArray found = new JsonArray();
+					foreach (string value in m.Groups[4].Value.Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries))
+					{
+						JsonNode e = list.FirstOrDefault(x => KeyText(x, key) == value);
+						if (e == null)
+							throw new ReplyException("no " + m.Groups[1].Value + " with " + key + " " + value);
+						found.Add(e.DeepClone());
+					}
+					node = found;
+				}
+			}
+			return node;
+		}
+
+		static string KeyText(JsonNode element, string key)
+		{
+			JsonObject obj = element as JsonObject;
+			JsonNode value;
+			if (obj == null || !obj.TryGetPropertyValue(key, out value) || value == null)
+				return null;
+			return value.GetValueKind() == JsonValueKind.String ? value.GetValue<string>() : value.ToJsonString();
+		}
+	}
+}
