@@ -218,7 +218,7 @@ public class _B_MenuProgress_Anchor : UI.ScriptBase
 		
 		Helper.View.CommonDialog.Show(argument);
 
-		CombatStatus curCombat = Mode.CurrentCombat;
+		WCombatStatus curCombat = Mode.CurrentCombat;
 
 		// The returned names are discarded, so this block has no visible effect on the dialog.
 		if(curCombat != null && curCombat.Type != null)

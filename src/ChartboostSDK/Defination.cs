@@ -238,7 +238,16 @@ public enum SFX {
   /// every real value and of MAX, and it is not counted.
   /// </summary>
   MAX,
-  NONE = 999999
+  NONE = 999999,
+
+  // Other names that SFXInfo and the ladder dialog use for sounds above; they leave MAX as it is.
+  AMB_DEFAULT = ENV_BASECAMP,
+  BGM_DEFAULT = BGM_BASECAMP,
+  BGM_INTRO = BGM_LOGIN,
+  BGM_W_LOBBY = BGM_BASECAMP,
+  BGM_W_SARENA = BGM_OPERATION,
+  SPARKLE1 = CONGRATULATION_1,
+  EVENT_LOSS = TOO_BAD_1,
 };
 //==============================================
 // 特殊獎勵量

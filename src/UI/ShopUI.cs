@@ -265,7 +265,7 @@ namespace UI
 			// Returning here keeps the reservation made above without releasing it.
 			if( isCheckPopulation && Mode.abs_me.force.leadership + Owner.reserveBuyLeadership > Mode.abs_me.force.leadership_max )
 			{
-				UI.SFXTable.Play( UI.SFX.TOO_BAD_2 );
+				SFXTable.Play( SFX.TOO_BAD_2 );
 				Helper.View.Modal.ShowSimpleConfirm( "text_dont_have_enough_leadership_max", null);
 				return;
 			}

@@ -96,8 +96,7 @@ namespace GameServer
 			JsonNode reply;
 			try
 			{
-				Reply r = new Reply(fields, JsonNode.Parse(File.ReadAllText(Path.Combine(sRoot, "data", "player.json"))));
-				reply = r.Render(JsonNode.Parse(File.ReadAllText(replyFile)));
+				reply = new Reply(fields, Path.Combine(sRoot, "data")).Render(JsonNode.Parse(File.ReadAllText(replyFile)));
 			}
 			catch (ReplyException e)
 			{
@@ -225,25 +224,27 @@ namespace GameServer
 	/// <summary>
 	/// Builds a reply from its file. In a string of the file, {{param:NAME}} is the request's field;
 	/// a string that is all {{number:NAME}} is the field as a number; a string that is all
-	/// {{player:PATH}} is that part of the player's data, where PATH is names joined by dots, each
-	/// name maybe followed by [key=value] (the element of the list whose key is value) or
-	/// [key in v1,v2] (the list of those elements). An object with "$base" is the object that
-	/// "$base" names, with the object's other keys put over it.
+	/// {{FILE:PATH}} is that part of data/FILE.json (the player's data is data/player.json), where
+	/// PATH is names joined by dots, each name maybe followed by [key=value] (the element of the
+	/// list whose key is value) or [key in v1,v2] (the list of those elements; a name after it is
+	/// taken from each). An object with "$base" is the object that "$base" names (or the objects
+	/// of a list of them, each put over the one before), with the object's other keys put over it.
 	/// </summary>
 	public class Reply
 	{
 		static readonly Regex sParam = new Regex(@"\{\{param:([^{}]+)\}\}");
 		static readonly Regex sNumber = new Regex(@"^\{\{number:([^{}]+)\}\}$");
-		static readonly Regex sPlayer = new Regex(@"^\{\{player:([^{}]+)\}\}$");
+		static readonly Regex sData = new Regex(@"^\{\{(\w+):([^{}]+)\}\}$");
 		static readonly Regex sSegment = new Regex(@"^(\w+)(?:\[(\w+)(=| in )([^\]]*)\])?$");
 
 		readonly Dictionary<string, string> mFields;
-		readonly JsonNode mPlayer;
+		readonly string mDataDir;
+		readonly Dictionary<string, JsonNode> mData = new Dictionary<string, JsonNode>();
 
-		public Reply(Dictionary<string, string> fields, JsonNode player)
+		public Reply(Dictionary<string, string> fields, string dataDir)
 		{
 			mFields = fields;
-			mPlayer = player;
+			mDataDir = dataDir;
 		}
 
 		public JsonNode Render(JsonNode node)
@@ -255,9 +256,16 @@ namespace GameServer
 				JsonNode baseNode;
 				if (obj.TryGetPropertyValue("$base", out baseNode))
 				{
-					result = Render(baseNode) as JsonObject;
-					if (result == null)
-						throw new ReplyException("$base is no object: " + baseNode.ToJsonString());
+					// One object, or a list of objects put one over the other.
+					JsonNode bases = Render(baseNode);
+					foreach (JsonNode b in bases is JsonArray ? ((JsonArray)bases).ToArray() : new JsonNode[] { bases })
+					{
+						JsonObject part = b as JsonObject;
+						if (part == null)
+							throw new ReplyException("$base is no object: " + baseNode.ToJsonString());
+						foreach (KeyValuePair<string, JsonNode> kv in part.ToArray())
+							result[kv.Key] = kv.Value == null ? null : kv.Value.DeepClone();
+					}
 				}
 				foreach (KeyValuePair<string, JsonNode> kv in obj)
 				{
@@ -295,9 +303,9 @@ namespace GameServer
 				throw new ReplyException("field " + m.Groups[1].Value + " is no number: " + value);
 			}
 			text = sParam.Replace(text, p => Field(p.Groups[1].Value));
-			m = sPlayer.Match(text);
+			m = sData.Match(text);
 			if (m.Success)
-				return Find(m.Groups[1].Value).DeepClone();
+				return Find(Data(m.Groups[1].Value), m.Groups[2].Value).DeepClone();
 			return JsonValue.Create(text);
 		}
 
@@ -309,17 +317,38 @@ namespace GameServer
 			return value;
 		}
 
-		JsonNode Find(string path)
+		JsonNode Data(string name)
 		{
-			JsonNode node = mPlayer;
+			JsonNode data;
+			if (!mData.TryGetValue(name, out data))
+			{
+				string file = Path.Combine(mDataDir, name + ".json");
+				if (!File.Exists(file))
+					throw new ReplyException("no data file " + name);
+				data = JsonNode.Parse(File.ReadAllText(file));
+				mData[name] = data;
+			}
+			return data;
+		}
+
+		static JsonNode Find(JsonNode data, string path)
+		{
+			JsonNode node = data;
 			foreach (string segment in path.Split('.'))
 			{
 				Match m = sSegment.Match(segment);
 				if (!m.Success)
 					throw new ReplyException("bad path: " + path);
-				JsonObject obj = node as JsonObject;
-				if (obj == null || !obj.TryGetPropertyValue(m.Groups[1].Value, out node) || node == null)
-					throw new ReplyException("no " + m.Groups[1].Value + " in the player's data");
+				if (node is JsonArray)
+				{
+					// A name after a list takes it from each element.
+					JsonArray each = new JsonArray();
+					foreach (JsonNode e in (JsonArray)node)
+						each.Add(Member(e, m.Groups[1].Value, path).DeepClone());
+					node = each;
+				}
+				else
+					node = Member(node, m.Groups[1].Value, path);
 				if (!m.Groups[2].Success)
 					continue;
 
@@ -348,6 +377,15 @@ namespace GameServer
 				}
 			}
 			return node;
+		}
+
+		static JsonNode Member(JsonNode node, string name, string path)
+		{
+			JsonObject obj = node as JsonObject;
+			JsonNode value;
+			if (obj == null || !obj.TryGetPropertyValue(name, out value) || value == null)
+				throw new ReplyException("no " + name + " in " + path);
+			return value;
 		}
 
 		static string KeyText(JsonNode element, string key)

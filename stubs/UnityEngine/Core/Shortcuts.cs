@@ -1,4 +1,4 @@
-// Stands in for the Unity engine: the old shortcut properties to an object's renderer, collider, light and text.
+// Stands in for the Unity engine: the old shortcut properties to an object's renderer, collider, light, camera and text.
 namespace UnityEngine
 {
 	public sealed partial class GameObject
@@ -17,6 +17,11 @@ namespace UnityEngine
 		{
 			get { return GetComponent<Light>(); }
 		}
+
+		public Camera camera
+		{
+			get { return GetComponent<Camera>(); }
+		}
 	}
 
 	public partial class Component
@@ -29,6 +34,11 @@ namespace UnityEngine
 		public Collider collider
 		{
 			get { return GetComponent<Collider>(); }
+		}
+
+		public Camera camera
+		{
+			get { return GetComponent<Camera>(); }
 		}
 
 		public GUIText guiText

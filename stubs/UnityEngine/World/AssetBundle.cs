@@ -23,6 +23,18 @@ namespace UnityEngine
 			return asset;
 		}
 
+		// A blank asset of the type asked for, named after the asset.
+		public Object Load(string name, System.Type type)
+		{
+			Object asset;
+			if (!mAssets.TryGetValue(name, out asset) || asset == null || !type.IsInstanceOfType(asset))
+			{
+				asset = type == typeof(GameObject) || type == typeof(Object) ? Resources.Template(name) : Resources.Placeholder(name, type);
+				mAssets[name] = asset;
+			}
+			return asset;
+		}
+
 		// Forgets the loaded assets; with true, destroys them too.
 		public void Unload(bool unloadAllLoadedObjects)
 		{

@@ -33,6 +33,8 @@ namespace UnityEngine
 			set { mNearClipPlane = value; }
 		}
 
+		public float farClipPlane = 1000f;
+
 		CameraClearFlags mClearFlags = CameraClearFlags.Skybox;
 		Color mBackgroundColor = new Color(0.192f, 0.302f, 0.475f, 0f);
 
