@@ -488,8 +488,8 @@ public class BattleFieldArea
 	public void UpdateLattice(
 		int _xsize,
 		int _ysize,
-		BattleUnit owner,
-		JsonCombatObstacle ownerObstacle)
+		BattleUnit owner = null,
+		JsonCombatObstacle ownerObstacle = null)
 	{
 		// Every tile is reset first, so only the tiles marked below differ from the base state.
 		CheckLatticeDeploy();

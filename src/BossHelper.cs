@@ -7,6 +7,7 @@ public class BossHelper
 		Open = 0, /// 未クリア・開放済み
 		Closed,	/// 前提クリアしていない
 		PlayedToday, /// 今日はプレイ済・開放済み
+		Opened = Open,
 	}
 
 	public static bool IsBossCombatGroup(JsonCombatGroupType jcgtBoss)

@@ -19,7 +19,7 @@ public class BuildStatus
     /// Assignments go through the properties, not the fields, so their setters also cache the
     /// research and unit-type flags.
     /// </summary>
-    public BuildStatus(BuildingControl _bc, BuildType _bt)
+    public BuildStatus(BuildingControl _bc, BuildType _bt = null)
     {
         bc_ = _bc;
         prodType_ = _bt;

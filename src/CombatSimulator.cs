@@ -545,8 +545,8 @@ public class CombatSimulator
         UT.CombatIssue _issue, 
         int nonDeployCount, 
         JsonAide[] aides, 
-        JsonCombatStatus serverCombatStatus, 
-        string combat_version)
+        JsonCombatStatus serverCombatStatus = null, 
+        string combat_version = null)
     {
         // A new battle always resets fast-result mode, so the history from a previous battle's
         // setting is not suppressed.
@@ -839,7 +839,7 @@ public class CombatSimulator
         }
     }
 
-    public static void ApplyMyAideBonus(JsonCombatUnit unit, JsonAide[] historyAides)
+    public static void ApplyMyAideBonus(JsonCombatUnit unit, JsonAide[] historyAides = null)
     {
         JsonUnitType locType;
         if (Mode.meta.unitTypes.TryGetValue(unit.unit_type, out locType))

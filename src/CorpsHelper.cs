@@ -236,7 +236,7 @@ public class CorpsHelper {
 	}
 
 	//! Get corps
-	public static void GetCorps(string corpsid, FetchCorpsListener listener, bool force){
+	public static void GetCorps(string corpsid, FetchCorpsListener listener, bool force = false){
 		if (string.IsNullOrEmpty (corpsid))
 			return;
 		

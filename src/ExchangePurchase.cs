@@ -55,7 +55,7 @@ public class ExchangePurchase
 		return d;
 	}
 
-	public static void Show(ExchangeResource er, Delegate.VoidDelegate ok_d, Delegate.VoidDelegate cancel_d)
+	public static void Show(ExchangeResource er, Delegate.VoidDelegate ok_d, Delegate.VoidDelegate cancel_d = null)
 	{
 
 
@@ -116,7 +116,7 @@ public class ExchangePurchase
 	}
 
 
-	public static void Show(JsonBuildCost build_cost, Delegate.VoidDelegate ok_d, Delegate.VoidDelegate cancel_d)
+	public static void Show(JsonBuildCost build_cost, Delegate.VoidDelegate ok_d, Delegate.VoidDelegate cancel_d = null)
 	{
 		if (DebugHelper.enableLog) {
 			Debug.Log("ExchangePurchase.Show()");

@@ -25,6 +25,7 @@ public class LoadForce : RPCRequest {
     GameEvent,
     
     MAX,
+    Count = MAX,
   }
   
   /// <summary>

@@ -13,7 +13,9 @@ public class NPCAdjutant
 		Happy,
 		Sad,
 		Confusion,
-		Wink
+		Wink,
+		Smile = Happy,
+		Tearful = Sad
 	};
     
 	public static float InfinityEmotionTime = 99999f;

@@ -12,7 +12,7 @@ public class SendRequest : RPCRequest
 	public string category;
 	public string data;
 
-	public SendRequest (string userID, string category, string data)
+	public SendRequest (string userID, string category, string data = "")
 	{
 		this.userID = userID;
 		this.category = category;

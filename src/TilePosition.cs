@@ -3,6 +3,8 @@
 /// </summary>
 public class TilePosition
 {
+	public const int Empty = 0;
+
 	public int x;
 	public int y;
 	public int status;

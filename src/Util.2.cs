@@ -458,7 +458,7 @@ public static Coroutine StartCoroutine(string methodName)
 				}
 		}
 
-		public static Mesh GetIsometricTileMesh(int buildingSize, float ratio, float adjustY)
+		public static Mesh GetIsometricTileMesh(int buildingSize, float ratio, float adjustY = 0f)
 		{
 				if(buildingSize <= 0 || ratio <= 0) {
 						return null;
@@ -709,7 +709,7 @@ public static Coroutine StartCoroutine(string methodName)
 						var wounded = _name.StartsWith("$wounded");
 						var dead = _name.StartsWith("$dead");
 
-						foreach(var ot in ObjectTag.GetTagTypeList(_type)) {
+						foreach(var ot in ObjectTag.GetTagTypeList(_type).Values) {
 								var control = GetUnitControl(ot.gameObject);
 								if(control != null) {
 										var ju = control.unit.ju_;

@@ -809,7 +809,7 @@ public partial class Util
     UpdateBuildingPosStatus( _building, _buildingTilePos, id, true );
   }
 
-  public static void UpdateBuildingPosStatus( Building _building, Vector3 _buildingTilePos, int id, bool updateCamp ) {
+  public static void UpdateBuildingPosStatus( Building _building, Vector3 _buildingTilePos, int id, bool update_status ) {
     MapHelper h = GetMapHelper( _building.jvalue_ );
 
     bool isPvP = IsPVPObject( _building );
@@ -830,7 +830,7 @@ public partial class Util
 
     h.SetPosStatus( _buildingTilePos, (int)_building.Type.size_.x, id );
 
-    if ( updateCamp ) {
+    if ( update_status ) {
       // 演習場の場合はCamp拡張を更新する
       if ( IsCampGround( _building.jvalue_ ) ) {
         int size = (int)_building.Type.size_.x;

@@ -204,7 +204,7 @@ public partial class Util
 
 	public static void InitTileCulling()
 	{
-		foreach (Building building in Mode.Player.Buildings.LDict.Values)
+		foreach (Building building in Mode.Player.Buildings.LDict.ValueCollection)
 		{
 			GameObject target = building.gameObject;
 			AddTileObjectCullingComponent(target);
@@ -983,7 +983,7 @@ public partial class Util
 		return local_pos;
 	}
 	
-	public static GameObject AddFX(GameObject parent, GameObject fxPrefab, Vector3 localPos)
+	public static GameObject AddFX(GameObject parent, GameObject fxPrefab, Vector3 localPos = default(Vector3))
 	{
 		GameObject res = (GameObject) GameObject.Instantiate(fxPrefab);
 		res.transform.parent = parent.transform;

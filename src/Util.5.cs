@@ -325,7 +325,7 @@ public partial class Util
 		return hh;
 	}
 	
-	public static guide_panel AddGuidePanel( string langDesc, string spriteName )
+	public static guide_panel AddGuidePanel( string langDesc, string spriteName = null )
 	{
 		PushActionHistory( "AddGuidePanel=" + langDesc );
 		ObjectTag guide_tag = ObjectTag.Find( ObjectType.Dialog, "guide" );

@@ -197,7 +197,7 @@ public partial class Util {
         var res = new List<Vector2>();
         // Collects stored x, y of every "oil" building; the result is compared by exact equality
         // with GetJsonBuildingPos output, so both must use the same coordinate convention.
-        foreach (Building _b in Mode.Player.Buildings.LDict.Values)
+        foreach (Building _b in Mode.Player.Buildings.LDict.ValueCollection)
         {
             if (_b.Type.category_ == "oil")
             {
@@ -548,7 +548,7 @@ public partial class Util {
         return GetTimeStringFromIntSec(s, simpleProgress);
     }
 
-    public static string GetTimeStringFromIntSec(int timeSec, bool simpleProgress) {
+    public static string GetTimeStringFromIntSec(int timeSec, bool simpleProgress = false) {
         int value = timeSec;
 
         int day = value / (3600 * 24);

@@ -500,6 +500,11 @@ public partial class Util
 
     #region Depth Function
 
+    public static void ApplyBuildingDepth(GameObject go)
+    {
+        ApplyBuildingDepth(go, GetBuildingDepth(go));
+    }
+
     public static void ApplyBuildingDepth(GameObject go, float depth)
     {  
         if(go != null)

@@ -666,7 +666,7 @@ public class Util_ServerValue {
 	/// Unlike the default argument, a null Mode.meta always yields false. Values other than "true",
 	/// in any case, count as false.
 	/// </summary>
-	public static bool IsEnableConfig(string key, bool defaultEnable) {
+	public static bool IsEnableConfig(string key, bool defaultEnable = false) {
 		bool isEnable = defaultEnable;
 		try {
 			if(Mode.meta == null){

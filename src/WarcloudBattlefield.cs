@@ -610,7 +610,7 @@ public partial class WarcloudBattlefield : MonoBehaviour {
     /// Returns null for a dead unit, and when deployIfTurnIsZero is set, for a unit whose combat
     /// turn is not 0, so later arrivals are not placed at load time.
     /// </summary>
-    public FieldUnit AddBattleUnitToField(BattleUnit bunit, bool myUnit, bool deployIfTurnIsZero) {
+    public FieldUnit AddBattleUnitToField(BattleUnit bunit, bool myUnit, bool deployIfTurnIsZero = false) {
         if (!bunit.IsAlive()) {
             return null;
         }
@@ -651,7 +651,7 @@ public partial class WarcloudBattlefield : MonoBehaviour {
     /// units with hp above 0 are used. Otherwise they come from the combat type's enemy_units.
     /// max_leadership is computed here but not passed on.
     /// </summary>
-    void LoadDeployEnemyUnits( JsonCombatType _combatType, JsonInvasion JInvasion, UT.CombatIssue _issue ) {
+    void LoadDeployEnemyUnits( JsonCombatType _combatType, JsonInvasion JInvasion, UT.CombatIssue _issue = null ) {
     	JsonCombatUnitType[] enemyUnitTypes = null;
 
     	if( _combatType.isCorpsCombat && !ContentsConfig.corpsMapEditor ){

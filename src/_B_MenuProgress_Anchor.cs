@@ -254,7 +254,7 @@ public class _B_MenuProgress_Anchor : UI.ScriptBase
 
 		scriptBF.Clear_FightList();
 
-		Helper.View.ReloadBasecamp(bShowLoadingScreen: true, bShowBusyStart: false);
+		Helper.View.ReloadBasecamp(true, false);
 	}
 	///////////////////////////////////////////////////////////////
 	public void PopupCancelAskDialog()
@@ -576,11 +576,11 @@ public class _B_MenuProgress_Anchor : UI.ScriptBase
 			}
 			else if(mSkipButtonType == ButtonType.Exit)
 			{
-				Helper.View.ReloadBasecamp(bShowLoadingScreen: true, bShowBusyStart: false);
+				Helper.View.ReloadBasecamp(true, false);
 			}
 			else if(activeCombatErrorSkip)
 			{
-				Helper.View.ReloadBasecamp(bShowLoadingScreen: true, bShowBusyStart: false);
+				Helper.View.ReloadBasecamp(true, false);
 			}
 			else if(DebugConfig.enableDebug )
 			{
@@ -594,7 +594,7 @@ public class _B_MenuProgress_Anchor : UI.ScriptBase
 		
 		if(ContentsConfig.combatReplayMode == true)
 		{
-			Helper.View.ReloadBasecamp(bShowLoadingScreen: true, bShowBusyStart: false);
+			Helper.View.ReloadBasecamp(true, false);
 		}
 	}
 

@@ -15,6 +15,7 @@ public class _Main : UI.ScriptBase
 	{
 		PMangLogin,
 		KakaoLogin,
+		Title,
 		ServerLogin,
 		LoadBasecamp,
 		InGame

@@ -3,6 +3,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Helper;
+using UI;
 
 public class _dialog_operation_map_Anchor : ScriptBase
 {

@@ -147,13 +147,13 @@ public class _dialog_unit_info_anchor : GameObjectTooltipBase
 	{
 		// These HUD groups stay hidden while the panel is open. OnDisable turns the same set back
 		// on, so the two lists must stay in step.
-		ObjectTag.SetActive(ObjectTag.ObjectType.Dialog, "social_help", false);
-		ObjectTag.SetActive(ObjectTag.ObjectType.Dialog, "social_attack", false);
-		ObjectTag.SetActive(ObjectTag.ObjectType.Dialog, "pvp_invasion", false);
-		ObjectTag.SetActive(ObjectTag.ObjectType.Dialog, "bottomLeft", false);
+		ObjectTag.SetActive(ObjectType.Dialog, "social_help", false);
+		ObjectTag.SetActive(ObjectType.Dialog, "social_attack", false);
+		ObjectTag.SetActive(ObjectType.Dialog, "pvp_invasion", false);
+		ObjectTag.SetActive(ObjectType.Dialog, "bottomLeft", false);
 		if (Mode.IsState(Mode.STATE.BASECAMP_MINE))
 		{
-			ObjectTag.SetActive(ObjectTag.ObjectType.Dialog, "main_menu", false);
+			ObjectTag.SetActive(ObjectType.Dialog, "main_menu", false);
 		}
 	}
 
@@ -184,13 +184,13 @@ public class _dialog_unit_info_anchor : GameObjectTooltipBase
 		}
 		try
 		{
-			ObjectTag.SetActive(ObjectTag.ObjectType.Dialog, "social_help", true);
-			ObjectTag.SetActive(ObjectTag.ObjectType.Dialog, "social_attack", true);
-			ObjectTag.SetActive(ObjectTag.ObjectType.Dialog, "pvp_invasion", true);
-			ObjectTag.SetActive(ObjectTag.ObjectType.Dialog, "bottomLeft", true);
+			ObjectTag.SetActive(ObjectType.Dialog, "social_help", true);
+			ObjectTag.SetActive(ObjectType.Dialog, "social_attack", true);
+			ObjectTag.SetActive(ObjectType.Dialog, "pvp_invasion", true);
+			ObjectTag.SetActive(ObjectType.Dialog, "bottomLeft", true);
 			if (Mode.IsState(Mode.STATE.BASECAMP_MINE))
 			{
-				ObjectTag.SetActive(ObjectTag.ObjectType.Dialog, "main_menu", true);
+				ObjectTag.SetActive(ObjectType.Dialog, "main_menu", true);
 			}
 		}
 		catch (Exception exception2)
@@ -344,7 +344,7 @@ public class _dialog_unit_info_anchor : GameObjectTooltipBase
 	{
 		try
 		{
-			ObjectTag objectTag = ObjectTag.Find(ObjectTag.ObjectType.Dialog, tagName);
+			ObjectTag objectTag = ObjectTag.Find(ObjectType.Dialog, tagName);
 			if (objectTag != null)
 			{
 				if (tagName == "bonus_select")
@@ -378,7 +378,7 @@ public class _dialog_unit_info_anchor : GameObjectTooltipBase
 		{
 			return;
 		}
-		ObjectTag objectTag = ObjectTag.Find(ObjectTag.ObjectType.Dialog, "bonus_select");
+		ObjectTag objectTag = ObjectTag.Find(ObjectType.Dialog, "bonus_select");
 		if (objectTag != null)
 		{
 			_unit_bonus_select_panel component = objectTag.gameObject.GetComponent<_unit_bonus_select_panel>();
@@ -411,7 +411,7 @@ public class _dialog_unit_info_anchor : GameObjectTooltipBase
 	{
 		get
 		{
-			ObjectTag objectTag = ObjectTag.Find(ObjectTag.ObjectType.Dialog, "bonus_select");
+			ObjectTag objectTag = ObjectTag.Find(ObjectType.Dialog, "bonus_select");
 			if (objectTag != null && objectTag.gameObject.activeInHierarchy)
 			{
 				_unit_bonus_select_panel component = objectTag.gameObject.GetComponent<_unit_bonus_select_panel>();
@@ -431,7 +431,7 @@ public class _dialog_unit_info_anchor : GameObjectTooltipBase
 			return;
 		}
 		this.CloseSubDialogExcept("rename");
-		ObjectTag objectTag = ObjectTag.Find(ObjectTag.ObjectType.Dialog, "rename");
+		ObjectTag objectTag = ObjectTag.Find(ObjectType.Dialog, "rename");
 		GameObject gameObject;
 		if (objectTag == null)
 		{
@@ -470,7 +470,7 @@ public class _dialog_unit_info_anchor : GameObjectTooltipBase
 			return;
 		}
 		this.CloseSubDialogExcept("bonus_manage");
-		ObjectTag objectTag = ObjectTag.Find(ObjectTag.ObjectType.Dialog, "bonus_manage");
+		ObjectTag objectTag = ObjectTag.Find(ObjectType.Dialog, "bonus_manage");
 		GameObject gameObject;
 		if (objectTag == null)
 		{
@@ -491,7 +491,7 @@ public class _dialog_unit_info_anchor : GameObjectTooltipBase
 		{
 			return;
 		}
-		ObjectTag objectTag = ObjectTag.Find(ObjectTag.ObjectType.Dialog, "bonus_manage");
+		ObjectTag objectTag = ObjectTag.Find(ObjectType.Dialog, "bonus_manage");
 		if (objectTag != null && objectTag.gameObject.activeInHierarchy)
 		{
 			unit_bonus_manage_panel component = objectTag.gameObject.GetComponent<unit_bonus_manage_panel>();
@@ -501,12 +501,12 @@ public class _dialog_unit_info_anchor : GameObjectTooltipBase
 			}
 		}
 		// This returns while a select panel is already showing, so it is never stacked twice.
-		if (ObjectTag.IsActive(ObjectTag.ObjectType.Dialog, "bonus_select"))
+		if (ObjectTag.IsActive(ObjectType.Dialog, "bonus_select"))
 		{
 			return;
 		}
 		this.CloseSubDialogExcept("bonus_select");
-		ObjectTag objectTag2 = ObjectTag.Find(ObjectTag.ObjectType.Dialog, "bonus_select");
+		ObjectTag objectTag2 = ObjectTag.Find(ObjectType.Dialog, "bonus_select");
 		// Any leftover select panel is briefly activated so it can run CloseDialog, and then
 		// marked for destruction. A fresh panel is always created afterwards.
 		if (objectTag2 != null && objectTag2.gameObject != null)
@@ -532,7 +532,7 @@ public class _dialog_unit_info_anchor : GameObjectTooltipBase
 		{
 			return;
 		}
-		if (ObjectTag.IsActive(ObjectTag.ObjectType.Dialog, "ai_select"))
+		if (ObjectTag.IsActive(ObjectType.Dialog, "ai_select"))
 		{
 			return;
 		}
@@ -549,7 +549,7 @@ public class _dialog_unit_info_anchor : GameObjectTooltipBase
 			return;
 		}
 		this.CloseSubDialogExcept("ai_select");
-		ObjectTag objectTag = ObjectTag.Find(ObjectTag.ObjectType.Dialog, "ai_select");
+		ObjectTag objectTag = ObjectTag.Find(ObjectType.Dialog, "ai_select");
 		GameObject gameObject;
 		if (objectTag == null)
 		{
@@ -583,12 +583,12 @@ public class _dialog_unit_info_anchor : GameObjectTooltipBase
 		{
 			return;
 		}
-		if (ObjectTag.IsActive(ObjectTag.ObjectType.Dialog, "unit_promote"))
+		if (ObjectTag.IsActive(ObjectType.Dialog, "unit_promote"))
 		{
 			return;
 		}
 		this.CloseSubDialogExcept("unit_promote");
-		ObjectTag objectTag = ObjectTag.Find(ObjectTag.ObjectType.Dialog, "unit_promote");
+		ObjectTag objectTag = ObjectTag.Find(ObjectType.Dialog, "unit_promote");
 		if (objectTag == null)
 		{
 			this.Dialog_Promote = base.AddPrefab(WarcloudApp.UICam.mainObject.gameObject, this.Prefab_Promote, "PromotePanel");
@@ -1148,7 +1148,7 @@ public class _dialog_unit_info_anchor : GameObjectTooltipBase
 			return;
 		}
 		this.CloseSubDialogExcept("unit_promote");
-		ObjectTag objectTag = ObjectTag.Find(ObjectTag.ObjectType.Dialog, "unit_promote");
+		ObjectTag objectTag = ObjectTag.Find(ObjectType.Dialog, "unit_promote");
 		if (objectTag == null)
 		{
 			this.Dialog_Promote = base.AddPrefab(WarcloudApp.UICam.mainObject.gameObject, this.Prefab_Promote, "PromotePanel");

@@ -69,7 +69,7 @@ public class _moving_item_panel : MonoBehaviour
     /// <summary>
     /// _amount is not stored or used.
     /// </summary>
-    public void SetIcon(string iconSpriteName, ObjectType _targetType, string _targetTagName, int _amount, ApplyHandler applyHandler)
+    public void SetIcon(string iconSpriteName, ObjectType _targetType, string _targetTagName, int _amount, ApplyHandler applyHandler = null)
     {
         Sprite_Icon.spriteName = iconSpriteName;
         this.targetType = _targetType;

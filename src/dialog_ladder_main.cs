@@ -243,7 +243,7 @@ public class dialog_ladder_main : ScriptBase
 		{
 			return;
 		}
-		string totalWarInProgress = DefenseHelper.getTotalWarInProgress();
+		JsonTotalWar totalWarInProgress = DefenseHelper.getTotalWarInProgress();
 		if (totalWarInProgress != null)
 		{
 			Helper.View.Modal.ShowSimpleConfirm("CannotStartCombatDueToTotalWarInProgress", null);

@@ -296,7 +296,8 @@ public enum CostValue
   /// MAX is 18, counting the members above; NONE is 19.
   /// </summary>
   MAX,
-  NONE
+  NONE,
+  Supplies = Supply
 }
 
 /// <summary>

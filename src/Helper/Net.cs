@@ -18,6 +18,8 @@ namespace Helper
             None, //HUD 갱신안함
             Normal, //HUD 갱신한다
             AlreadyAddDropped, //Drop.AddDroped(reward) 호출했음
+            normal = Normal,
+            extra_collect = AlreadyAddDropped,
         }
         #endregion
 
@@ -1189,7 +1191,7 @@ namespace Helper
             f.fuel = f.fuel + r.fuel;
         }
 
-        public static void update_reward(JsonRewardType d, GameObject go)
+        public static void update_reward(JsonRewardType d, GameObject go = null)
         {
             update_reward(d, go, RewardApply.Normal);
         }

@@ -314,7 +314,7 @@ namespace UI
             yield return StartCoroutine(CO_UpdateProducts(categoryIndex, 0));
         }
 
-        public IEnumerator UpdateProducts(int _category, int _startIndex)
+        public IEnumerator UpdateProducts(int _category, int _startIndex = 0)
         {
             Owner.Init();
             if (categoryIndex == _category)

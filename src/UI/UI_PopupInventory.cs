@@ -216,7 +216,7 @@ namespace UI
 		/// Fills a shop column for one product. On refresh the buttons are left as they are, so
 		/// earlier button state is kept.
 		/// </summary>
-		public static void ResetShopProduct(_dialog_column _col, ProductType _pt, bool isRefresh)
+		public static void ResetShopProduct(_dialog_column _col, ProductType _pt, bool isRefresh = false)
 		{
 			_col.Sync();
 

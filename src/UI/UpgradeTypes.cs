@@ -9,7 +9,7 @@ namespace UI
 	/// </summary>
 	class UpgradeTypes
 	{
-		public static void ResetUnit (_dialog_column _col, Unit _unit, Building _b, bool isProduce, bool isRefresh)
+		public static void ResetUnit (_dialog_column _col, Unit _unit, Building _b, bool isProduce, bool isRefresh = false)
 		{
 			_col.ownerData = _unit;
 			JsonUnitType jut = _unit.Type.jvalue_;

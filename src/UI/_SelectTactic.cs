@@ -206,7 +206,7 @@ namespace UI
 		/// 어떤 전술을 사용하기 전 서버에게 전황을 보내고 받는다거나 하는
 		/// 처리가 필요할 경우 요청하는 함수이다.
 		/// </summary>
-		public static void RequestCombatStatusTactic(string tacticID, StartTacticHandler _handler, GameObject go)
+		public static void RequestCombatStatusTactic(string tacticID, StartTacticHandler _handler, GameObject go = null)
 		{
 			JsonTacticType tacticType = Mode.meta.tacticTypes[tacticID];
 
@@ -528,7 +528,7 @@ namespace UI
                 }
 
 				List<JsonUnit> units = new List<JsonUnit>();
-				if (UT.CombatHelper.HasAirborne(details: true, available: true, results: units) == false)
+				if (UT.CombatHelper.HasAirborne(true, true, units) == false)
 				{
                     Util.AddGuidePanel(LangConf.GetText("tactic_airborne_no_airborne_available"));
 

@@ -131,7 +131,7 @@ namespace UT
 		/// the request; corps combats in simulation or replay mode never reach the server and
 		/// return early.
 		/// </summary>
-		public static void NewCombat(CombatIssue _issue, List<string> _strUnits, List<string> _strObstacles, bool simulationMode)
+		public static void NewCombat(CombatIssue _issue, List<string> _strUnits, List<string> _strObstacles, bool simulationMode = false)
 		{
 			JsonCombatType combatType = _issue.JCombatType;
 			string combatTypeID = combatType.id;

@@ -16,6 +16,7 @@ using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Http;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Logging;
+using Microsoft.Extensions.Primitives;
 
 namespace GameServer
 {
@@ -58,12 +59,12 @@ namespace GameServer
 		{
 			string uri = ctx.Request.Path.Value ?? "/";
 			Dictionary<string, string> fields = new Dictionary<string, string>();
-			foreach (KeyValuePair<string, Microsoft.Extensions.Primitives.StringValues> q in ctx.Request.Query)
+			foreach (KeyValuePair<string, StringValues> q in ctx.Request.Query)
 				fields[q.Key] = q.Value.ToString();
 			if (ctx.Request.HasFormContentType)
 			{
 				IFormCollection form = await ctx.Request.ReadFormAsync();
-				foreach (KeyValuePair<string, Microsoft.Extensions.Primitives.StringValues> f in form)
+				foreach (KeyValuePair<string, StringValues> f in form)
 					fields[f.Key] = f.Value.ToString();
 			}
 			Console.WriteLine(ctx.Request.Method + " " + uri + " " + string.Join(" ", fields.Keys));
@@ -223,18 +224,21 @@ namespace GameServer
 
 	/// <summary>
 	/// Builds a reply from its file. In a string of the file, {{param:NAME}} is the request's field;
-	/// a string that is all {{number:NAME}} is the field as a number; a string that is all
-	/// {{FILE:PATH}} is that part of data/FILE.json (the player's data is data/player.json), where
-	/// PATH is names joined by dots, each name maybe followed by [key=value] (the element of the
-	/// list whose key is value) or [key in v1,v2] (the list of those elements; a name after it is
-	/// taken from each). An object with "$base" is the object that "$base" names (or the objects
-	/// of a list of them, each put over the one before), with the object's other keys put over it.
+	/// a string that is all {{number:NAME}} is the field as a number; NAME|TEXT gives TEXT for a
+	/// field the request leaves out (null for a number), where NAME alone answers an error; a
+	/// string that is all {{FILE:PATH}} is that part of data/FILE.json (the player's data is
+	/// data/player.json), where PATH is names joined by dots, each name maybe followed by
+	/// [key=value] (the element of the list whose key is value) or [key in v1,v2] (the list of
+	/// those elements; a name after it is taken from each). An object with "$base" is the object
+	/// that "$base" names (or the objects of a list of them, each put over the one before), with
+	/// the object's other keys put over it.
 	/// </summary>
 	public class Reply
 	{
 		static readonly Regex sParam = new Regex(@"\{\{param:([^{}]+)\}\}");
 		static readonly Regex sNumber = new Regex(@"^\{\{number:([^{}]+)\}\}$");
 		static readonly Regex sData = new Regex(@"^\{\{(\w+):([^{}]+)\}\}$");
+		static readonly Regex sNames = new Regex(@"^\{\{(?!param:)\w+:");
 		static readonly Regex sSegment = new Regex(@"^(\w+)(?:\[(\w+)(=| in )([^\]]*)\])?$");
 
 		readonly Dictionary<string, string> mFields;
@@ -294,6 +298,8 @@ namespace GameServer
 			if (m.Success)
 			{
 				string value = Field(m.Groups[1].Value);
+				if (value == null)
+					return null;
 				long l;
 				double d;
 				if (long.TryParse(value, System.Globalization.NumberStyles.AllowLeadingSign, System.Globalization.CultureInfo.InvariantCulture, out l))
@@ -302,16 +308,27 @@ namespace GameServer
 					return JsonValue.Create(d);
 				throw new ReplyException("field " + m.Groups[1].Value + " is no number: " + value);
 			}
-			text = sParam.Replace(text, p => Field(p.Groups[1].Value));
+			// Only the file's own text names data, never a field's value.
+			bool names = sNames.IsMatch(text);
+			text = sParam.Replace(text, p => Field(p.Groups[1].Value) ?? "");
 			m = sData.Match(text);
-			if (m.Success)
-				return Find(Data(m.Groups[1].Value), m.Groups[2].Value).DeepClone();
+			if (names && m.Success)
+				return Find(Data(m.Groups[1].Value), m.Groups[1].Value + ":" + m.Groups[2].Value).DeepClone();
 			return JsonValue.Create(text);
 		}
 
+		// The field's text; for NAME|TEXT left out, TEXT ("null" stands for no value).
 		string Field(string name)
 		{
 			string value;
+			int bar = name.IndexOf('|');
+			if (bar >= 0)
+			{
+				if (mFields.TryGetValue(name.Substring(0, bar), out value))
+					return value;
+				value = name.Substring(bar + 1);
+				return value == "null" ? null : value;
+			}
 			if (!mFields.TryGetValue(name, out value))
 				throw new ReplyException("missing field: " + name);
 			return value;
@@ -331,10 +348,11 @@ namespace GameServer
 			return data;
 		}
 
+		// PATH is FILE:PATH, the file name kept for messages.
 		static JsonNode Find(JsonNode data, string path)
 		{
 			JsonNode node = data;
-			foreach (string segment in path.Split('.'))
+			foreach (string segment in path.Substring(path.IndexOf(':') + 1).Split('.'))
 			{
 				Match m = sSegment.Match(segment);
 				if (!m.Success)
@@ -361,7 +379,7 @@ namespace GameServer
 					string value = m.Groups[4].Value;
 					node = list.FirstOrDefault(e => KeyText(e, key) == value);
 					if (node == null)
-						throw new ReplyException("no " + m.Groups[1].Value + " with " + key + " " + value);
+						throw new ReplyException("no " + m.Groups[1].Value + " with " + key + " " + value + " in " + path);
 				}
 				else
 				{
@@ -370,7 +388,7 @@ namespace GameServer
 					{
 						JsonNode e = list.FirstOrDefault(x => KeyText(x, key) == value);
 						if (e == null)
-							throw new ReplyException("no " + m.Groups[1].Value + " with " + key + " " + value);
+							throw new ReplyException("no " + m.Groups[1].Value + " with " + key + " " + value + " in " + path);
 						found.Add(e.DeepClone());
 					}
 					node = found;

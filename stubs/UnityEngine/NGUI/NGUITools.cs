@@ -79,8 +79,10 @@ public static class NGUITools
 	/// Switches go on or off. Switching on an object whose children are all off switches those on
 	/// too, all the way down.
 	/// </summary>
+	// A missing object is passed over, as NGUI does.
 	public static void SetActive(GameObject go, bool state)
 	{
+		if (go == null) return;
 		if (state) Activate(go.transform);
 		else go.SetActive(false);
 	}

@@ -1,0 +1,16 @@
+using UnityEngine;
+
+/// <summary>
+/// Balloon over a selected building with its name and level.
+/// </summary>
+public class _tooltip_build_arsenal : UI.GameObjectTooltipBase
+{
+	public UILabel Label_Name;
+	public UILabel Label_Level;
+
+	public void UpdateInfo(Building _bldg)
+	{
+		Label_Name.text = Util.GetBuildingName(_bldg);
+		Label_Level.text = LangConf.GetText("text_level") + " " + _bldg.jvalue_.level;
+	}
+}
