@@ -301,7 +301,7 @@ public partial class Util
 		}
 	}
 
-	public static _help_panel AddHelpPanel( string langText, string langDesc, UISprite spriteIcon )
+	public static _help_panel AddHelpPanel( string langText, string langDesc, UISprite spriteIcon = null )
 	{
 		return AddHelpPanel( langText, langDesc, spriteIcon, string.Empty );
 	}

@@ -8,6 +8,11 @@ public class _modal_login_facebook : MonoBehaviour
 {
 	public GameObject Panel_Login;
 	public GameObject Button_Login;
+	/// <summary>
+	/// Optional id input, as the plain login dialog has; with it the button logs in with the typed
+	/// id instead of asking the phone.
+	/// </summary>
+	public GameObject Login_Input;
 
 	public UILabel VersionLabel;
 
@@ -36,6 +41,7 @@ public class _modal_login_facebook : MonoBehaviour
 			_LoginButtonHandler handler = Button_Login.AddComponent<_LoginButtonHandler >();
 			handler.Owner = gameObject;
 			handler.Login_Anchor = gameObject;
+			handler.Login_Input = Login_Input;
 			handler.Login_Button = Button_Login;
 			handler.FX_Prefab = FX_Prefab;
 

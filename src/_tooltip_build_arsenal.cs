@@ -5,6 +5,16 @@ using UnityEngine;
 /// </summary>
 public class _tooltip_build_arsenal : UI.GameObjectTooltipBase
 {
+	/// <summary>
+	/// The shared panel of UI.TooltipHelper.StaticBase, null until it is first shown.
+	/// </summary>
+	public static _tooltip_build_arsenal Tooltip { get { return UI.TooltipHelper.StaticBase<_tooltip_build_arsenal>.Tooltip; } }
+
+	public static void Hide()
+	{
+		UI.TooltipHelper.StaticBase<_tooltip_build_arsenal>.Hide();
+	}
+
 	public UILabel Label_Name;
 	public UILabel Label_Level;
 

@@ -4,6 +4,16 @@
 /// </summary>
 public class _tooltip_build_instant : _tooltip_building_popup_base
 {
+	/// <summary>
+	/// The shared panel of UI.TooltipHelper.StaticBase, null until it is first shown.
+	/// </summary>
+	public static _tooltip_build_instant Tooltip { get { return UI.TooltipHelper.StaticBase<_tooltip_build_instant>.Tooltip; } }
+
+	public static void Hide()
+	{
+		UI.TooltipHelper.StaticBase<_tooltip_build_instant>.Hide();
+	}
+
 	enum InstantType
 	{
 		Construct,

@@ -8,6 +8,16 @@ using System.Collections.Generic;
 /// </summary>
 public class _tooltip_common_anchor : UI.GameObjectTooltipBase
 {
+	/// <summary>
+	/// The shared panel of UI.TooltipHelper.StaticBase, null until it is first shown.
+	/// </summary>
+	public static _tooltip_common_anchor Tooltip { get { return UI.TooltipHelper.StaticBase<_tooltip_common_anchor>.Tooltip; } }
+
+	public static void Hide()
+	{
+		UI.TooltipHelper.StaticBase<_tooltip_common_anchor>.Hide();
+	}
+
 	public GameObject Button_Prefab;
 	public UIGrid buttonGrid;
 	public UILabel targetName;

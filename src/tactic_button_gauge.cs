@@ -1,21 +1,18 @@
 using UnityEngine;
 
-namespace UI
+/// <summary>
+/// The cooldown gauge on a tactic button: ratio is how much of the wait has passed, 0 to 1.
+/// </summary>
+public class tactic_button_gauge : MonoBehaviour
 {
-	/// <summary>
-	/// The cooldown gauge on a tactic button: ratio is how much of the wait has passed, 0 to 1.
-	/// </summary>
-	public class tactic_button_gauge : MonoBehaviour
-	{
-		public UIFilledSprite gauge;
-		public float ratio;
+	public UIFilledSprite gauge;
+	public float ratio;
 
-		void Update()
+	void Update()
+	{
+		if (gauge != null && gauge.fillAmount != ratio)
 		{
-			if (gauge != null && gauge.fillAmount != ratio)
-			{
-				gauge.fillAmount = ratio;
-			}
+			gauge.fillAmount = ratio;
 		}
 	}
 }

@@ -1172,7 +1172,7 @@ namespace Helper
                     }
                     if (DebugConfig.isBattleEditor)
                     {
-                        _tooltip_common_anchor.Hide();
+                        UI.TooltipHelper.StaticBase<_tooltip_common_anchor>.Hide();
                     }
                     else
                     {
@@ -2197,15 +2197,15 @@ namespace Helper
                 SimpleAskDialog.Show(arg);
             }
 
-            public static void ShowSimpleAsk(string system_text_key, string icon_name, string icon_prefix,
-                                             SimpleAskDialog.Delegate yesDelegate, SimpleAskDialog.Delegate noDelegate)
+            public static void ShowSimpleAsk(string system_text_key, string icon_name = "", string icon_prefix = "",
+                                             SimpleAskDialog.Delegate yesCB = null, SimpleAskDialog.Delegate noCB = null)
             {
-                ShowSimpleAsk(system_text_key, icon_name, icon_prefix, yesDelegate, noDelegate, "text_common_yes", string.Empty, false);
+                ShowSimpleAsk(system_text_key, icon_name, icon_prefix, yesCB, noCB, "text_common_yes", string.Empty, false);
             }
 
             public static void ShowSimpleAsk(string system_text_key, string icon_name, string icon_prefix,
                                              SimpleAskDialog.Delegate yesDelegate, SimpleAskDialog.Delegate noDelegate,
-											 string yesText, string noText, bool bCloseable)
+											 string yesText, string noText, bool bCloseable = false)
             {
                 var arg = new SimpleAskDialog.Argument();
                 arg.mObjectName = "SimpleAskDialog";
@@ -2225,7 +2225,7 @@ namespace Helper
                 SimpleAskDialog.Show(arg);
             }
 
-            public static void ShowSimpleConfirm(string system_text_key, SimpleConfirmDialog.Delegate yesDelegate)
+            public static void ShowSimpleConfirm(string system_text_key, SimpleConfirmDialog.Delegate yesDelegate = null)
             {
                 ShowSimpleConfirm(system_text_key, yesDelegate, 0.0f);
             }

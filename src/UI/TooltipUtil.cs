@@ -11,36 +11,36 @@ namespace UI{
 		/// left open unless the caller asks for it.
 		/// </summary>
 		public static void HideAllTooltips(bool includeCommonTooltip){
-			if(null != _tooltip_build_sell.Tooltip){
-				_tooltip_build_sell.Hide();
+			if(null != TooltipHelper.StaticBase<_tooltip_build_sell>.Tooltip){
+				TooltipHelper.StaticBase<_tooltip_build_sell>.Hide();
 			}
-			if(null != _tooltip_build_upgrade.Tooltip){
-				_tooltip_build_upgrade.Hide();
+			if(null != TooltipHelper.StaticBase<_tooltip_build_upgrade>.Tooltip){
+				TooltipHelper.StaticBase<_tooltip_build_upgrade>.Hide();
 			}
-			if(null != _tooltip_build_arsenal.Tooltip){
-				_tooltip_build_arsenal.Hide();
+			if(null != TooltipHelper.StaticBase<_tooltip_build_arsenal>.Tooltip){
+				TooltipHelper.StaticBase<_tooltip_build_arsenal>.Hide();
 			}
-			if(null != _tooltip_build_unit.Tooltip){
-				_tooltip_build_unit.Hide();
+			if(null != TooltipHelper.StaticBase<_tooltip_build_unit>.Tooltip){
+				TooltipHelper.StaticBase<_tooltip_build_unit>.Hide();
 			}
-			if(null != _tooltip_build_instant.Tooltip){
-				_tooltip_build_instant.Hide();
+			if(null != TooltipHelper.StaticBase<_tooltip_build_instant>.Tooltip){
+				TooltipHelper.StaticBase<_tooltip_build_instant>.Hide();
 			}
-			if(null != _dialog_map_expand.Tooltip){
-				_dialog_map_expand.Hide();
+			if(null != TooltipHelper.StaticBase<_dialog_map_expand>.Tooltip){
+				TooltipHelper.StaticBase<_dialog_map_expand>.Hide();
 			}
-			if(null != _tooltip_product_cancel.Tooltip){
-				_tooltip_product_cancel.Hide();
+			if(null != TooltipHelper.StaticBase<_tooltip_product_cancel>.Tooltip){
+				TooltipHelper.StaticBase<_tooltip_product_cancel>.Hide();
 			}
-			if(null != _tooltip_construct_cancel.Tooltip){
-				_tooltip_construct_cancel.Hide();
+			if(null != TooltipHelper.StaticBase<_tooltip_construct_cancel>.Tooltip){
+				TooltipHelper.StaticBase<_tooltip_construct_cancel>.Hide();
 			}
-			if(null != _tooltip_unit_command.Tooltip){
-				_tooltip_unit_command.Hide();
+			if(null != TooltipHelper.StaticBase<_tooltip_unit_command>.Tooltip){
+				TooltipHelper.StaticBase<_tooltip_unit_command>.Hide();
 			}
 			if(includeCommonTooltip){
-				if(null != _tooltip_common_anchor.Tooltip){
-					_tooltip_common_anchor.Hide();
+				if(null != TooltipHelper.StaticBase<_tooltip_common_anchor>.Tooltip){
+					TooltipHelper.StaticBase<_tooltip_common_anchor>.Hide();
 				}
 			}
 		}

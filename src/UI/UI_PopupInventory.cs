@@ -479,7 +479,7 @@ namespace UI
 			}
 			UIHelper.SetActive(_col.Product.Button, true);
 			UIHelper.SetActive(_col.NeighborImage.spriteObject, false);
-			bool isActived = AdjutantHandler.HasNPC(_jn);
+			bool isActived = Mode.HasNPC(_jn);
 
 			// The sprite and its 12-unit lift are set only on the first fill. On refresh the
 			// position is already shifted, and doing it again would stack the offset.

@@ -10,6 +10,12 @@ namespace UnityEngine
 		public float b;
 		public float a;
 
+		// The colour's brightness, weighted as the engine weighs it.
+		public float grayscale
+		{
+			get { return 0.299f * r + 0.587f * g + 0.114f * b; }
+		}
+
 		public Color(float r, float g, float b, float a)
 		{
 			this.r = r;

@@ -1,0 +1,6 @@
+namespace UI
+{
+    public class _TooltipInvenItemForBattleUnit : _TooltipInvenItemForTacticBase<BattleUnitHandler>
+    {
+    }
+}

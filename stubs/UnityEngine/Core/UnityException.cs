@@ -1,0 +1,16 @@
+// Stands in for the Unity engine: the engine's own exception type.
+using System;
+
+namespace UnityEngine
+{
+	public class UnityException : Exception
+	{
+		public UnityException()
+		{
+		}
+
+		public UnityException(string message) : base(message)
+		{
+		}
+	}
+}
