@@ -13,8 +13,7 @@ public class ObjectTag : MonoBehaviour
 
     static Dictionary<string, ObjectTag>[] mTags = new Dictionary<string, ObjectTag>[(int)ObjectType.Max];
 
-    // The type and name this tag is registered under, or null while it is not registered.
-    string mKey;
+    // The type and name this tag is registered under; mName is null while it is not registered.
     ObjectType mType;
     string mName;
 
@@ -29,16 +28,11 @@ public class ObjectTag : MonoBehaviour
     }
 
     /// <summary>
-    /// Registers the tag under its current type and name; a tag without a name stays unregistered.
+    /// Registers the tag under its current type and name, in place of any other object there; a
+    /// tag without a name stays unregistered.
     /// </summary>
     public void Init()
     {
-        string key = GetKey(type, tagName);
-        if (mKey == key)
-        {
-            return;
-        }
-
         SetDestroy();
         if (type == ObjectType.None || string.IsNullOrEmpty(tagName))
         {
@@ -46,7 +40,6 @@ public class ObjectTag : MonoBehaviour
         }
 
         GetTagTypeList(type)[tagName] = this;
-        mKey = key;
         mType = type;
         mName = tagName;
     }
@@ -56,7 +49,7 @@ public class ObjectTag : MonoBehaviour
     /// </summary>
     public void SetDestroy()
     {
-        if (mKey == null)
+        if (mName == null)
         {
             return;
         }
@@ -64,11 +57,11 @@ public class ObjectTag : MonoBehaviour
         // Another object may have taken the name since; its entry stays.
         Dictionary<string, ObjectTag> list = GetTagTypeList(mType);
         ObjectTag current;
-        if (list.TryGetValue(mName, out current) && current == this)
+        if (list.TryGetValue(mName, out current) && ReferenceEquals(current, this))
         {
             list.Remove(mName);
         }
-        mKey = null;
+        mName = null;
     }
 
     public static string GetKey(ObjectType _type, string _tagName)
@@ -76,7 +69,7 @@ public class ObjectTag : MonoBehaviour
         return _type.ToString() + "@" + _tagName;
     }
 
-    public static ObjectTag Tagging(GameObject _go, ObjectType _type, string _tagName)
+    public static void Tagging(GameObject _go, ObjectType _type, string _tagName)
     {
         ObjectTag tag = _go.GetComponent<ObjectTag>();
         if (tag == null)
@@ -86,7 +79,6 @@ public class ObjectTag : MonoBehaviour
         tag.type = _type;
         tag.tagName = _tagName;
         tag.Init();
-        return tag;
     }
 
     /// <summary>

@@ -13,7 +13,6 @@ public class WCTextList : MonoBehaviour
 	/// </summary>
 	public int maxLines = 10;
 
-	[HideInInspector]
 	public UIScrollBar scrollBar;
 
 	List<string> mLines = new List<string>();

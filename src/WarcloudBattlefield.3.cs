@@ -316,7 +316,7 @@ public partial class WarcloudBattlefield : MonoBehaviour
 			{
 				if (current.bunit.jcvalue_.nickname == "player")
 				{
-					JsonPosition jsonPosition = this.GetJsonPosition(current);
+					JsonPosition jsonPosition = GetJsonPosition(current);
 					// The unit position is packed as x * 100 + y, for example (3, 4) becomes 304,
 					// and is followed by the mirrored footprint corner as in GetFieldUnitsString.
 					int num = jsonPosition.x * 100 + jsonPosition.y;
@@ -337,7 +337,7 @@ public partial class WarcloudBattlefield : MonoBehaviour
 	public string GetBattleEditorUnitString(FieldUnit fu)
 	{
 		JsonCombatUnit jsonCombatUnit = fu.bunit.jcvalue_;
-		JsonPosition jsonPosition = this.GetJsonPosition(fu);
+		JsonPosition jsonPosition = GetJsonPosition(fu);
 		// Units without combat data are exported at level 1.
 		int num = (jsonCombatUnit == null) ? 1 : jsonCombatUnit.level;
 		string text = string.Concat(new object[]
@@ -444,7 +444,7 @@ public partial class WarcloudBattlefield : MonoBehaviour
 	private JsonCombatUnitType CreateJsonCombatUnit(int id, FieldUnit fu, JsonCombatType jct)
 	{
 		JsonCombatUnit jsonCombatUnit = fu.bunit.jcvalue_;
-		JsonPosition jsonPosition = this.GetJsonPosition(fu);
+		JsonPosition jsonPosition = GetJsonPosition(fu);
 		int level = (jsonCombatUnit != null) ? jsonCombatUnit.level : 1;
 		JsonCombatUnitType jsonCombatUnitType = new JsonCombatUnitType();
 		jsonCombatUnitType.unit_type = fu.bunit.Type.id_;

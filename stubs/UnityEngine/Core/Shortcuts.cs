@@ -41,6 +41,13 @@ namespace UnityEngine
 			get { return GetComponent<Camera>(); }
 		}
 
+		// The old name of the object's active state.
+		public bool active
+		{
+			get { return gameObject.active; }
+			set { gameObject.active = value; }
+		}
+
 		public GUIText guiText
 		{
 			get { return GetComponent<GUIText>(); }
