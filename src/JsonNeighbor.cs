@@ -15,4 +15,12 @@ public class JsonNeighbor
 	public int? send_back_gift_time;
 	public string sticker;
 	public string facebook_id;
+
+	/// <summary>
+	/// send_free_gift_time is the time left until the next free gift; none left means it may go.
+	/// </summary>
+	public bool isEnableSendGift
+	{
+		get { return send_free_gift_time == null || send_free_gift_time.Value <= 0; }
+	}
 }

@@ -158,6 +158,18 @@ public class ObjectTag : MonoBehaviour
         }
     }
 
+    // Sends the message to every tagged object of the type.
+    public static void SendMessage(ObjectType _type, string _methodName)
+    {
+        foreach (ObjectTag tag in new List<ObjectTag>(GetTagTypeList(_type).Values))
+        {
+            if (tag != null)
+            {
+                tag.gameObject.SendMessage(_methodName, SendMessageOptions.DontRequireReceiver);
+            }
+        }
+    }
+
     public static void SendMessage(ObjectType _type, string _tagName, string _methodName)
     {
         SendMessage(_type, _tagName, _methodName, null);

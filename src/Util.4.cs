@@ -869,6 +869,31 @@ public partial class Util
 			}
 		}
 	}
+
+	/// <summary>
+	/// The box round the basecamp's tile diamond in world pixels, or false before its maps exist.
+	/// </summary>
+	public static bool GetBasecampBoundRect(out Rect rect)
+	{
+		MapHelper mh = WarcloudApp.mapGroundHelper;
+		if (mh == null)
+		{
+			rect = new Rect();
+			return false;
+		}
+
+		// Tile (0,0) is the diamond's top corner, the last tile its bottom; a tile's centre lies half
+		// a tile below its pixel position.
+		Vector3 top = mh.GetPixelPos(new Vector3(0, 0, 0));
+		Vector3 bottom = mh.GetPixelPos(new Vector3(mh.mapWidth - 1, mh.mapHeight - 1, 0));
+		Vector3 left = mh.GetPixelPos(new Vector3(0, mh.mapHeight - 1, 0));
+		Vector3 right = mh.GetPixelPos(new Vector3(mh.mapWidth - 1, 0, 0));
+
+		float xMin = left.x - mh.tileWidthHalf;
+		float yMin = bottom.y - mh.tileHeight;
+		rect = new Rect(xMin, yMin, right.x + mh.tileWidthHalf - xMin, top.y - yMin);
+		return true;
+	}
 	
 	/// <summary>
 	/// 전투지 화면으로 전환시 화면을 최대한 퍼게 보이기 위해

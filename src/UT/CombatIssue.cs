@@ -26,6 +26,9 @@ namespace UT {
 
 		public BattleState battleState = new BattleState ();
 
+		public WCombat Combat { get { return JCombat == null ? null : new WCombat (JCombat); } }
+		public WCombatType CombatType { get { return JCombatType == null ? null : new WCombatType (JCombatType); } }
+
 		public CombatIssue ()
 		{
 		}
