@@ -127,7 +127,7 @@ public class _LoginButtonHandler_KOR : _BaseLoginHandler
 		GetAd.AdItem[] AdItems = null;
 		if(_modal_terms_and_conditions.AtFirst)
 		{
-			my_info_dialog.ShowWarstoryEulaDialog(0);
+			option_tab_myinfo.ShowWarstoryEulaDialog(0);
 			do
 			{
 				yield return new WaitForSeconds(0.333f);
