@@ -62,7 +62,7 @@ public class _LoginButtonHandler : _BaseLoginHandler
 
 		if ( _modal_terms_and_conditions.AtFirst )
 		{
-			my_info_dialog.ShowWarstoryEulaDialog(0);
+			option_tab_myinfo.ShowWarstoryEulaDialog(0);
 			do
 			{
 				yield return new WaitForSeconds(0.333f);

@@ -1539,7 +1539,7 @@ namespace Helper
                 return compo;
             }
 
-            public static CommonRewardDialog ShowCommonItemRewardDialog(string rewardTitle, string rewardDesc, JsonRewardType _jrt, CommonRewardDialog.OKDelegate okDelegate)
+            public static CommonRewardDialog ShowCommonItemRewardDialog(string rewardTitle, string rewardDesc, JsonRewardType _jrt, CommonRewardDialog.OKDelegate okDelegate = null)
             {
                 GameObject commonReward = null;
                 var tag = ObjectTag.Find(ObjectType.Dialog, "commonItemReward");
@@ -1563,7 +1563,7 @@ namespace Helper
                 return compo;
             }
 
-            public static CommonRewardDialog ShowCommonRewardMiniDialog(string rewardTitle, string rewardDesc, JsonRewardType _jrt, bool alreadyAddDropped, CommonRewardDialog.OKDelegate okDelegate)
+            public static CommonRewardDialog ShowCommonRewardMiniDialog(string rewardTitle, string rewardDesc, JsonRewardType _jrt, bool alreadyAddDropped = false, CommonRewardDialog.OKDelegate okDelegate = null)
             {
                 GameObject commonReward = null;
                 var tag = ObjectTag.Find(ObjectType.Dialog, "commonReward");
