@@ -66,6 +66,9 @@ namespace UnityEngine
 		static void Write(LogType type, string prefix, string text, string stackTrace)
 		{
 			Console.WriteLine(prefix + text);
+			// The player's log shows where an exception came from.
+			if (type == LogType.Exception && !string.IsNullOrEmpty(stackTrace))
+				Console.WriteLine(stackTrace);
 			Application.LogCallback handler = Application.sLogCallback;
 			// A handler that logs again is not called for its own lines.
 			if (handler == null || sInCallback)

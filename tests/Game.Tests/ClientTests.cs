@@ -1,0 +1,112 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	// The client's calls to the game server stand-in, sent as the game sends them.
+	[Collection("Game")]
+	public class ClientTests
+	{
+		readonly GameFixture game;
+
+		public ClientTests(GameFixture game)
+		{
+			this.game = game;
+		}
+
+		[Fact]
+		public void CheckMetadataLoadsTheGameTables()
+		{
+			RPCClient rpc = game.Rpc;
+			rpc.metadata_loaded = false;
+			game.Run(rpc.CheckMetadata());
+
+			Assert.True(rpc.metadata_loaded);
+			Assert.Same(rpc.metadata, Mode.meta);
+			Assert.Contains("us-headquarter", Mode.meta.buildingTypes.Keys);
+			Assert.Contains("us-goldmine", Mode.meta.buildingTypes.Keys);
+			Assert.Contains("us-rifleman", Mode.meta.unitTypes.Keys);
+		}
+
+		// Issue 14's done criterion: a login and a collect leave the player's buildings and the collected coin in client.me.
+		[Fact]
+		public void LoginThenCollectBuildingUpdatesMe()
+		{
+			game.LoadMetadata();
+			string[] tokens = ExternalAPIModule.GetDeviceTokens();
+			Login login = new Login("player-1", tokens[0], tokens[1], tokens[2], string.Empty, true);
+			game.Send(login);
+
+			Assert.Null(login.error);
+			Me me = game.Rpc.me;
+			Assert.Equal("player-1", me.account.id);
+			Assert.Equal(new[] { 1, 2, 3, 4, 5, 6 }, me.buildings.Keys.OrderBy(id => id));
+			int coin = me.force.coin;
+
+			CollectBuilding collect = new CollectBuilding(2);
+			game.Send(collect);
+
+			Assert.Null(collect.error);
+			Assert.True(collect.response.reward.coin > 0);
+			Assert.Equal(coin + collect.response.reward.coin, me.force.coin);
+		}
+
+		// A uri the server has not got, and a call without the login's cookie, come back as the server's error, to the error handler alone.
+		[Fact]
+		public void ServerErrorsReachTheErrorHandler()
+		{
+			CheckPing unknown = new CheckPing();
+			unknown.uri = "/api/no-such-call";
+			AssertServerError(unknown, 404);
+
+			game.Rpc.ClearCookie();
+			AssertServerError(new CollectBuilding(2), 401);
+		}
+
+		void AssertServerError(RPCRequest req, int code)
+		{
+			List<string> calls = new List<string>();
+			game.Send(req, (r, client) => Note(calls, "ok"), (r, client) => Note(calls, "error"));
+
+			Assert.Equal(new[] { "error" }, calls);
+			Assert.Equal("ServerError", req.error.type);
+			Assert.Equal(code, req.error.code);
+		}
+
+		// A table comes from the cached copy when it has the server's version, else from the bundled copy when that has it, else it does not load.
+		[Fact]
+		public void VersionManagerTakesTheCopyWithTheServersVersion()
+		{
+			Metadata.Prepare();
+			byte[] cached = Ionic.Zlib.ZlibStream.CompressBuffer(Encoding.UTF8.GetBytes("id\nus-cached\n"));
+			string cachePath = Metadata.GetCachePath("MapType");
+			File.WriteAllBytes(cachePath, cached);
+			try
+			{
+				byte[] bundled = ((TextAsset)Resources.Load(Metadata.GetAssetPath("UnitType"))).bytes;
+				VersionManager vm = new VersionManager("kind,version\nMapType," + VersionManager.Hash(cached) + "\nUnitType," + VersionManager.Hash(bundled) + "\nBuildingType,0123\n");
+
+				Assert.Equal(new[] { "BuildingType" }, vm.CompareVersions());
+				Assert.Equal("id\nus-cached\n", vm.Load("MapType"));
+				Assert.Equal(VersionManager.Decompress(bundled), vm.Load("UnitType"));
+				Assert.Throws<Exception>(() => vm.Load("BuildingType"));
+			}
+			finally
+			{
+				File.Delete(cachePath);
+			}
+		}
+
+		static IEnumerator Note(List<string> calls, string call)
+		{
+			calls.Add(call);
+			yield break;
+		}
+	}
+}
