@@ -90,6 +90,8 @@ namespace Example
 				if (field.FieldType == typeof(GameObject) && !field.IsDefined(typeof(HideInInspector), false))
 					field.SetValue(common, Prefab(prefabs, field.Name));
 			}
+			// The scripts the start reaches on those prefabs, with the children their fields must point at.
+			Script<_modal_login_facebook>(common.FacebookLoginDialogPrefab, "Panel_Login", "Button_Login");
 
 			// The holders Unity fills from the scene: every serializable one stands, the shared ones (SH) are left to _Main.
 			_BasecampObjects basecamp = new _BasecampObjects();
@@ -136,6 +138,15 @@ namespace Example
 			GameObject go = new GameObject(name);
 			go.transform.parent = holder.transform;
 			return go;
+		}
+
+		// Gives the prefab its script and points each named GameObject field of it at a blank child of that name.
+		static T Script<T>(GameObject prefab, params string[] children) where T : Component
+		{
+			T script = prefab.AddComponent<T>();
+			foreach (string name in children)
+				typeof(T).GetField(name).SetValue(script, Prefab(prefab, name));
+			return script;
 		}
 
 		// The game tables are loaded and the login dialog is up with its script.

@@ -14,12 +14,12 @@ public class UIHelper
 	/// Inside a character class the '|' is a literal, so a pipe character is also accepted by this
 	/// pattern along with Hangul syllables, ASCII letters, digits, '-' and '_'.
 	/// </summary>
-	private static Regex _PATTERN_CORPS_NAME = new Regex(@"^[가-힣|a-z|A-Z|0-9|\-|\_]+$");
+	private static Regex _PATTERN_CORPS_NAME = new Regex(@"^[가-힣|a-z|A-Z|0-9|\-|_]+$");
 	/// <summary>
 	/// Rejects names made only of '-', '_' or '|' so a name must hold at least one letter, digit or
 	/// Hangul syllable; "a-_" passes, "-_-" fails.
 	/// </summary>
-	private static Regex _PATTERN_CORPS_NAME_SPECIAL_ONLY = new Regex(@"^[\-|\_]+$");
+	private static Regex _PATTERN_CORPS_NAME_SPECIAL_ONLY = new Regex(@"^[\-|_]+$");
 
 	/// <summary>
 	/// An empty string fails the first pattern because '+' needs at least one character.
