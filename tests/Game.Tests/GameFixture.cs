@@ -41,6 +41,9 @@ namespace Game.Tests
 			WarcloudApp.Common = common;
 			// The splash is over, as _Main.ShowSplash leaves it.
 			Util.isBeforeSplash = false;
+			// The object that Util.Initialize makes for Util's coroutines, with its request queue running; the rest of that start-up stays off.
+			typeof(Util).GetField("empty_", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new GameObject("Empty").AddComponent<Empty>());
+			Util.StartCoroutine(Util.UpdateRPCRequests());
 		}
 
 		static string Setting(string key)
@@ -138,8 +141,13 @@ namespace Game.Tests
 			mServer.WaitForExit();
 			mServer.Dispose();
 			Engine.Reset();
-			if (Directory.Exists(mDataPath))
-				Directory.Delete(mDataPath, true);
+			// The engine saves its preferences there when the process exits: the folder goes after that.
+			string dataPath = mDataPath;
+			AppDomain.CurrentDomain.ProcessExit += delegate
+			{
+				if (Directory.Exists(dataPath))
+					Directory.Delete(dataPath, true);
+			};
 		}
 	}
 

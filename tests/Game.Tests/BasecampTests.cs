@@ -1,0 +1,152 @@
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using Xunit;
+
+namespace Game.Tests
+{
+	// Building, moving and training in the base: each request as BuildingControl sends it, and what its reply leaves in client.me.
+	[Collection("Game")]
+	public class BasecampTests
+	{
+		readonly GameFixture game;
+
+		public BasecampTests(GameFixture game)
+		{
+			this.game = game;
+		}
+
+		// A fresh player from the server stand-in: buildings 1 to 6 (5 a barrack training a rifleman, 6 under construction).
+		internal static Me Login(GameFixture game)
+		{
+			game.LoadMetadata();
+			string[] tokens = ExternalAPIModule.GetDeviceTokens();
+			Login login = new Login("player-1", tokens[0], tokens[1], tokens[2], string.Empty, true);
+			game.Send(login);
+			Assert.Null(login.error);
+			return game.Rpc.me;
+		}
+
+		void SendOK(RPCRequest req)
+		{
+			game.Send(req);
+			Assert.Null(req.error);
+		}
+
+		// Finish the building under way at once, then start another: the limit of one construction at a time
+		// (CheckPopupConstructionBuildingCount, asked before an upgrade) follows client.me.
+		[Fact]
+		public void InstantFinishThenConstructUpdatesMe()
+		{
+			Me me = Login(game);
+			Assert.False(BuildingControl.CheckPopupConstructionBuildingCount());
+			FinishConstructBuilding finish = new FinishConstructBuilding(6, true);
+			finish.prevCash = me.force.cash;
+			SendOK(finish);
+
+			Assert.Equal(1, me.buildings[6].level);
+			Assert.Null(me.buildings[6].construct_remain_time);
+			Assert.Same(finish.response.force, me.force);
+			Assert.True(BuildingControl.CheckPopupConstructionBuildingCount());
+
+			StartConstructBuilding start = new StartConstructBuilding("us-goldmine", 12, 18, "right", 0);
+			SendOK(start);
+
+			JsonBuilding built = me.buildings[start.response.building.id];
+			Assert.Equal("us-goldmine", built.building_type);
+			Assert.Equal(new object[] { 12, 18, "R", 60 }, new object[] { built.x, built.y, built.direction, built.construct_remain_time });
+			Assert.Same(start.response.force, me.force);
+			Assert.False(BuildingControl.CheckPopupConstructionBuildingCount());
+		}
+
+		[Fact]
+		public void UpgradeStartCancelAndFinishUpdateMe()
+		{
+			Me me = Login(game);
+			SendOK(new StartUpgradeBuilding(2, 0));
+			Assert.Equal(600, me.buildings[2].construct_remain_time);
+
+			CancelUpgradeBuilding cancel = new CancelUpgradeBuilding(2);
+			SendOK(cancel);
+			Assert.Null(me.buildings[2].construct_remain_time);
+			Assert.Same(cancel.response.force, me.force);
+
+			SendOK(new StartUpgradeBuilding(2, 0));
+			FinishUpgradeBuilding finish = new FinishUpgradeBuilding(2, false);
+			SendOK(finish);
+			Assert.Null(me.buildings[2].construct_remain_time);
+			Assert.Same(finish.response.force, me.force);
+		}
+
+		[Fact]
+		public void MoveBuildingTakesTheMovedTarget()
+		{
+			Me me = Login(game);
+			SendOK(new MoveBuilding(2, 16, 22, "right"));
+
+			JsonBuilding moved = me.buildings[2];
+			Assert.Equal(new object[] { 16, 22, "R" }, new object[] { moved.x, moved.y, moved.direction });
+		}
+
+		// Cancel the barrack's rifleman, start another item, then finish it placed on a cell: the new unit comes as an update event.
+		[Fact]
+		public void TrainingCancelStartAndFinishUpdateMe()
+		{
+			Me me = Login(game);
+			SendOK(new CancelBuildItem(5));
+			Assert.Null(me.buildings[5].current_item);
+
+			SendOK(new StartBuildItem(5, "UnitType", "us-tank", 0));
+			JsonBuildingItem item = me.buildings[5].current_item;
+			Assert.Equal(new object[] { "us-tank", "UnitType", 60 }, new object[] { item.id, item.kind, item.build_time });
+
+			SendOK(new FinishBuildItem(5, false, 18, 20, "left"));
+			Assert.Null(me.buildings[5].current_item);
+			JsonUnit unit = me.units[104];
+			Assert.Equal(new object[] { "us-rifleman", 18, 20, "L" }, new object[] { unit.unit_type, unit.x, unit.y, unit.direction });
+		}
+
+		// Finishing on a building that client.me holds idle fails Validate: the reply is not applied and the error handler runs.
+		[Fact]
+		public void FinishBuildItemOnAnIdleBuildingIsRefused()
+		{
+			Me me = Login(game);
+			me.buildings[5].current_item = null;
+			List<string> calls = new List<string>();
+			FinishBuildItem finish = new FinishBuildItem(5, true);
+			game.Send(finish, (r, c) => Note(calls, "ok"), (r, c) => Note(calls, "error"));
+
+			Assert.Equal(new[] { "error" }, calls);
+			Assert.Equal("ValidateError", finish.error.type);
+			Assert.False(me.units.ContainsKey(104));
+		}
+
+		// The cash that covers a shortfall: each short resource rounded up on its own at the level's rate
+		// (level 5: 130 gold, 33 fuel, 65 supply per cash); none when the force can pay.
+		[Fact]
+		public void ExchangeCashCoversEachShortResourceRoundedUp()
+		{
+			Me me = Login(game);
+			Assert.Equal(new[] { 5, 1500, 200, 400 }, new[] { me.force.level, me.force.coin, me.force.fuel, me.force.supply });
+
+			Assert.Equal(3, ExchangePurchase.CalCash(new JsonBuildCost { coin = 1650, fuel = 210, supply = 400 }));
+			Assert.Equal(3, ExchangePurchase.CalCash(new JsonBuildCost { supply = 531 }));
+			Assert.Equal(0, ExchangePurchase.CalCash(new JsonBuildCost { coin = 1500, fuel = 200, cash = 500 }));
+		}
+
+		// The price of finishing at once (the instant tooltip's check): free under free_seconds (60), then one cash per
+		// started seconds_per_cash (600).
+		[Fact]
+		public void InstantFinishCostsOneCashPerStartedStep()
+		{
+			game.LoadMetadata();
+			Assert.Equal(new[] { 0, 1, 1, 3 }, new[] { 59f, 60f, 600f, 1201f }.Select(Util_ServerValue.GetInstantCash));
+		}
+
+		internal static IEnumerator Note(List<string> calls, string call)
+		{
+			calls.Add(call);
+			yield break;
+		}
+	}
+}

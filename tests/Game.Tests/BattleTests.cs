@@ -1,0 +1,282 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Xunit;
+
+namespace Game.Tests
+{
+	// The battle jobs as the game joins them once the battlefield is up: the start request, the simulator playing each turn (in its
+	// fast-result mode, which keeps the battlefield scene out), the completion; and the rules the simulator applies.
+	[Collection("Game")]
+	public class BattleTests
+	{
+		readonly GameFixture game;
+
+		public BattleTests(GameFixture game)
+		{
+			this.game = game;
+		}
+
+		[Fact]
+		public void OperationStartsFightsToItsEndAndCompletes()
+		{
+			Me me = Login();
+			JsonCombatType type = Mode.meta.combatTypes["us-1-2"];
+			UT.CombatIssue issue = new UT.CombatIssue();
+			issue.Reset(type);
+			List<string> units = new List<string> { "101", "1", "2", "102", "1", "4" };
+			StartCombat start = new StartCombat(type.id, units.ToArray(), type.difficulty);
+			game.Send(start);
+
+			Assert.Null(start.error);
+			Assert.Same(start.response.force, me.force);
+			CombatSimulator.Instance.enable_file_save = true;
+			JsonCombatStatus combat = Join(issue, units, start);
+			Assert.Equal("combat-token-1", combat.token);
+			Assert.Equal(new[] { 101, 102 }, combat.forces[0].units.Select(u => u.original));
+			Assert.Equal(me.units[102].hp, combat.forces[0].units[1].hp);
+			Assert.Equal(new[] { "ger-rifleman", "ger-tank" }, combat.forces[1].units.Select(u => u.unit_type));
+
+			Fight(combat);
+			bool enemyDown = combat.forces[1].units.All(u => u.hp == 0);
+			bool playerDown = combat.forces[0].units.All(u => u.hp == 0);
+			Assert.Equal(enemyDown ? "win" : "lose", combat.status);
+			Assert.True(enemyDown || playerDown || combat.turn >= type.max_turn);
+			Assert.Equal(combat.turn, combat.stat.auto);
+			Assert.True(File.Exists(CombatSimulator.GetSaveFile(type.id)));
+
+			// The result dialog scores the battle, then sends it.
+			GameConfig.GetCombatScore(combat, null);
+			UT.CombatNetworkHelper.SendCompleteCombat(combat, null, combat.is_neighbor, false, string.Empty);
+			game.RunUntil(() => !UT.CombatNetworkHelper.isWaitingsCompleteCombat);
+
+			Assert.Equal(UT.CombatNetworkHelper.RequestCompleteCombatStatus.RecvOK, UT.CombatNetworkHelper.sRequestCompleteCombatStatus);
+			Assert.NotSame(start.response.force, me.force);
+			Assert.Equal(1, me.combats[type.id].win_count);
+			Assert.False(File.Exists(CombatSimulator.GetSaveFile(type.id)));
+		}
+
+		// The ladder battle is run whole from the server's seed before it starts (NewCombat's ladder branch), and a replay plays it again the same.
+		[Fact]
+		public void LadderBattleIsDecidedFromItsSeedAndReplaysTheSame()
+		{
+			Me me = Login();
+			FindLadderEnemy find = new FindLadderEnemy();
+			game.Send(find);
+			Assert.Null(find.error);
+			JsonLadderForce enemy = find.response.enemy_force;
+
+			bool ladderMode = ContentsConfig.ladderCombatMode;
+			ContentsConfig.ladderCombatMode = true;
+			try
+			{
+				JsonCombatType type = LadderHelper.CreateCombat(me.force.nickname, enemy, CombatSimulator.CURRENT_VERSION, -1);
+				UT.CombatIssue issue = new UT.CombatIssue();
+				issue.ResetLadder(type, find.response.field, enemy, find.response.random_seed);
+				List<string> units = new List<string> { "101", "1", "2", "102", "1", "4" };
+				CombatSimulator.Instance.enable_file_save = false;
+				JsonCombatStatus start = CombatSimulator.Instance.LocalStart(type, units, null, null, type.difficulty, issue, 0, enemy.aides);
+				Assert.Equal(4242, start.random_seed);
+				Assert.Equal(enemy.units.Select(u => u.unit_type), start.forces[1].units.Select(u => u.unit_type));
+
+				JsonCombatStatus result = ReplayHelper.CloneCombatStatus(start);
+				Mode.FixCombat(issue, Mode.STATE.COMBAT_NEW, result);
+				Mode.CurrentCombat.Update(result);
+				ReplayHelper.GetCombatResult(result, null, CombatSimulator.CURRENT_VERSION, 1);
+				Assert.NotEqual("progress", result.status);
+
+				JsonCombatStatus replay = ReplayHelper.GetCombatResult(ReplayHelper.CloneCombatStatus(start), null, CombatSimulator.CURRENT_VERSION, 1);
+				Assert.Equal(Summary(result), Summary(replay));
+				JsonCombatStatus otherSeed = ReplayHelper.CloneCombatStatus(start);
+				otherSeed.random_seed++;
+				Assert.NotEqual(Summary(result), Summary(ReplayHelper.GetCombatResult(otherSeed, null, CombatSimulator.CURRENT_VERSION, 1)));
+
+				result.token = type.id.Substring(1);
+				StartCombat send = new StartCombat(units.ToArray(), new string[0], result.Snapshot);
+				game.Send(send);
+				Assert.Null(send.error);
+				Assert.Same(send.response.rating, me.rating);
+			}
+			finally
+			{
+				ContentsConfig.ladderCombatMode = ladderMode;
+			}
+		}
+
+		// A found enemy's base is loaded, its own units defend it (CombatDeploy), and the attack is fought to its end.
+		[Fact]
+		public void PvPAttackFightsTheFoundEnemysUnits()
+		{
+			Me me = Login();
+			FindEnemy find = new FindEnemy(0);
+			game.Send(find);
+			JsonForce enemy = find.response.enemy_force;
+			Assert.Same(find.response.force, me.force);
+			LoadEnemy load = new LoadEnemy(enemy.id, "find");
+			game.Send(load);
+			Assert.Null(load.error);
+
+			// The load's success handler, the enemy base's load and PVPHelper.StartInvasion.
+			UT.CombatIssue issue = new UT.CombatIssue();
+			Mode.SetInvasionBasecamp(false);
+			try
+			{
+				foreach (JsonUnit unit in Mode.me.units.Values)
+					Mode.Player.Units.Refresh(unit);
+				issue.ResetAttackInvasion(Mode.me.force, false);
+			}
+			finally
+			{
+				Mode.SetMyBasecamp();
+			}
+			JsonCombatType type = issue.JCombatType;
+			Assert.Equal("@" + enemy.id, type.id);
+			Assert.NotEmpty(issue.JDefenseEnemyUnits);
+			Assert.All(issue.JDefenseEnemyUnits, u => Assert.Contains(u.original, game.Rpc.neighbor.units.Keys));
+
+			List<string> units = new List<string> { "101", "1", "2", "102", "1", "4" };
+			StartCombat start = new StartCombat(type.id, false, units.ToArray(), UT.CombatNetworkHelper.GetUnitEnemyDeployString(issue.JDefenseEnemyUnits), UT.CombatNetworkHelper.GetObstacleDeployString(type.obstacles, null, null));
+			game.Send(start);
+			Assert.Null(start.error);
+			CombatSimulator.Instance.enable_file_save = false;
+			JsonCombatStatus combat = Join(issue, units, start);
+			Assert.Equal(issue.JDefenseEnemyUnits.Select(u => game.Rpc.neighbor.units[u.original].hp_max), combat.forces[1].units.Select(u => u.hp_max));
+			Assert.All(combat.forces[1].units, u => Assert.Equal(u.hp_max, u.hp));
+
+			Fight(combat);
+			Assert.Equal(combat.forces[1].units.All(u => u.hp == 0) ? "win" : "lose", combat.status);
+		}
+
+		// Turns go by combat speed, the player's side first at equal speed; a sure hit takes attack * 100 / (100 + armour),
+		// halved by the rifle's damage pattern.
+		[Fact]
+		public void TheFasterUnitActsFirstAndArmourCutsItsBlow()
+		{
+			Login();
+			JsonCombatStatus combat = Field("kill-them-all", 0, Unit("p0", 10, 100, 40, 20), Unit("e0", 20, 100, 60, 60));
+			Assert.Equal("e0", combat.battle_order[0]);
+
+			Act();
+			Assert.Equal(75, combat.forces[0].units[0].hp);
+			Assert.Equal("p0", combat.battle_order[0]);
+			Act();
+			Assert.Equal(88, combat.forces[1].units[0].hp);
+			Assert.Equal("e0", combat.battle_order[0]);
+			Assert.Equal(3, combat.turn);
+
+			Assert.Equal("p0", Field("kill-them-all", 0, Unit("p0", 10, 100, 40, 20), Unit("e0", 10, 100, 60, 60)).battle_order[0]);
+		}
+
+		[Fact]
+		public void TheBattleEndsWhenASideFallsOrTheTurnsRunOut()
+		{
+			Login();
+			Assert.Equal("win", Outcome(Field("kill-them-all", 0, Unit("p0", 20, 100, 100, 0), Unit("e0", 10, 10, 10, 0))));
+			Assert.Equal("lose", Outcome(Field("kill-them-all", 0, Unit("p0", 10, 10, 10, 0), Unit("e0", 20, 100, 100, 0))));
+			Assert.Equal("lose", Outcome(Field("kill-them-all", 3, Unit("p0", 10, 1000, 10, 0), Unit("e0", 10, 1000, 10, 0))));
+			Assert.Equal("win", Outcome(Field("defense", 3, Unit("p0", 10, 1000, 10, 0), Unit("e0", 10, 1000, 10, 0))));
+		}
+
+		Me Login()
+		{
+			game.LoadMetadata();
+			string[] tokens = ExternalAPIModule.GetDeviceTokens();
+			Login login = new Login("player-1", tokens[0], tokens[1], tokens[2], string.Empty, true);
+			game.Send(login);
+			Assert.Null(login.error);
+			return game.Rpc.me;
+		}
+
+		// What the start's success handler in UT.CombatNetworkHelper.NewCombat does with the server's combat.
+		static JsonCombatStatus Join(UT.CombatIssue issue, List<string> units, StartCombat start)
+		{
+			JsonCombatStatus combat = CombatSimulator.Instance.LocalStart(issue.JCombatType, units, null, null, issue.JCombatType.difficulty, issue, 0, start.response.combat.aides, start.response.combat);
+			Mode.FixCombat(issue, Mode.STATE.COMBAT_NEW, combat);
+			Mode.CurrentCombat.Update(combat);
+			return combat;
+		}
+
+		// One turn on auto, as the battlefield asks for it.
+		void Act()
+		{
+			CombatSimulator sim = CombatSimulator.Instance;
+			CombatSimulator.enable_fast_result_only = true;
+			int actions = sim.logs.Count;
+			sim.Auto();
+			game.RunUntil(() => sim.logs.Count > actions || sim.errorOccurred);
+			Assert.False(sim.errorOccurred);
+		}
+
+		void Fight(JsonCombatStatus combat)
+		{
+			for (int i = 0; i < 200 && combat.status == "progress"; i++)
+				Act();
+			Assert.NotEqual("progress", combat.status);
+		}
+
+		string Outcome(JsonCombatStatus combat)
+		{
+			Fight(combat);
+			return combat.status;
+		}
+
+		static string Summary(JsonCombatStatus combat)
+		{
+			return combat.status + " " + combat.turn + " " + string.Join(",", combat.forces.SelectMany(f => f.units).Select(u => u.key + ":" + u.hp + ":" + u.exp)) + " " + string.Join(",", combat.battle_order);
+		}
+
+		// A rifleman that always hits, never lands a critical and never counters or rages, so that each blow is the armour rule's alone.
+		static JsonCombatUnit Unit(string key, int speed, int hp, int attack, int armor)
+		{
+			JsonCombatUnit u = new JsonCombatUnit();
+			u.key = key;
+			u.nickname = key;
+			u.unit_type = key.StartsWith("p") ? "us-rifleman" : "ger-rifleman";
+			u.stance = "normal";
+			u.x = key.StartsWith("p") ? 1 : 6;
+			u.y = 2;
+			u.level = 1;
+			u.exp_max = 1000;
+			u.hp = u.hp_max = hp;
+			u.attack = u.attack_max = attack;
+			u.armor = u.armor_max = armor;
+			u.speed = u.speed_max = speed;
+			u.accuracy = u.accuracy_max = 200;
+			return u;
+		}
+
+		// A battle of two units on an empty field, started in the simulator as a loaded one is.
+		static JsonCombatStatus Field(string mode, int maxTurn, JsonCombatUnit mine, JsonCombatUnit enemy)
+		{
+			JsonCombatType type = new JsonCombatType();
+			type.id = "rules";
+			type.category = "local";
+			type.mode = mode;
+			type.mode_arg = string.Empty;
+			type.max_turn = maxTurn;
+			type.difficulty = "normal";
+
+			JsonCombatStatus combat = new JsonCombatStatus();
+			combat.id = type.id;
+			combat.status = "progress";
+			combat.turn = 1;
+			combat.version = CombatSimulator.CURRENT_VERSION;
+			combat.reward = new CombatReward();
+			JsonCombatForce player = new JsonCombatForce();
+			player.category = "player";
+			player.units = new[] { mine };
+			JsonCombatForce enemies = new JsonCombatForce();
+			enemies.category = "enemy";
+			enemies.units = new[] { enemy };
+			combat.forces = new[] { player, enemies };
+			combat.ResetBattleOrder();
+
+			CombatSimulator.Instance.enable_file_save = false;
+			CombatSimulator.Instance.OnStart(combat);
+			UT.CombatIssue issue = new UT.CombatIssue();
+			issue.Reset(type);
+			Mode.FixCombat(issue, Mode.STATE.COMBAT_NEW, combat);
+			return combat;
+		}
+	}
+}
