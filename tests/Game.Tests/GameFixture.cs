@@ -77,6 +77,9 @@ namespace Game.Tests
 				}
 				Thread.Sleep(100);
 			}
+			// Another process may have taken the port meanwhile: then ours fails to bind and ends.
+			if (server.WaitForExit(1000))
+				throw new InvalidOperationException("the game server stand-in ended (exit code " + server.ExitCode + "): port " + Port + " answers for another process");
 			return server;
 		}
 

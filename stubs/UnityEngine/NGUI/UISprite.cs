@@ -3,8 +3,8 @@ using UnityEngine;
 
 public class UISprite : UIWidget
 {
-	UIAtlas mAtlas;
-	string mSpriteName;
+	[SerializeField] UIAtlas mAtlas;
+	[SerializeField] string mSpriteName;
 	UIAtlas.Sprite mSprite;
 
 	public UIAtlas atlas
