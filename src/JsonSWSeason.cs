@@ -9,14 +9,12 @@ public class JsonSWSeason
 	public int hide_hp;
 	public JsonSeason season;
 
-	// Minutes a received season stays fresh in the cache.
-	const int CACHE_MINUTES = 10;
-
 	DateTime mReadTime = DateTime.Now;
 
+	// A received season stays fresh in the cache for the server's cache time, in seconds.
 	public bool IsExpired()
 	{
-		return DateTime.Now > mReadTime.AddMinutes(CACHE_MINUTES);
+		return DateTime.Now > mReadTime.AddSeconds(Util_ServerValue.SecretWeapon.GetSeasonCacheTime());
 	}
 
 	public bool is_season_closed { get { return season == null || !season.active; } }
