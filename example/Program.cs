@@ -92,6 +92,12 @@ namespace Example
 			}
 			// The scripts the start reaches on those prefabs, with the children their fields must point at.
 			Script<_modal_login_facebook>(common.FacebookLoginDialogPrefab, "Panel_Login", "Button_Login");
+			// The splash that _Main.ShowSplash loads carries the tag the start waits on while it shows, and goes after its showing time.
+			GameObject splash = (GameObject)Resources.Load("Prefabs_UI/splash_panel");
+			ObjectTag splashTag = splash.AddComponent<ObjectTag>();
+			splashTag.type = ObjectType.Environment;
+			splashTag.tagName = "splash";
+			splash.AddComponent<SplashShowing>();
 
 			// The holders Unity fills from the scene: every serializable one stands, the shared ones (SH) are left to _Main.
 			_BasecampObjects basecamp = new _BasecampObjects();
@@ -147,6 +153,18 @@ namespace Example
 			foreach (string name in children)
 				typeof(T).GetField(name).SetValue(script, Prefab(prefab, name));
 			return script;
+		}
+
+		// The splash's showing time, as its animation plays on the phone: two seconds of frames, then it goes.
+		public class SplashShowing : MonoBehaviour
+		{
+			public int frames = 60;
+
+			void Update()
+			{
+				if (--frames <= 0)
+					Destroy(gameObject);
+			}
 		}
 
 		// The game tables are loaded and the login dialog is up with its script.
