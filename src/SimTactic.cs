@@ -1,6 +1,6 @@
 /// <summary>
 /// A tactic used by a force: it strikes, heals or buffs the cells around its target. It has no
-/// cells of its own. The tables give a tactic its area, damage type, targets and buff; its weapon
+/// cells of its own, and strikes from its target. The tables give a tactic its area, damage type, targets and buff; its weapon
 /// stats come from the unit type of the same id when there is one, else from a numeric effect.
 /// </summary>
 public class SimTactic : SimTarget
@@ -25,6 +25,14 @@ public class SimTactic : SimTarget
 			int value;
 			return int.TryParse(type_.effect, out value) ? value : 0;
 		}
+	}
+
+	/// <summary>
+	/// The distance from the tactic's target to the nearest cell of t.
+	/// </summary>
+	public override int GetDist(SimTarget t)
+	{
+		return t.GetDist(target);
 	}
 
 	public override string Key

@@ -177,6 +177,33 @@ namespace Game.Tests
 			Assert.Equal("win", Outcome(Field("defense", 3, Unit("p0", 10, 1000, 10, 0), Unit("e0", 10, 1000, 10, 0))));
 		}
 
+		// The player's tactics: a bombing strikes what stands in its area, a heal restores the wounded in its area.
+		[Fact]
+		public void ABombingStrikesTheUnitsInItsAreaAndIsRecorded()
+		{
+			Login();
+			JsonCombatStatus combat = Battle();
+			int[] before = combat.forces.SelectMany(f => f.units).Select(u => u.hp).ToArray();
+
+			Tactic("us-bomb", 7, 3);
+			Assert.Equal(before.Take(2), combat.forces[0].units.Select(u => u.hp));
+			Assert.All(combat.forces[1].units.Zip(before.Skip(2), (u, hp) => hp - u.hp), damage => Assert.True(damage > 1));
+			Assert.Contains(combat.tactics, t => t.id == "us-bomb");
+		}
+
+		[Fact]
+		public void AHealRaisesTheWoundedInItsArea()
+		{
+			Me me = Login();
+			me.units[103].hp = 50;
+			me.units[101].hp = 60;
+			JsonCombatStatus combat = Battle();
+			Assert.Equal(new[] { 50, 60 }, combat.forces[0].units.Select(u => u.hp));
+
+			Tactic("us-heal", 1, 2);
+			Assert.All(combat.forces[0].units, u => Assert.Equal(u.hp_max, u.hp));
+		}
+
 		Me Login()
 		{
 			game.LoadMetadata();
@@ -194,6 +221,28 @@ namespace Game.Tests
 			Mode.FixCombat(issue, Mode.STATE.COMBAT_NEW, combat);
 			Mode.CurrentCombat.Update(combat);
 			return combat;
+		}
+
+		// The player's units 103 at 2,1 and 101 at 0,3 against the operation's rifleman at 6,2 and tank at 7,3.
+		static JsonCombatStatus Battle()
+		{
+			JsonCombatType type = Mode.meta.combatTypes["us-2-1"];
+			UT.CombatIssue issue = new UT.CombatIssue();
+			issue.Reset(type);
+			CombatSimulator.Instance.enable_file_save = false;
+			JsonCombatStatus combat = CombatSimulator.Instance.LocalStart(type, new List<string> { "103", "2", "1", "101", "0", "3" }, null, null, type.difficulty, issue, 0, null);
+			Mode.FixCombat(issue, Mode.STATE.COMBAT_NEW, combat);
+			Mode.CurrentCombat.Update(combat);
+			return combat;
+		}
+
+		// The player's tactic at the cell, run for the player's force as TacticExecuter sends it, until its turn is done.
+		void Tactic(string id, int x, int y)
+		{
+			CombatSimulator sim = CombatSimulator.Instance;
+			CombatSimulator.enable_fast_result_only = true;
+			game.Run(sim.TacticWait(id, new JsonPosition(x, y), string.Empty));
+			Assert.False(sim.errorOccurred);
 		}
 
 		// One turn on auto, as the battlefield asks for it.
