@@ -229,9 +229,14 @@ namespace GameServer
 	/// string that is all {{FILE:PATH}} is that part of data/FILE.json (the player's data is
 	/// data/player.json), where PATH is names joined by dots, each name maybe followed by
 	/// [key=value] (the element of the list whose key is value) or [key in v1,v2] (the list of
-	/// those elements; a name after it is taken from each). An object with "$base" is the object
-	/// that "$base" names (or the objects of a list of them, each put over the one before), with
-	/// the object's other keys put over it.
+	/// those elements; a name after it is taken from each), and PATH|TEXT gives TEXT where the data
+	/// has no such part. An object with "$base" is the object that "$base" names (or the objects of
+	/// a list of them, each put over the one before; null ones left out), with the object's other
+	/// keys put over it; a key may hold {{param:NAME}} too. {"$sum": [...]} is the sum of the
+	/// numbers (a list among them adds each of its numbers). {"$each": LIST, ...} is the list with
+	/// the object's other keys put over each element, where {{each:PATH}} is that part of the
+	/// element. {"$split": TEXT, "$keys": [...]} cuts TEXT at its commas into objects, one part to
+	/// each key in turn, whole numbers as numbers.
 	/// </summary>
 	public class Reply
 	{
@@ -256,6 +261,13 @@ namespace GameServer
 			JsonObject obj = node as JsonObject;
 			if (obj != null)
 			{
+				JsonNode special;
+				if (obj.TryGetPropertyValue("$sum", out special))
+					return Sum(Render(special));
+				if (obj.TryGetPropertyValue("$each", out special))
+					return Each(obj, Render(special));
+				if (obj.TryGetPropertyValue("$split", out special))
+					return Split(Render(special), obj["$keys"]);
 				JsonObject result = new JsonObject();
 				JsonNode baseNode;
 				if (obj.TryGetPropertyValue("$base", out baseNode))
@@ -264,6 +276,8 @@ namespace GameServer
 					JsonNode bases = Render(baseNode);
 					foreach (JsonNode b in bases is JsonArray ? ((JsonArray)bases).ToArray() : new JsonNode[] { bases })
 					{
+						if (b == null)
+							continue;
 						JsonObject part = b as JsonObject;
 						if (part == null)
 							throw new ReplyException("$base is no object: " + baseNode.ToJsonString());
@@ -271,11 +285,7 @@ namespace GameServer
 							result[kv.Key] = kv.Value == null ? null : kv.Value.DeepClone();
 					}
 				}
-				foreach (KeyValuePair<string, JsonNode> kv in obj)
-				{
-					if (kv.Key != "$base")
-						result[kv.Key] = kv.Value == null ? null : Render(kv.Value);
-				}
+				Over(result, obj, "$base");
 				return result;
 			}
 			JsonArray array = node as JsonArray;
@@ -290,6 +300,86 @@ namespace GameServer
 			if (node is JsonValue && node.GetValueKind() == JsonValueKind.String && (text = node.GetValue<string>()).Contains("{{"))
 				return RenderString(text);
 			return node.DeepClone();
+		}
+
+		// The object's keys but the one named, rendered over result.
+		void Over(JsonObject result, JsonObject obj, string skip)
+		{
+			foreach (KeyValuePair<string, JsonNode> kv in obj)
+			{
+				if (kv.Key != skip)
+					result[Params(kv.Key)] = kv.Value == null ? null : Render(kv.Value);
+			}
+		}
+
+		static JsonNode Sum(JsonNode list)
+		{
+			JsonArray numbers = list as JsonArray;
+			if (numbers == null)
+				throw new ReplyException("$sum takes a list");
+			double sum = 0;
+			foreach (JsonNode e in numbers)
+			{
+				foreach (JsonNode n in e is JsonArray ? ((JsonArray)e).ToArray() : new JsonNode[] { e })
+				{
+					if (n == null || n.GetValueKind() != JsonValueKind.Number)
+						throw new ReplyException("$sum of no number in " + list.ToJsonString());
+					sum += double.Parse(n.ToJsonString(), System.Globalization.CultureInfo.InvariantCulture);
+				}
+			}
+			return sum == Math.Floor(sum) ? JsonValue.Create((long)sum) : JsonValue.Create(sum);
+		}
+
+		JsonNode Each(JsonObject obj, JsonNode list)
+		{
+			JsonArray elements = list as JsonArray;
+			if (elements == null)
+				throw new ReplyException("$each takes a list");
+			JsonNode outer = mData.GetValueOrDefault("each");
+			JsonArray result = new JsonArray();
+			foreach (JsonNode e in elements)
+			{
+				JsonObject one = e as JsonObject;
+				if (one == null)
+					throw new ReplyException("$each of no object in " + list.ToJsonString());
+				mData["each"] = e;
+				one = (JsonObject)one.DeepClone();
+				Over(one, obj, "$each");
+				result.Add(one);
+			}
+			if (outer == null)
+				mData.Remove("each");
+			else
+				mData["each"] = outer;
+			return result;
+		}
+
+		static JsonNode Split(JsonNode text, JsonNode keyList)
+		{
+			JsonArray keys = keyList as JsonArray;
+			if (text == null || text.GetValueKind() != JsonValueKind.String || keys == null || keys.Count == 0)
+				throw new ReplyException("$split takes a text and a list of $keys");
+			string[] parts = text.GetValue<string>().Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries);
+			if (parts.Length % keys.Count != 0)
+				throw new ReplyException("$split: " + parts.Length + " parts for " + keys.Count + " keys");
+			JsonArray rows = new JsonArray();
+			for (int i = 0; i < parts.Length; i += keys.Count)
+			{
+				JsonObject row = new JsonObject();
+				for (int k = 0; k < keys.Count; k++)
+				{
+					long l;
+					string part = parts[i + k];
+					row[keys[k].GetValue<string>()] = long.TryParse(part, System.Globalization.NumberStyles.AllowLeadingSign, System.Globalization.CultureInfo.InvariantCulture, out l) ? JsonValue.Create(l) : JsonValue.Create(part);
+				}
+				rows.Add(row);
+			}
+			return rows;
+		}
+
+		string Params(string text)
+		{
+			return sParam.Replace(text, p => Field(p.Groups[1].Value) ?? "");
 		}
 
 		JsonNode RenderString(string text)
@@ -310,11 +400,24 @@ namespace GameServer
 			}
 			// Only the file's own text names data, never a field's value.
 			bool names = sNames.IsMatch(text);
-			text = sParam.Replace(text, p => Field(p.Groups[1].Value) ?? "");
+			text = Params(text);
 			m = sData.Match(text);
-			if (names && m.Success)
-				return Find(Data(m.Groups[1].Value), m.Groups[1].Value + ":" + m.Groups[2].Value).DeepClone();
-			return JsonValue.Create(text);
+			if (!names || !m.Success)
+				return JsonValue.Create(text);
+			JsonNode data = Data(m.Groups[1].Value);
+			string path = m.Groups[2].Value;
+			int bar = path.IndexOf('|');
+			if (bar < 0)
+				return Find(data, m.Groups[1].Value + ":" + path).DeepClone();
+			try
+			{
+				return Find(data, m.Groups[1].Value + ":" + path.Substring(0, bar)).DeepClone();
+			}
+			catch (ReplyException)
+			{
+				string other = path.Substring(bar + 1);
+				return other == "null" ? null : JsonValue.Create(other);
+			}
 		}
 
 		// The field's text; for NAME|TEXT left out, TEXT ("null" stands for no value).
