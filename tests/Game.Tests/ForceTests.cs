@@ -44,18 +44,20 @@ namespace Game.Tests
 			Assert.Same(account, me.account);
 		}
 
-		// The push option as the option tab sends it: the account of the reply replaces the one held, which the tab compares
-		// its checkbox with.
+		// The push and flurry options as the option tabs send them: the account of the reply, with the option set, replaces
+		// the one held, which the tabs compare their checkboxes with.
 		[Fact]
-		public void PushOptionTakesTheAccountOfTheReply()
+		public void OptionsTakeTheAccountOfTheReply()
 		{
 			Me me = BasecampTests.Login(game);
-			me.account.allow_push = false;
+			Assert.True(me.account.allow_push);
 
-			Util.SendAllowPushOption(true);
-
-			game.RunUntil(() => me.account.allow_push, 10);
+			Util.SendAllowPushOption(false);
+			game.RunUntil(() => !me.account.allow_push, 10);
 			Assert.Equal("user-1001", me.account.id);
+
+			Util.SendAllowFlurry();
+			game.RunUntil(() => me.account.allow_flurry, 10);
 		}
 	}
 }

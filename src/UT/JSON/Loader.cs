@@ -561,6 +561,7 @@ namespace UT.JSON
             obj.allow_push = _h["allow_push"] != null ? bool.Parse(_h["allow_push"].ToString()) : false;
             obj.facebook_id = _h["facebook_id"] != null ? (string)_h["facebook_id"] : null;
             obj.invite_code = _h["invite_code"] != null ? (string)_h["invite_code"] : null;
+            obj.allow_flurry = _h["allow_flurry"] != null ? bool.Parse(_h["allow_flurry"].ToString()) : false;
             obj.vip_point = _h["vip_point"] != null ? int.Parse(_h["vip_point"].ToString()) : 0;
             obj.vip_data = _h["vip_data"] != null ? (string)_h["vip_data"] : null;
          }
