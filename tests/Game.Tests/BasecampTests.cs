@@ -33,7 +33,7 @@ namespace Game.Tests
 			Assert.Null(req.error);
 		}
 
-		// Finish the building under way at once, then start another: the limit of one construction at a time
+		// Finish the building under way at once, then start another and finish it: the limit of one construction at a time
 		// (CheckPopupConstructionBuildingCount, asked before an upgrade) follows client.me.
 		[Fact]
 		public void InstantFinishThenConstructUpdatesMe()
@@ -57,6 +57,10 @@ namespace Game.Tests
 			Assert.Equal(new object[] { 12, 18, "R", 60 }, new object[] { built.x, built.y, built.direction, built.construct_remain_time });
 			Assert.Same(start.response.force, me.force);
 			Assert.False(BuildingControl.CheckPopupConstructionBuildingCount());
+
+			SendOK(new FinishConstructBuilding(built.id, false));
+			Assert.Equal(1, me.buildings[built.id].level);
+			Assert.True(BuildingControl.CheckPopupConstructionBuildingCount());
 		}
 
 		[Fact]
@@ -71,10 +75,12 @@ namespace Game.Tests
 			Assert.Null(me.buildings[2].construct_remain_time);
 			Assert.Same(cancel.response.force, me.force);
 
+			int level = me.buildings[2].level;
 			SendOK(new StartUpgradeBuilding(2, 0));
 			FinishUpgradeBuilding finish = new FinishUpgradeBuilding(2, false);
 			SendOK(finish);
 			Assert.Null(me.buildings[2].construct_remain_time);
+			Assert.Equal(level + 1, me.buildings[2].level);
 			Assert.Same(finish.response.force, me.force);
 		}
 
