@@ -84,6 +84,21 @@ namespace Game.Tests
 			Assert.Same(finish.response.force, me.force);
 		}
 
+		// Collecting some buildings at once gives what each of them gives, to the force and in the rewards.
+		[Fact]
+		public void BulkCollectGivesWhatTheSentBuildingsGive()
+		{
+			Me me = Login(game);
+			int[] before = { me.force.coin, me.force.supply, me.force.fuel };
+			BulkCollectBuilding bulk = new BulkCollectBuilding(new[] { 3, 4 });
+			SendOK(bulk);
+
+			JsonRewardType[] rewards = bulk.response.rewards;
+			int[] gained = { rewards.Sum(r => r.coin), rewards.Sum(r => r.supply), rewards.Sum(r => r.fuel) };
+			Assert.Equal(new[] { 0, 50, 30 }, gained);
+			Assert.Equal(new[] { before[0] + gained[0], before[1] + gained[1], before[2] + gained[2] }, new[] { me.force.coin, me.force.supply, me.force.fuel });
+		}
+
 		[Fact]
 		public void MoveBuildingTakesTheMovedTarget()
 		{
