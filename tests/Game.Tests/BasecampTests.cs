@@ -109,20 +109,25 @@ namespace Game.Tests
 			Assert.Equal(new object[] { 16, 22, "R" }, new object[] { moved.x, moved.y, moved.direction });
 		}
 
-		// Cancel the barrack's rifleman, start another item, then finish it placed on a cell: the new unit comes as an update event.
+		// Cancel the barrack's rifleman, start another item, then finish it placed on a cell: the new unit comes as an update event,
+		// and each reply's items, which replace the inventory, keep the player's.
 		[Fact]
 		public void TrainingCancelStartAndFinishUpdateMe()
 		{
 			Me me = Login(game);
+			int items = me.items.Count;
 			SendOK(new CancelBuildItem(5));
 			Assert.Null(me.buildings[5].current_item);
+			Assert.Equal(items, me.items.Count);
 
 			SendOK(new StartBuildItem(5, "UnitType", "us-tank", 0));
 			JsonBuildingItem item = me.buildings[5].current_item;
 			Assert.Equal(new object[] { "us-tank", "UnitType", 60 }, new object[] { item.id, item.kind, item.build_time });
+			Assert.Equal(items, me.items.Count);
 
 			SendOK(new FinishBuildItem(5, false, 18, 20, "left"));
 			Assert.Null(me.buildings[5].current_item);
+			Assert.Equal(items, me.items.Count);
 			JsonUnit unit = me.units[104];
 			Assert.Equal(new object[] { "us-rifleman", 18, 20, "L" }, new object[] { unit.unit_type, unit.x, unit.y, unit.direction });
 		}
