@@ -116,7 +116,8 @@ namespace Game.Tests
 			Assert.Equal(new[] { 7 }, me.apprequests.Keys);
 		}
 
-		// A corps as the player founds, chats in, expels from and leaves it: the force carries the corps while the player is in one.
+		// A corps as the player founds, renames, edits, chats in, expels from and leaves it: the force carries the corps while the
+		// player is in one.
 		[Fact]
 		public void CorpsIsFoundedChattedInAndLeft()
 		{
@@ -128,6 +129,12 @@ namespace Game.Tests
 
 			GetCorps corps = SendOK(new GetCorps("corps-1"));
 			Assert.Equal("Commander", CorpsHelper.GetCommanderNickname(corps.response.corps));
+
+			foreach (RPCRequest req in new RPCRequest[] { new RenameCorps("Able Company"), new UpdateCorpsField(new[] { "101", "1", "2" }, new string[0]), new GetCorpsHistory("corps-1") })
+			{
+				SendOK(req);
+				Assert.Equal("corps-1", CorpsHelper.GetMyCorpsId());
+			}
 
 			CorpsHelper.ClearChatCache();
 			GetCorpsChat chat = SendOK(new GetCorpsChat());
