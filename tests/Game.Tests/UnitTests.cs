@@ -50,6 +50,9 @@ namespace Game.Tests
 
 			Assert.Equal(100, me.units[102].hp);
 			Assert.Same(heal.response.force, me.force);
+
+			SendOK(new BulkHealUnit(new[] { 101, 102 }, 0));
+			Assert.Equal(new[] { 120, 100 }, new[] { me.units[101].hp, me.units[102].hp });
 		}
 
 		// A dead unit revived and a captured one rescued are back on duty.
