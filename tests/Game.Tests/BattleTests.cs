@@ -147,6 +147,20 @@ namespace Game.Tests
 			Assert.Equal(combat.forces[1].units.All(u => u.hp == 0) ? "win" : "lose", combat.status);
 		}
 
+		// The PvP defence as the editor saves it (units and obstacles as id, x, y in turn): the field of the reply holds them.
+		[Fact]
+		public void DefenseFieldTakesTheUnitsAndObstaclesSent()
+		{
+			Me me = Login();
+			UpdateDefenseField update = new UpdateDefenseField(1, new[] { "102", "2", "1", "103", "4", "3" }, new[] { "sandbag", "1", "1" }, new string[0], "Hold.");
+			game.Send(update);
+			Assert.Null(update.error);
+
+			JsonDefenseField field = me.defense_fields[1];
+			Assert.Equal(new[] { "102@2,1", "103@4,3" }, field.units.Select(u => u.id + "@" + u.x + "," + u.y));
+			Assert.Equal(new[] { "sandbag@1,1" }, field.obstacles.Select(o => o.id + "@" + o.x + "," + o.y));
+		}
+
 		// Turns go by combat speed, the player's side first at equal speed; a sure hit takes attack * 100 / (100 + armour),
 		// halved by the rifle's damage pattern.
 		[Fact]
