@@ -33,7 +33,7 @@ namespace Game.Tests
 			Assert.Null(req.error);
 		}
 
-		// Finish the building under way at once, then start another: the limit of one construction at a time
+		// Finish the building under way at once, then start another and finish it: the limit of one construction at a time
 		// (CheckPopupConstructionBuildingCount, asked before an upgrade) follows client.me.
 		[Fact]
 		public void InstantFinishThenConstructUpdatesMe()
@@ -57,6 +57,10 @@ namespace Game.Tests
 			Assert.Equal(new object[] { 12, 18, "R", 60 }, new object[] { built.x, built.y, built.direction, built.construct_remain_time });
 			Assert.Same(start.response.force, me.force);
 			Assert.False(BuildingControl.CheckPopupConstructionBuildingCount());
+
+			SendOK(new FinishConstructBuilding(built.id, false));
+			Assert.Equal(1, me.buildings[built.id].level);
+			Assert.True(BuildingControl.CheckPopupConstructionBuildingCount());
 		}
 
 		[Fact]
@@ -71,11 +75,28 @@ namespace Game.Tests
 			Assert.Null(me.buildings[2].construct_remain_time);
 			Assert.Same(cancel.response.force, me.force);
 
+			int level = me.buildings[2].level;
 			SendOK(new StartUpgradeBuilding(2, 0));
 			FinishUpgradeBuilding finish = new FinishUpgradeBuilding(2, false);
 			SendOK(finish);
 			Assert.Null(me.buildings[2].construct_remain_time);
+			Assert.Equal(level + 1, me.buildings[2].level);
 			Assert.Same(finish.response.force, me.force);
+		}
+
+		// Collecting some buildings at once gives what each of them gives, to the force and in the rewards.
+		[Fact]
+		public void BulkCollectGivesWhatTheSentBuildingsGive()
+		{
+			Me me = Login(game);
+			int[] before = { me.force.coin, me.force.supply, me.force.fuel };
+			BulkCollectBuilding bulk = new BulkCollectBuilding(new[] { 3, 4 });
+			SendOK(bulk);
+
+			JsonRewardType[] rewards = bulk.response.rewards;
+			int[] gained = { rewards.Sum(r => r.coin), rewards.Sum(r => r.supply), rewards.Sum(r => r.fuel) };
+			Assert.Equal(new[] { 0, 50, 30 }, gained);
+			Assert.Equal(new[] { before[0] + gained[0], before[1] + gained[1], before[2] + gained[2] }, new[] { me.force.coin, me.force.supply, me.force.fuel });
 		}
 
 		[Fact]
@@ -88,20 +109,25 @@ namespace Game.Tests
 			Assert.Equal(new object[] { 16, 22, "R" }, new object[] { moved.x, moved.y, moved.direction });
 		}
 
-		// Cancel the barrack's rifleman, start another item, then finish it placed on a cell: the new unit comes as an update event.
+		// Cancel the barrack's rifleman, start another item, then finish it placed on a cell: the new unit comes as an update event,
+		// and each reply's items, which replace the inventory, keep the player's.
 		[Fact]
 		public void TrainingCancelStartAndFinishUpdateMe()
 		{
 			Me me = Login(game);
+			int items = me.items.Count;
 			SendOK(new CancelBuildItem(5));
 			Assert.Null(me.buildings[5].current_item);
+			Assert.Equal(items, me.items.Count);
 
 			SendOK(new StartBuildItem(5, "UnitType", "us-tank", 0));
 			JsonBuildingItem item = me.buildings[5].current_item;
 			Assert.Equal(new object[] { "us-tank", "UnitType", 60 }, new object[] { item.id, item.kind, item.build_time });
+			Assert.Equal(items, me.items.Count);
 
 			SendOK(new FinishBuildItem(5, false, 18, 20, "left"));
 			Assert.Null(me.buildings[5].current_item);
+			Assert.Equal(items, me.items.Count);
 			JsonUnit unit = me.units[104];
 			Assert.Equal(new object[] { "us-rifleman", 18, 20, "L" }, new object[] { unit.unit_type, unit.x, unit.y, unit.direction });
 		}
