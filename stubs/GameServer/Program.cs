@@ -231,7 +231,10 @@ namespace GameServer
 	/// [key=value] (the element of the list whose key is value) or [key in v1,v2] (the list of
 	/// those elements; a name after it is taken from each). An object with "$base" is the object
 	/// that "$base" names (or the objects of a list of them, each put over the one before), with
-	/// the object's other keys put over it.
+	/// the object's other keys put over it. NAME[i] is the i-th of the field's comma-separated
+	/// values (from 0), NAME[i:] those from the i-th on; an object with "$each": NAME is a list,
+	/// the object's other keys once for each of the field's values, {{param:NAME}} in them being
+	/// that value.
 	/// </summary>
 	public class Reply
 	{
@@ -240,6 +243,7 @@ namespace GameServer
 		static readonly Regex sData = new Regex(@"^\{\{(\w+):([^{}]+)\}\}$");
 		static readonly Regex sNames = new Regex(@"^\{\{(?!param:)\w+:");
 		static readonly Regex sSegment = new Regex(@"^(\w+)(?:\[(\w+)(=| in )([^\]]*)\])?$");
+		static readonly Regex sSlice = new Regex(@"^(.+)\[(\d+)(:?)\]$");
 
 		readonly Dictionary<string, string> mFields;
 		readonly string mDataDir;
@@ -254,6 +258,8 @@ namespace GameServer
 		public JsonNode Render(JsonNode node)
 		{
 			JsonObject obj = node as JsonObject;
+			if (obj != null && obj.ContainsKey("$each"))
+				return RenderEach(obj);
 			if (obj != null)
 			{
 				JsonObject result = new JsonObject();
@@ -292,6 +298,32 @@ namespace GameServer
 			return node.DeepClone();
 		}
 
+		// The object without "$each", once for each value of the field it names.
+		JsonArray RenderEach(JsonObject obj)
+		{
+			string name = obj["$each"].GetValue<string>();
+			JsonObject item = (JsonObject)obj.DeepClone();
+			item.Remove("$each");
+			string held;
+			bool sent = mFields.TryGetValue(name, out held);
+			JsonArray result = new JsonArray();
+			foreach (string value in Values(Field(name)))
+			{
+				mFields[name] = value;
+				result.Add(Render(item));
+			}
+			if (sent)
+				mFields[name] = held;
+			else
+				mFields.Remove(name);
+			return result;
+		}
+
+		static string[] Values(string text)
+		{
+			return (text ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries);
+		}
+
 		JsonNode RenderString(string text)
 		{
 			Match m = sNumber.Match(text);
@@ -317,10 +349,21 @@ namespace GameServer
 			return JsonValue.Create(text);
 		}
 
-		// The field's text; for NAME|TEXT left out, TEXT ("null" stands for no value).
+		// The field's text; for NAME|TEXT left out, TEXT ("null" stands for no value); NAME[i] and NAME[i:] take part of its values.
 		string Field(string name)
 		{
 			string value;
+			Match m = sSlice.Match(name);
+			if (!mFields.ContainsKey(name) && m.Success)
+			{
+				string[] values = Values(Field(m.Groups[1].Value));
+				int i = int.Parse(m.Groups[2].Value);
+				if (m.Groups[3].Length > 0)
+					return string.Join(",", values.Skip(i));
+				if (i >= values.Length)
+					throw new ReplyException("field " + m.Groups[1].Value + " has no value " + i);
+				return values[i];
+			}
 			int bar = name.IndexOf('|');
 			if (bar >= 0)
 			{

@@ -88,6 +88,26 @@ namespace Game.Tests
 			Assert.Equal(new object[] { 16, 22, "R" }, new object[] { moved.x, moved.y, moved.direction });
 		}
 
+		// Two gold mines at the top level can mix into their id_up type (its build_options take two); sent as
+		// BuildingControl.Request_MixBuilding sends it, the building asked (nearest, so first) keeps its id with the new type,
+		// and the reply's remove event drops the other.
+		[Fact]
+		public void MixTurnsTopLevelMinesIntoTheUpType()
+		{
+			Me me = Login(game);
+			Assert.False(BuildingControl.IsEnableMixUpgrade(me.buildings[2]));
+			foreach (int id in new[] { 2, 6 })
+			{
+				me.buildings[id].level = 3;
+				me.buildings[id].construct_remain_time = null;
+			}
+			Assert.True(BuildingControl.IsEnableMixUpgrade(me.buildings[2]));
+
+			SendOK(new MixBuilding(Mode.meta.buildingTypes["us-goldmine"].id_up, new[] { 2, 6 }, 0));
+			Assert.Equal(new object[] { "us-goldmine-up", 1 }, new object[] { me.buildings[2].building_type, me.buildings[2].level });
+			Assert.False(me.buildings.ContainsKey(6));
+		}
+
 		// Cancel the barrack's rifleman, start another item, then finish it placed on a cell: the new unit comes as an update event.
 		[Fact]
 		public void TrainingCancelStartAndFinishUpdateMe()
