@@ -42,6 +42,16 @@ namespace Game.Tests
 			Assert.Same(demote.response.force, me.force);
 		}
 
+		// The medal comes back as its upgrade in the medal table (what the manage panel's upgrade effect shows).
+		[Fact]
+		public void UpgradedMedalIsTheTablesUpgrade()
+		{
+			Me me = BasecampTests.Login(game);
+			Assert.Equal("sharpshooter", Mode.meta.unitMedalTypes["marksman"].upgrade);
+			SendOK(new UpgradeUnitMedal(101, "marksman", 0));
+			Assert.Equal(new[] { "sharpshooter" }, me.units[101].medals);
+		}
+
 		[Fact]
 		public void HealRestoresTheUnitsHp()
 		{
