@@ -37,6 +37,7 @@ namespace Game.Tests
 		}
 
 		// The upgrade spends a manual: the item of the reply replaces the held one, in me and in the inventory screen's list.
+		// The medal's ability (builder: armour 5, from the medal table) is the aide's bonus to its category.
 		[Fact]
 		public void UpgradeAndMedalChangeTheAide()
 		{
@@ -49,6 +50,7 @@ namespace Game.Tests
 
 			SendOK(new AwardAideMedal("us-aide", "builder", 0));
 			Assert.Equal(new[] { "builder" }, me.aides["us-aide"].medals);
+			Assert.Equal(5, Mode.GetMyAideCategoryBonus(Mode.meta.aideTypes["us-aide"].category).armor);
 		}
 
 		[Fact]
