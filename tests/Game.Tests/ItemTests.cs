@@ -79,13 +79,12 @@ namespace Game.Tests
 			Assert.Same(mix.response.force, me.force);
 		}
 
-		// The medal shop lists the products of the account's shop data at a 200th of their gold price in medals; one that the data
+		// The medal shop lists the products of the player's shop data (vip_data) at a 200th of their gold price in medals; one that the data
 		// marks taken, or dearer than the medals held, can't be picked. The picked one is bought from the list.
 		[Fact]
 		public void MedalShopPricesItsProductsAndBuysThePickedOne()
 		{
 			Me me = BasecampTests.Login(game);
-			me.account.vip_data = "{\"medalshop\": {\"heal-kit-5\": \"0\", \"free-coin-10\": \"1\", \"cash-pack-1\": \"0\", \"resetmedal\": \"3\"}}";
 			me.items.update("victory-medal", new JsonGameItem { id = "victory-medal", kind = "GameItem", count = 1 });
 
 			GameObject prefab = new GameObject("item");
