@@ -34,6 +34,22 @@ namespace Game.Tests
 			Assert.Contains("us-rifleman", Mode.meta.unitTypes.Keys);
 		}
 
+		// The login's ad list (asked before login): its item shows unless the player hid it for today.
+		[Fact]
+		public void AdListShowsUntilHiddenForToday()
+		{
+			GetAd ad = new GetAd();
+			game.Send(ad);
+			Assert.Null(ad.error);
+			GetAd.AdItem[] items = ad.response.ad.items;
+			Assert.StartsWith("https://", items.Single().url);
+			Assert.False(_modal_web_image.CheckAllDisabled(items));
+
+			PlayerPrefs.SetString("WEB_EVENT_FLAG_0", DateTime.Now.ToString("yyyy-MM-dd"));
+			Assert.True(_modal_web_image.CheckAllDisabled(items));
+			PlayerPrefs.SetString("WEB_EVENT_FLAG_0", string.Empty);
+		}
+
 		// Issue 14's done criterion: a login and a collect leave the player's buildings and the collected coin in client.me.
 		[Fact]
 		public void LoginThenCollectBuildingUpdatesMe()
