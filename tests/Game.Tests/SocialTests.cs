@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -222,6 +223,21 @@ namespace Game.Tests
 				Assert.Equal("ValidateError", again.error.type);
 				Assert.Null(me.force);
 			}
+		}
+
+		// The minutes counted go out while a play-time mission is open, and the count starts again; the reply gives the
+		// mission the minutes sent.
+		[Fact]
+		public void PlayTimeGoesToTheOpenPlayTimeMission()
+		{
+			Me me = LogIn();
+			typeof(_Main).GetField("_game_play_check_count", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 7);
+			JsonAchievement mission = me.missions["us-pt1-daily"];
+
+			Util.SendPlayTimeCount();
+			Assert.Equal(0, _Main.GetGamePlayCount());
+			game.RunUntil(() => me.missions["us-pt1-daily"] != mission, 5);
+			Assert.Equal(7, me.missions["us-pt1-daily"].conditions[0].current);
 		}
 
 		// The events that these replies carry reach the game's own handler, set as Util sets it: a completed mission is marked and
