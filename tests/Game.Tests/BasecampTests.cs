@@ -108,6 +108,21 @@ namespace Game.Tests
 			Assert.False(me.buildings.ContainsKey(6));
 		}
 
+		// A road built from the table gets its tiler when the game adds the building's components.
+		[Fact]
+		public void BuiltRoadGetsItsTiler()
+		{
+			Me me = Login(game);
+			JsonBuildingType road = Mode.meta.buildingTypes.Values.Single(t => Util.IsRoad(t));
+			StartConstructBuilding start = new StartConstructBuilding(road.id, 12, 18, "right", 0);
+			SendOK(start);
+
+			UnityEngine.GameObject go = new UnityEngine.GameObject(road.id);
+			Util.AddBuildingComponent(go, me.buildings[start.response.building.id]);
+			Assert.NotNull(go.GetComponent<RoadTiler>());
+			UnityEngine.Object.DestroyImmediate(go);
+		}
+
 		// Cancel the barrack's rifleman, start another item, then finish it placed on a cell: the new unit comes as an update event.
 		[Fact]
 		public void TrainingCancelStartAndFinishUpdateMe()
