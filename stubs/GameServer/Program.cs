@@ -236,7 +236,10 @@ namespace GameServer
 	/// numbers (a list among them adds each of its numbers). {"$each": LIST, ...} is the list with
 	/// the object's other keys put over each element, where {{each:PATH}} is that part of the
 	/// element. {"$split": TEXT, "$keys": [...]} cuts TEXT at its commas into objects, one part to
-	/// each key in turn, whole numbers as numbers.
+	/// each key in turn, whole numbers as numbers. NAME[i] is the i-th of the field's
+	/// comma-separated values (from 0), NAME[i:] those from the i-th on; an object with
+	/// "$for": NAME is a list, the object's other keys once for each of the field's values,
+	/// {{param:NAME}} in them being that value.
 	/// </summary>
 	public class Reply
 	{
@@ -245,6 +248,7 @@ namespace GameServer
 		static readonly Regex sData = new Regex(@"^\{\{(\w+):([^{}]+)\}\}$");
 		static readonly Regex sNames = new Regex(@"^\{\{(?!param:)\w+:");
 		static readonly Regex sSegment = new Regex(@"^(\w+)(?:\[(\w+)(=| in )([^\]]*)\])?$");
+		static readonly Regex sSlice = new Regex(@"^(.+)\[(\d+)(:?)\]$");
 
 		readonly Dictionary<string, string> mFields;
 		readonly string mDataDir;
@@ -259,6 +263,8 @@ namespace GameServer
 		public JsonNode Render(JsonNode node)
 		{
 			JsonObject obj = node as JsonObject;
+			if (obj != null && obj.ContainsKey("$for"))
+				return RenderFor(obj);
 			if (obj != null)
 			{
 				JsonNode special;
@@ -382,6 +388,32 @@ namespace GameServer
 			return sParam.Replace(text, p => Field(p.Groups[1].Value) ?? "");
 		}
 
+		// The object without "$for", once for each value of the field it names.
+		JsonArray RenderFor(JsonObject obj)
+		{
+			string name = obj["$for"].GetValue<string>();
+			JsonObject item = (JsonObject)obj.DeepClone();
+			item.Remove("$for");
+			string held;
+			bool sent = mFields.TryGetValue(name, out held);
+			JsonArray result = new JsonArray();
+			foreach (string value in Values(Field(name)))
+			{
+				mFields[name] = value;
+				result.Add(Render(item));
+			}
+			if (sent)
+				mFields[name] = held;
+			else
+				mFields.Remove(name);
+			return result;
+		}
+
+		static string[] Values(string text)
+		{
+			return (text ?? "").Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries);
+		}
+
 		JsonNode RenderString(string text)
 		{
 			Match m = sNumber.Match(text);
@@ -420,10 +452,21 @@ namespace GameServer
 			}
 		}
 
-		// The field's text; for NAME|TEXT left out, TEXT ("null" stands for no value).
+		// The field's text; for NAME|TEXT left out, TEXT ("null" stands for no value); NAME[i] and NAME[i:] take part of its values.
 		string Field(string name)
 		{
 			string value;
+			Match m = sSlice.Match(name);
+			if (!mFields.ContainsKey(name) && m.Success)
+			{
+				string[] values = Values(Field(m.Groups[1].Value));
+				int i = int.Parse(m.Groups[2].Value);
+				if (m.Groups[3].Length > 0)
+					return string.Join(",", values.Skip(i));
+				if (i >= values.Length)
+					throw new ReplyException("field " + m.Groups[1].Value + " has no value " + i);
+				return values[i];
+			}
 			int bar = name.IndexOf('|');
 			if (bar >= 0)
 			{

@@ -37,6 +37,7 @@ namespace Game.Tests
 		}
 
 		// The upgrade spends a manual: the item of the reply replaces the held one, in me and in the inventory screen's list.
+		// The medal's ability (builder: armour 5, from the medal table) is the aide's bonus to its category.
 		[Fact]
 		public void UpgradeAndMedalChangeTheAide()
 		{
@@ -49,6 +50,7 @@ namespace Game.Tests
 
 			SendOK(new AwardAideMedal("us-aide", "builder", 0));
 			Assert.Equal(new[] { "builder" }, me.aides["us-aide"].medals);
+			Assert.Equal(5, Mode.GetMyAideCategoryBonus(Mode.meta.aideTypes["us-aide"].category).armor);
 		}
 
 		[Fact]
@@ -77,13 +79,12 @@ namespace Game.Tests
 			Assert.Same(mix.response.force, me.force);
 		}
 
-		// The medal shop lists the products of the account's shop data at a 200th of their gold price in medals; one that the data
+		// The medal shop lists the products of the player's shop data (vip_data) at a 200th of their gold price in medals; one that the data
 		// marks taken, or dearer than the medals held, can't be picked. The picked one is bought from the list.
 		[Fact]
 		public void MedalShopPricesItsProductsAndBuysThePickedOne()
 		{
 			Me me = BasecampTests.Login(game);
-			me.account.vip_data = "{\"medalshop\": {\"heal-kit-5\": \"0\", \"free-coin-10\": \"1\", \"cash-pack-1\": \"0\", \"resetmedal\": \"3\"}}";
 			me.items.update("victory-medal", new JsonGameItem { id = "victory-medal", kind = "GameItem", count = 1 });
 
 			GameObject prefab = new GameObject("item");
