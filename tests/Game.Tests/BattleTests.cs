@@ -237,7 +237,7 @@ namespace Game.Tests
 			return combat;
 		}
 
-		// The player's units 103 at 2,1 and 101 at 0,3 against the operation's rifleman at 6,2 and tank at 7,3.
+		// The player's units 103 at 2,1 and 101 at 0,3 against the operation's rifleman at 6,2 and tank at 7,3, its rolls from a fixed seed (on which a bombing at 7,3 hits both).
 		static JsonCombatStatus Battle()
 		{
 			JsonCombatType type = Mode.meta.combatTypes["us-2-1"];
@@ -245,6 +245,7 @@ namespace Game.Tests
 			issue.Reset(type);
 			CombatSimulator.Instance.enable_file_save = false;
 			JsonCombatStatus combat = CombatSimulator.Instance.LocalStart(type, new List<string> { "103", "2", "1", "101", "0", "3" }, null, null, type.difficulty, issue, 0, null);
+			combat.random_seed = 1;
 			Mode.FixCombat(issue, Mode.STATE.COMBAT_NEW, combat);
 			Mode.CurrentCombat.Update(combat);
 			return combat;
