@@ -1,7 +1,8 @@
 /// <summary>
 /// A tactic used by a force: it strikes, heals or buffs the cells around its target. It has no
-/// cells of its own, and strikes from its target. The tables give a tactic its area, damage type, targets and buff; its weapon
-/// stats come from the unit type of the same id when there is one, else from a numeric effect.
+/// cells of its own, and strikes from its target. The tables give a tactic its area, damage type,
+/// targets and buff; its weapon stats come from the unit type of the same id when there is one,
+/// else from a numeric effect.
 /// </summary>
 public class SimTactic : SimTarget
 {

@@ -365,7 +365,7 @@ namespace GameServer
 			JsonArray keys = keyList as JsonArray;
 			if (text == null || text.GetValueKind() != JsonValueKind.String || keys == null || keys.Count == 0)
 				throw new ReplyException("$split takes a text and a list of $keys");
-			string[] parts = text.GetValue<string>().Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries);
+			string[] parts = Values(text.GetValue<string>());
 			if (parts.Length % keys.Count != 0)
 				throw new ReplyException("$split: " + parts.Length + " parts for " + keys.Count + " keys");
 			JsonArray rows = new JsonArray();
@@ -530,7 +530,7 @@ namespace GameServer
 				else
 				{
 					JsonArray found = new JsonArray();
-					foreach (string value in m.Groups[4].Value.Split(',', StringSplitOptions.RemoveEmptyEntries | StringSplitOptions.TrimEntries))
+					foreach (string value in Values(m.Groups[4].Value))
 					{
 						JsonNode e = list.FirstOrDefault(x => KeyText(x, key) == value);
 						if (e == null)
