@@ -199,7 +199,9 @@ public class AdvertiseHandler : MonoBehaviour {
         // acts on it.
         if (after_show_ad != null)
         {
-            Util.StartCoroutine(after_show_ad(ad_shown));
+            CoDelegate after_show = after_show_ad;
+            after_show_ad = null;
+            Util.StartCoroutine(after_show(ad_shown));
         }
     }
 
