@@ -293,6 +293,7 @@ public class BattleFieldArea
 			// already lie inside the grid.
 			FieldUnit fu = FieldUnits_[unit.jcvalue_.x, unit.jcvalue_.y];
 			fu.category = _category;
+			fu.SetBattleUnit(unit);
 			fu.AddUnitObject(_toright, null);
 			// Units with zero or less HP are still created but are hidden at once.
 			if (0 >= unit.jcvalue_.hp) {
