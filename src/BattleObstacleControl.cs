@@ -17,6 +17,10 @@ public class BattleObstacleControl : UI.ScriptBase {
 
 	Vector3 mOrgBodyScale;
 
+	// Scale captured by the first of any overlapping hit tweens, shared by the later ones.
+	int		mHitCount	= 0;
+	Vector3 mHitOrgScale;
+
 	void Start() {
 
 		Init();
@@ -215,7 +219,10 @@ public class BattleObstacleControl : UI.ScriptBase {
 			SFXTable.Play (SFX.EXPLOSION1);
 			Util.AddFX(gameObject, fxPrefab, Vector3.zero);
 			
-			Vector3 orgScale = transform.localScale;
+			if (mHitCount == 0)
+				mHitOrgScale = transform.localScale;
+			mHitCount++;
+			Vector3 orgScale = mHitOrgScale;
 			Vector3 targetScale = orgScale * 0.9f;
 			TweenScale ts = TweenScale.Begin(gameObject, 0.1f * ContentsValue.battleSpeed, targetScale);
 			ts.method = UITweener.Method.BounceOut;
@@ -223,6 +230,7 @@ public class BattleObstacleControl : UI.ScriptBase {
 			yield return new WaitForSeconds(0.1f * ContentsValue.battleSpeed);
 			
 			ts.enabled = false;
+			mHitCount--;
 			// The scale is restored by hand because the tween is stopped early at 0.1 s.
 			transform.localScale = orgScale;
 		}
