@@ -1854,9 +1854,21 @@ class BattleSimulator
 	{
 		int spawn_unitid_int = int.Parse(spawn_unitid);
 
-		// Airborne rebuilds the grid, the forces and the order from the saved combat model. Units
+		// Airborne rebuilds the grid's units, the forces and the order from the saved combat model,
+		// keeping obstacles in place. Units
 		// spawned since the last Save are missing unless the model was updated.
+		var oldField = mField;
 		mField = new SimTarget[max_rows, max_columns];
+		for (int y = 0; y < max_rows; y++)
+		{
+			for (int x = 0; x < max_columns; x++)
+			{
+				if (oldField[y, x] is SimObstacle)
+				{
+					mField[y, x] = oldField[y, x];
+				}
+			}
+		}
 		forces = new List<SimForce>();
 		units = new Dictionary<string, SimUnit>();
 
@@ -2066,6 +2078,7 @@ class BattleSimulator
 		if (buffName == "evade")
 		{
 			int effectVal = new_buff.compute_effect(target.EvadeMax);
+			new_buff.effect_value = effectVal;
 			target.Evade += effectVal;
 			Log("{0} evade {1}", effectVal,
 				effectVal <= 0 ? "decreased" : "increased");
@@ -2085,8 +2098,8 @@ class BattleSimulator
 
 		if (buff.category == "evade")
 		{
-			// Evade is restored by effect_value, which AttachBuff never sets here. For the restore
-			// to undo the change, it must equal the amount added.
+			// Evade is restored by effect_value, which AttachBuff sets to the amount added, so the
+			// restore undoes the change.
 			target.Evade -= buff.effect_value;
 			Log("{0} evade restored", -buff.effect_value);
 		}
@@ -2249,7 +2262,10 @@ class BattleSimulator
 
 		if (isAttacked)
 		{
-			UseFury(attacker);
+			if (attacker.isFury)
+			{
+				UseFury(attacker);
+			}
 
 			int combatExp = 10;
 			if (combatExp > 0)
