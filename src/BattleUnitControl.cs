@@ -52,6 +52,7 @@ public class BattleUnitControl : UI.ScriptBase
 	
 	Vector3 mOrgBodyScale = Vector3.one;
 	Material mOrgMaterial = null;
+	Shader mOrgShader = null;
 	
 	bool mInit = false;
 	
@@ -81,6 +82,7 @@ public class BattleUnitControl : UI.ScriptBase
 		{
 			case ShaderType.Original:
 				body.renderer.material = mOrgMaterial;
+				body.renderer.material.shader = mOrgShader;
 				Util.SetActiveRecursively(mConfusionEffectObject, false);
 				break;
 
@@ -172,6 +174,7 @@ public class BattleUnitControl : UI.ScriptBase
 			grad2DTex = Resources.Load("Shaders/ShaderRes/gradient_1") as Texture;
 
 			mOrgMaterial = body.renderer.material;
+			mOrgShader = mOrgMaterial.shader;
 			// tk2d calls this hook when it changes the material, so the status shader is applied
 			// again instead of being lost.
 			body.onUpdateMaterial = OnUpdateMaterial;
@@ -209,12 +212,13 @@ public class BattleUnitControl : UI.ScriptBase
 	
 	public void SetPromoteMaterial()
 	{
-		// The shared material is changed, so every object using the promoted shadow material gets
-		// this unit's texture.
+		// Each unit gets its own copy of the promoted shadow material, so the texture stays per
+		// unit.
 		Material orgMaterial = shadow.renderer.sharedMaterial;
 		
-		shadow.renderer.sharedMaterial = promotedShadowShader;
-		promotedShadowShader.SetTexture("_MainTex", orgMaterial.GetTexture("_MainTex"));
+		Material promotedMat = new Material(promotedShadowShader);
+		promotedMat.SetTexture("_MainTex", orgMaterial.GetTexture("_MainTex"));
+		shadow.renderer.sharedMaterial = promotedMat;
 	}
 
 	public void SetBattleUnit(BattleUnit _bu)
