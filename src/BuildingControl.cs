@@ -644,7 +644,7 @@ public class BuildingControl : ScriptBase
 		}
 		// If the spec is empty or "[]", the parent keeps the plain type sprite. The loop then adds
 		// no parts, and every existing part is destroyed below.
-		char[] array = text.ToCharArray();
+		char[] array = (text ?? string.Empty).ToCharArray();
 		char[] array2 = array;
 		foreach (char c in array2)
 		{
