@@ -29,8 +29,10 @@ public class CipherHelper
 		}
 
 		UTF8Encoding utf8 = new UTF8Encoding();
-		byte[] pw = utf8.GetBytes(password.ToCharArray(), 0, 32);
-		byte[] slt = utf8.GetBytes(salt.ToCharArray(), 0, 16);
+		byte[] pw = utf8.GetBytes(password);
+		Array.Resize(ref pw, 32);
+		byte[] slt = utf8.GetBytes(salt);
+		Array.Resize(ref slt, 16);
 		return EncryptAES(value, pw, slt);
 	}
 	
