@@ -11,12 +11,12 @@ public class ColorHelper {
 	};
 
 	/// <summary>
-	/// Keys other than r, b, g or y yield white, since TryGetValue leaves res at the default white
+	/// Keys other than r, b, g or y yield white, since a failed lookup falls back to the white
 	/// value.
 	/// </summary>
 	public static Color GetUnitColor(string colorKey) {
 		Color res = Color.white;
-		unitColors.TryGetValue (colorKey, out res);
+		if (!unitColors.TryGetValue (colorKey, out res)) res = Color.white;
 		return res;
 	}
 }
