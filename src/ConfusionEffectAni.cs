@@ -46,8 +46,8 @@ public class ConfusionEffectAni : MonoBehaviour
         Tris[2] = 2;
 
         Tris[3] = 1;    //ポリゴン②の描き方
-        Tris[4] = 2;
-        Tris[5] = 3;
+        Tris[4] = 3;
+        Tris[5] = 2;
 
         //画像の色味を変更可能
         col[0] = new Color(1f, 1f, 0f, 1f);  //左下
