@@ -186,7 +186,8 @@ public class CorpsHelper {
 				// Only one leaderboard request may be in flight. A second caller is answered at
 				// once with a null response, so listeners must accept null.
 				if (isAlreadyRequestSeasons == true) {
-						listener(id, null);
+						if (listener != null)
+								listener(id, null);
 						return;
 				}
 
