@@ -108,6 +108,9 @@ public class DevUtil
     public static JsonCombatType CreateEnemyCombatType(string enemyCombatType, JsonCombatType jct)
     {
         var newCombat = DevUtil.CreateCopyCombatType(enemyCombatType, jct);
+        var unitsCopy = ProtoBuf.Serializer.DeepClone(jct);
+        newCombat.enemy_units = unitsCopy.enemy_units ?? newCombat.enemy_units;
+        newCombat.npc_units = unitsCopy.npc_units ?? newCombat.npc_units;
         foreach (JsonCombatUnitType juct in newCombat.enemy_units) {
             juct.unit_type = DevUtil.GetEnemyUnitType(juct.unit_type);
         }
