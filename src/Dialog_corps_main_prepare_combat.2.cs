@@ -823,7 +823,7 @@ public class dialog_corps_main_prepare_combat : MonoBehaviour
 		for (int i = 0; i < deployCells.Count; i++) {
 			corps_list_item item = deployCells[i];
 			if (item != null && item._force != null) {
-				list.Add (item._force.user_id);
+				list.Add (item._force.id);
 				unique.Add (item._force.user_id);
 			}
 		}
