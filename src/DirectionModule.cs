@@ -32,6 +32,7 @@ public class DirectionModule : DirectionModuleBase
     public void ResetObjects(FieldUnit _OffenseFU, FieldUnit _DefenseFU, bool _hasdamage, bool _inverse)
     {
         CreateEffect();
+        adjustEffectPos = Vector3.zero;
         offenseFU = _OffenseFU;
         defenseFU = _DefenseFU;
         if (_OffenseFU != null ) 
@@ -45,8 +46,7 @@ public class DirectionModule : DirectionModuleBase
                 defenseObject = _DefenseFU.mUnitObject;
             else
             {
-                // Only set on the lattice path and never reset here, so a reused module keeps this
-                // offset for later attacks.
+                // Only set on the lattice path; it is cleared at the start of each ResetObjects call.
                 adjustEffectPos = new Vector3(0f, -120f, -128f);
                 defenseObject = _DefenseFU.latticeObject;
             }
@@ -374,6 +374,7 @@ public class DirectionModule : DirectionModuleBase
         }
         string hitType = historyDefense != null ? historyDefense._hit : string.Empty;
         bool isMiss = hitType == "miss";
+        yield return null;
         if (isMiss && buc != null)
         {
             // 미스시 이펙트 위치 조정
@@ -382,7 +383,6 @@ public class DirectionModule : DirectionModuleBase
             effectPos.y -= Random.Range(50.0f, 80.0f);
             offenseEffectObject.transform.localPosition = effectPos;
         }
-        yield return null;
         yield return new WaitForSeconds(jvalue_.defense_start * ContentsValue.battleSpeed);
         if (isMiss && buc != null)
         {
