@@ -313,6 +313,10 @@ public class DirectionSimulator : MonoBehaviour
     /// </summary>
     public static void WriteCSV(JDirection _jdir)
     {
+        System.Globalization.CultureInfo prevCulture = System.Threading.Thread.CurrentThread.CurrentCulture;
+        System.Threading.Thread.CurrentThread.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
+        try
+        {
         string hour_ = DateTime.Now.ToString("hh:mm:ss");
         string day_ = System.DateTime.Now.ToString("yyyy-MM-dd");
         string returnStr = "\r\n";
@@ -451,6 +455,11 @@ public class DirectionSimulator : MonoBehaviour
         using (StreamWriter w = new StreamWriter("Assets/Resources/Json/System_Direction_CSV.txt"))
         {
             w.Write(output);
+        }
+        }
+        finally
+        {
+            System.Threading.Thread.CurrentThread.CurrentCulture = prevCulture;
         }
     }
 }
