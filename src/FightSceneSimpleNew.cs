@@ -427,7 +427,7 @@ public class FightSceneSimpleNew : MonoBehaviour
 				Fighter f2_first = info_.mDefenders.mFighters[0];
 				// When the first defender took no action, the first defender that did act is used
 				// as the counterattacker; if none did, the first defender stays selected.
-				if (f2_first.HUnit != null && string.IsNullOrEmpty(f2_first.HUnit._action))
+				if (f2_first.HUnit != null)
 				{
 					if (string.IsNullOrEmpty(f2_first.HUnit._action))
 					{
