@@ -12,6 +12,7 @@ public class Friend
 
     public Friend()
     {
+        Initialize();
     }
 
 	public JsonNeighbor neighbor { get; set; }
