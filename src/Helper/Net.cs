@@ -51,7 +51,9 @@ namespace Helper
             {
                 if ("Building" == _bo.kind)
                 {
-                    if (_bo.category == "decoration")
+                    if (_bo.category == "decoration"
+                        && !_bo.building_type.StartsWith("road")
+                        && _bo.building_type.IndexOf("cemetery") < 0)
                         init_building(_bo);
                 }
 
@@ -547,6 +549,8 @@ namespace Helper
             ContentsConfig.ResetOnBasecamp();
 
             yield return null;
+            if (!IsSameBasecamp(basecampIndex))
+                yield break;
 
             if (_units != null)
             {
@@ -608,6 +612,8 @@ namespace Helper
             Util.RefreshAllTiles();
 
             yield return null;
+            if (!IsSameBasecamp(basecampIndex))
+                yield break;
             WarcloudApp.Main.Script.FadeOutLoadingPanel();
 
             Warcloud.Instance.FillMap(1);
@@ -628,11 +634,15 @@ namespace Helper
             }
 
             yield return null;
+            if (!IsSameBasecamp(basecampIndex))
+                yield break;
 
             if (onBasicComplete != null)
                 onBasicComplete();
 
             yield return Util.StartCoroutine(init_decoration_buildings(basecampIndex));
+            if (!IsSameBasecamp(basecampIndex))
+                yield break;
 
             Util.RefreshAllTiles();
             Util.InitTileCulling();
@@ -806,6 +816,7 @@ namespace Helper
             if (Mode.Player.Units.Count == 0)
             {
                 if (DebugHelper.enableLog) Debug.LogWarning("update Unit not found: maybe reload basecamp?");
+                Mode.State = temp_state;
                 
             }
             else
@@ -2432,8 +2443,9 @@ namespace Helper
             if (0 <= basecampIndex && !IsSameBasecamp(basecampIndex)) yield break;
             while (ObjectTag.IsActive(ObjectType.Dialog, "rank_change")) yield return null;
 
-            JsonRankInfo prevRank;
-            Mode.meta.rankInfo.TryGetValue(ev.prev, out prevRank);
+            JsonRankInfo prevRank = null;
+            if (!string.IsNullOrEmpty(ev.prev))
+                Mode.meta.rankInfo.TryGetValue(ev.prev, out prevRank);
 
             JsonRankInfo newRank;
             Mode.meta.rankInfo.TryGetValue(ev.next, out newRank);
