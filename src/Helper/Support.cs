@@ -229,8 +229,8 @@ namespace Helper {
             if (_supports.Count == 0)
                 return;
 
-            // Keep the first entry before filtering. The tooltip's sender and category come from
-            // it even if PrepareBombing removes it.
+            // Keep the first entry before filtering for logging. The tooltip's sender and category
+            // come from the first entry left after PrepareBombing.
             var s0 = _supports[0];
             if (DebugHelper.enableLog) Debug.Log(s0.sender);
 
@@ -239,6 +239,7 @@ namespace Helper {
             _supports = PrepareBombing(_supports);
             if (_supports.Count == 0)
                 return;
+            s0 = _supports[0];
 
             var helpT = UI.TooltipHelper.HelpNeighborSupport.Alloc();
             helpT.SetInfo(s0.sender, _supports);
