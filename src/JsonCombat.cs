@@ -821,11 +821,10 @@ public class JsonCombatUnit
 				{
 					if (exAbility.StartsWith("hp"))
 					{
-						// This adds the clamped total rather than assigning it, so hp_max becomes
-						// about double plus the bonus. With hp_max 100 and a bonus of 10 it
-						// becomes 210. hp works the same way.
-						hp_max += Mathf.Max(0, hp_max + adjustValue);
-						hp += Mathf.Max(0, hp + adjustValue);
+						// hp_max is set to the clamped total, as with the other stats. With
+						// hp_max 100 and a bonus of 10 it becomes 110. hp works the same way.
+						hp_max = Mathf.Max(0, hp_max + adjustValue);
+						hp = Mathf.Max(0, hp + adjustValue);
 					}
 					else if (exAbility.StartsWith("attack"))
 						attack_max = Mathf.Max(0, attack_max + adjustValue);
@@ -1161,13 +1160,13 @@ public class JsonCombatUnit
 	// ------------------------------------------------------------
 	public void ApplyAllStatusFrom(JsonCombatUnit jcu)
 	{
-		// The level is set first, so the growth loop does nothing unless the current level is
-		// still lower. hp is then refilled to full.
-		level = jcu.level;
+		// Growth is applied up to jcu's level, then the level is taken from jcu. hp is then
+		// refilled to full.
 		if (TypeUtil.isSovietUnionUnit(unit_type))
-		    ProcessLevelUpSoviet(this, level);
+		    ProcessLevelUpSoviet(this, jcu.level);
 		else
-		    ProcessLevelUp(this, level);
+		    ProcessLevelUp(this, jcu.level);
+		level = jcu.level;
 		hp = hp_max;
 		ResetAbility();
 
