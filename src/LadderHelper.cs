@@ -154,7 +154,8 @@ public class LadderHelper
 		jct.enemy_units = enemyUnits.ToArray();
 
 		List<JsonCombatObstacleInstance> combatObstacles = new List<JsonCombatObstacleInstance>();
-		// enemy.obstacles is iterated without a null check here, unlike GetForceScore.
+		// enemy.obstacles may be null, as in GetForceScore.
+		if (enemy.obstacles != null)
 		foreach (JsonCombatObstacle jco in enemy.obstacles)
 		{
 			JsonCombatObstacleInstance jcoi = jco.CreateCombatObstacleInstance();
