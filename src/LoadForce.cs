@@ -179,12 +179,13 @@ public class LoadForce : RPCRequest {
 	}
   
   /// <summary>
-  /// This form does not set the firstLoad member, so HandleResponse sees its default of true.
+  /// This form also sets the firstLoad member, so HandleResponse sees the value passed in.
   /// </summary>
   public LoadForce (string[] fields, bool _firstLoad = false) {
     method = "GET";
     uri = "/api/load-force";
     param["fields"] = string.Join(",", fields);
+    firstLoad = _firstLoad;
     param["firstLoad"] = _firstLoad.ToString();
   }
   
