@@ -20,6 +20,7 @@ public class MedalShopReset : RPCRequest {
 	public override IEnumerator HandleResponse(RPCClient client) {
 		// Replaces the local account and force with the server result, then runs any returned
 		// events on that state.
+		if(response == null) yield break;
 		client.me.account = response.account;
 		client.me.force = response.force;
 		
