@@ -440,8 +440,8 @@ public class Metadata
 	/// <summary>
 	/// Checks whether an item's required version is met by the client API version. An empty
 	/// version, or a disabled check in ContentsConfig, always passes. Both strings are split on '.'
-	/// and compared part by part from the left, and the first API part that sorts before the
-	/// matching required part fails the check.
+	/// and compared part by part from the left, numerically when both parts are numbers, and the
+	/// first part that differs decides the check.
 	/// </summary>
 	public static bool isAvailableVersion( string version )
 	{
@@ -466,10 +466,18 @@ public class Metadata
 				var verValue = apiVersionArray[i];
 				var checkValue = versionArray[i];
 
+				int verNum, checkNum;
+				int cmp = ( int.TryParse( verValue, out verNum ) && int.TryParse( checkValue, out checkNum ) )
+					? verNum.CompareTo( checkNum ) : verValue.CompareTo( checkValue );
+
 				// サーバー側のバージョンのほうが大きい
-				if( verValue.CompareTo( checkValue ) < 0 )
+				if( cmp < 0 )
 				{
 					return false;
+				}
+				if( cmp > 0 )
+				{
+					return true;
 				}
 			}
 		}
