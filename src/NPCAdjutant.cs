@@ -140,6 +140,7 @@ public class NPCAdjutant
 		if (is_npc)
 		{
 			// The npc face shows on the face panel, so the plain sprite is hidden.
+			UIHelper.SetActive( FacePanel.gameObject, true );
 			FacePanel.face.spriteId = FacePanel.face.GetSpriteIdByName( spriteFace );
 			if( Sprite_Face != null )
 			{
