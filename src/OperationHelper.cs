@@ -172,13 +172,36 @@ public class OperationHelper
 			}
 		}
 
+		OperationInfo targetOperationInfo = beginCombatInfo;
+		// Opens the next operation after each cleared one, following previous links until one is
+		// not cleared or has no successor.
+		while (targetOperationInfo != null && targetOperationInfo.isClear == true)
+		{
+			bool isFoundNextBeginCampaignInfo = false;
+			foreach (KeyValuePair<string, OperationInfo> next in mOperationInfos)
+			{
+				if (next.Value.jot.previous == targetOperationInfo.jot.id)
+				{
+					next.Value.isOpen = true;
+					targetOperationInfo = next.Value;
+					
+					isFoundNextBeginCampaignInfo = true;
+					break;
+				}
+			}
+			
+			if(isFoundNextBeginCampaignInfo == false) break;
+		}
+
 		foreach(CombatGroupInfo combatGroupInfo in mCombatGroupInfos.Values)
 		{
 			if(combatGroupInfo.isOpen == false)
 			{
 				if(string.IsNullOrEmpty(combatGroupInfo.jcgt.previous))
 				{
-					combatGroupInfo.isOpen = true;
+					OperationInfo groupOperationInfo;
+					mOperationInfos.TryGetValue(combatGroupInfo.jcgt.operation_type, out groupOperationInfo);
+					combatGroupInfo.isOpen = (groupOperationInfo != null && groupOperationInfo.isOpen);
 				}
 				else
 				{
@@ -204,27 +227,6 @@ public class OperationHelper
 			{
 				combatInfo.isOpen = (combatGroupInfo.isOpen == true && (string.IsNullOrEmpty(jd.previous) || (jcPrevCombat != null && jcPrevCombat.clear)));
 			}
-		}
-		
-		OperationInfo targetOperationInfo = beginCombatInfo;
-		// Opens the next operation after each cleared one, following previous links until one is
-		// not cleared or has no successor.
-		while (targetOperationInfo != null && targetOperationInfo.isClear == true)
-		{
-			bool isFoundNextBeginCampaignInfo = false;
-			foreach (KeyValuePair<string, OperationInfo> next in mOperationInfos)
-			{
-				if (next.Value.jot.previous == targetOperationInfo.jot.id)
-				{
-					next.Value.isOpen = true;
-					targetOperationInfo = next.Value;
-					
-					isFoundNextBeginCampaignInfo = true;
-					break;
-				}
-			}
-			
-			if(isFoundNextBeginCampaignInfo == false) break;
 		}
 
 		RefreshOperationHard();
