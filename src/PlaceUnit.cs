@@ -36,7 +36,9 @@ public class PlaceUnit : RPCRequest
 	
 	public override IEnumerator HandleResponse (RPCClient client)
 	{		
-		client.me.units.update (response.unit.id, response.unit);
+		if (response != null && response.unit != null) {
+			client.me.units.update (response.unit.id, response.unit);
+		}
 		if (response != null && response.events != null) {
 			yield return client.StartCoroutine (client.OnEvents (response.events));
 		}
