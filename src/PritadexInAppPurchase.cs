@@ -75,8 +75,8 @@ public class PritadexInAppPurchase : RPCRequest
     
     public override IEnumerator HandleResponse(RPCClient client)
     {
-        // Force is applied before the null check, so a null response throws here.
-        client.me.force = response.force;
+        // Force is applied only when a response was parsed.
+        if (response != null) client.me.force = response.force;
         if (response != null && response.events != null)
         {
             yield return client.StartCoroutine(client.OnEvents(response.events));
