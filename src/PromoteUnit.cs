@@ -24,10 +24,14 @@ public class PromoteUnit : RPCRequest {
   
   public override IEnumerator HandleResponse(RPCClient client) {
 
-    // These lines assume a non-null reply with a unit; the null check only guards the events. The
+    // These lines apply the force and unit only when the reply carries them. The
     // reward in the reply is not applied.
-    client.me.force = response.force;
-    client.me.units.update(response.unit.id, response.unit);
+    if (response != null) {
+      client.me.force = response.force;
+    }
+    if (response != null && response.unit != null) {
+      client.me.units.update(response.unit.id, response.unit);
+    }
     if (response != null && response.events != null) {
       yield return client.StartCoroutine(client.OnEvents(response.events));
     }
