@@ -842,6 +842,12 @@ public class RPCClient : MonoBehaviour
 					Debug.Log("downloading " + kind + "...");
 				var www = new WWW(host + "/meta/" + kind);
 				yield return www;
+				if (string.IsNullOrEmpty(www.error) == false) {
+					if(DebugHelper.enableLog)
+						Debug.LogWarning("[" + kind + "] download error: " + www.error);
+					errorCount++;
+					continue;
+				}
 				var hash = VersionManager.Hash(www.bytes);
 				string cacheFile = Metadata.GetCachePath(kind);
 				if(DebugHelper.enableLog)
