@@ -46,7 +46,8 @@ public class SendRequest : RPCRequest
 			client.me.account = response.account;
 		}
 		client.me.force = response.force;
-		// Throws if the reply has no neighbors array, since it is iterated without a null check.
+		// Skips the neighbor update when the reply has no neighbors array.
+		if (response.neighbors != null)
 		foreach (JsonNeighbor nei in response.neighbors) {
 			client.me.neighbors.update (nei.id, nei);
 		}
