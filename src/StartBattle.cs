@@ -49,7 +49,9 @@ public class StartBattle : RPCRequest
     {
         // Only the force and events are applied; the returned combat status, history and log are
         // parsed but not read here.
-        client.me.force = response.force;
+        if (response != null) {
+            client.me.force = response.force;
+        }
 
         if (response != null && response.events != null) {
             yield return client.StartCoroutine (client.OnEvents (response.events));
