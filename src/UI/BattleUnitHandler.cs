@@ -924,13 +924,13 @@ public class BattleUnitHandler : DialogHandlerBase
         string localKey = string.Empty;
 
         // 부대수 초과 경우
-        if (cap.totalLeadership >= cap.maxLeadership)
+        if (cap != null && cap.totalLeadership >= cap.maxLeadership)
         {
             localKey = "DeployLeadershipMax";
         }
 
 
-        if (!isTotalWar && string.IsNullOrEmpty(localKey))
+        if (cap != null && !isTotalWar && string.IsNullOrEmpty(localKey))
         {
             // 연료 초과 경우
             if (cap.totalFuel > 0 && Mode.abs_me.force.fuel > 0 && cap.totalFuel >= Mode.abs_me.force.fuel)
