@@ -22,6 +22,7 @@ namespace UI
 
         bool atFirstUpdate;
         public bool enableAddProduct = false;
+        int updateVersion;
 
         protected abstract string GetCategoryText(int _idx);
         protected abstract IEnumerable GetProduct(int _idx);
@@ -139,6 +140,7 @@ namespace UI
             Owner.HideEmptyPanel();
 
             categoryIndex = _idx;
+            var version = ++updateVersion;
             BeginUpdateProducts(_idx);
 
             var categoryText = GetCategoryText(_idx);
@@ -150,6 +152,10 @@ namespace UI
             // running for the previous category stop at its next check.
             enableAddProduct = false;
             yield return null;
+            if (version != updateVersion)
+            {
+                yield break;
+            }
 
             atFirstUpdate = true;
             if (Owner.gridItemCount > 0)
@@ -157,6 +163,10 @@ namespace UI
                 ClearProducts();
                 RepositionGrid();
                 yield return null;
+            }
+            if (version != updateVersion)
+            {
+                yield break;
             }
 
             enableAddProduct = true;
@@ -166,6 +176,10 @@ namespace UI
 
             int index = 0;
             yield return StartCoroutine(CO_PrepareProductItems());
+            if (version != updateVersion)
+            {
+                yield break;
+            }
             foreach (var pt in GetProduct(_idx))
             {
                 AddColumn(_idx, pt);
@@ -183,7 +197,7 @@ namespace UI
                         yield return null;
                     }
                     // The cancel check is reached only after the first six columns.
-                    if (!enableAddProduct)
+                    if (!enableAddProduct || version != updateVersion)
                     {
                         yield break;
                     }
