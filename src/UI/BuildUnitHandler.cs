@@ -73,7 +73,7 @@ public class _ProduceUnit : ClickHandler<BuildUnitHandler>
     }
 
     /// <summary>
-    /// Locked units or a building below the required level show the tooltip and never produce, even
+    /// Locked non-Soviet units or a building below the required level show the tooltip and never produce, even
     /// when the button is active.
     /// </summary>
     public void Produce()
@@ -84,7 +84,8 @@ public class _ProduceUnit : ClickHandler<BuildUnitHandler>
 
         if ("UnitType" == buildType.kind_)
         {
-            underResearchReq = !buildType.UnitType.unlocked;
+            underResearchReq = !buildType.UnitType.unlocked
+                && !TypeUtil.isSovietUnionUnit(buildType.UnitType.jvalue_.id);
             bc = (Util.GetBuildingControl(Owner.Owner.building.gameObject));
             buildingReq = (bc.building_.jvalue_.level < buildType.req_building_level_);
         }
