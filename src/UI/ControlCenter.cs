@@ -106,11 +106,11 @@ namespace UI
 				parentScale = _go.transform.parent.gameObject.transform.lossyScale;
 			}
 
-			// Divides by the current local scale and by the parent's world scale so the widget
+			// Divides by the parent's world scale so the widget
 			// comes out at 1.4 in world terms.
-			_go.transform.localScale = new Vector3( 1.4f / _go.transform.localScale.x / parentScale.x,
-													1.4f / _go.transform.localScale.y / parentScale.y,
-													1.4f / _go.transform.localScale.z / parentScale.z );
+			_go.transform.localScale = new Vector3( 1.4f / parentScale.x,
+													1.4f / parentScale.y,
+													1.4f / parentScale.z );
 		}
 
 		/// <summary>
