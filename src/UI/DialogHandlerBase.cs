@@ -100,6 +100,9 @@ namespace UI
 
         public _tooltip_building_info AddBuildingTooltip(GameObject _go)
         {
+            if (null != Tooltip && null == Tooltip.GetComponent<_tooltip_building_info>())
+                CloseTooltip();
+
             if (null == Tooltip)
             {
                 // The prefab is added under the given object, not under the owner, so the scale is
@@ -111,8 +114,7 @@ namespace UI
             }
             else
             {
-                // An existing tooltip is moved instead of recreated; its type is not checked, so
-                // GetComponent can return null for another tooltip kind.
+                // An existing tooltip of the same kind is moved instead of recreated.
                 Tooltip.transform.parent = _go.transform;
             }
 
@@ -187,10 +189,13 @@ namespace UI
         }
 
         /// <summary>
-        /// Like the building tooltip, an existing tooltip of another kind is reused as is.
+        /// Like the building tooltip, an existing tooltip of another kind is closed first.
         /// </summary>
         public _tooltip_vip_info AddVIPTooltip(GameObject _go)
         {
+            if (null != Tooltip && null == Tooltip.GetComponent<_tooltip_vip_info>())
+                CloseTooltip();
+
             if (null == Tooltip)
             {
                 Tooltip = Owner.AddPrefab(_go, Owner.Tooltip_vip_info_prefab, "tooltip_vip_info");
@@ -262,6 +267,9 @@ namespace UI
 
         public _tooltip_weapon_info AddWeaponTooltip(GameObject _go)
         {
+            if (null != Tooltip && null == Tooltip.GetComponent<_tooltip_weapon_info>())
+                CloseTooltip();
+
             if (null == Tooltip)
             {
                 Tooltip = Owner.AddPrefab(_go, Owner.Tooltip_weapon_info_Prefab, "tooltip_weapon_info");
@@ -291,6 +299,9 @@ namespace UI
 
         public _tooltip_tactic_info AddTacticTooltip(GameObject _go)
         {
+            if (null != Tooltip && null == Tooltip.GetComponent<_tooltip_tactic_info>())
+                CloseTooltip();
+
             if (null == Tooltip)
             {
                 // Object name keeps the leading underscore, unlike the other tooltips.
