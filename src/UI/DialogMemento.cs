@@ -87,9 +87,11 @@ namespace UI {
 
             ResetMemento(tag);
 
-            // If no slot was ever selected the index is INVALID_INDEX, and indexing the array
-            // throws.
+            // If no slot was ever selected the index is INVALID_INDEX, and there is no slot to
+            // store into.
             int index = seletedDict[tag];
+            if (index == INVALID_INDEX)
+                return;
             DialogDragInfo[] ddi = mementoDict[tag];
             ddi[index].last_drag_rate = drag_rate;
             ddi[index].last_drag_position = drag_pos;
