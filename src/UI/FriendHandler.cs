@@ -866,10 +866,10 @@ namespace UI
             waitNeighbors.Add(_key);
 
             // Requests with more than 20 neighbours failed in testing, so the queue is capped at
-            // 21. When the cap is exceeded the oldest keys are dropped first, e.g. 23 queued keys
-            // lose indices 0 and 1. Dropped keys are queued again the next time their column needs
+            // 20. When the cap is exceeded the oldest keys are dropped first, e.g. 23 queued keys
+            // lose indices 0 to 2. Dropped keys are queued again the next time their column needs
             // loading.
-            int mLimitCount = 21;// 테스트상 20까지는 처리, 그 이상은 CommandRunner Error가 발생합니다. (응답지연=Timeout상황으로 예상)
+            int mLimitCount = 20;// 테스트상 20까지는 처리, 그 이상은 CommandRunner Error가 발생합니다. (응답지연=Timeout상황으로 예상)
             if (mLimitCount < waitNeighbors.Count)
             {
                 int remove_index = waitNeighbors.Count - mLimitCount;
