@@ -73,9 +73,9 @@ namespace UI
 			else if (_idx == 1)
 				r = "text_category_tactic_combat";
 			else if (_idx == 2)
-				r = "text_category_tactic_help";
-			else if (_idx == 3 )
 				r = "text_category_tactic_bomb";
+			else if (_idx == 3 )
+				r = "text_category_tactic_help";
 			else
 			{
 					if(ContentsConfig.tactic_require_supply)
@@ -388,10 +388,10 @@ namespace UI
 
 			if(ContentsConfig.tactic_require_supply)
 			{
-				// In supply mode, _a's raw supply field is compared against _b's level-adjusted
-				// cost, so the two sides are not measured the same way.
+				// In supply mode, both sides are compared by their level-adjusted supply cost.
+				int supplyA = Util_ServerValue.Combat.GetTacticSupplyCost(Mode.abs_me.force.level, _a);
 				int supply = Util_ServerValue.Combat.GetTacticSupplyCost(Mode.abs_me.force.level, _b);
-				return _a.supply.CompareTo( supply );
+				return supplyA.CompareTo( supply );
 			}
 
 			return _a.energy.CompareTo( _b.energy );
