@@ -308,6 +308,20 @@ namespace UI.TooltipHelper
 	/// </summary>
 	public class DeployUnitCommand : StaticBase<_tooltip_unit_command>
 	{
+		protected static new _tooltip_unit_command tooltip_ = null;
+		public static new GameObject Parent { get { return tooltip_.Parent; } }
+		public static new _tooltip_unit_command Tooltip { get { return tooltip_; } }
+		public static new bool Enabled { get { return null != tooltip_; } }
+
+		public static new void Hide()
+		{
+			if( Enabled )
+			{
+				UIHelper.SetActive( tooltip_.gameObject, false );
+				tooltip_.Parent = null;
+			}
+		}
+
 		public static void Initialize()
 		{
 			tooltip_ = WarcloudApp.BF.SH.DeployUnitCommand.GetComponent<_tooltip_unit_command>();
