@@ -122,20 +122,20 @@ namespace UI.TooltipHelper {
             }
             needRefreshText = false;
 
-            UpdateButtonLabel(helpButton, LangConf.GetText("text_help"));
-            UpdateButtonLabel(pvpEditButton, LangConf.GetText("text_common_tooltip_pvp_edit"));
-            UpdateButtonLabel(corpsEditButton, LangConf.GetText("text_common_tooltip_corps_edit"));
-            UpdateButtonLabel(corpsMineButton, LangConf.GetText("text_open_corps_info"));
-            UpdateButtonLabel(upgradeButton, LangConf.GetText("text_common_tooltip_upgrade"));
-            UpdateButtonLabel(levelupButton, LangConf.GetText("text_common_tooltip_levelup"));
-            UpdateButtonLabel(promoteButton, LangConf.GetText("text_common_tooltip_promote"));
-            UpdateButtonLabel(productCancelButton, LangConf.GetText("text_common_tooltip_product_cancel"));
-            UpdateButtonLabel(constructCancelButton, LangConf.GetText("text_common_tooltip_construct_cancel"));
-            UpdateButtonLabel(upgradeCancelButton, LangConf.GetText("text_common_tooltip_upgrade_cancel"));
-            UpdateButtonLabel(moveButton, LangConf.GetText("text_common_tooltip_move"));
-            UpdateButtonLabel(continueConstructButton, LangConf.GetText("text_common_tooltip_continue_construct"));
-            UpdateButtonLabel(infoButton, LangConf.GetText("text_common_tooltip_info"));
-            UpdateButtonLabel(buildBombItemButton, LangConf.GetText("text_common_tooltip_build_bombing_item"));
+            UpdateButtonLabel(helpButton, "text_help");
+            UpdateButtonLabel(pvpEditButton, "text_common_tooltip_pvp_edit");
+            UpdateButtonLabel(corpsEditButton, "text_common_tooltip_corps_edit");
+            UpdateButtonLabel(corpsMineButton, "text_open_corps_info");
+            UpdateButtonLabel(upgradeButton, "text_common_tooltip_upgrade");
+            UpdateButtonLabel(levelupButton, "text_common_tooltip_levelup");
+            UpdateButtonLabel(promoteButton, "text_common_tooltip_promote");
+            UpdateButtonLabel(productCancelButton, "text_common_tooltip_product_cancel");
+            UpdateButtonLabel(constructCancelButton, "text_common_tooltip_construct_cancel");
+            UpdateButtonLabel(upgradeCancelButton, "text_common_tooltip_upgrade_cancel");
+            UpdateButtonLabel(moveButton, "text_common_tooltip_move");
+            UpdateButtonLabel(continueConstructButton, "text_common_tooltip_continue_construct");
+            UpdateButtonLabel(infoButton, "text_common_tooltip_info");
+            UpdateButtonLabel(buildBombItemButton, "text_common_tooltip_build_bombing_item");
         }
         /// <summary>
         /// 各ボタンの表示更新を行う。
