@@ -295,9 +295,9 @@ namespace UI.TooltipHelper
 		
 		protected override IEnumerator	CO_Show( UnitControl _owner )
 		{
-			// This check does not test self_, so every show while disabled creates a new view
-			// object.
-			if ( !Enabled )
+			// The view object is created once per pooled instance and reused on later shows, since
+			// self_ stays set after Hide.
+			if ( !Enabled && self_ == null )
 			{
 				self_ = WarcloudApp.Main.Script.Create_tooltip_help_unit( WarcloudApp.Main.ToolTipObject );
 				tooltip_ = self_.GetComponent<_tooltip_help_unit>();
