@@ -650,7 +650,7 @@ namespace UI
 			{
 				// Each target line is expected to read as two words with a unit type id second.
 				// The first unit of the player's nationality is shown. If none matches, jut stays
-				// null and SetUnitSprite fails.
+				// null and no unit sprite is set.
 				string[] lines = _gt.target.Split('\n');
 				JsonUnitType jut = null;
 
@@ -668,7 +668,10 @@ namespace UI
 				}
 
 				_col.ProductImage.nsprite.atlas = WarcloudApp.Main.Script.atlasBuilding;
-				_col.ProductImage.SetUnitSprite( jut.id );				
+				if (jut != null)
+				{
+					_col.ProductImage.SetUnitSprite( jut.id );
+				}
 			}
 			else
 			{
