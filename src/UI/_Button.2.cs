@@ -425,8 +425,9 @@ public class _UseItem : ClickHandler<InventoryHandler>
                     {
                         UseItem use = (UseItem)req;
                         Helper.Net.update_force(use.response.force);
-                        // Unlike the instance version, BC is not null-checked here.
-                        Helper.Net.update_reward(use.response.reward, WarcloudApp.BC.UI.Menu);
+                        // The reward update is skipped when there is no BC, since it needs the menu.
+                        if (WarcloudApp.BC != null)
+                            Helper.Net.update_reward(use.response.reward, WarcloudApp.BC.UI.Menu);
 
                         int remainingCount = use.response.item.count;
 
