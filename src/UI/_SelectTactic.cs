@@ -424,6 +424,7 @@ namespace UI
 					catch (Exception e) { if (DebugHelper.enableLog) Debug.LogWarning(e); }
 				}), new Delegate.MyErrorHandler((object obj, RPCClient c) => {
 					Owner.EndRequest();
+					CancelTactic();
 				}))
 			);
 		}
