@@ -59,12 +59,12 @@ public class UIButtonClose : MonoBehaviour {
     private IEnumerator CO_DestroySlideDown()
     {
         // Anchors are disabled so they do not pull the panel back while it slides.
-        foreach (UIAnchor ua in GetComponentsInChildren<UIAnchor>())
+        foreach (UIAnchor ua in targetObject.GetComponentsInChildren<UIAnchor>())
         {
             ua.enabled = false;
         }
 
-        Vector3 targetPos = transform.localPosition;
+        Vector3 targetPos = targetObject.transform.localPosition;
         // One screen height down, in local units.
         targetPos.y -= Screen.height;
 
