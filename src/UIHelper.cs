@@ -351,8 +351,8 @@ public class UIHelper
 
 	public static void ApplyTransform(GameObject target, Vector3 pos, Vector3 scale)
 	{
-		target.transform.localScale = pos;
-		target.transform.localPosition = scale;
+		target.transform.localScale = scale;
+		target.transform.localPosition = pos;
 	}
 
 	/// <summary>
@@ -922,6 +922,9 @@ public class UIHelper
 				break;
 			case "repair":
 				_vip_bonus_repair = value;
+				break;
+			case "energy":
+				_vip_bonus_energy = value;
 				break;
 			default:
 				Debug.LogError("unknown bonus type "+str[0]);
