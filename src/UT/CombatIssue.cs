@@ -154,6 +154,12 @@ namespace UT {
 			JCombatType = CreateJsonCombatType(enemy);
 			JInvasion = null;
 			JDefenseEnemy = enemy;
+			JLadderEnemy = null;
+			JLadderMyField = null;
+			LadderHistory = null;
+			JCorpsMyField = null;
+			corpsCombat = null;
+			secretWeaponSeason = null;
 			// Must follow CreateJsonCombatType, which SetBattleState reads for the combat id.
 			SetBattleState (continueCombat);
 		}
