@@ -563,7 +563,7 @@ namespace UT
 				string winForce;
 				if( _corpsCombat != null )
 				{
-					if( _combatStatus.status == "win" )
+					if( _combatStatus != null && _combatStatus.status == "win" )
 						winForce = _corpsCombat.myOriginalCorps.name;
 					else
 						winForce = _corpsCombat.enemyOriginalCorps.name;
