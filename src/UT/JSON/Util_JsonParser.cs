@@ -81,7 +81,8 @@ namespace UT.JSON
             {
                 // Any other class is read through the generated Parse overload for that type, so
                 // each nested type must also go through parsetype.
-                _parse += "\tif(_h[\"" + _name + "\"] == null) obj." + _name + " = null; else Parse((Hashtable)_h[\"" + _name + "\"], out obj." + _name + ");\r\n";
+                string strName = _t.DeclaringType == null ? "" + _t : _t.DeclaringType.Name + "." + _t.Name;
+                _parse += "\tif(_h[\"" + _name + "\"] == null) obj." + _name + " = null; else { " + strName + " tmp_" + _name + "; Parse((Hashtable)_h[\"" + _name + "\"], out tmp_" + _name + "); obj." + _name + " = tmp_" + _name + "; }\r\n";
             }
             else
             {
@@ -192,7 +193,7 @@ namespace UT.JSON
             strPostTest += "\tif(_h == null) { obj = null; return; }\r\n";
             strPostTest += "\tobj = new " + strType + "();\r\n";
 
-           foreach (System.Reflection.FieldInfo f in _t.GetFields())
+           foreach (System.Reflection.FieldInfo f in _t.GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance))
            {
                // Fields marked NonSerialized and fields starting with "__" are left out of the
                // generated loader.
@@ -202,7 +203,7 @@ namespace UT.JSON
                if(f.Name.StartsWith("__"))
                		continue;
                
-               if(f.FieldType.IsArray)
+               if(f.FieldType.IsArray || (f.FieldType.IsGenericType && !IsNullable(f.FieldType)))
                {
                     parsearray(f.Name, f.FieldType, ref strPostTest);
                }
