@@ -82,10 +82,9 @@ public class UnitBonusGrid : UI.ScriptBase
 	}
 	public _button_unit_bonus GetEmptyBonus()
 	{
-		// Assumes every slot exists; after Clear the entries are null and this loop would fail on
-		// the first one.
+		// Slots that no longer exist (for example after Clear) are skipped.
 		for(int i = 0; mButtons != null && i < mButtons.Length; i++)
-			if(mButtons[i].isEmpty)
+			if(mButtons[i] != null && mButtons[i].isEmpty)
 				return mButtons[i];
 		return null;
 	}
