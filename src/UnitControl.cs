@@ -152,11 +152,12 @@ public class UnitControl: UI.ScriptBase
 
     public void SetPromoteMaterial()
     {
-        // The promoted shader takes over the shadow's current main texture; it is a shared
-        // material, so the change reaches every renderer using it.
+        // The promoted shader takes over the shadow's current main texture; each unit gets its
+        // own copy of the material, so the texture stays per unit.
         var bodyMat = mUnit.shadow.renderer.sharedMaterial;
-        mUnit.shadow.renderer.sharedMaterial = promotedShadowShader;
-        promotedShadowShader.SetTexture("_MainTex", bodyMat.GetTexture("_MainTex"));
+        var promotedMat = new Material(promotedShadowShader);
+        promotedMat.SetTexture("_MainTex", bodyMat.GetTexture("_MainTex"));
+        mUnit.shadow.renderer.sharedMaterial = promotedMat;
     }
 
 

@@ -39,6 +39,20 @@ namespace UnityEngine
 			this.shader = shader;
 		}
 
+		// A copy of another material, with its own values.
+		public Material(Material source)
+		{
+			shader = source.shader;
+			mColorNames.AddRange(source.mColorNames);
+			mColors.AddRange(source.mColors);
+			mTextureNames.AddRange(source.mTextureNames);
+			mTextures.AddRange(source.mTextures);
+			mFloatNames.AddRange(source.mFloatNames);
+			mFloats.AddRange(source.mFloats);
+			mMainTextureScale = source.mMainTextureScale;
+			mMainTextureOffset = source.mMainTextureOffset;
+		}
+
 		public Shader shader { get; set; }
 
 		public Color color
