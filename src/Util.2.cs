@@ -219,14 +219,14 @@ public static Coroutine StartCoroutine(string methodName)
 						return;
 				}
 
-				// This assumes the previous covers came from a map of the same size. Covers with
-				// higher indices, including the extra ring ones, are not found by this loop.
+				// Every previous cover in the list is destroyed, including inactive and extra ring
+				// ones.
 				var count = mh.mapWidth * mh.mapHeight;
 				if(mapCovers_ != null) {
-						for(int i = 0; i < count; ++i) {
-								// The lookup is by name, so any other object named "MapCover<n>"
-								// in the scene is destroyed as well.
-								var go = GameObject.Find("MapCover" + i);
+						for(int i = 0; i < mapCovers_.Count; ++i) {
+								// The covers are taken from the list, so inactive ones are
+								// found as well.
+								var go = mapCovers_[i];
 								if(null != go) {
 										GameObject.Destroy(go);
 								}
@@ -602,16 +602,17 @@ public static Coroutine StartCoroutine(string methodName)
 
 		public static GameObject AddTwinklePanelInBattle(GameObject go)
 		{
+				// Only the most recent target keeps its panels. The previous target's panels are
+				// removed before the new ones are added.
+				if(prevTwinkledObject) {
+						RemoveTwinklePanel(prevTwinkledObject);
+				}
+
 				AddTwinklePanelToObjectInBattle(go, "left");
 				AddTwinklePanelToObjectInBattle(go, "right");
 				AddTwinklePanelToObjectInBattle(go, "up");
 				AddTwinklePanelToObjectInBattle(go, "down");
 
-				// Only the most recent target keeps its panels. The previous target's panels are
-				// removed after the new ones are added.
-				if(prevTwinkledObject) {
-						RemoveTwinklePanel(prevTwinkledObject);
-				}
 				prevTwinkledObject = go;
 
 				return go;
