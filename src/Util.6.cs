@@ -96,9 +96,9 @@ public partial class Util {
             TilePosition [] tps = helper.GetPosStatus(lattice, buildingSize);
             
             int s = tps[0].status;
-            // Starts at 1 because tile 0 is the reference status; a negative tile 0 is still
-            // caught, since every later tile must then equal it and so fails the negative check.
-            for (int i = 1; i < buildingSize * buildingSize; i++)
+            // Starts at 0 so that a negative tile 0 is caught even when the building has a single
+            // tile; tile 0 always matches the reference status.
+            for (int i = 0; i < buildingSize * buildingSize; i++)
             {
                 if (tps[i].status < 0)
                 {
