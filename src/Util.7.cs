@@ -127,8 +127,8 @@ public partial class Util
 		} else if( audioSources.Length == 1) {
 			musicPlayer = audioSources[0];
 		} else {
-			// When there are two or more sources, the last one is taken as the music player.
-			musicPlayer = audioSources[audioSources.Length - 1];
+			// When there are two or more sources, the first one is taken as the music player.
+			musicPlayer = audioSources[0];
 		}
 		if ( saveData.music) {
 			if(null != musicPlayer) {
@@ -250,7 +250,7 @@ public partial class Util
 			if(0.0f < pixel.a) {
 				return true;
 			}
-			return true;
+			return false;
 		}
 		return false;
 	}
