@@ -383,13 +383,13 @@ public class Util_ServerValue {
 	
 	/// <summary>
 	/// Finds the first higher level whose cap differs from the current one. Example with the
-	/// defaults: from level 12 it checks 13 to 16 and stops at 15, giving next_level 15 and 80000.
+	/// defaults: from level 12 it checks 13 to 17 and stops at 15, giving next_level 15 and 80000.
 	/// </summary>
 	public static int GetNextCoinMax_Vietnam(int level, out int next_level) {		
 		int COIN_MAX_DIV_LEVEL = GetConfigInt("coin_max_div_level", 5);
 		int currentCoinMax = GetCoinMax_Vietnam(level);
 				
-		for(int i = level+1; i < level+COIN_MAX_DIV_LEVEL; i++) {
+		for(int i = level+1; i <= level+COIN_MAX_DIV_LEVEL; i++) {
 			int findCoinMax = GetCoinMax_Vietnam(i);
 			if(findCoinMax != currentCoinMax) {
 				next_level = i;
