@@ -104,6 +104,7 @@ public partial class WarcloudBattlefield : MonoBehaviour {
 				}
 			));
 		} catch (Exception exe1) {
+			mMineDetectState = MineDetectState.RequestCancel;
 			if (DebugHelper.enableLog == true) {
 				Debug.LogWarning(exe1);
 			}
@@ -247,9 +248,9 @@ public partial class WarcloudBattlefield : MonoBehaviour {
 		// the server responds.
 		Util.ForeachDamagePattern(dynamite_pattern, pos.x, pos.y, direction, delegate(int x, int y, int dynamite) {
 			if (dynamite > 0) {
-                dynamiteFU = GetJsonField(x, y, size);
-                if (dynamiteFU != null) {
-                    if (dynamiteFU.isLeftArea == fu.isLeftArea) {
+                FieldUnit cellFU = GetJsonField(x, y, size);
+                if (cellFU != null) {
+                    if (cellFU.isLeftArea == fu.isLeftArea) {
 						foreach (var obs in jct.obstacles) {
 						    JsonCombatObstacleType obsType;
 						    if (Mode.meta.combatObstacleTypes.TryGetValue(obs.obstacle_type, out obsType)) {
@@ -258,6 +259,7 @@ public partial class WarcloudBattlefield : MonoBehaviour {
                                     // taken, so a cell with no obstacle adds nothing.
                                     if (obs.x == x && obs.y == y) {
 										curDynamiteList.Add(obs);
+										dynamiteFU = cellFU;
 											AddDynamitePosition(x, y);
 										useDynamite = true;
 									}
@@ -273,8 +275,8 @@ public partial class WarcloudBattlefield : MonoBehaviour {
         // still goes to DynamiteDone below.
         if (curDynamiteList.Count > 0) {
 
-            // The grenade is aimed at dynamiteFU, which holds the field unit from the last pattern
-            // cell the walk visited.
+            // The grenade is aimed at dynamiteFU, which holds the field unit from the last target
+            // cell the walk found.
             int dir = dynamiteFU.area_.direction;
             int tileX = fieldMgr.ToTileX(dynamiteFU.x, dir);
             int tileY = fieldMgr.ToTileY(dynamiteFU.y, dir);
@@ -337,6 +339,7 @@ public partial class WarcloudBattlefield : MonoBehaviour {
                     }
                 ));
             } catch (Exception exe1) {
+                mDynamiteState = DynamiteState.RequestCancel;
                 if (DebugHelper.enableLog == true) {
                     Debug.LogWarning(exe1);
                 }
