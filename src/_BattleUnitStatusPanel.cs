@@ -152,7 +152,9 @@ public class _BattleUnitStatusPanel : MonoBehaviour {
     public void SetShowHP(bool show)
     {
         mShowHP = show;
-        // After this call HPGauge and UnitNameLabel are null, so SetHP returns early and the
+        if (show)
+            return;
+        // After a call with false HPGauge and UnitNameLabel are null, so SetHP returns early and the
         // null-checked paths skip them. SetDirectionToRight must not rely on HPGauge afterwards.
         UIHelper.SetActive(HPGauge.gameObject, false);
         UIHelper.SetActive(UnitNameLabel.gameObject, false);
