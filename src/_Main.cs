@@ -756,15 +756,15 @@ public class _Main : UI.ScriptBase
 
 	void FixedUpdate()
 	{
-		// The pinch zoom is only tried on a frame where both touches begin together, so a second
-		// finger added later does not start a zoom.
+		// The pinch zoom is only tried while both touches are held down, so frames where a finger
+		// begins or lifts do not zoom.
 		if (phase == Phase.InGame && WarcloudApp.Main.Script.uiState.IsEnable(UIProperty.DragMap) && Input.touchCount == 2)
 		{
 			Touch touch = Input.GetTouch(0);
 			
-			if (touch.phase == TouchPhase.Began)
+			if (touch.phase == TouchPhase.Moved || touch.phase == TouchPhase.Stationary)
 			{
-				if (Input.GetTouch(1).phase == TouchPhase.Began)
+				if (Input.GetTouch(1).phase == TouchPhase.Moved || Input.GetTouch(1).phase == TouchPhase.Stationary)
 				{
 					ProcessPinchZoom();
 				}
@@ -1452,14 +1452,13 @@ public class _Main : UI.ScriptBase
             _dialog_build_dialog_Anchor comp2 = Battlefield.UI.BattleUnits.GetComponent<_dialog_build_dialog_Anchor>();
             UI.BattleUnitHandler handler = Battlefield.UI.BattleUnits.GetComponent<UI.BattleUnitHandler>();
 
-			// The handler keeps the combatIssue it got when it was first added; it is not updated
-			// for later battles.
+			// The handler is added once and given the current combatIssue on every load.
 			if (handler == null)
 			{
 				handler = Battlefield.UI.BattleUnits.AddComponent<UI.BattleUnitHandler>();
-				handler.mCombatIssue = combatIssue;
 			}			
 			
+			handler.mCombatIssue = combatIssue;
 			// 스크롤리스트 핸들러
 			handler.Owner = comp2;			
 

@@ -17,7 +17,9 @@ namespace UnityEngine
 
 	public enum TouchPhase
 	{
-		Began = 0
+		Began = 0,
+		Moved = 1,
+		Stationary = 2
 	}
 
 	public struct Touch
