@@ -6,10 +6,9 @@ public class __AtlasSprite : UIWidget
 	public string mSpriteName;
 	
 	/// <summary>
-	/// Static, so all instances share one countdown; only the first to reach zero each 5 seconds
-	/// resets it.
+	/// Per instance, so each instance keeps its own countdown and resets its sprite every 5 seconds.
 	/// </summary>
-	static float interval = 5.0f;
+	float interval = 5.0f;
 	
 	// Update is called once per frame
 	void Update () {
