@@ -50,10 +50,9 @@ public class _column_tooltip_attack_ability : MonoBehaviour
             int addedUnitAbilityIconCount = DisplayUnitAbility(iconIndex, (ju != null)? ju.abilities : null);
             iconIndex += addedUnitAbilityIconCount;
 
-            // This indexing assumes at least one slot is left after the unit abilities. If the
-            // abilities fill every slot, it reads past the array.
-            UnitAbilityIcon icon = abilityIcons[iconIndex];
-            if (DisplayDamageType(icon, jut.damage_type))
+            // The damage type takes a slot only if one is left after the unit abilities.
+            UnitAbilityIcon icon = (iconIndex < abilityIcons.Length) ? abilityIcons[iconIndex] : null;
+            if (icon != null && DisplayDamageType(icon, jut.damage_type))
             {
                 iconIndex++;
             }
@@ -67,7 +66,7 @@ public class _column_tooltip_attack_ability : MonoBehaviour
             }
             // Only "desant" sub-categories take a slot. Other entries are skipped without using up
             // a slot.
-            for (int i = 0; i < jut.sub_category.Length && iconIndex < abilityIcons.Length; ++i)
+            for (int i = 0; jut.sub_category != null && i < jut.sub_category.Length && iconIndex < abilityIcons.Length; ++i)
             {
                 icon = abilityIcons[iconIndex];
                 if (DisplaySubCategory(icon, jut.sub_category[i]))
@@ -119,8 +118,8 @@ public class _column_tooltip_attack_ability : MonoBehaviour
             int addedUnitAbilityIconCount = DisplayUnitAbility(iconIndex, ju.abilities);
             iconIndex += addedUnitAbilityIconCount;
 
-            UnitAbilityIcon icon = abilityIcons[iconIndex];
-            if (DisplayDamageType(icon, jut.damage_type))
+            UnitAbilityIcon icon = (iconIndex < abilityIcons.Length) ? abilityIcons[iconIndex] : null;
+            if (icon != null && DisplayDamageType(icon, jut.damage_type))
             {
                 iconIndex++;
             }
@@ -132,7 +131,7 @@ public class _column_tooltip_attack_ability : MonoBehaviour
                     iconIndex++;
                 }
             }
-            for (int i = 0; i < jut.sub_category.Length && iconIndex < abilityIcons.Length; ++i)
+            for (int i = 0; jut.sub_category != null && i < jut.sub_category.Length && iconIndex < abilityIcons.Length; ++i)
             {
                 icon = abilityIcons[iconIndex];
                 if (DisplaySubCategory(icon, jut.sub_category[i]))
