@@ -459,6 +459,8 @@ public class _dialog_operation_map_Anchor : ScriptBase
 			labelMapName.text = jOperationType.name;
 			
 			ClearCombatGroupFlagButtons();
+			CurclearCount = 0;
+			MaxclearCount = 0;
 			
 			string mapName = String.Format("map{0:d2}", tmpIndex);
 			GameObject loadedAtlasObject = _Main.GetAsset("map").Load(mapName+"_atlas") as GameObject;
@@ -737,8 +739,7 @@ public class _dialog_operation_map_Anchor : ScriptBase
 		}
 		
 		// Groups with exactly one combat still add to the cleared count but not to the maximum.
-		// Both totals are only ever added to and are never reset in the code shown, so they keep
-		// growing with each map rebuild.
+		// Both totals are reset by SelectMap before each map rebuild.
 		if (jcgt.Combats.Count != 1)
 			MaxclearCount = MaxclearCount + jcgt.Combats.Count;
 		
