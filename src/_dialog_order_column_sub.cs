@@ -55,7 +55,9 @@ public class _dialog_order_column_sub : MonoBehaviour
 		}
 
 		NGUITools.SetActive(ConditionCheck.gameObject, mJsonAchievementCondition.is_completed);
-		// Dereferences the type outside the null check above, so a null type throws here.
+		// Description and icon come from the type, so they are set only when it is present.
+		if (mJsonAchievementConditionType == null)
+			return;
 		ConditionDescription.text = mJsonAchievementConditionType.name;
 
 		if (Util.IsUnitSprite(mJsonAchievementConditionType.sprite))
