@@ -1166,16 +1166,26 @@ public class _dialog_unit_info_anchor : GameObjectTooltipBase
 	}
 
 	/// <summary>
-	/// This needs a non-null handler_. It is dereferenced both in Refresh and in
-	/// SetPromoteMaterial.
+	/// When handler_ is set, it is used both in Refresh and in SetPromoteMaterial. Without it the
+	/// plain unit is refreshed.
 	/// </summary>
 	private void OnPromoteComplete(JsonUnit ju)
 	{
 		this.unit_.jvalue_ = ju;
 		GameObject awardUnitBonusPrefab = WarcloudApp.BC.FX.AwardUnitBonusPrefab;
-		this.Refresh(this.handler_);
+		if (this.handler_ != null)
+		{
+			this.Refresh(this.handler_);
+		}
+		else
+		{
+			this.Refresh(this.unit_);
+		}
 		Util.AddFX(this.AttackAbilityColumn.gameObject, awardUnitBonusPrefab, Vector3.zero);
-		this.handler_.SetPromoteMaterial();
+		if (this.handler_ != null)
+		{
+			this.handler_.SetPromoteMaterial();
+		}
 	}
 
 	private void OnPromoteCancel()
