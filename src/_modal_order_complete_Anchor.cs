@@ -61,6 +61,7 @@ public class _modal_order_complete_Anchor : UI.ScriptBase
 	public void RefreshAchievement()
 	{
 		NGUITools.SetActive(this.gameObject, true);
+		UIHelper.EnableButton(SendRewardButton, true);
 		
 		JsonAchievementType achievementType = Mode.meta.achievementTypes[Ref_AchievementQueue[0].id];
 		
