@@ -316,9 +316,6 @@ public class _modal_secretweapon_start : MonoBehaviour
         // leaderboard that is no longer selected.
         currentSelectedLeaderboard = jcgt.leaderboard;
         
-        if (hasRequestedSeason[(int)t])
-            return;
-
         RequestSeason(t, currentSelectedLeaderboard);
     }
 
