@@ -28,8 +28,8 @@ public class _modal_web_image : MonoBehaviour {
 
 	public static bool IsShowed = false;									// このUIが表示されているか？
 	/// <summary>
-	/// Static, so entries persist across dialog instances and each ShowWebImageDialog call appends
-	/// to the existing list.
+	/// Static; each ShowWebImageDialog call that creates a dialog replaces it with that call's
+	/// items.
 	/// </summary>
 	static List<AdInfo> AdList = new List<AdInfo>();
 	int current = 0;												// 現在表示している情報
@@ -145,6 +145,7 @@ public class _modal_web_image : MonoBehaviour {
 	public static _modal_web_image ShowWebImageDialog (GetAd.AdItem[] items)
 	{	
 		string dateString = System.DateTime.Now.ToString("yyyy-MM-dd");
+		List<AdInfo> list = new List<AdInfo>();
 		
 		// Items hidden today are skipped; org_index keeps the original position for the key.
 		for (int i = 0; i < items.Length; i++)
@@ -159,12 +160,11 @@ public class _modal_web_image : MonoBehaviour {
 				info.openUrl = ad.url;
 				info.org_index = i;
 				info.dontSeeFlag = false;
-				AdList.Add(info);
+				list.Add(info);
 			}
 		}
 		
-		// The list is filled before these checks, so returning null here still leaves entries in
-		// AdList.
+		// The list is built before these checks; AdList is replaced only when a new dialog is created.
 		ObjectTag objTag = ObjectTag.Find(ObjectType.Dialog, "ErrorDialog");
 		if (null != objTag)
 		{
@@ -177,6 +177,7 @@ public class _modal_web_image : MonoBehaviour {
 			return null;
 		}
 		
+		AdList = list;
 		GameObject godialog = WarcloudApp.Main.Script.AddPrefab(WarcloudApp.UICam.mainObject, WarcloudApp.Common.WebImageDialogPrefab, "EventWebImageDialog");
 		_modal_web_image dialog = godialog.GetComponent<_modal_web_image>();
 		
