@@ -115,7 +115,7 @@ public class _tooltip_build_upgrade : UI.ModalPopupAsk
                         newReward = new JsonRewardType();
                         newReward.AddReward(mixJbt.get_reward(1));
                         newReward.RemoveReward(total_reward);
-                        newRegen = (jbt.regen.Length <= 0) ? null : jbt.get_regen(1);
+                        newRegen = (mixJbt.regen.Length <= 0) ? null : mixJbt.get_regen(1);
                     
                         // Only mix upgrades show the info button.
                         isBombItem = true;
