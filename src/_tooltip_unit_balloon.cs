@@ -87,6 +87,15 @@ public class _tooltip_unit_balloon : UI.GameObjectTooltipBase {
 		
 		
 		gameObject.SetActive(true);
+		if(backSprite != null) {
+			UIHelper.SetActive(backSprite.gameObject, true);
+		}
+		if(tipSprite != null) {
+			UIHelper.SetActive(tipSprite.gameObject, true);
+		}
+		if(iconSprite != null) {
+			UIHelper.SetActive(iconSprite.gameObject, true);
+		}
 
 		CheckExtended();
 
