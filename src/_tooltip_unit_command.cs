@@ -245,7 +245,8 @@ public class _tooltip_unit_command : UI.ModalPopupAsk
 		}
 		
 		UIHelper.SetActive(Panel_ItemCount2, false);
-		
+		UIHelper.SetActive(Panel_hp.gameObject, true);
+		UIHelper.SetActive(Slider_hp.gameObject, true);
 
 		// Infantry heal costs coin; other units repair with supplies.
 		CostValue costType = isInfantry ? CostValue.Coin : CostValue.Supplies;
@@ -370,8 +371,8 @@ public class _tooltip_unit_command : UI.ModalPopupAsk
 			lackResource = new ExchangeResource(0, 0, 0);
 		}
 		else {
-			// The shortfall goes in the second slot for both supply and fuel.
-			lackResource = new ExchangeResource(0, holdValue - totalCost, 0);
+			// A supply shortfall goes in the second slot and a fuel shortfall in the third.
+			lackResource = isInfantry ? new ExchangeResource(0, holdValue - totalCost, 0) : new ExchangeResource(0, 0, holdValue - totalCost);
 		}
 	}
 	
