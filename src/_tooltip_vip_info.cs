@@ -36,8 +36,8 @@ public class _tooltip_vip_info : TooltipBase {
 	}
 
 	/// <summary>
-	/// Each regen_accel line is "key:value". Unknown keys or empty values are skipped, and a line
-	/// without ':' makes v[1] go out of range. With reset false the lines are added to existing
+	/// Each regen_accel line is "key:value". Unknown keys, empty values and lines without ':' are
+	/// skipped. With reset false the lines are added to existing
 	/// columns, so one product can list several items.
 	/// </summary>
 	public void UpdateVIPInfo( JsonGameItemType itemType, bool reset )
@@ -96,7 +96,7 @@ public class _tooltip_vip_info : TooltipBase {
 			}
 			
 			// The "[d]" character class removes only the letter 'd' from the value.
-			improveValue = Regex.Replace( v[1], "[d]", string.Empty );
+			improveValue = v.Length > 1 ? Regex.Replace( v[1], "[d]", string.Empty ) : string.Empty;
 			
 			if( string.IsNullOrEmpty(columnTextKey) || string.IsNullOrEmpty(improveValue) ) {
 				continue;
