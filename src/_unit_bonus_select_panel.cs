@@ -334,7 +334,7 @@ public class _unit_bonus_select_panel : UI.GameObjectTooltipBase
 		// result opens the exchange dialog, and the shuffle starts only after the exchange
 		// succeeds.
 		if (mUseFever)
-			needCoin = Mode.abs_me.force.coin - GetFeverRefreshCoin();
+			needCoin = Mode.abs_me.force.coin - Util_ServerValue.GetCoinUnitBonusFeverRefresh(ju_, mRequestFeverPoint);
 		else
 			needCoin = Mode.abs_me.force.coin - GetRefreshCoin();
 
@@ -348,7 +348,15 @@ public class _unit_bonus_select_panel : UI.GameObjectTooltipBase
 				{
 					SetState(State.Shuffle);
 				}
-				, null);
+				, () =>
+				{
+					if (mUseFever)
+					{
+						mFeverPoint = mRequestFeverPoint;
+						UpdateFeverSlider();
+						RefreshFeverState();
+					}
+				});
 		}
 		else
 		{
@@ -1053,6 +1061,18 @@ public class _unit_bonus_select_panel : UI.GameObjectTooltipBase
 		{
 			reqState = RequestState.None;
 			requestIDs.Remove(unitID);
+			try
+			{
+				if (ju_.next_medals != null && ju_.next_medals.Length >= serverDataTotalCount)
+					SetServerData(ju_.next_medals);
+				else
+					DestroyDialog();
+			}
+			catch(System.Exception e)
+			{
+				if (DebugHelper.enableLog)
+					Debug.LogWarning(e);
+			}
 		}));
 	}
 
