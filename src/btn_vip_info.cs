@@ -47,7 +47,9 @@ public class btn_vip_info : MonoBehaviour
             }
             // Levels are assumed to run 1..Count with keys "vip" + level; the top level leaves nv
             // null so the MAX branch is shown.
-            if (jv.level < Mode.meta.vipInfos.Count)
+            if (jv == null)
+                nv = Mode.meta.vipInfos["vip1"];
+            else if (jv.level < Mode.meta.vipInfos.Count)
                 nv = Mode.meta.vipInfos["vip" + (jv.level + 1)];
             else
                 nv = null;
