@@ -28,6 +28,8 @@ public class corps_list_detail_item : corps_list_item {
 			GameObject.Destroy(unitGrid.gameObject.transform.GetChild(i).gameObject);
 		}
 		unitGrid.gameObject.transform.DetachChildren();
+		if (force == null)
+			return;
 		
 		List<JsonCombatUnit> unittypeUnique = new List<JsonCombatUnit>();
 		List<JsonCombatUnit> tempUnittypes = new List<JsonCombatUnit>();
