@@ -460,6 +460,13 @@ public class dialog_corps_main_tab_fame : corps_tab_ranking_base {
     }
 
     private bool isCreatingRanking;
+
+    void OnDisable()
+    {
+        // Unity stops this object's coroutines when it is disabled, so a build in progress will not finish.
+        isCreatingRanking = false;
+    }
+
     /// <summary>
     /// Only one build runs at a time. Later calls poll every 0.3 s. After waiting, the category is
     /// checked again, because the player may have switched seasons while this call was queued.
