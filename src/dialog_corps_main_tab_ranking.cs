@@ -131,6 +131,12 @@ public class dialog_corps_main_tab_ranking : corps_tab_ranking_base
 
 	}
 
+	void OnDisable()
+	{
+		// Deactivation stops the fetch coroutine, so the flag is cleared for the next activation.
+		isUpdatingRanking = false;
+	}
+
 	
 
     
