@@ -92,8 +92,8 @@ public class ladder_battle_history_column : MonoBehaviour {
 		}
 		spriteWinLose.MakePixelPerfect();
 
-		// The frame still follows bWin even when the result is not applied.
-		spriteResultFrame.spriteName = bWin ? "gradient_box_yellow" : "frame_prize_Disable";
+		// The frame follows bWin only once the result is applied.
+		spriteResultFrame.spriteName = (bApplied && bWin) ? "gradient_box_yellow" : "frame_prize_Disable";
 
 		string strCount = string.Empty;
 		// With zero wins the label is cleared rather than showing a zero count.
