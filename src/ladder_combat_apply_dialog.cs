@@ -211,6 +211,7 @@ public class ladder_combat_apply_dialog : MonoBehaviour {
 						delegate(object req, RPCClient client)
 						{
 							Util.ShowLoadingWait(false);
+							mState = State.Normal;
 							return;
 						}));
 	}
