@@ -105,6 +105,8 @@ public class ladder_tab_fame : ladder_tab_ranking_base
 		{
 		// Cleared first so checkbox events during activation cannot start a second refresh.
 		this.isInitialized = false;
+		// A creation coroutine stopped by hiding the tab cannot clear this flag itself.
+		this.isCreatingRanking = false;
 		StartCoroutine(CO_Activation());
 	}
 
@@ -279,6 +281,8 @@ public class ladder_tab_fame : ladder_tab_ranking_base
 			return;
 		}
 		
+		// Set before sending so handlers that run synchronously during the send can clear it.
+		isAlreadyRequestData[index] = true;
 		var leaderboardReq = new GetLadderLeaderboard(Mode.abs_me.force.id, seasonId, false);
 		// The reply is routed through ObjectTag.SendMessage to whichever object is tagged
 		// "ladder_fame" rather than captured this instance.
@@ -319,9 +323,6 @@ public class ladder_tab_fame : ladder_tab_ranking_base
 				}
 			}
 		))); 
-		// Set after sending; handlers that ran synchronously during the send would have cleared it
-		// first and be overwritten here.
-		isAlreadyRequestData[index] = true;
 	}
 	
 	private void RemoveRankingData ()
