@@ -176,6 +176,8 @@ public class ladder_tab_ranking : ladder_tab_ranking_base
         var season_id = season.id;
 
         StatusInfoText.text = LangConf.GetText("RankingUpdating");
+        // Set before sending so handlers that run synchronously during the send can clear it.
+        isAlreadyRequestData = true;
         var snd = new GetLadderLeaderboard(Mode.abs_me.force.id, season_id, true);
         Util.RPC_Send_Direct(snd, new RPCHandlers(
             (req, client) => {
@@ -201,10 +203,6 @@ public class ladder_tab_ranking : ladder_tab_ranking_base
                 }
             }
         ));
-
-        // Set after sending, so a callback that runs synchronously inside RPC_Send_Direct would
-        // leave this true until ClearCache is called.
-        isAlreadyRequestData = true;
     }
 
     private void SetStatusRankingNotReady()
@@ -414,7 +412,8 @@ public class ladder_tab_ranking : ladder_tab_ranking_base
 		}
 
         // 우리의 그룹을 반영하여 ladder_main:ui 의 Title TextRanking의 badge 색을 바꾸어 준다
-        ObjectTag.SendMessage(ObjectType.Ranking, "ladder_main_ui", "RefreshTitle", ladderRanking.group);
+        if (ladderRanking != null)
+            ObjectTag.SendMessage(ObjectType.Ranking, "ladder_main_ui", "RefreshTitle", ladderRanking.group);
 	}
 
     /// <summary>
