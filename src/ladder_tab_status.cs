@@ -65,6 +65,10 @@ public class ladder_tab_status : MonoBehaviour {
 	void Update () {
     }
 
+	void OnDisable () {
+		is_creating_history = false;
+	}
+
 	/// <summary>
 	/// The shift coroutine restarts before the cache is dropped, so recycling runs again once fresh
 	/// data arrives.
