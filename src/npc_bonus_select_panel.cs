@@ -284,7 +284,7 @@ public class npc_bonus_select_panel : UI.GameObjectTooltipBase
 
                     // Cached offers skip the network; otherwise CO_Shuffle keeps spinning until
                     // RequestServerData sets serverDataReceived.
-                    serverDataReceived = (npc_.next_medals != null && npc_.next_medals.Length > 0);
+                    serverDataReceived = (npc_.next_medals != null && npc_.next_medals.Length >= serverDataTotalCount);
 
                     if (serverDataReceived)
                     {
@@ -491,13 +491,28 @@ public class npc_bonus_select_panel : UI.GameObjectTooltipBase
         float rollingVelocity = rollingMaxVelocity;
 
         // Full speed lasts at least rollingFullSpeedTime and continues for as long as the server
-        // reply is missing; if the reply never arrives, this loop does not end.
-        while (!serverDataReceived || delayTime > 0)
+        // reply is pending; if the reply never arrives, this loop does not end.
+        while ((!serverDataReceived && reqState == RequestState.Refresh) || delayTime > 0)
         {
             Rolling(rollingVelocity);
 
             delayTime -= Time.deltaTime;
             yield return null;
+        }
+
+        if (!serverDataReceived)
+        {
+            if (mShuffleSound != null)
+            {
+                mShuffleSound.Stop();
+                mShuffleSound.enabled = false;
+                mShuffleSound = null;
+            }
+
+            SetButtonCollider(true);
+            SetState(State.Select);
+            UIHelper.EnableButton(Button_OK, false);
+            yield break;
         }
 
         delayTime = rollingSlowDownTime;
