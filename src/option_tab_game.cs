@@ -66,9 +66,10 @@ public class option_tab_game : MonoBehaviour {
     }
 
 	/// <summary>
-	/// Does not set changed, so a weather change alone is not saved by SaveOptions in OnDestroy.
+	/// Sets changed when the value differs, so a weather change alone is saved by SaveOptions in OnDestroy.
 	/// </summary>
 	void OnCheckGameWeather(bool check) {
+		if (check != PConf.Ins.Value.game_weather) changed = true;
 		if (DebugHelper.enableLog)Debug.Log( "OnCheckWeather : " + check );
 		PConf.Ins.Value.game_weather = check;
     }
