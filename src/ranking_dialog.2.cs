@@ -332,11 +332,12 @@ public class ranking_dialog : ScriptBase
 		
 		Label_UpdateAlarm.text = LangConf.GetText("ladder_retrieving_seasons_available");
 		
+		listenerFlagSucceeded = false;
+		listenerFlagFailed = false;
 		CorpsHelper.GetSeason(currentSeason.id, new CorpsHelper.FetchCorpsLeaderboardListener(CorpsLeaderboardListener));
 		
 		limitCount = 60;
-		// The listener flags are never reset before a new fetch, so a later run can see the
-		// previous result at once.
+		// The listener flags are reset before each fetch, so only this run's result ends the wait.
 		while (listenerFlagSucceeded == false && listenerFlagFailed == false)
 		{
 			yield return new UnityEngine.WaitForSeconds(0.5f);
