@@ -25,6 +25,8 @@ public class revenge_column : MonoBehaviour
 	public UISprite			Sprite_UnlockCost;
 	public UILabel			Label_UnlockCost;
 
+	int						unlockCost;
+
 	// Use this for initialization
 	void Start ()
 	{
@@ -79,6 +81,7 @@ public class revenge_column : MonoBehaviour
 		Sprite_UnlockCost.spriteName			= UI.TooltipUtil.GetCostIcon(cost);
 		Util.ResizeFixedSizeSprite(Sprite_UnlockCost, originalScale);
 		Label_UnlockCost.text	= value.ToString();
+		unlockCost				= value;
 	}
 
 	/// <summary>
@@ -102,13 +105,12 @@ public class revenge_column : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The unlock price comes from the local cash value, not from the cost shown in
-	/// SetColumnLocked.
+	/// The unlock price comes from the cost shown in SetColumnLocked.
 	/// </summary>
 	void		OnUnlock()
 	{
 		string title	= LangConf.GetText("RevengeColumnUnlockProduct");
-		int cash		= 999;
+		int cash		= unlockCost;
 		Helper.View.Modal.ShowCoinBuyAsk(title, cash, delegate
 		{
 			Request_Unlock();
