@@ -75,6 +75,7 @@ public class social_attack_panel : UI.ScriptBase
     private void Start()
     {
         UIHelper.HideFromStart(this.gameObject);
+        Init();
         this.FakeHideEnergyPanel(false);
         UIHelper.SetActive(Panel_Energy, false);
         UIHelper.SetActive(Button_Charge, false);
