@@ -47,7 +47,7 @@ public class tooltip_invade : UI.GameObjectTooltipBase {
 	/// </summary>
 	private IEnumerator CO_ScrollUp()
 	{
-		// The flag is never cleared once the loop starts, so repeated SetAttacker calls start no
+		// The flag is cleared only as CO_ScrollDown hands back, so repeated SetAttacker calls start no
 		// second loop.
 		if (scrolling == true) {
 			yield break;
@@ -104,6 +104,7 @@ public class tooltip_invade : UI.GameObjectTooltipBase {
 			yield return null;
 		}
 		
+		scrolling = false;
 		pos.y = 0;
 		Panel_ScrollGroup.transform.localPosition = pos;
 		
