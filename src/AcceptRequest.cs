@@ -27,6 +27,7 @@ public class AcceptRequest : RPCRequest
 	
 	public override IEnumerator HandleResponse (RPCClient client)
 	{		
+		if (response == null) yield break;
 		client.me.force = response.force;					
 		// Only a cancel removes the request locally; an accept leaves the local list unchanged.
 		if (cancel) {

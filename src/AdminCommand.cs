@@ -35,6 +35,7 @@ public class AdminCommand : RPCRequest
 
     public override IEnumerator HandleResponse(RPCClient client)
     {
+        if (response == null) yield break;
         client.me.force = response.force;
         // The target is typed as object and cast to Hashtable, because its shape depends on its
         // "kind" field.

@@ -32,6 +32,7 @@ public class AwardAideMedal : RPCRequest
 
     public override IEnumerator HandleResponse(RPCClient client)
     {
+        if (response == null) yield break;
         client.me.force = response.force;
         client.me.aides.update(response.aide.id, response.aide);
         if(response != null && response.events != null)

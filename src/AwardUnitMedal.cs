@@ -36,6 +36,7 @@ public class AwardUnitMedal : RPCRequest
 	
 	public override IEnumerator HandleResponse (RPCClient client)
 	{
+		if (response == null) yield break;
 		client.me.force = response.force;
 		// Force and unit are stored before events run, so event handlers see the awarded medal.
 		client.me.units.update (response.unit.id, response.unit);

@@ -33,6 +33,7 @@ public class BulkCollectBuilding : RPCRequest
 	
 	public override IEnumerator HandleResponse (RPCClient client)
 	{					
+		if (response == null) yield break;
 		// Buildings and rewards are iterated without null checks, so both arrays must be present.
 		client.me.SetForce (response.force, StatisticsHelper.SourceType.AllCollect);
 		foreach (JsonBuilding building in response.buildings)

@@ -24,6 +24,7 @@ public class BuyAide : RPCRequest
 
     public override IEnumerator HandleResponse(RPCClient client)
     {
+        if (response == null) yield break;
         // SetForce is used instead of plain assignment so the change is recorded under the Units
         // source.
         client.me.SetForce(response.force, StatisticsHelper.SourceType.Units);

@@ -26,8 +26,9 @@ public class BuyProduct : RPCRequest {
 	}
 	
 	public override IEnumerator HandleResponse(RPCClient client) {
+		if (response == null) yield break;
 		// Spend is worked out before the force is replaced; e.g. 500 coins locally and 300 in the
-		// reply gives 200. A null reply fails here before the later null check.
+		// reply gives 200.
 		int gold_spend = client.me.force.coin - response.force.coin;
 		int cash_spend = client.me.force.cash - response.force.cash;
 		

@@ -34,6 +34,7 @@ public class BuyUnitMedal : RPCRequest
 	
 	public override IEnumerator HandleResponse (RPCClient client)
 	{
+		if (response == null) yield break;
 		client.me.force = response.force;
 		client.me.units.update(response.unit.id, response.unit);
 		

@@ -24,6 +24,7 @@ public class CancelBuildItem : RPCRequest
 	
 	public override IEnumerator HandleResponse (RPCClient client)
 	{
+		if (response == null) yield break;
 		client.me.force = response.force;
 		client.me.buildings.update(response.building.id, response.building);
 		client.OnReward(response.reward);		

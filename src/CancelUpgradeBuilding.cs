@@ -32,6 +32,7 @@ public class CancelUpgradeBuilding : RPCRequest
 	
 	public override IEnumerator HandleResponse (RPCClient client)
 	{					
+		if (response == null) yield break;
 		// The force is assigned directly here and not through SetForce.
 		client.me.force = response.force;
 		client.me.buildings.update (response.building.id, response.building);

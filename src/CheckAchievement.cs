@@ -23,6 +23,7 @@ public class CheckAchievement : RPCRequest
 	
 	public override IEnumerator HandleResponse (RPCClient client)
 	{		
+		if (response == null) yield break;
 		client.me.force = response.force;
         client.me.missions.update(response.achievement.id, response.achievement);
 		if (response != null && response.events != null) {
@@ -82,6 +83,7 @@ public class RewardAchievement : RPCRequest
 	
 	public override IEnumerator HandleResponse (RPCClient client)
 	{		
+		if (response == null) yield break;
 		client.me.force = response.force;
 		// The mission entry is removed once rewarded, so a repeat claim fails Validate with
 		// "mission not found".
@@ -159,6 +161,7 @@ public class RewardGameEvent : RPCRequest
 
     public override IEnumerator HandleResponse(RPCClient client)
     {
+        if (response == null) yield break;
         client.me.force = response.force;
         JsonGameEvent gamevent;
         // The local condition is marked received so a second claim fails Validate before it

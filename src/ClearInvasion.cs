@@ -25,9 +25,8 @@ public class ClearInvasion : RPCRequest
 
     public override IEnumerator HandleResponse(RPCClient client)
     {
+        if (response == null) yield break;
         
-        // Force and reward are applied before the null check below, so a missing response fails
-        // here rather than being skipped.
         client.me.force = response.force;
         client.me.invasions.remove(this.invasionID);
         client.OnReward(response.reward);

@@ -20,8 +20,9 @@ public class DemoteUnit : RPCRequest {
   }
   
   public override IEnumerator HandleResponse(RPCClient client) {
+    if (response == null) yield break;
     
-    // Assumes a non-null reply carrying a unit; the reward field is not applied.
+    // Assumes a reply carrying a unit; the reward field is not applied.
     client.me.force = response.force;
     client.me.units.update(response.unit.id, response.unit);
     

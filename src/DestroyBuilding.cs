@@ -34,6 +34,7 @@ public class DestroyBuilding : RPCRequest
 	
 	public override IEnumerator HandleResponse (RPCClient client)
 	{					
+        if (response == null) yield break;
         client.me.SetForce(response.force, StatisticsHelper.SourceType.DestroyBuilding);
             
 		// The building is removed locally by the ID that was sent, since the response carries no

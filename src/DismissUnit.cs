@@ -32,6 +32,7 @@ public class DismissUnit : RPCRequest
 			unit_type = client.me.units [unitID].unit_type;
 		}
 			
+		if (response == null) yield break;
 		client.me.force = response.force;
 		client.me.units.remove (unitID);
 		client.OnReward (response.reward);

@@ -26,6 +26,7 @@ public class Expand : RPCRequest {
 	}
 	
 	public override IEnumerator HandleResponse(RPCClient client) {
+		if (response == null) yield break;
 		// SetForce is used instead of plain assignment so the change is attributed to expansion;
 		// reward is not applied here.
 		client.me.SetForce(response.force, StatisticsHelper.SourceType.Expansion);

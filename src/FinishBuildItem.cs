@@ -60,6 +60,7 @@ public class FinishBuildItem : RPCRequest
 	
 	public override IEnumerator HandleResponse (RPCClient client)
 	{
+        if (response == null) yield break;
         // The local cash before the update minus the new cash gives the amount spent, so 500
         // before and 420 after gives 80.
         var reqCash = client.me.force.cash - response.force.cash;

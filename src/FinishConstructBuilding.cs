@@ -43,6 +43,7 @@ public class FinishConstructBuilding : RPCRequest
 	
 	public override IEnumerator HandleResponse (RPCClient client)
 	{
+        if (response == null) yield break;
         // Cash difference is taken before SetForce replaces the force; reading it afterwards would
         // always give zero.
         int reqCash = client.me.force.cash - response.force.cash;

@@ -23,6 +23,7 @@ public class GetNeighbors : RPCRequest {
 	}
 
 	public override IEnumerator HandleResponse(RPCClient client) {
+    if (response == null) yield break;
     // Entries are merged by id, so neighbours missing from the reply stay in the local list; null
     // entries are skipped.
     if (response.neighbors != null) {

@@ -28,6 +28,7 @@ public class HealUnit : RPCRequest
     
     public override IEnumerator HandleResponse (RPCClient client)
     {		        
+        if (response == null) yield break;
         // The force update is tagged UnitRecovery so the usage statistics attribute the resource
         // change to healing.
         client.me.SetForce (response.force, StatisticsHelper.SourceType.UnitRecovery);
@@ -80,6 +81,7 @@ public class BulkHealUnit : RPCRequest
 	
 	public override IEnumerator HandleResponse (RPCClient client)
 	{		
+		if (response == null) yield break;
 		client.me.SetForce (response.force, StatisticsHelper.SourceType.UnitRecovery);
 		foreach (JsonUnit unit in response.units) {					
 			client.me.units.update (unit.id, unit);

@@ -24,6 +24,7 @@ public class JoinCombat : RPCRequest
 	
 	public override IEnumerator HandleResponse (RPCClient client)
 	{
+		if (response == null) yield break;
 		client.me.force = response.force;
 		if (response != null && response.events != null) {
 			yield return client.StartCoroutine (client.OnEvents (response.events));

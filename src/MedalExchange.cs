@@ -23,6 +23,7 @@ public class MedalExchange : RPCRequest {
 	}
 	
 	public override IEnumerator HandleResponse(RPCClient client) {
+		if (response == null) yield break;
 		// Force is replaced before events run, so event handlers read the post-exchange values.
 		client.me.force = response.force;
 		

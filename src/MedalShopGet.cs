@@ -23,6 +23,7 @@ public class MedalShopGet : RPCRequest {
 	}
 	
 	public override IEnumerator HandleResponse(RPCClient client) {
+		if (response == null) yield break;
 		// Account and force are replaced with the server copies before events run, so event
 		// handlers see the updated state.
 		client.me.account = response.account;

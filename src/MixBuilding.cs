@@ -36,6 +36,7 @@ public class MixBuilding : RPCRequest
 	
 	public override IEnumerator HandleResponse (RPCClient client)
 	{			
+		if (response == null) yield break;
 		client.me.force = response.force;
 		client.me.buildings.update (response.building.id, response.building);
 

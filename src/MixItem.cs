@@ -29,6 +29,7 @@ public class MixItem : RPCRequest
 
     public override IEnumerator HandleResponse(RPCClient client)
     {
+        if (response == null) yield break;
         client.me.force = response.force;
         // Called after the assignment, so both arguments are the same response force.
         Helper.Net.update_force(client.me.force, response.force);

@@ -44,7 +44,7 @@ public class MoveBuilding : RPCRequest
 	
 	public override IEnumerator HandleResponse (RPCClient client)
 	{
-		// Only the client is checked here; a null response still throws on its force.
+		if (response == null) yield break;
 		if (client != null && client.me != null) {
 			client.me.force = response.force;
 			client.me.buildings.update (response.target.id, response.target);

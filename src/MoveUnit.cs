@@ -37,7 +37,7 @@ public class MoveUnit : RPCRequest {
 	}
 	
 	public override IEnumerator HandleResponse(RPCClient client) {
-		// A null reply throws here before the event check below.
+		if (response == null) yield break;
 		client.me.force = response.force;
     client.me.units.update(response.unit.id, response.unit);
 		// Any reward for the move is applied before events run.

@@ -36,6 +36,7 @@ public class OpenMysteryBox : RPCRequest
 	
 	public override IEnumerator HandleResponse (RPCClient client)
 	{			
+        if (response == null) yield break;
         // update_force gets the old force before SetForce replaces it.
         Helper.Net.update_force(client.me.force, response.force);
         

@@ -30,6 +30,7 @@ public class RefillNeighborEnergy : RPCRequest
 	
 	public override IEnumerator HandleResponse (RPCClient client)
 	{
+		if (response == null) yield break;
 		client.me.force = response.force;
 		// The neighbour is updated under the ID returned by the server, not the ID that was sent.
 		client.me.neighbors.update(response.neighbor.id, response.neighbor);

@@ -31,6 +31,7 @@ public class RemoveAideMedal : RPCRequest
 
     public override IEnumerator HandleResponse(RPCClient client)
     {
+        if (response == null) yield break;
         client.me.force = response.force;
         client.me.aides.update(response.aide.id, response.aide);
         // A count of zero removes the item; any other count overwrites the stored entry.
@@ -43,7 +44,6 @@ public class RemoveAideMedal : RPCRequest
             client.me.items.update(response.item.id, response.item);
         }
         Helper.Net.update_inventory_item(response.item);
-        // This null check comes after response was already dereferenced above.
         if(response != null && response.events != null)
         {
             yield return client.StartCoroutine(client.OnEvents(response.events));

@@ -30,6 +30,7 @@ public class RenameForce : RPCRequest
 
     public override IEnumerator HandleResponse(RPCClient client)
     {
+        if (response == null) yield break;
         client.me.force = response.force;
         if(response != null && response.events != null)
         {

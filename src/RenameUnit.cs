@@ -30,6 +30,7 @@ public class RenameUnit : RPCRequest
 	
 	public override IEnumerator HandleResponse (RPCClient client)
 	{		
+		if (response == null) yield break;
 		client.me.force = response.force;
 		client.me.units.update (response.unit.id, response.unit);
 		if (response != null && response.events != null) {

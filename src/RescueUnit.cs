@@ -25,6 +25,7 @@ public class RescueUnit : RPCRequest
 	
 	public override IEnumerator HandleResponse (RPCClient client)
 	{		
+		if (response == null) yield break;
 		client.me.SetForce (response.force, StatisticsHelper.SourceType.UnitRescue);
 		client.me.units.update (response.unit.id, response.unit);
 		if (response != null && response.events != null) {

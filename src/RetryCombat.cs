@@ -31,8 +31,7 @@ public class RetryCombat : RPCRequest
 
     public override IEnumerator HandleResponse (RPCClient client)
     {
-        // Force and combat are applied before the null check below, so a missing response fails
-        // here first.
+        if (response == null) yield break;
         client.me.force = response.force;
         client.me.combats.update(response.combat.id, response.combat);
 

@@ -31,6 +31,7 @@ public class ReviveUnit : RPCRequest
     
     public override IEnumerator HandleResponse (RPCClient client)
     {		
+        if (response == null) yield break;
         client.me.SetForce (response.force, StatisticsHelper.SourceType.UnitRevive);
         client.me.units.update (response.unit.id, response.unit);
         if (response != null && response.events != null) {

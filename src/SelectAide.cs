@@ -24,6 +24,7 @@ public class SelectAide : RPCRequest
 
     public override IEnumerator HandleResponse(RPCClient client)
     {
+        if (response == null) yield break;
         client.me.force = response.force;
         if(response != null && response.events != null)
         {

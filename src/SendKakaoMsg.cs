@@ -32,9 +32,9 @@ public class SendKakaoMsg : RPCRequest
 
     public override IEnumerator HandleResponse(RPCClient client)
     {
+        if (response == null) yield break;
         // Only the account is applied; the force and reward in the response are ignored here.
         client.me.account = response.account;
-        // This null check comes after response was already dereferenced above.
         if(response != null && response.events != null)
         {
             yield return client.StartCoroutine(client.OnEvents(response.events));

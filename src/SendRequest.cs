@@ -42,6 +42,7 @@ public class SendRequest : RPCRequest
 	
 	public override IEnumerator HandleResponse (RPCClient client)
 	{
+		if (response == null) yield break;
 		if (response.account != null) {
 			client.me.account = response.account;
 		}

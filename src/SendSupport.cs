@@ -42,6 +42,7 @@ public class SendSupport : RPCRequest
 	
 	public override IEnumerator HandleResponse (RPCClient client)
 	{		
+		if (response == null) yield break;
 		client.me.force = response.force;
 		client.me.neighbors.update (response.neighbor.id, response.neighbor);		
         if (response != null && response.events != null)
@@ -82,6 +83,7 @@ public class BulkSendSupport : RPCRequest
 
     public override IEnumerator HandleResponse(RPCClient client)
     {
+        if (response == null) yield break;
         client.me.force = response.force;
         client.me.neighbors.update(response.neighbor.id, response.neighbor);
         if (response != null && response.events != null)

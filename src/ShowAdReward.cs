@@ -22,6 +22,7 @@ public class ShowAdReward : RPCRequest {
 	}
 	
 	public override IEnumerator HandleResponse(RPCClient client) {
+		if (response == null) yield break;
 		// Account and force are overwritten with the server copies, then events run, which may
 		// show the granted reward.
 		client.me.account = response.account;

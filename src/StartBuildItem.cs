@@ -31,6 +31,7 @@ public class StartBuildItem : RPCRequest
 	
 	public override IEnumerator HandleResponse (RPCClient client)
 	{
+		if (response == null) yield break;
 		client.me.SetForce(response.force, StatisticsHelper.SourceType.Recruit);
 		client.me.buildings.update(response.building.id, response.building);
 		client.OnReward(response.reward);		

@@ -35,6 +35,7 @@ public class StartUpgradeBuilding : RPCRequest
 	
 	public override IEnumerator HandleResponse (RPCClient client)
 	{					
+		if (response == null) yield break;
 		client.me.SetForce (response.force, StatisticsHelper.SourceType.UpgradeBuilding);
 		client.me.buildings.update (response.building.id, response.building);
 

@@ -38,6 +38,7 @@ public class UpdateDefenseField : RPCRequest
 
     public override IEnumerator HandleResponse(RPCClient client)
     {
+        if (response == null) yield break;
         client.me.force = response.force;
         client.me.defense_fields.update(response.defense_field.id, response.defense_field);
         // Units are iterated without a null check, so the reply must include the units array.

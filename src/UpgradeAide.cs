@@ -25,6 +25,7 @@ public class UpgradeAide : RPCRequest
 
     public override IEnumerator HandleResponse(RPCClient client)
     {
+        if (response == null) yield break;
         client.me.force = response.force;
         client.me.aides.update(response.aide.id, response.aide);
         // A count of zero means the item is gone, so it is removed instead of being kept as an

@@ -35,6 +35,7 @@ public class UpgradeUnitMedal : RPCRequest
 	
 	public override IEnumerator HandleResponse (RPCClient client)
 	{
+		if (response == null) yield break;
 		client.me.force = response.force;
 		client.me.units.update (response.unit.id, response.unit);
 		

@@ -28,6 +28,7 @@ public class UseDecoration : RPCRequest
 	
 	public override IEnumerator HandleResponse (RPCClient client)
 	{					
+		if (response == null) yield break;
 		// update_force gets the old force before it is replaced on the next line.
 		Helper.Net.update_force (client.me.force, response.force);
         

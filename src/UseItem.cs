@@ -32,6 +32,7 @@ public class UseItem : RPCRequest
 	
 	public override IEnumerator HandleResponse (RPCClient client)
 	{					
+		if (response == null) yield break;
 		client.me.SetForce (response.force, StatisticsHelper.SourceType.UseItem);
         
 		// A count of zero means the item is used up, so it is removed instead of being kept with a

@@ -31,8 +31,7 @@ public class UseVIP : RPCRequest
 
     public override IEnumerator HandleResponse(RPCClient client)
     {
-        // Response is read here before the null check further down, so a null response throws
-        // here.
+        if (this.response == null) yield break;
         client.me.force = this.response.force;
 
         // Buildings are updated by id only when both the local list and the returned list exist.
