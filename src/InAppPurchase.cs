@@ -77,6 +77,7 @@ public class InAppPurchase : RPCRequest {
 	}
 	
 	public override IEnumerator HandleResponse(RPCClient client) {
+		if (response == null) yield break;
 		// Cash is read before the force is replaced so the granted amount can be reported.
 		int prevCash = client.me.force.cash;
 

@@ -29,7 +29,7 @@ public class PmangVerifyPurchase : RPCRequest
 
     public override void Parse(Hashtable h)
     {
-        // A null payload gives a null response, which HandleResponse then dereferences.
+        // A null payload gives a null response, which HandleResponse then skips.
         if (h == null)
         {
             response = null;
@@ -78,6 +78,7 @@ public class PmangVerifyPurchase : RPCRequest
     
     public override IEnumerator HandleResponse(RPCClient client)
     {
+        if (response == null) yield break;
         client.me.force = response.force;
         if (response != null && response.events != null)
         {

@@ -24,6 +24,7 @@ public class PurchaseGoogle : RPCRequest
     
     public override IEnumerator HandleResponse(RPCClient client)
     {
+        if (response == null) yield break;
         // Cash is read before force is replaced so the gained amount can be computed below.
         int prevCash = client.me.force.cash;
         
