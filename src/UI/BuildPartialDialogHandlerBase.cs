@@ -52,6 +52,7 @@ namespace UI
 
         bool atFirstUpdate;
         public bool enableAddProduct = false;
+        int updateVersion;
 
         protected abstract string GetCategoryText(int _idx);
         protected abstract IEnumerable GetProduct(int _idx);
@@ -196,6 +197,7 @@ namespace UI
             Owner.HideRegisterFriendPanel();
 
             categoryIndex = _category;
+            var version = ++updateVersion;
             BeginUpdateProducts(_category);
 
             var categoryText = GetCategoryText(_category);
@@ -205,6 +207,10 @@ namespace UI
 
             enableAddProduct = false;
             yield return null;
+            if (version != updateVersion)
+            {
+                yield break;
+            }
 
             atFirstUpdate = true;
             if (Owner.gridItemCount > 0)
@@ -230,9 +236,17 @@ namespace UI
 
                 yield return null;
             }
+            if (version != updateVersion)
+            {
+                yield break;
+            }
             
             enableAddProduct = true;
             yield return StartCoroutine(CO_PrepareProductItems());
+            if (version != updateVersion)
+            {
+                yield break;
+            }
 
 
             List<object> objs = new List<object>();
