@@ -96,6 +96,12 @@ namespace Game.Tests
 				game.Send(send);
 				Assert.Null(send.error);
 				Assert.Same(send.response.rating, me.rating);
+
+				// An enemy that placed no obstacles (the reply without the key leaves them null) is fought on its units alone.
+				enemy.obstacles = null;
+				JsonCombatType bare = LadderHelper.CreateCombat(me.force.nickname, enemy, CombatSimulator.CURRENT_VERSION, -1);
+				Assert.Empty(bare.obstacles);
+				Assert.Equal(enemy.units.Select(u => u.unit_type), bare.enemy_units.Select(u => u.unit_type));
 			}
 			finally
 			{
@@ -216,6 +222,61 @@ namespace Game.Tests
 
 			Tactic("us-heal", 1, 2);
 			Assert.All(combat.forces[0].units, u => Assert.Equal(u.hp_max, u.hp));
+		}
+
+		// An enemy's extra ability "hp(+N)" (the events of its entry in the combat type) raises its hp and hp_max by N.
+		[Fact]
+		public void AnEnemysExtraHpIsAddedToItsHp()
+		{
+			Login();
+			JsonCombatType type = new JsonCombatType();
+			type.id = "rules";
+			type.category = "local";
+			type.mode = "kill-them-all";
+			type.mode_arg = string.Empty;
+			type.difficulty = "normal";
+			type.enemy_units = new[] { JsonCombatUnitType.Parse("ger-rifleman 1 6 2 low 'Sniper' 0 hp(+10)"), JsonCombatUnitType.Parse("ger-rifleman 1 7 4") };
+			UT.CombatIssue issue = new UT.CombatIssue();
+			issue.Reset(type);
+			CombatSimulator.Instance.enable_file_save = false;
+			JsonCombatStatus combat = CombatSimulator.Instance.LocalStart(type, new List<string> { "101", "1", "2" }, null, null, type.difficulty, issue, 0, null);
+
+			JsonCombatUnit sniper = combat.forces[1].units[0], plain = combat.forces[1].units[1];
+			Assert.Equal(plain.hp_max + 10, sniper.hp_max);
+			Assert.Equal(plain.hp + 10, sniper.hp);
+		}
+
+		// A unit whose weapon only lays a buff (a two-turn evade cut, its type read as the game reads its table): the fury it holds
+		// stays, as only a fury attack spends it, and the enemy's evade comes back when the buff runs out.
+		[Fact]
+		public void AnEvadeCutKeepsTheFuryAndEndsWithItsBuff()
+		{
+			Login();
+			Mode.meta.unitTypes.FromString("id,name,category,nationality,size,hp,accuracy,evade,speed,range,fury,damage_type,damage_pattern,hit_pattern,target_weight,buff_category,buff_effect,buff_duration\n"
+				+ "us-spotter,Spotter,infantry,us,1x1,100,80,10,10,3,100,none,1,1,close,evade,-10,2\n",
+				JsonUnitType.Parse, JsonUnitType.GetID, false);
+			try
+			{
+				JsonCombatUnit spotter = Unit("p0", 20, 100, 0, 0);
+				spotter.unit_type = "us-spotter";
+				spotter.fury = 20;
+				spotter.fury_max = 100;
+				JsonCombatUnit enemy = Unit("e0", 10, 100, 10, 0);
+				enemy.evade = enemy.evade_max = 10;
+				JsonCombatStatus combat = Field("kill-them-all", 0, spotter, enemy);
+
+				Act();
+				Assert.Equal(0, combat.forces[1].units[0].evade);
+				Assert.Equal(20, combat.forces[0].units[0].fury);
+				Assert.Equal("e0", combat.battle_order[0]);
+				Act();
+				Assert.Null(combat.forces[1].units[0].buffs);
+				Assert.Equal(10, combat.forces[1].units[0].evade);
+			}
+			finally
+			{
+				Mode.meta.unitTypes.Remove("us-spotter");
+			}
 		}
 
 		Me Login()
