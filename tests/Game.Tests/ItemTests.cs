@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -65,6 +66,29 @@ namespace Game.Tests
 			OpenMysteryBox open = SendOK(new OpenMysteryBox("mystery-box-1", 0));
 			Assert.Same(open.response.item, me.items["mystery-box-1"]);
 			Assert.Same(open.response.force, me.force);
+		}
+
+		// Used through _UseItem with no base camp loaded (as the shop's purchase events use it), the item handed in takes the
+		// reply's count, and nothing throws.
+		[Fact]
+		public void ItemUsedWithoutBasecampTakesTheCountOfTheReply()
+		{
+			BasecampTests.Login(game);
+			Assert.Null(WarcloudApp.BC);
+			JsonGameItem kit = new JsonGameItem { id = "heal-kit", kind = "GameItem", count = 8 };
+			List<string> thrown = new List<string>();
+			Application.RegisterLogCallback((text, stack, type) => { if (type == LogType.Exception) thrown.Add(text); });
+			try
+			{
+				UI._UseItem.UseItem(kit);
+				game.RunUntil(() => kit.count != 8 || thrown.Count > 0);
+			}
+			finally
+			{
+				Application.RegisterLogCallback(null);
+			}
+			Assert.Empty(thrown);
+			Assert.Equal(3, kit.count);
 		}
 
 		// The mix dialog sends the item that the parts make.

@@ -52,6 +52,28 @@ namespace Game.Tests
 			Assert.Equal(new[] { true, false, false }, new[] { CanBuy(5, 30), CanBuy(6, null), CanBuy(null, 31) });
 		}
 
+		// A product's minimum client version is checked part by part as numbers, the first differing part deciding: against
+		// the client's 1.3.2, a product for 1.2.5 is on sale and one for 1.3.10 is not.
+		[Fact]
+		public void ShopComparesProductVersionsByTheFirstDifferingNumber()
+		{
+			BasecampTests.Login(game);
+			Assert.Equal("1.3.2", RPCClient.apiVersion);
+			JsonProductType product = Mode.meta.productTypes["heal-kit-5"];
+			string version = product.version;
+			try
+			{
+				product.version = "1.2.5";
+				Assert.True(product.canPurchase);
+				product.version = "1.3.10";
+				Assert.False(product.canPurchase);
+			}
+			finally
+			{
+				product.version = version;
+			}
+		}
+
 		static bool CanBuy(int? level, int? cash)
 		{
 			ProductType product = new ProductType { id_ = "heal-kit-5", reqlevel_ = level, cash_ = cash, jvalue_ = Mode.meta.productTypes["heal-kit-5"] };
