@@ -315,7 +315,7 @@ public class _dialog_column : MonoBehaviour
 			var anchor = WarcloudApp.BF.UI.MenuNew.GetComponent<_B_MenuNew_Anchor>();
 			if(anchor != null)
 			{
-				isCombatType = !UT.CombatHelper.IsUsableUnitType(_ju.unit_type, anchor.mCombatIssue.JCombatType);
+				isCombatType = !UT.CombatHelper.IsUnusableUnitType(_ju.unit_type, anchor.mCombatIssue.JCombatType);
 			}
 		}
 

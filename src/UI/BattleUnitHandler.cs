@@ -1906,7 +1906,7 @@ public class BattleUnitHandler : DialogHandlerBase
         {
             // The result is named as if true means not usable, and the unit is refused when it is
             // true.
-            bool isNotUsableUnitType = CombatHelper.IsUsableUnitType(ju.unit_type, jsonCombat);
+            bool isNotUsableUnitType = CombatHelper.IsUnusableUnitType(ju.unit_type, jsonCombat);
 
             if (isNotUsableUnitType)
             {

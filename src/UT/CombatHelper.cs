@@ -110,10 +110,10 @@ namespace UT
 		}
 		
 		/// <summary>
-		/// Despite the name, returns true when the unit type is barred: unusable_units may list
-		/// either a unit type id or a category. Throws if unit_type is not in meta.
+		/// Returns true when the unit type is barred: unusable_units may list either a unit type id
+		/// or a category. Throws if unit_type is not in meta.
 		/// </summary>
-		public static bool IsUsableUnitType(string unit_type, JsonCombatType jct)
+		public static bool IsUnusableUnitType(string unit_type, JsonCombatType jct)
 		{
 			bool isUnusable = false;
 			JsonUnitType jut = Mode.meta.unitTypes[unit_type];
