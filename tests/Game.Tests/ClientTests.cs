@@ -50,7 +50,7 @@ namespace Game.Tests
 			PlayerPrefs.SetString("WEB_EVENT_FLAG_0", string.Empty);
 		}
 
-		// Issue 14's done criterion: a login and a collect leave the player's buildings and the collected coin in client.me.
+		// A login and a collect leave the player's buildings and the collected coin in client.me.
 		[Fact]
 		public void LoginThenCollectBuildingUpdatesMe()
 		{

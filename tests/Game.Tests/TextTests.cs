@@ -12,7 +12,7 @@ namespace Game.Tests
 		{
 		}
 
-		// Issue 21's done criterion: a ladder chat line, a customer-support and an invalid-name message give English text, not the key.
+		// A ladder chat line, a customer-support and an invalid-name message give English text, not the key.
 		[Fact]
 		public void KeysTheCodeAsksForGiveEnglishText()
 		{
