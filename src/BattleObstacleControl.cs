@@ -141,7 +141,7 @@ public class BattleObstacleControl : UI.ScriptBase {
 		Init();
 		// Health at or below 30% of max shows the broken sprite, e.g. hp 30 of 100 gives 0.3,
 		// which counts as broken. A zero hp_max divides by zero.
-		bool isBroken = (float)jv_.hp/(float)jv_.hp_max <= brokenRatio;
+		bool isBroken = jv_.hp/(float)jv_.hp_max <= brokenRatio;
 
 		JsonCombatObstacleType type = Mode.meta.combatObstacleTypes[jv_.obstacle_type];
 		body.spriteId = body.GetSpriteIdByName(isBroken ? type.spriteBroken : type.sprite);

@@ -2020,7 +2020,7 @@ class BattleSimulator
 		if (attacker.IsAlive)
 		{
 			int restHealing = 0;
-			float hpRatio = (float)attacker.Hp / (float)attacker.HpMax;
+			float hpRatio = attacker.Hp / (float)attacker.HpMax;
 			if(hpRatio < Util_ServerValue.Combat.PassHealRatioMax)
 			{
 				// Resting heals a ratio of max HP, capped at PassHealMax, and only below the

@@ -1091,7 +1091,7 @@ public class BattleUnitControl : UI.ScriptBase
 			// The clip length in seconds is frame count over fps, so 12 frames at 24 fps give
 			// 0.5s; without frames the 0.01s default makes the later wait negative, which
 			// WaitForSeconds ends at once.
-			totalAniTime = (float)curClip.frames.Length / curClip.fps;
+			totalAniTime = curClip.frames.Length / curClip.fps;
 		}
 
 		yield return new WaitForSeconds( 0.3f * ContentsValue.battleSpeed );

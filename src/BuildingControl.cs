@@ -63,9 +63,9 @@ public class BuildingControl : ScriptBase
 
 	private Vector2 totalDelta = Vector2.zero;
 
-	private Vector3 orgTilePos = (Vector2)Vector2.zero;
+	private Vector3 orgTilePos = Vector2.zero;
 
-	private Vector3 curTilePos = (Vector2)Vector2.zero;
+	private Vector3 curTilePos = Vector2.zero;
 
 	private static Material _groundMaterial;
 
@@ -1084,7 +1084,7 @@ public class BuildingControl : ScriptBase
 				int num = buildingSize;
 				// The horizontal spread is ±30% of a tile width times the building size. For
 				// example, size 2 gives up to ±0.6 tile widths.
-				float x = (float)UnityEngine.Random.Range(-WarcloudApp.TileWidth, WarcloudApp.TileWidth) * 0.3f * (float)num;
+				float x = UnityEngine.Random.Range(-WarcloudApp.TileWidth, WarcloudApp.TileWidth) * 0.3f * num;
 				float y = UnityEngine.Random.Range(WarcloudApp.TileHeight, (WarcloudApp.TileHeight + 1) * num);
 				Vector3 pos = new Vector3(x, y, base.gameObject.transform.localPosition.z);
 				Util.StartCoroutine(AddInstantFX(WarcloudApp.BC.FX.ConstructPrefab, "FX_Construct", pos, 4f));
@@ -1100,8 +1100,8 @@ public class BuildingControl : ScriptBase
 	private void AttachDropFX()
 	{
 		int num = buildingSize;
-		float y = (float)WarcloudApp.TileHeight * 0.75f * (float)num;
-		float y2 = (float)WarcloudApp.TileHeight * 0.25f * (float)num;
+		float y = WarcloudApp.TileHeight * 0.75f * num;
+		float y2 = WarcloudApp.TileHeight * 0.25f * num;
 		Vector3 pos = new Vector3(0f, y, base.gameObject.transform.localPosition.z);
 		Util.StartCoroutine(AddInstantFX(WarcloudApp.BC.FX.DropEffectPrefab, "FX_DropEffectFG", pos, 1f));
 		Vector3 pos2 = new Vector3(0f, y2, base.gameObject.transform.localPosition.z + 5f);
@@ -1111,7 +1111,7 @@ public class BuildingControl : ScriptBase
 	public void AttachSupportFX()
 	{
 		int num = buildingSize;
-		float x = (float)UnityEngine.Random.Range(-WarcloudApp.TileWidth, WarcloudApp.TileWidth) * 0.3f * (float)num;
+		float x = UnityEngine.Random.Range(-WarcloudApp.TileWidth, WarcloudApp.TileWidth) * 0.3f * num;
 		float y = UnityEngine.Random.Range(WarcloudApp.TileHeight, (WarcloudApp.TileHeight + 1) * num);
 		Vector3 pos = new Vector3(x, y, base.gameObject.transform.localPosition.z);
 		Util.StartCoroutine(AddInstantFX(WarcloudApp.BC.FX.ConstructPrefab, "FX_Construct", pos, 2.5f));
@@ -1646,7 +1646,7 @@ public class BuildingControl : ScriptBase
 			}
 			else
 			{
-				Vector3 position2 = new Vector3((float)Screen.width * 0.5f, (float)Screen.height * 0.5f, 0f);
+				Vector3 position2 = new Vector3(Screen.width * 0.5f, Screen.height * 0.5f, 0f);
 				Vector3 position3 = Camera.main.ScreenToWorldPoint(position2);
 				base.gameObject.transform.position = Util.GetConstructStartPos(building_, position3, buildingSize);
 			}
@@ -2970,7 +2970,7 @@ public class BuildingControl : ScriptBase
 				Debug.Log("------ " + buildStat_.prodType_.name_);
 			}
 			buildStat_.startTime_ = Time.realtimeSinceStartup;
-			buildStat_.endTime_ = Time.realtimeSinceStartup + (float)(_jci.build_time - _jci.current_time);
+			buildStat_.endTime_ = Time.realtimeSinceStartup + (_jci.build_time - _jci.current_time);
 		}
 	}
 
@@ -3276,7 +3276,7 @@ public class BuildingControl : ScriptBase
 				info.totalAmount = jsonRegenType.amount;
 				// The current amount is the regen progress as a share of the cap. For example, 40%
 				// of 250 is 100.
-				info.curAmount = (int)(percentNew * (float)info.totalAmount / 100f);
+				info.curAmount = (int)(percentNew * info.totalAmount / 100f);
 				// Defense regen can be used only when full. Other kinds can be collected from 1
 				// unit upwards.
 				if (jsonRegenType.category == "defense")
@@ -3287,8 +3287,8 @@ public class BuildingControl : ScriptBase
 				{
 					info.canGather = info.curAmount >= 1;
 				}
-				info.showSimple = (float)info.curAmount * 100f / (float)info.totalAmount >= resourceTooltipRatio;
-				info.remainSec = (int)((float)jsonRegenType.cooltime * (100f - percentNew) / 100f);
+				info.showSimple = info.curAmount * 100f / info.totalAmount >= resourceTooltipRatio;
+				info.remainSec = (int)(jsonRegenType.cooltime * (100f - percentNew) / 100f);
 				float? buildItemCompleteTime = building_.jvalue_.BuildItemCompleteTime;
 				// This gives the seconds until the next single unit ticks. Example: build time 100
 				// s, amount 10, 37 s remaining. Elapsed is 63 s, one unit takes 10 s, the last
@@ -3298,7 +3298,7 @@ public class BuildingControl : ScriptBase
 					float num = building_.jvalue_.BuildItemCompleteTime.Value - Time.realtimeSinceStartup;
 					float num2 = building_.jvalue_.current_item.build_time;
 					float num3 = num2 - num;
-					float num4 = num2 / (float)info.totalAmount;
+					float num4 = num2 / info.totalAmount;
 					float num5 = num3 / num4;
 					float num6 = (int)num5 * num4;
 					float num7 = num6 + num4;

@@ -268,7 +268,7 @@ public class DevUtil
             client.Port = 587;
             client.EnableSsl = true;
             client.UseDefaultCredentials = false;
-            client.Credentials = (System.Net.ICredentialsByHost)new System.Net.NetworkCredential("sender@mail.example", "YOUR_SMTP_PASSWORD");
+            client.Credentials = new System.Net.NetworkCredential("sender@mail.example", "YOUR_SMTP_PASSWORD");
             mail = new MailMessage(from, recipients[0], subject, content);
             try {
                 for (int i = 1; i < recipients.Length; i++) {

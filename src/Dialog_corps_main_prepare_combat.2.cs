@@ -455,7 +455,7 @@ public class dialog_corps_main_prepare_combat : MonoBehaviour
 			select.Owner		= this;
 
 			corps_list_detail_item detailItem			= go.GetComponent<corps_list_detail_item> ();
-			candidateCells.Add (detailItem as corps_list_item);
+			candidateCells.Add (detailItem);
 		});
 
 		JsonLadderForce myLadderForce = myCorps.GetForceByUserID (Mode.abs_me.account.id);

@@ -117,16 +117,16 @@ public class DirectionSimulator : MonoBehaviour
 
     public void ResetShadowPosition(Vector3 v3)
     {
-        Transform bodyTransform = module.offenseObject.transform.FindChild("body") as Transform;
-        Transform shadowTransform = bodyTransform.FindChild("shadow") as Transform;
+        Transform bodyTransform = module.offenseObject.transform.FindChild("body");
+        Transform shadowTransform = bodyTransform.FindChild("shadow");
         GameObject shadow = shadowTransform.gameObject;
         shadow.transform.localPosition = v3;
     }
 
     public void ResetShadowScale(Vector3 v3)
     {
-        Transform bodyTransform = module.offenseObject.transform.FindChild("body") as Transform;
-        Transform shadowTransform = bodyTransform.FindChild("shadow") as Transform;
+        Transform bodyTransform = module.offenseObject.transform.FindChild("body");
+        Transform shadowTransform = bodyTransform.FindChild("shadow");
         GameObject shadow = shadowTransform.gameObject;
         shadow.transform.localScale = v3;
     }
@@ -139,8 +139,8 @@ public class DirectionSimulator : MonoBehaviour
     {
         if (jvalue_.shadow_position.IsNull)
         {
-            Transform bodyTransform = module.offenseObject.transform.FindChild("body") as Transform;
-            Transform shadowTransform = bodyTransform.FindChild("shadow") as Transform;
+            Transform bodyTransform = module.offenseObject.transform.FindChild("body");
+            Transform shadowTransform = bodyTransform.FindChild("shadow");
 
             jvalue_.shadow_position.x = shadowTransform.localPosition.x;
             jvalue_.shadow_position.y = shadowTransform.localPosition.y;
@@ -149,8 +149,8 @@ public class DirectionSimulator : MonoBehaviour
 
         if (jvalue_.shadow_scale.IsNull)
         {
-            Transform bodyTransform = module.offenseObject.transform.FindChild("body") as Transform;
-            Transform shadowTransform = bodyTransform.FindChild("shadow") as Transform;
+            Transform bodyTransform = module.offenseObject.transform.FindChild("body");
+            Transform shadowTransform = bodyTransform.FindChild("shadow");
 				
             jvalue_.shadow_scale.x = shadowTransform.localScale.x;
             jvalue_.shadow_scale.y = shadowTransform.localScale.y;

@@ -37,7 +37,7 @@ public class FightSceneSimpleNew : MonoBehaviour
 		{
 			mDirections.Add(new DirectionInfo());
 		}
-		if ((UnityEngine.Object)wbf_ != (UnityEngine.Object)null)
+		if (wbf_ != null)
 		{
 			StartCoroutine(CO_StartScene());
 		}
@@ -51,7 +51,7 @@ public class FightSceneSimpleNew : MonoBehaviour
 		}
 		try
 		{
-			if (info_ != null && info_.mAttackers != null && info_.mAttackers.mFighters != null && info_.mAttackers.mFighters.Count > 0 && info_.mAttackers.mFighters[0].FUnit != null && (UnityEngine.Object)info_.mAttackers.mFighters[0].FUnit.latticeObject != (UnityEngine.Object)null)
+			if (info_ != null && info_.mAttackers != null && info_.mAttackers.mFighters != null && info_.mAttackers.mFighters.Count > 0 && info_.mAttackers.mFighters[0].FUnit != null && info_.mAttackers.mFighters[0].FUnit.latticeObject != null)
 			{
 				Util.FocusBattleUnit(info_.mAttackers.mFighters[0].FUnit.latticeObject);
 			}
@@ -286,7 +286,7 @@ public class FightSceneSimpleNew : MonoBehaviour
 			if (jsonField != null)
 			{
 				BattleUnitControl component = f1.FUnit.unitObject.GetComponent<BattleUnitControl>();
-				if ((UnityEngine.Object)component != (UnityEngine.Object)null)
+				if (component != null)
 				{
 					component.StartCoroutine(component.CO_DoraBombVisual(jsonField.latticeObject));
 				}
@@ -533,7 +533,7 @@ public class FightSceneSimpleNew : MonoBehaviour
 				}
 				myFighter.FUnit.ShowCommand(LangConf.GetText("battle-result-levelup"), Util.Green);
 				BattleUnitControl buc = myFighter.FUnit.unitObject.GetComponent<BattleUnitControl>();
-				if ((UnityEngine.Object)buc != (UnityEngine.Object)null)
+				if (buc != null)
 				{
 					buc.ShowLevelUpVisual();
 				}
@@ -970,12 +970,12 @@ public class FightSceneSimpleNew : MonoBehaviour
 								if (attacker.isLeftArea)
 								{
 									int distX = Mathf.Max(x, basisPos.x) - basisPos.x;
-									delay = (float)(distX + distY) * delayStep;
+									delay = (distX + distY) * delayStep;
 								}
 								else
 								{
 									int distX = basisPos.x - Mathf.Min(x, basisPos.x);
-									delay = (float)(distX + distY) * delayStep;
+									delay = (distX + distY) * delayStep;
 								}
 							}
 							wbf_.fieldMgr.ShowHitTargetTile(fu, damage, isAttack);
@@ -1176,7 +1176,7 @@ public class FightSceneSimpleNew : MonoBehaviour
 			if (f2.FUnit != null && f2.FUnit.bunit != null)
 			{
 				BattleUnitControl buc = f2.FUnit.unitObject.GetComponent<BattleUnitControl>();
-				if ((UnityEngine.Object)buc != (UnityEngine.Object)null)
+				if (buc != null)
 				{
 					buc.ShowMineVisual();
 				}
@@ -1188,7 +1188,7 @@ public class FightSceneSimpleNew : MonoBehaviour
 	private IEnumerator ForcedIdleAction(FieldUnit _fu)
 	{
 		tk2dAnimatedSprite aniSprite = _fu.unitObject.GetComponent<BattleUnitControl>().body;
-		if ((UnityEngine.Object)null != (UnityEngine.Object)aniSprite)
+		if (null != aniSprite)
 		{
 			aniSprite.Play("idle");
 		}
@@ -1247,10 +1247,10 @@ public class FightSceneSimpleNew : MonoBehaviour
 		{
 			f.FUnit.ClearCommand();
 			BattleUnitControl component = f.FUnit.unitObject.GetComponent<BattleUnitControl>();
-			if ((UnityEngine.Object)component != (UnityEngine.Object)null)
+			if (component != null)
 			{
 				tk2dAnimatedSprite body = component.body;
-				if ((UnityEngine.Object)null != (UnityEngine.Object)body)
+				if (null != body)
 				{
 					body.Play("idle");
 				}
@@ -1318,10 +1318,10 @@ public class FightSceneSimpleNew : MonoBehaviour
 			if (!string.IsNullOrEmpty(i1.buff.category))
 			{
 				FieldUnit fu = wbf_.GetFieldUnit(i1.unit);
-				if (fu != null && (UnityEngine.Object)fu.unitObject != (UnityEngine.Object)null)
+				if (fu != null && fu.unitObject != null)
 				{
 					BattleUnitControl buc = fu.unitObject.GetComponent<BattleUnitControl>();
-					if ((UnityEngine.Object)buc != (UnityEngine.Object)null)
+					if (buc != null)
 					{
 						buc.ShowBuff(i1.buff.category, false);
 					}
@@ -1333,10 +1333,10 @@ public class FightSceneSimpleNew : MonoBehaviour
 			if (!string.IsNullOrEmpty(i2.buff.category))
 			{
 				FieldUnit fu = wbf_.GetFieldUnit(i2.unit);
-				if (fu != null && (UnityEngine.Object)fu.unitObject != (UnityEngine.Object)null)
+				if (fu != null && fu.unitObject != null)
 				{
 					BattleUnitControl buc2 = fu.unitObject.GetComponent<BattleUnitControl>();
-					if ((UnityEngine.Object)buc2 != (UnityEngine.Object)null)
+					if (buc2 != null)
 					{
 						buc2.ShowBuff(i2.buff.category, true);
 					}
@@ -1373,12 +1373,12 @@ public class FightSceneSimpleNew : MonoBehaviour
 
 	private void ShowKilledVisual(GameObject killedUnitObject)
 	{
-		if (!((UnityEngine.Object)killedUnitObject != (UnityEngine.Object)null))
+		if (!(killedUnitObject != null))
 		{
 			return;
 		}
 		BattleUnitControl component = killedUnitObject.GetComponent<BattleUnitControl>();
-		if ((UnityEngine.Object)component != (UnityEngine.Object)null)
+		if (component != null)
 		{
 			WarcloudApp.BF.Cameras.cameraImpact.ImpactRandom(new UnityEngine.Vector3(-5f, -5f, 15f), new UnityEngine.Vector3(5f, 5f, 20f), 0.05f);
 			component.ShowKilledVisual();
@@ -1386,7 +1386,7 @@ public class FightSceneSimpleNew : MonoBehaviour
 		else
 		{
 			BattleObstacleControl component2 = killedUnitObject.GetComponent<BattleObstacleControl>();
-			if ((UnityEngine.Object)component2 != (UnityEngine.Object)null)
+			if (component2 != null)
 			{
 				WarcloudApp.BF.Cameras.cameraImpact.ImpactRandom(new UnityEngine.Vector3(-5f, -5f, 15f), new UnityEngine.Vector3(5f, 5f, 20f), 0.05f);
 				component2.ShowBrokenVisual();
@@ -1453,7 +1453,7 @@ public class FightSceneSimpleNew : MonoBehaviour
 		int killedCount = 0;
 		foreach (GameObject killedUnitObject in killedUnitObjects)
 		{
-			if ((UnityEngine.Object)killedUnitObject != (UnityEngine.Object)null)
+			if (killedUnitObject != null)
 			{
 				ShowKilledVisual(killedUnitObject);
 				killedCount++;

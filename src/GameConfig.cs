@@ -322,7 +322,7 @@ public class GameConfig
 		
 		// Both rank and survival use only the leadership of units still alive. For example, 60
 		// alive out of 100 gives 0.6.
-		float leadershipRate = ( float )revisedScoreTotal / ( float )originalScoreTotal;
+		float leadershipRate = revisedScoreTotal / ( float )originalScoreTotal;
 		// Dealt damage counts double against damage taken, and the result is floored at 0.
 		int combatScore    = Math.Max( 0, ( int )( stat.damage * 2.0 ) - stat.damageTaken );
 		int survivalScore  = revisedScoreTotal * 20;

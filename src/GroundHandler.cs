@@ -69,7 +69,7 @@ public class GroundHandler : MonoBehaviour {
 			dragCam_.disable();
 			zoomDisableDrag = true;
 		}
-		StartCoroutine(UpdateZoom((float)PConf.Ins.Value.bc_zoom_max + 400));
+		StartCoroutine(UpdateZoom(PConf.Ins.Value.bc_zoom_max + 400));
 	}
 	
 	public void ChangeMinZoomOut() {
@@ -78,7 +78,7 @@ public class GroundHandler : MonoBehaviour {
 			dragCam_.disable();
 			zoomDisableDrag = true;
 		}
-		StartCoroutine(UpdateZoom((float)PConf.Ins.Value.bc_zoom_max));
+		StartCoroutine(UpdateZoom(PConf.Ins.Value.bc_zoom_max));
 	}
 
 	void __OnDoubleClick()
@@ -95,8 +95,8 @@ public class GroundHandler : MonoBehaviour {
 				zoomDisableDrag = true;
 			}
 			
-			float currentZoom = (float)PConf.Ins.Value.bc_zoom_val;
-			float maxZoom = (float)PConf.Ins.Value.bc_zoom_max;
+			float currentZoom = PConf.Ins.Value.bc_zoom_val;
+			float maxZoom = PConf.Ins.Value.bc_zoom_max;
 
 			// Alternates between maxZoom and maxZoom + 250: a zoom inside that band goes out to
 			// the top, anything else returns to maxZoom.
@@ -121,7 +121,7 @@ public class GroundHandler : MonoBehaviour {
 		updatingZoom = true;
 		stopZoom = false;
 		
-		float curZoom = (float)PConf.Ins.Value.bc_zoom_val;
+		float curZoom = PConf.Ins.Value.bc_zoom_val;
 		float zoomGap = targetZoom - curZoom;
 
 		bool done = false;

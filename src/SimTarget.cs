@@ -358,7 +358,7 @@ public abstract class SimTarget
         if (isFury && buff.category == "repair")
         {
             // The repair amount scales with the fury points currently held, truncated toward zero.
-            buff.effect = ((int)((float)Fury * GameConfig.FuryPointToRepairRatio)).ToString();
+            buff.effect = ((int)(Fury * GameConfig.FuryPointToRepairRatio)).ToString();
         }
         else
         {
@@ -795,12 +795,12 @@ public abstract class SimTarget
         if (x < centerX)
         {
             var delay = centerX - 1 - x;
-            return Mathf.Max(0f, (float)delay * 0.01f);
+            return Mathf.Max(0f, delay * 0.01f);
         }
         else
         {
             var delay = x - centerX;
-            return Mathf.Max(0f, (float)delay * 0.01f);
+            return Mathf.Max(0f, delay * 0.01f);
         }
     }
 }

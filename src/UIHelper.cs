@@ -135,7 +135,7 @@ public class UIHelper
 		{
 			if (bChars.IndexOf(text[i]) >= 0)
 				return false;
-			if (bmFont.GetGlyph((int)text[i]) == null)
+			if (bmFont.GetGlyph(text[i]) == null)
 				return false;
 		}
 		return true;

@@ -1005,7 +1005,7 @@ public class UnitControl: UI.ScriptBase
         int size = unit.unitSize;
         // The drop effect is raised a quarter tile height per unit size; for example a size 2 unit
         // gets half a tile height.
-        float adjustHeight = WarcloudApp.TileHeight * 0.25f * (float)size;
+        float adjustHeight = WarcloudApp.TileHeight * 0.25f * size;
         Vector3 pos = new Vector3(0.0f, adjustHeight, unit.gameObject.transform.localPosition.z - 2.0f);
         Util.StartCoroutine(AddInstantFX(WarcloudApp.BC.FX.DropUnitEffectPrefab, "FX_DropEffectFG", pos, 1.0f));
     }

@@ -411,8 +411,8 @@ public partial class Util
 			Vector3 x = WarcloudApp.Cam.mainCamera.WorldToScreenPoint( parentWorldPosition );
 			if( IsScreenCenter )
 			{
-				x.x = (float)Screen.width * 0.5f;
-				x.y = (float)Screen.height * 0.5f;
+				x.x = Screen.width * 0.5f;
+				x.y = Screen.height * 0.5f;
 			}
 			float fx = x.x - Screen.width * 0.5f;
 			float fy = x.y - Screen.height * 0.5f;

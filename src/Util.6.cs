@@ -753,8 +753,8 @@ public partial class Util {
         try
         {
             Vector3 pos = WarcloudApp.Cam.mainCamera.WorldToScreenPoint(_go.transform.position);
-            float xRatio = pos.x / (float)Screen.width;
-            float yRatio = pos.y / (float)Screen.height;
+            float xRatio = pos.x / Screen.width;
+            float yRatio = pos.y / Screen.height;
 
             ratio = new Vector3(xRatio, yRatio, 0f);
         }

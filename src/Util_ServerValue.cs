@@ -230,18 +230,18 @@ public class Util_ServerValue {
 	/// </summary>
 	public static int GetCost(JsonUnit u) {
 		JsonUnitType ut = Mode.meta.unitTypes[u.unit_type];
-		float base_hp = (float)u.hp_max;
+		float base_hp = u.hp_max;
 		// Armor and evade use the diminishing form 1 - 100/(100+x): 0 adds nothing, 100 adds half
 		// of base_hp, and the bonus never reaches a full base_hp.
-		float effective_defence = base_hp*(1f-100f/(100f+(float)u.armor));
-		float effective_avoidance = base_hp*(1f-100f/(100f+(float)u.evade));
+		float effective_defence = base_hp*(1f-100f/(100f+u.armor));
+		float effective_avoidance = base_hp*(1f-100f/(100f+u.evade));
 		float effective_hp = (base_hp+effective_defence+effective_avoidance);
-		float base_damage = (float)u.attack*(95f+(float)u.accuracy)/100f;
-		float extra_critical = base_damage*2f*(float)u.critical/100f;
-		float extra_counter = base_damage*(float)u.counter/100f;
+		float base_damage = u.attack*(95f+u.accuracy)/100f;
+		float extra_critical = base_damage*2f*u.critical/100f;
+		float extra_counter = base_damage*u.counter/100f;
 		// The number of extra turns grows as speed brings the denominator toward zero. Speed
 		// values near COMBAT_SPEED_FACTOR / 1.6 make this term huge or negative.
-		float extra_turn = 200f/((float)COMBAT_SPEED_FACTOR-1.6f*(float)u.speed);
+		float extra_turn = 200f/((float)COMBAT_SPEED_FACTOR-1.6f*u.speed);
 		float effective_damage = (base_damage+extra_critical+extra_counter)*extra_turn*ut.AreaFactor;
 	
 		float fury = u.fury*5;
@@ -377,7 +377,7 @@ public class Util_ServerValue {
 		
 		// level/COIN_MAX_DIV_LEVEL is integer division, so the floor is already applied before
 		// FloorToInt. A coin_max_div_level of 0 throws DivideByZeroException.
-		int currentLevel = BASE_COIN_MAX + Mathf.FloorToInt((float)((level/COIN_MAX_DIV_LEVEL))) * COIN_MAX_INCREASE_PER_DIV_LEVEL;
+		int currentLevel = BASE_COIN_MAX + Mathf.FloorToInt((level / COIN_MAX_DIV_LEVEL)) * COIN_MAX_INCREASE_PER_DIV_LEVEL;
 		return Mathf.Min(currentLevel, GET_COIN_MAX);
 	}	
 	
@@ -543,7 +543,7 @@ public class Util_ServerValue {
 		if (remain_seconds < free_seconds){
             return 0;
 		}
-		return Mathf.Max(1, Mathf.CeilToInt ((float)remain_seconds / (float)seconds_per_cash));
+		return Mathf.Max(1, Mathf.CeilToInt ((float)remain_seconds / seconds_per_cash));
 	}
 	
 	public static int GetCashInstantBuild(Building _bdg, BuildType _bt, float _remainTime) {
@@ -709,7 +709,7 @@ public class Util_ServerValue {
         int base_heal = Mathf.CeilToInt(GetCost(_u) * ratio);
         // Heal cost scales with missing hp. Example: a base of 100 with hp 30 of 120 gives
         // ceil(100 * 0.75) = 75. An hp_max of 0 gives a NaN or infinite ratio.
-        return Mathf.CeilToInt(base_heal*((float)(_u.hp_max - _u.hp) / (float)_u.hp_max));
+        return Mathf.CeilToInt(base_heal*((_u.hp_max - _u.hp) / (float)_u.hp_max));
     }
     public static int GetInfantryRevive(JsonUnit _u)
     {
@@ -722,7 +722,7 @@ public class Util_ServerValue {
 
         float ratio = float.Parse(Mode.meta.GetConfig("heal_mechanic_supply_modifier"));
         int base_heal = Mathf.CeilToInt(GetCost(_u) * ratio);
-        return Mathf.CeilToInt(base_heal * ((float)(_u.hp_max - _u.hp) / (float)_u.hp_max));
+        return Mathf.CeilToInt(base_heal * ((_u.hp_max - _u.hp) / (float)_u.hp_max));
     }
     public static int GetMechianicRevive(JsonUnit _u)
     {

@@ -199,7 +199,7 @@ public partial class WarcloudBattlefield : MonoBehaviour
 						else {
 							fobs.SetHP( jco.hp, jco.hp_max, false );
 
-							BattleObstacleControl ocon = fobs.unitObject.GetComponent<BattleObstacleControl>() as BattleObstacleControl;
+							BattleObstacleControl ocon = fobs.unitObject.GetComponent<BattleObstacleControl>();
 							if( ocon != null ) {
 								ocon.jv_ = jco;
 								ocon.UpdateSprite();
@@ -591,7 +591,7 @@ public partial class WarcloudBattlefield : MonoBehaviour
 				if (fieldUnits_.ContainsKey(ut.key)) {
 
 					// Dead units keep their last icons; they are not refreshed.
-					FieldUnit owner = fieldUnits_[ut.key] as FieldUnit;
+					FieldUnit owner = fieldUnits_[ut.key];
 
 					if( owner.bunit == null ||
 					    owner.bunit.jcvalue_.hp <= 0 )
@@ -917,7 +917,7 @@ public partial class WarcloudBattlefield : MonoBehaviour
 		if (ContentsConfig.corpsCombatMode) {
 			if (WarcloudApp.BF.UI.MenuProgress != null) {
 				if( ! ContentsConfig.combatReplayMode ) {
-					_B_MenuProgress_Anchor mp = WarcloudApp.BF.UI.MenuProgress.GetComponent<_B_MenuProgress_Anchor>() as _B_MenuProgress_Anchor;
+					_B_MenuProgress_Anchor mp = WarcloudApp.BF.UI.MenuProgress.GetComponent<_B_MenuProgress_Anchor>();
 					if (mp != null) {
 						// Fast forward is off at start; its button is hidden when the local
 						// account owns either force.
@@ -941,7 +941,7 @@ public partial class WarcloudBattlefield : MonoBehaviour
 			}
 			
 			if( WarcloudApp.BF.UI.CombatName != null ) {
-				_B_CombatName_PC_Anchor cname = WarcloudApp.BF.UI.CombatName.GetComponent<_B_CombatName_PC_Anchor> () as _B_CombatName_PC_Anchor;
+				_B_CombatName_PC_Anchor cname = WarcloudApp.BF.UI.CombatName.GetComponent<_B_CombatName_PC_Anchor> ();
 				if( cname != null ) {
 					cname.UpdateCorpsNames();
 				}

@@ -395,7 +395,7 @@ public partial class WarcloudBattlefield : MonoBehaviour {
 				else {
 					GameObject omahaPrefab = bg_asset.Load("BattleOmahaBackground") as GameObject;
 					if( null != omahaPrefab ) {
-						back = (GameObject)NGUITools.AddChild(back.transform.parent.gameObject, omahaPrefab);
+						back = NGUITools.AddChild(back.transform.parent.gameObject, omahaPrefab);
 						back.name = "BattleOmahaBackground";
 						foreach( Transform child in back.transform ) {
 							subViewTargets.Add( child.gameObject );
@@ -418,7 +418,7 @@ public partial class WarcloudBattlefield : MonoBehaviour {
 					GameObject omahaPrefab = bg_asset.Load("BattlePicnekoBackground") as GameObject;
 					if (null != omahaPrefab)
 					{
-						back = (GameObject)NGUITools.AddChild(back.transform.parent.gameObject, omahaPrefab);
+						back = NGUITools.AddChild(back.transform.parent.gameObject, omahaPrefab);
 						back.name = "BattlePicnekoBackground";
 						back.transform.localPosition = omahaPrefab.transform.localPosition;
 						foreach (Transform child in back.transform)

@@ -160,12 +160,12 @@ public class _B_CombatName_PC_Anchor : MonoBehaviour {
 		if (max_total_supply > 0)
 		{
 			// Example: 250 remaining of 1000 gives a slider value of 0.25.
-			mSupplySlider.sliderValue = (float)cur_remain_supply / (float)max_total_supply;
+			mSupplySlider.sliderValue = cur_remain_supply / (float)max_total_supply;
 		}
 
 		if (max_total_fuel > 0)
 		{
-			mFuelSlider.sliderValue = (float)cur_remain_fuel / (float)max_total_fuel;	
+			mFuelSlider.sliderValue = cur_remain_fuel / (float)max_total_fuel;	
 		}
 
 		if (mSupplyStatus != null)

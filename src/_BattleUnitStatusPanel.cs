@@ -255,7 +255,7 @@ public class _BattleUnitStatusPanel : MonoBehaviour {
             return;
 
         // When maxHP is zero, float division yields Infinity or NaN instead of throwing.
-        float hpRatio = (float)curHP / (float)maxHP;
+        float hpRatio = curHP / (float)maxHP;
 
         hpSliderValue.Change(hpRatio);
 
@@ -312,7 +312,7 @@ public class _BattleUnitStatusPanel : MonoBehaviour {
         if (curFury >= 0 && maxFury > 0)
         {
             UIHelper.SetActive(FuryGauge.gameObject, true);
-            var furyRatio = (maxFury > 0) ? (float)curFury / (float)maxFury : 0f;
+            var furyRatio = (maxFury > 0) ? curFury / (float)maxFury : 0f;
             furySliderValue.Change(furyRatio);
 
             if (mFirstSetFury)

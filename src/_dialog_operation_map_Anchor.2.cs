@@ -315,11 +315,11 @@ public class _dialog_operation_map_Anchor : ScriptBase
 		var mapOrgScale = mapSprite.gameObject.transform.localScale.x;
 		// Scales the map so its x scale fills the screen width. For example, a width of 1280 and a
 		// scale of 640 give 2. The position is multiplied by the same factor.
-		float newScale = (float) Screen.width / mapOrgScale;
+		float newScale = Screen.width / mapOrgScale;
 		Vector4 clipRange = viewMapImagePanel.clipRange;
 		viewMapImagePanel.clipRange = new Vector4(
 							clipRange.x, clipRange.y,
-							(float)Screen.width, (float)Screen.height);
+							Screen.width, Screen.height);
 		viewMapImageScaleTarget.transform.localScale = new Vector3(newScale, newScale, 1);
 		Vector3 scaleTargetPos = viewMapImageScaleTarget.transform.localPosition;
 		scaleTargetPos.x *= newScale;

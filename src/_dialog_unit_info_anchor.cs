@@ -766,9 +766,9 @@ public class _dialog_unit_info_anchor : GameObjectTooltipBase
 		string _bonusValue = (num <= 0) ? string.Empty : num.ToString();
 		this.hpValue.SetValue(ju.hp + "/" + ju.hp_max, _bonusValue);
 		// hp_max and exp_max are divided by directly. These ratios assume both are above zero.
-		this.Slider_hp.sliderValue = (float)ju.hp / (float)ju.hp_max;
+		this.Slider_hp.sliderValue = ju.hp / (float)ju.hp_max;
 		this.Label_exp.text = ju.exp + "/" + ju.exp_max;
-		this.Slider_exp.sliderValue = (float)ju.exp / (float)ju.exp_max;
+		this.Slider_exp.sliderValue = ju.exp / (float)ju.exp_max;
 		if (this.handler_ != null)
 		{
 			this.handler_.UpdateUnitTooltip();

@@ -159,11 +159,11 @@ public class _main_top_Anchor : MonoBehaviour {
         this.cacheSliderValues[3].slider = Energy.Progress;
 
         JsonForce force = Mode.abs_me.force;
-        Exp.Progress.sliderValue = (float)force.exp / (float)force.exp_max;
-        Fame.Progress.sliderValue = (float)force.fame / (float)force.fame_max;
-        Munition.Progress.sliderValue = (float)force.supply / (float)force.supply_max;
-        Fuel.Progress.sliderValue = (float)force.fuel / (float)force.fuel_max;
-        Energy.Progress.sliderValue = (float)force.energy.current / (float)force.energy.max;
+        Exp.Progress.sliderValue = force.exp / (float)force.exp_max;
+        Fame.Progress.sliderValue = force.fame / (float)force.fame_max;
+        Munition.Progress.sliderValue = force.supply / (float)force.supply_max;
+        Fuel.Progress.sliderValue = force.fuel / (float)force.fuel_max;
+        Energy.Progress.sliderValue = force.energy.current / (float)force.energy.max;
 
         UIAnchor[] anchors = GetComponentsInChildren<UIAnchor>();
         foreach (UIAnchor a in anchors) {
@@ -303,11 +303,11 @@ public class _main_top_Anchor : MonoBehaviour {
 
 		// Exp, energy and fame are divided by their max with no zero check, while fuel and supply
 		// below are guarded.
-		cacheSliderValues[0].Change((float)(exp) / (float)force.exp_max);
-		cacheSliderValues[3].Change((float)(energy) / (float)force.energy.max);
+		cacheSliderValues[0].Change(exp / (float)force.exp_max);
+		cacheSliderValues[3].Change(energy / (float)force.energy.max);
 
 		int fame  = Mathf.Max(0, force.fame - dropRewardValues[(int)RewardValue.Fame]);
-		this.cacheSliderValues[6].Change((float)(fame) / (float)force.fame_max);
+		this.cacheSliderValues[6].Change(fame / (float)force.fame_max);
 
 		this.Fame.Label.text = fame.ToString();
 
@@ -316,14 +316,14 @@ public class _main_top_Anchor : MonoBehaviour {
 		// With a zero cap the slider is set straight to 0 and no division is done, which would
 		// otherwise give NaN or Infinity.
 		if(0 < force.fuel_max) {
-			this.cacheSliderValues[5].Change((float)(fuel) / (float)force.fuel_max);
+			this.cacheSliderValues[5].Change(fuel / (float)force.fuel_max);
 		}
 		else
 		{
 			this.Fuel.Progress.sliderValue = 0f;
 		}
 		if (0 < force.supply_max) {
-			this.cacheSliderValues[4].Change((float)(supply) / (float)(force.supply_max));
+			this.cacheSliderValues[4].Change(supply / (float)(force.supply_max));
 		}
 		else
 		{

@@ -249,7 +249,7 @@ public class _modal_downloading_wait : MonoBehaviour
 		time_limit = 30.0f;
 		if ( 0 < size )
 		{
-			float limit = ( ( float )size ) / 100000.0f;
+			float limit = size / 100000.0f;
 			if ( 30.0f < limit )
 			{
 				time_limit = limit;

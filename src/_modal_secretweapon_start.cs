@@ -916,7 +916,7 @@ public class _modal_secretweapon_start : MonoBehaviour
 
         // Fraction of health left; hp of 1000 with 250 damage gives 0.75, shown as "75%". An hp of
         // zero would give NaN or infinity here.
-        float sliderv = (float)hp_left / (float)hp;
+        float sliderv = hp_left / (float)hp;
         string hpTotal = Util.GetBigHPString(hp, 0);
         string hpLeft = Util.GetBigHPString(hp_left, hide_hp);
 

@@ -128,7 +128,7 @@ public class _tooltip_unit_command : UI.ModalPopupAsk
 	{
 		Label_hp.text = ju.hp + "/" + ju.hp_max;
 		// hp_max of zero gives NaN or infinity for the slider value.
-		Slider_hp.sliderValue = (float)ju.hp / (float)ju.hp_max;
+		Slider_hp.sliderValue = ju.hp / (float)ju.hp_max;
 
 		JsonUnitType jut;
 		// With an unknown unit type only HP is shown; name, sprite, isInfantry and the recover-all

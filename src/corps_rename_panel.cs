@@ -75,7 +75,7 @@ public class corps_rename_panel : MonoBehaviour {
 		// Not enough cash offers the charge dialog and stops here.
 		bool enoughCash = (mCost <= Mode.abs_me.force.cash);
 		if(enoughCash == false){
-			Helper.View.Modal.ShowSimpleAsk("text_cash_charge_ask", (string) UI.TooltipUtil.GetCostIcon(CostValue.Cash)
+			Helper.View.Modal.ShowSimpleAsk("text_cash_charge_ask", UI.TooltipUtil.GetCostIcon(CostValue.Cash)
 				,"cash",
 				()=>{
 					Helper.View.PopupCashDialog();

@@ -285,7 +285,7 @@ public class ladder_tab_status : MonoBehaviour {
 		}
 		// columnItem is used here without a null check, even though the check above allows it to
 		// be null.
-		var eventKey = columnItem.Panel_Button.GetComponent<_LadderBattleHistoryItemClick>() as _LadderBattleHistoryItemClick;
+		var eventKey = columnItem.Panel_Button.GetComponent<_LadderBattleHistoryItemClick>();
 		
 		if ( eventKey == null )
 		{

@@ -1317,7 +1317,7 @@ namespace Helper
                 T result = _go.GetComponent<T>();
                 if (null == result)
                 {
-                    result = _go.AddComponent<T>() as T;
+                    result = _go.AddComponent<T>();
                 }
                 return result;
             }
@@ -2642,7 +2642,7 @@ namespace Helper
                     Transform bgTrans = go.transform.Find("01_panel/00_bg");
                     if (bgTrans != null)
                     {
-                        Vector3 scale = (Vector3) bgTrans.localScale;
+                        Vector3 scale = bgTrans.localScale;
                         scale.x = scale.x * _arg.boxScale;
                         bgTrans.transform.localScale = scale;
                     }

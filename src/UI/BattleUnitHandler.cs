@@ -1101,7 +1101,7 @@ public class BattleUnitHandler : DialogHandlerBase
         string unit_type = fu.bunit.Type.id_;
         for (int i = 0; i < Owner.columns_.Count; i++)
         {
-            var comp = Owner.columns_[i] as _dialog_column;
+            var comp = Owner.columns_[i];
             if (comp != null)
             {
                 var comp_BattleUnit = comp.GetComponentInChildren<_SelectBattleUnit>();
@@ -1276,7 +1276,7 @@ public class BattleUnitHandler : DialogHandlerBase
             // A unit placed below half of its max hp shows a warning outside the editor. For
             // example, 40 of 100 hp is a rate of 0.4. A max hp of 0 skips the check and avoids
             // dividing by zero.
-            float rate = (float)_ju.hp / (float)_ju.hp_max;
+            float rate = _ju.hp / (float)_ju.hp_max;
             if (rate < 0.5f && !DebugConfig.isBattleEditor)
             {
                 TooltipHelper.CenterHelp.Show("DeployLowHP");
@@ -1791,7 +1791,7 @@ public class BattleUnitHandler : DialogHandlerBase
     {
         foreach (var _slot in Owner.columns_)
         {
-            _dialog_column column = _slot as _dialog_column;
+            _dialog_column column = _slot;
 
             if (column != null)
             {
@@ -1816,7 +1816,7 @@ public class BattleUnitHandler : DialogHandlerBase
     {
         foreach (var _slot in Owner.columns_)
         {
-            _dialog_column column = _slot as _dialog_column;
+            _dialog_column column = _slot;
 
             if (column != null)
             {

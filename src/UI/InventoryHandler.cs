@@ -37,7 +37,7 @@ namespace UI
             else if (_idx == 5)
                 str = "text_category_blueprint";
             else if (DebugHelper.enableLog)
-                Debug.Log((object)"Error : Catalog Not Exist !!");
+                Debug.Log("Error : Catalog Not Exist !!");
             return str;
         }
 
@@ -127,7 +127,7 @@ namespace UI
             {
                 // The list is filled in full before the first yield, so the sort applies to
                 // everything returned.
-                yield return (object)jsonGameItem;
+                yield return jsonGameItem;
             }
         }
 
@@ -215,7 +215,7 @@ namespace UI
         private void OnEmptyItemBuy()
         {
             if (DebugHelper.enableLog)
-                Debug.Log((object)("OnEmptyItemBuy:" + (object)this.categoryIndex));
+                Debug.Log("OnEmptyItemBuy:" + categoryIndex);
             this.StartCoroutine(this.PopupShopDialog(this.categoryIndex));
         }
 
@@ -229,7 +229,7 @@ namespace UI
             Util.PopupShopDialog(startCategoryIndex);
             // Waits one frame before destroying this dialog, so the shop popup is opened first.
             yield return null;
-            Object.Destroy(((Component)this.Owner).gameObject);
+            Object.Destroy(Owner.gameObject);
         }
 
         private void Update()
@@ -256,7 +256,7 @@ namespace UI
                 catch (System.Exception ex)
                 {
                     if (DebugHelper.enableLog)
-                        Debug.LogWarning((object)ex);
+                        Debug.LogWarning(ex);
                 }
             }
             else if (this.categoryIndex == 1)
@@ -270,7 +270,7 @@ namespace UI
                 catch (System.Exception ex)
                 {
                     if (DebugHelper.enableLog)
-                        Debug.LogWarning((object)ex);
+                        Debug.LogWarning(ex);
                 }
             }
             return true;
@@ -320,7 +320,7 @@ namespace UI
             if (objList.Count > 0)
             {
                 foreach (_dialog_column column in objList)
-                    Object.Destroy(((Component)column).gameObject);
+                    Object.Destroy(column.gameObject);
                 flag = true;
             }
             if (this.isItemCategory)
@@ -331,7 +331,7 @@ namespace UI
                     // items.
                     if (!stringList1.Contains(jsonGameItem.id))
                     {
-                        this.AddColumn(this.categoryIndex, (object)jsonGameItem);
+                        this.AddColumn(this.categoryIndex, jsonGameItem);
                         flag = true;
                     }
                 }

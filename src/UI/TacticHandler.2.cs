@@ -133,7 +133,7 @@ namespace UI
 					battlefield.ShowUnitRandomChat();
 				}
 			} else {
-				chatDelay = (float)UnityEngine.Random.Range( minChatDelay, maxChatDelay );
+				chatDelay = UnityEngine.Random.Range( minChatDelay, maxChatDelay );
 			}
 
 			// The popup countdown only advances while the battlefield reports tactic selection, so

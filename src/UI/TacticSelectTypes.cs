@@ -120,7 +120,7 @@ namespace UI
 				int _cache_cooltime = suse.isUsed ? _jtt.cooltime : _jtt.prepare_cooltime  ;
 				// Gauge fill is elapsed/total; for example, cooltime 4 with 1 round left gives
 				// (4-1)/4 = 0.75. A non-positive cooltime gives a full gauge.
-				float ratio =  ( _cache_cooltime <= 0 ) ? 1.0f : (float)(_cache_cooltime - usableTurn)/  (float)_cache_cooltime;
+				float ratio =  ( _cache_cooltime <= 0 ) ? 1.0f : (_cache_cooltime - usableTurn) /  (float)_cache_cooltime;
 				string btnLabel = null;
 				bool isTotalWar = false;
 

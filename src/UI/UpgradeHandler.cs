@@ -51,7 +51,7 @@ namespace UI
             }
 
             TooltipHelper.UnitInfoDialog.ShowForLevelUpFromUpgradeDialog(unit);
-            WCSlideWindow.SlideDown(Owner.Owner.gameObject, (TooltipHelper.StaticBase<_dialog_unit_info_anchor>.Tooltip as _dialog_unit_info_anchor).gameObject, WCSlideWindow.HideStyle.LayerNull, WCWindowMessage.Event.Deactive);
+            WCSlideWindow.SlideDown(Owner.Owner.gameObject, TooltipHelper.StaticBase<_dialog_unit_info_anchor>.Tooltip.gameObject, WCSlideWindow.HideStyle.LayerNull, WCWindowMessage.Event.Deactive);
         }
     }
 

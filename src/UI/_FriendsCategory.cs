@@ -137,7 +137,7 @@ namespace UI
 					var message = LangConf.GetText("facebook_app_request_title");
 					Facebook.FacebookDelegate callback = delegate (FBResult result) {
 						if (string.IsNullOrEmpty(result.Error) && result.Text != null) {
-							var dict = UT.JSON.Parser.ParseJSON(result.Text) as System.Collections.Hashtable;
+							var dict = UT.JSON.Parser.ParseJSON(result.Text);
 							// Credit is only asked for when the dialog reports at least one
 							// recipient.
 							var to = (object[])dict["to"];

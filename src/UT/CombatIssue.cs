@@ -217,7 +217,7 @@ namespace UT {
 			cty.max_turn = turn_limit;
 			cty.objective = string.Format(LangConf.GetText("text_invasion_attack_combat_objective"), turn_limit);
 			cty.difficulty = "normal";
-			cty.max_unit = (int)maxLeadership;
+			cty.max_unit = maxLeadership;
 
 			cty.enemy_units = new JsonCombatUnitType[units.Length];
 			cty.reward = new JsonRewardType();

@@ -491,7 +491,7 @@ namespace UT.JSON
 			// A value with a fraction or an exponent (for example "12.0" or "1e3") throws
 			// FormatException, and anything outside Int32 range throws OverflowException. A
 			// missing seed becomes 0.
-			obj.random_seed = null != _h ["random_seed"] ? int.Parse (_h ["random_seed"].ToString ()) : ((int)0);
+			obj.random_seed = null != _h ["random_seed"] ? int.Parse (_h ["random_seed"].ToString ()) : 0;
 			if (null == _h ["events"])
 			{
 				obj.events = null;
@@ -538,18 +538,18 @@ namespace UT.JSON
 				return;
 			}
 			obj = new GetLadderSeasons.Season ();
-			obj.id = null != _h ["id"] ? ((System.String)_h ["id"]) : ((System.String)null);
-			obj.name = null != _h ["name"] ? ((System.String)_h ["name"]) : ((System.String)null);
+			obj.id = null != _h ["id"] ? ((System.String)_h ["id"]) : null;
+			obj.name = null != _h ["name"] ? ((System.String)_h ["name"]) : null;
 			// A missing order becomes 0, so it cannot be told apart from a season whose order
 			// really is 0.
-			obj.order = null != _h ["order"] ? int.Parse (_h ["order"].ToString ()) : ((int)0);
+			obj.order = null != _h ["order"] ? int.Parse (_h ["order"].ToString ()) : 0;
 			// The start and end dates are kept as the raw strings the server sends. No date
 			// parsing happens here.
-			obj.start_date = null != _h ["start_date"] ? ((System.String)_h ["start_date"]) : ((System.String)null);
-			obj.end_date = null != _h ["end_date"] ? ((System.String)_h ["end_date"]) : ((System.String)null);
+			obj.start_date = null != _h ["start_date"] ? ((System.String)_h ["start_date"]) : null;
+			obj.end_date = null != _h ["end_date"] ? ((System.String)_h ["end_date"]) : null;
 			// bool.Parse accepts only "True" or "False", in any letter case, after ToString(). A
 			// boxed bool formats that way, but a numeric 1 or 0 throws FormatException.
-			obj.current = null != _h ["current"] ? bool.Parse (_h ["current"].ToString ()) : ((bool)false);
+			obj.current = null != _h ["current"] ? bool.Parse (_h ["current"].ToString ()) : false;
 		}
 		public static void Parse (System.Collections.Hashtable _h, out GetLadderLeaderboard.Response obj)
 		{
@@ -583,17 +583,17 @@ namespace UT.JSON
 			obj = new GetLadderLeaderboard.LeaderboardItem ();
 			// Every missing field falls back independently. A partial entry therefore still
 			// produces an item, with empty strings replaced by null and numbers replaced by 0.
-			obj.user_id = null != _h ["user_id"] ? ((System.String)_h ["user_id"]) : ((System.String)null);
-			obj.nickname = null != _h ["nickname"] ? ((System.String)_h ["nickname"]) : ((System.String)null);
-			obj.level = null != _h ["level"] ? int.Parse (_h ["level"].ToString ()) : ((int)0);
-			obj.fame_level = null != _h ["fame_level"] ? int.Parse (_h ["fame_level"].ToString ()) : ((int)0);
-			obj.nationality = null != _h ["nationality"] ? ((System.String)_h ["nationality"]) : ((System.String)null);
-			obj.score = null != _h ["score"] ? int.Parse (_h ["score"].ToString ()) : ((int)0);
+			obj.user_id = null != _h ["user_id"] ? ((System.String)_h ["user_id"]) : null;
+			obj.nickname = null != _h ["nickname"] ? ((System.String)_h ["nickname"]) : null;
+			obj.level = null != _h ["level"] ? int.Parse (_h ["level"].ToString ()) : 0;
+			obj.fame_level = null != _h ["fame_level"] ? int.Parse (_h ["fame_level"].ToString ()) : 0;
+			obj.nationality = null != _h ["nationality"] ? ((System.String)_h ["nationality"]) : null;
+			obj.score = null != _h ["score"] ? int.Parse (_h ["score"].ToString ()) : 0;
 			// ranking is parsed as an int, while rank is kept as a string. These are two separate
 			// server fields and must not be merged.
-			obj.ranking = null != _h ["ranking"] ? int.Parse (_h ["ranking"].ToString ()) : ((int)0);
-			obj.rank = null != _h ["rank"] ? ((System.String)_h ["rank"]) : ((System.String)null);
-			obj.group = null != _h ["group"] ? int.Parse (_h ["group"].ToString ()) : ((int)0);
+			obj.ranking = null != _h ["ranking"] ? int.Parse (_h ["ranking"].ToString ()) : 0;
+			obj.rank = null != _h ["rank"] ? ((System.String)_h ["rank"]) : null;
+			obj.group = null != _h ["group"] ? int.Parse (_h ["group"].ToString ()) : 0;
 		}
 		public static void Parse (System.Collections.Hashtable _h, out GetLadderHistory.Response obj)
 		{
@@ -625,13 +625,13 @@ namespace UT.JSON
 				return;
 			}
 			obj = new GetLadderHistory.LadderHistory ();
-			obj.version = null != _h ["version"] ? ((System.String)_h ["version"]) : ((System.String)null);
-			obj.id = null != _h ["id"] ? ((System.String)_h ["id"]) : ((System.String)null);
-			obj.status = null != _h ["status"] ? ((System.String)_h ["status"]) : ((System.String)null);
+			obj.version = null != _h ["version"] ? ((System.String)_h ["version"]) : null;
+			obj.id = null != _h ["id"] ? ((System.String)_h ["id"]) : null;
+			obj.status = null != _h ["status"] ? ((System.String)_h ["status"]) : null;
 			// The per-battle seed is read the same way as in FindLadderEnemy. A missing value
 			// becomes 0, which is itself a valid seed value, so absence cannot be detected
 			// afterward.
-			obj.random_seed = null != _h ["random_seed"] ? int.Parse (_h ["random_seed"].ToString ()) : ((int)0);
+			obj.random_seed = null != _h ["random_seed"] ? int.Parse (_h ["random_seed"].ToString ()) : 0;
 			if (null == _h ["attacker"])
 			{
 				obj.attacker = null;
@@ -651,11 +651,11 @@ namespace UT.JSON
 			// created is read as an int, so a timestamp larger than Int32.MaxValue (2147483647)
 			// throws OverflowException instead of wrapping. For example, a millisecond epoch value
 			// such as 1500000000000 would fail here.
-			obj.created = null != _h ["created"] ? int.Parse (_h ["created"].ToString ()) : ((int)0);
+			obj.created = null != _h ["created"] ? int.Parse (_h ["created"].ToString ()) : 0;
 			// applied follows the same bool.Parse rule, so only a true/false-formatted value is
 			// accepted.
-			obj.applied = null != _h ["applied"] ? bool.Parse (_h ["applied"].ToString ()) : ((bool)false);
-			obj.max_turn = null != _h ["max_turn"] ? int.Parse (_h ["max_turn"].ToString ()) : ((int)0);
+			obj.applied = null != _h ["applied"] ? bool.Parse (_h ["applied"].ToString ()) : false;
+			obj.max_turn = null != _h ["max_turn"] ? int.Parse (_h ["max_turn"].ToString ()) : 0;
 		}
 		public static void Parse (System.Collections.Hashtable _h, out ApplyLadderHistory.Response obj)
 		{
@@ -963,7 +963,7 @@ namespace UT.JSON
 			}
 			// A missing corps-battle seed becomes 0, with the same Int32 limits as the other
 			// seeds.
-			obj.random_seed = null != _h ["random_seed"] ? int.Parse (_h ["random_seed"].ToString ()) : ((int)0);
+			obj.random_seed = null != _h ["random_seed"] ? int.Parse (_h ["random_seed"].ToString ()) : 0;
 			if (null == _h ["events"])
 			{
 				obj.events = null;
@@ -988,7 +988,7 @@ namespace UT.JSON
 			obj = new GetCorpsScore.Response ();
 			// A missing score reads as 0, so an absent value looks the same as a real score of
 			// zero.
-			obj.corps_score = null != _h ["corps_score"] ? int.Parse (_h ["corps_score"].ToString ()) : ((int)0);
+			obj.corps_score = null != _h ["corps_score"] ? int.Parse (_h ["corps_score"].ToString ()) : 0;
 		}
 		public static void Parse (System.Collections.Hashtable _h, out GetCorps.Response obj)
 		{

@@ -158,7 +158,7 @@ namespace UT.JSON
             obj = new JsonEvent();
             obj.type = (_h["type"] != null) ? (string)_h["type"] : null;
             // data is stored as the decoder produced it: a table, a list or a scalar.
-            obj.data = (_h["data"] != null) ? (object)_h["data"] : null;
+            obj.data = (_h["data"] != null) ? _h["data"] : null;
         }
 
         /// <summary>
