@@ -1,319 +1,346 @@
-using System.Collections.Generic;
-using System.IO;
-using System.Net.Mail;
-using System.Text;
 using UnityEngine;
+using System;
 
-public class DevUtil
+using System.IO;
+
+/// <summary>
+/// Debug helper.
+/// Dump all debug log to file.
+/// Send file to server.
+/// </summary>
+public class DebugHelper
 {
-    // 実行中のコンバットタイプ
-    public static string curCombatType = string.Empty;
-    public static string editorCombatType = "edit_battle";
-
-    public static string GetRandomFaceURL()
-    {
-        return string.Empty;
-    }
-    
-    public static void InitDummyData()
-    {
-      
-    }
-    
     /// <summary>
-    /// 仮データ(stringの羅列)を辞書にして返す[caption, context]パターン
+    /// Counts only exceptions that were written to the dump; never reset in this class.
     /// </summary>
-    public static Dictionary<string, string> GetLocalizeText(string assetName)
+    public static int 			exceptionCount						= 0;
+
+	private static 	string		dumpDir								= "dump";
+	private static 	string		dumpFilename						= "error";
+
+    private static  bool        isSendingDump                       = false;
+
+    /// <summary>
+    /// Read on every access, so a server value change takes effect without restarting, but the log
+    /// callback is only registered once in Init.
+    /// </summary>
+    public static bool          enableDump
     {
-        TextAsset txtAsset = Resources.Load(assetName, typeof(TextAsset)) as TextAsset;
-        if (txtAsset != null)
+        get { return Util_ServerValue.IsEnableClientDump(); }
+    }
+    public static bool          enableLog
+    {
+        get { return Debug.isDebugBuild; }
+    }
+
+    public static void Assert(bool iAssumeThisIsTrue, string message)
+    {
+        if (false == iAssumeThisIsTrue)
         {
-            var br = new ByteReader(txtAsset);
-            var dic = br.ReadDictionary();
-            return dic;
+            if (enableLog) {
+                Debug.LogError("Assert Failed! " + message);
+            }
         }
-        return null;
-    }    
+    }
 
-	/// <summary>
-	/// 相手のCombat種別を取得する(明示性を上げるため1つの関数にまとめる)
-	/// ゲーム作成後は変更しない事
-	/// </summary>
-    public static string GetEnemyCombatType(string combatType)
+    public static void Init()
+    {
+        // If dumping is disabled at Init time, HandleErrorLog is never registered, so no exception
+        // is logged or dumped even in debug builds.
+        if (enableDump) {
+            Application.RegisterLogCallback(HandleErrorLog);
+        }
+    }
+
+    public static void Reset()
+    {
+        // Clears the in-flight flag so SendDump can run again when an upload reply never arrived.
+        isSendingDump = false;
+    }
+
+    //
+    // file
+    //
+
+    private static string			GetDumpPath(string filename)
 	{
-		// エディター戦は相手の戦陣を取得しない
-		if (combatType == DevUtil.editorCombatType) {
-			return string.Empty;
-		} else if (combatType.StartsWith("ger-")) {
-            return combatType.Substring(4);
+        return Metadata.GetDataPath() + "/" + dumpDir + "/" + filename + ".txt";
+    }
+
+    private static void            CreateDumpDirectory()
+    {
+        string dir_path = Metadata.GetDataPath() + "/" + dumpDir;
+        if (false == Directory.Exists (dir_path)) {
+            Directory.CreateDirectory(dir_path);
+        }
+    }
+
+    public static void              AppendDump(string text)
+    {
+        // Context prefix is comma separated: seconds since startup to two decimals, level name,
+        // script phase when present, mode state, then RPC history.
+        string info = string.Empty;
+
+        info += string.Format("{0:0.##}", UnityEngine.Time.realtimeSinceStartup) + ",";
+        info += WarcloudApp.loadedLevelName + ",";
+        if (WarcloudApp.Main != null && WarcloudApp.Main.Script != null)
+        {
+            info += WarcloudApp.Main.Script.phase + ",";
+        }
+        info += Mode.State+ ",";
+        info += RPCClient.history;
+
+        string path = GetDumpPath(dumpFilename);
+
+        CreateDumpDirectory();
+
+
+        FileStream		f	= new FileStream(path, 
+                                      FileMode.Append);
+
+        // check size of dump
+        if (f.Length < MaxSendDumpSize) {
+
+            StreamWriter	w	= new StreamWriter(f, System.Text.Encoding.UTF8);
+            // Append mode already positions at the end; the seek keeps writes at the end
+            // regardless.
+            w.BaseStream.Seek(0, SeekOrigin.End);
+            w.WriteLine("[" + Version.version + "] {" + info + "} " + text + "\n");
+            w.Flush();
+            w.Close();
+        }
+        else {
+            f.Close();
+        }
+    }
+
+    private static void             DeleteDump()
+	{
+		string path = GetDumpPath(dumpFilename);
+
+		if (File.Exists(path))
+		{
+			File.Delete(path);
 		}
-		return "ger-" + combatType;
 	}
-    
-    public static JsonCombatType CreateEditorCombatType(JsonCombatType _jct)
-    {
-        JsonCombatType jct = new JsonCombatType();
-        jct.id = DevUtil.editorCombatType;
-		jct.name = "Editor Battle";
-		jct.category = "local";
-		jct.mode = _jct.mode;
-		jct.mode_arg = _jct.mode_arg;
-		
-        jct.objective = _jct.objective;
-		jct.difficulty = _jct.difficulty;
-		jct.terrain = _jct.terrain;
-		jct.combat_group_type = _jct.combat_group_type;
-		
-        string sid = jct.id;
-        if (Mode.meta.combatTypes.ContainsKey(sid)) {
-            Mode.meta.combatTypes.Remove(sid);
-        }
-        Mode.meta.combatTypes.Add(sid, jct);
-        
-        return jct;
-    }
-    
-    public static JsonCombatType CreateCopyCombatType(string newCombatType, JsonCombatType org)
-    {
-        var jct = new JsonCombatType();
-        jct.id = newCombatType;
-        jct.order = org.order;
-        jct.name = org.name;
-        jct.category = org.category;
-        jct.mode = org.mode;
-        jct.mode_arg = org.mode_arg;
-        jct.max_turn = org.max_turn;
-        jct.objective = org.objective;
-        jct.previous = org.previous;
-        jct.difficulty = org.difficulty;
-        jct.combat_group_type = org.combat_group_type;
-        jct.clear_group = org.clear_group;
-        jct.max_unit = org.max_unit;
-        jct.min_level = org.min_level;
-        jct.terrain = org.terrain;
-        jct.reward = org.reward;
-        jct.enemy_units = org.enemy_units;
-        jct.npc_units = org.npc_units;
-        jct.obstacles = org.obstacles;
-        jct.combat_cost = org.combat_cost;
-        jct.unusable_units = org.unusable_units;
-        string sid = jct.id;
-        if (Mode.meta.combatTypes.ContainsKey(sid)) {
-            Mode.meta.combatTypes.Remove(sid);
-        }
-        Mode.meta.combatTypes.Add(sid, jct);
-        return jct;
-    }
-    
-    public static JsonCombatType CreateEnemyCombatType(string enemyCombatType, JsonCombatType jct)
-    {
-        var newCombat = DevUtil.CreateCopyCombatType(enemyCombatType, jct);
-        var unitsCopy = ProtoBuf.Serializer.DeepClone(jct);
-        newCombat.enemy_units = unitsCopy.enemy_units ?? newCombat.enemy_units;
-        newCombat.npc_units = unitsCopy.npc_units ?? newCombat.npc_units;
-        foreach (JsonCombatUnitType juct in newCombat.enemy_units) {
-            juct.unit_type = DevUtil.GetEnemyUnitType(juct.unit_type);
-        }
-        foreach (JsonCombatUnitType juct in newCombat.npc_units) {
-            juct.unit_type = DevUtil.GetEnemyUnitType(juct.unit_type);
-        }
-        return newCombat;
-    }
 
-    public static string GetEnemyUnitType(string unit_type)
-    {
-        return Mode.meta.unitTypes[unit_type].counter_unit;
-    }
-
-    public static string GetBattleEditorPath(string combatType)
-    {
-        return Metadata.GetDataPath() + "/map/" + combatType + ".txt";
-    }
-    
-    public static void CreateBattleEditorDirectory()
-    {
-        string path = Metadata.GetDataPath() + "/map";
-        Directory.CreateDirectory(path);
-    }
-    
-    public static void SaveBattleEditorData(string saveCombatType, JsonCombatType jct)
-    {
-        CreateBattleEditorDirectory();
-        string path = DevUtil.GetBattleEditorPath(saveCombatType);
-        using (var stream = File.Create(path)) {
-            ProtoBuf.Serializer.Serialize(stream, jct);
-        }
-    }
-    
-    public static JsonCombatType LoadBattleEditorData(string loadCombatType)
-    {
-        string path = DevUtil.GetBattleEditorPath(loadCombatType);
-        if (!File.Exists(path)) {
-            return null;
-        }
-        
-        JsonCombatType jct = null;
-        if (DebugHelper.enableLog) {
-            Debug.Log("Loading: "+path);
-        }
-        using (var stream = File.OpenRead(path)) {
-            jct = ProtoBuf.Serializer.Deserialize<JsonCombatType>(stream);
-        }
-        return jct;
-    }
-
-    public static string GetBattleEditorData()
-    {
-        WarcloudBattlefield bf = WarcloudApp.BF.CoreScript;
-        string npcUnitsText;
-        string enemyUnitsText;
-        string obstaclesText;
-        bf.GetBattleEditorString(out npcUnitsText, out enemyUnitsText, out obstaclesText);
-        if (DebugHelper.enableLog) {
-            Debug.Log("NPCUnits = " + npcUnitsText);
-        }
-        if (DebugHelper.enableLog) {
-            Debug.Log("EnemyUnits = " + enemyUnitsText);
-        }
-        if (DebugHelper.enableLog) {
-            Debug.Log("Obstacles = " + obstaclesText);
-        }
-        return "NPCUnits = " + npcUnitsText + "\n" + 
-            "EnemyUnits = " + enemyUnitsText + "\n" + 
-            "Obstacles = " + obstaclesText;
-    }
-    
-    // SoundEditorやAutoPlayerでの使用を想定しています
-    public static string GetSoundEditorPath(string filename)
-    {
-        return Metadata.GetDataPath() + "/sound/" + filename + ".txt";
-    }
-    
-    // SoundEditorやAutoPlayerでの使用を想定しています
-    public static void CreateSoundEditorDirectory()
-    {
-        string path = Metadata.GetDataPath() + "/sound";
-        Directory.CreateDirectory(path);
-    }
-    
-    // sound.txtに書き出す
-    // SoundEditorやAutoPlayerでの使用を想定しています
-    public static void SaveSoundInfo()
-    {
-        string path = DevUtil.GetSoundEditorPath("sound");
-        DevUtil.CreateSoundEditorDirectory();
-        var fileStream = new FileStream(path, FileMode.Create);
-        var sw = new StreamWriter(fileStream, Encoding.UTF8);
-        sw.BaseStream.Seek(0, SeekOrigin.Begin);
-        for (int i=0; i<136; ++i) {
-            SFX _type = (SFX)i;
-            SFXInfo _info = SFXTable.sInstance.sfxs.Get(_type);
-            if (_info == null) {
-                continue;
-            }
-            string infoText = string.Format("{0} {1} {2}", i, _info.name, _info.volume);
-            sw.WriteLine(infoText);
-        }
-        sw.Flush();
-        sw.Close();
-    }
-    
-    // SoundEditorで検証用に戦争開始するための関数
-    public static void StartEditorCombat()
-    {
-        string _combatType = DevUtil.editorCombatType;
-        if (Mode.meta.combatTypes.ContainsKey(_combatType)) {
-            JsonCombatType jct = Mode.meta.combatTypes[_combatType];
-            UT.CombatIssue _issue = new UT.CombatIssue();
-            _issue.Reset(jct);
-            Util.StartCoroutine(WarcloudApp.Main.Script.CO_LoadBattlefield(_issue));
-        }
-    }
-    
-    public static void LoadSoundInfo()
-    {
-        string path = DevUtil.GetSoundEditorPath("sound");
-        var fileStream = new FileStream(path, FileMode.OpenOrCreate, FileAccess.Read);
-        var sr = new StreamReader(fileStream, Encoding.UTF8);
-        sr.BaseStream.Seek(0, SeekOrigin.Begin);
-        while (sr.Peek() > -1) {
-            string infoText = sr.ReadLine();//この時カーソルが進んでいます
-            string[] valueSeparated = infoText.Split(new char[]{' '});//スペースで分けます
-            if (valueSeparated.Length >= 3) {
-                int eIndex = int.Parse(valueSeparated[0]);
-                string name = valueSeparated[1];
-                float volume = float.Parse(valueSeparated[2]);
-                SFX sfxType = (SFX)eIndex;
-                SFXInfo _info = SFXTable.sInstance.sfxs.Get(sfxType);
-                if (_info == null) {
-                    continue;
-                }
-                // 名前が一致する場合のみ音量を反映する
-                if (_info.name == name) {
-                    _info.volume = volume;
-                }
-            }
-        }
-        sr.Close();
-    }
-    
-    public static bool SendGmail(string subject, string content, string[] recipients, string from)
-    {
-        SmtpClient client;
-        MailMessage mail;
-        bool ret = (recipients != null && recipients.Length > 0);
-        if (ret) {
-            client = new SmtpClient();
-            client.Host = "smtp.gmail.com";
-            client.Port = 587;
-            client.EnableSsl = true;
-            client.UseDefaultCredentials = false;
-            client.Credentials = new System.Net.NetworkCredential("sender@mail.example", "YOUR_SMTP_PASSWORD");
-            mail = new MailMessage(from, recipients[0], subject, content);
-            try {
-                for (int i = 1; i < recipients.Length; i++) {
-                    mail.To.Add(recipients[i]);
-                }
-                try {
-                    client.Send(mail);
-                    ret = true;
-                } catch (System.Exception e) {
-                    Log.Print(e.ToString());
-                    if (DebugHelper.enableLog) {
-                        UnityEngine.Debug.LogWarning(e);
-                    }
-                    ret = false;
-                }
-            } finally {
-                if (mail != null) ((System.IDisposable)mail).Dispose();
-            }
-        }
-        return ret;
-    }
-    
-    public static void SendEmail(string emailAddr, string bodyText)
+	private static void				HandleErrorLog(string logString, string stackTrace, LogType type)
 	{
-		string subject = "WarstoryMapSetting";
-        bodyText = bodyText.Replace(" ", "%20");
-		string url = "mailto:" + emailAddr
-				   + "?subject=" + subject
-				   + "&body=" + bodyText;
-		Application.OpenURL(url);
-	}
-}
+        // Only exceptions are handled; errors, warnings and asserts pass through untouched.
+        if (type == LogType.Exception)
+        {
+            bool doLog = enableLog;
+            bool doDump = (enableDump && IsNeedDumpString(logString));
 
-/// UIのコンソールへ出力するためのクラス
-public class Log {
-    
-    /// プリントする
-    public static void Print(string log)
+            if (doLog || doDump)
+            {
+                string text = "[" + type + "] " + logString + "\n" + stackTrace;
+                if (doLog) {
+                    Log.Warning(text);
+
+                    // Notification text is cut to at most 200 characters.
+                    Util.AddNotification(LogType.Error.ToString(), text.Substring(0, Mathf.Min(text.Length, 200)));
+                }
+
+                if (doDump) {
+                    exceptionCount++;
+                    AppendDump(text);
+                }
+            }
+        }
+	}
+
+    /// <summary>
+    /// Exception messages containing these fragments are never dumped, though they are still logged
+    /// in debug builds.
+    /// </summary>
+    private static bool IsNeedDumpString(string logString)
     {
-        ObjectTag.SendMessage(ObjectType.DEV, "console", "AddOutput", log);
+        // disable dump
+        if (logString.IndexOf("is inactive") >= 0 ||  
+            logString.IndexOf("destroyed but") >= 0)
+        {
+            return false;
+        }
+        return true;
     }
-    
-    /// 警告ログを出力する
-    public static void Warning(string log)
+
+    //
+    //
+    //
+    public static bool isDevServer {
+        get {
+            try {
+                // Any exception while reading the host key makes this report false, so the release
+                // size cap and sampling apply.
+                if (Util.RPC.host_key == "pmang" || Util.RPC.host_key == "dev") {
+                    return true;
+                }
+            } catch (System.Exception)
+            {
+                // do nothing
+            }
+            return false;
+        }
+    }
+    /// <summary>
+    /// Caps both the on-disk dump growth and the uploaded text: 20 KB on dev servers, 8 KB
+    /// otherwise.
+    /// </summary>
+    static int MaxSendDumpSize {
+        get {
+            if (DebugHelper.isDevServer)
+            {
+                return 20 * 1024;
+            }
+            return 8 * 1024;
+        }
+    }
+
+    /// <summary>
+    /// Deletes the dump once when the client version changes, so an upload never mixes errors from
+    /// older builds.
+    /// </summary>
+    public static void  CheckClearDump()
     {
-        ObjectTag.SendMessage(ObjectType.DEV, "console", "AddOutput", log);
+        string new_version = Version.version;
+        string loaded_version = PlayerPrefs.GetString("WARSTORY_DUMP_VERSION", "none");
+        if (loaded_version != new_version) {
+            DebugHelper.DeleteDump();
+            PlayerPrefs.SetString("WARSTORY_DUMP_VERSION", new_version);
+        }
     }
+
+    //
+    // Force Send Dump
+    // 
+    // 릴리즈에서는 특정 상황에서 확률적으로 덤프를 전송하지만, dev 서버나 forcesend를 한다면 확률로 덤프전송을 하지 않습니다.
+    public static void  SetForceSendDump()
+    {
+        try {
+            PlayerPrefs.SetString("FORCE_SEND_DUMP", "True");
+        } catch (System.Exception)
+        {
+            // do nothing
+        }
+    }
+
+    public static void  ClearForceSendDump()
+    {
+        try {
+            PlayerPrefs.SetString("FORCE_SEND_DUMP", "False");
+        } catch (System.Exception)
+        {
+            // do nothing
+        }
+    }
+
+    /// <summary>
+    /// Outside dev and without the force flag, sends with probability GetSendDumpRatio out of
+    /// 100000; for example a ratio of 500 sends about 0.5% of the time.
+    /// </summary>
+    public static bool  IsSendDump()
+    {
+        bool result = false;
+        try {
+            bool force_send = PlayerPrefs.GetString("FORCE_SEND_DUMP", "False") == "False" ? false: true;
+
+            if (isDevServer || force_send || UnityEngine.Random.Range(0, 100000) < Util_ServerValue.GetSendDumpRatio())
+            {
+                result = true;
+                
+                // The force flag is one shot: it is cleared whenever a send is chosen, even if
+                // sampling alone chose it.
+                ClearForceSendDump();   // reset
+            }
+        } catch (System.Exception)
+        {
+            // do nothing
+        }
+
+        return result;
+    }
+
+    /// <summary>
+    /// Returns true once the upload has been requested, not when it succeeds; the file is already
+    /// deleted by then.
+    /// </summary>
+    public static bool  SendDump()
+	{
+        if (!DebugHelper.enableDump)
+        {
+            return false;
+        }
+
+        // prevent duplicated call 
+        if (isSendingDump) 
+        {
+            return false;
+        }
+
+		string path = GetDumpPath(dumpFilename);
+
+		if (!File.Exists(path))
+		{
+			return false;
+		}
+        
+		FileStream		f	= new FileStream(path, 
+                             FileMode.Open,
+                             FileAccess.Read);
+
+		if (f == null)
+		{
+			return false;
+		}
+
+		bool			abnormal	= false;
+
+        StreamReader	reader		= new StreamReader(f, System.Text.Encoding.UTF8);
+        string			text		= string.Empty;
+
+        try
+		{
+            reader.BaseStream.Seek(0, SeekOrigin.Begin);
+            text = reader.ReadToEnd();
+            // Uploads at most MaxSendDumpSize characters from the start of the file.
+            text = text.Substring(0, Mathf.Min(text.Length, MaxSendDumpSize ));
+            
+			reader.Close();
+		}
+        catch (Exception e)
+		{
+            if (DebugHelper.enableLog)
+            {
+                Debug.LogWarning(e);
+            }
+			reader.Close();
+			abnormal	= true;
+			// The file is deleted on both paths, so a failed read sends empty text and the dump is
+			// lost.
+			DeleteDump();
+		}
+
+		if (!abnormal) 
+		{
+			DeleteDump();
+		}
+
+        // Set before sending; only the success handler clears it, so after a failed send only
+        // Reset allows another upload.
+        isSendingDump = true;
+        // We don't resend dump even if it's failed to send. :<
+        Util.RPC_Send(new ErrorReport(Version.version, text), new RPCHandlers(
+          (req, client) =>
+          {
+              isSendingDump = false;
+          }
+        , (req, client) =>
+          {
+          }
+		)
+		);          
+
+        return true;
+	}
 }
