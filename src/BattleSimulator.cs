@@ -2946,21 +2946,18 @@ class BattleSimulator
 			// This branch yields values in [start, end) when the seeded random is non-negative,
 			// matching UnityEngine.Random.Range for integers. With start equal to end it divides
 			// by zero.
-			int value = start + random % (end - start);
-			return value;
+			return start + random % (end - start);
 		}
 		else
 		{
-			int value = UnityEngine.Random.Range(start, end);
-			return value;
+			return UnityEngine.Random.Range(start, end);
 		}
 	}
 
 	public static float DiceFloat(float start, float end)
 	{
 		int valueInt = Dice((int)(start*100), (int)(end*100));
-		float valueFloat = valueInt * 0.01f;
-		return valueFloat;
+		return valueInt * 0.01f;
 	}
 
 	public bool Roll(int dice, int N)

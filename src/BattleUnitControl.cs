@@ -980,8 +980,7 @@ public class BattleUnitControl : UI.ScriptBase
 		int randNum = Random.Range(0, maxVal);
 
 		string langKey = string.Format("chat_{0}_{1}", chatType, randNum);
-		string text = LangConf.GetText(langKey);
-		return text;
+		return LangConf.GetText(langKey);
 	}
 
 	public bool hasInvincible

@@ -237,8 +237,7 @@ public class CemeteryManager : MonoBehaviour {
 
 	public Vector3 GetPixelPos(int tileX, int tileY)
 	{
-		Vector3 pos = WarcloudApp.mapBuildingHelper.GetPixelPos(new Vector3(tileX, tileY, 0));
-		return pos;
+		return WarcloudApp.mapBuildingHelper.GetPixelPos(new Vector3(tileX, tileY, 0));
 	}
 
 	/// <summary>

@@ -81,9 +81,7 @@ public class CollectBuilding : RPCRequest
 
             // The resource name string built above is not passed on; only the three amounts are
             // reported.
-            int gold = response.reward.coin;
-
-            StatisticsHelper.FireEvent_Collect_Resource(gold.ToString(), response.reward.fuel.ToString(), response.reward.supply.ToString());
+            StatisticsHelper.FireEvent_Collect_Resource(response.reward.coin.ToString(), response.reward.fuel.ToString(), response.reward.supply.ToString());
 		}
 	}
 }

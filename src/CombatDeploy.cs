@@ -456,8 +456,7 @@ public class CombatDeploy
 
 						if (CanDeploy(pos, sz))
 						{
-							JsonPosition v1 = new JsonPosition(pos.x, pos.y);
-							return v1;
+							return new JsonPosition(pos.x, pos.y);
 						}
 					}
 				}

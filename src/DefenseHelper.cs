@@ -48,8 +48,7 @@ public class DefenseHelper
             return null;
         }
 
-        JsonCombatGroupType jcgt = UT.CombatHelper.GetCombatGroupTypeByCombatType(jct);
-        return jcgt;
+        return UT.CombatHelper.GetCombatGroupTypeByCombatType(jct);
     }
     
     /// <summary>

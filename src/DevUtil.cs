@@ -29,8 +29,7 @@ public class DevUtil
         if (txtAsset != null)
         {
             var br = new ByteReader(txtAsset);
-            var dic = br.ReadDictionary();
-            return dic;
+            return br.ReadDictionary();
         }
         return null;
     }    

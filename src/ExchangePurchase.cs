@@ -44,15 +44,13 @@ public class ExchangePurchase
 	static _tooltip_exchange_purchase OpenDlg()
 	{
         UI.TooltipHelper.ExchangePurchaseDlg.Show();
-		var d = UI.TooltipHelper.StaticBase<_tooltip_exchange_purchase>.Tooltip;
-		return d;
+		return UI.TooltipHelper.StaticBase<_tooltip_exchange_purchase>.Tooltip;
 	}
 	
 	static _tooltip_exchange_purchase OpenDlgInBattle()
 	{
         UI.TooltipHelper.ExchangePurchaseDlgInBattle.Show();
-		var d = UI.TooltipHelper.StaticBase<_tooltip_exchange_purchase>.Tooltip;
-		return d;
+		return UI.TooltipHelper.StaticBase<_tooltip_exchange_purchase>.Tooltip;
 	}
 
 	public static void Show(ExchangeResource er, Delegate.VoidDelegate ok_d, Delegate.VoidDelegate cancel_d = null)
