@@ -13,7 +13,7 @@ public class BattleState
 	/// <summary>
 	/// Two flags, indexed by the BattleProperty value, so a property cast past 1 is out of range.
 	/// </summary>
-	private BitArray properties = new BitArray(2, false);
+	private BitArray properties = new BitArray((int)BattleProperty.Max_Property, false);
 
 	public BattleState()
 	{

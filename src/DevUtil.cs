@@ -204,7 +204,7 @@ public class DevUtil
         var fileStream = new FileStream(path, FileMode.Create);
         var sw = new StreamWriter(fileStream, Encoding.UTF8);
         sw.BaseStream.Seek(0, SeekOrigin.Begin);
-        for (int i=0; i<136; ++i) {
+        for (int i=0; i<(int)SFX.MAX; ++i) {
             SFX _type = (SFX)i;
             SFXInfo _info = SFXTable.sInstance.sfxs.Get(_type);
             if (_info == null) {
