@@ -33,9 +33,9 @@ public class ConstructStatus
 		{
 			// Percent is derived from time left against the first build cost's time, e.g. 30s left
 			// of 120s gives 75.
-			float elapsetime = (float)(building_.jvalue_.ConstructCompleteTime - Time.realtimeSinceStartup);
+			float remaintime = (float)(building_.jvalue_.ConstructCompleteTime - Time.realtimeSinceStartup);
 			float buildtime = building_.Type.jvalue_.build_costs[0].time;
-			return (int)(100 * (1.0f-(elapsetime / buildtime)));
+			return (int)(100 * (1.0f-(remaintime / buildtime)));
 		}
 			
 		// Once the completion time has passed or is unset, progress reads as 100.
