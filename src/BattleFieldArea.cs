@@ -509,10 +509,10 @@ public class BattleFieldArea
 				// Tests a footprint of _xsize by _ysize starting at (x, y); a footprint that runs
 				// off the grid or meets an occupied non-origin tile still gets marked, with its
 				// collider off.
-				for (int yi = 0; canDeploy && yi < xs; ++yi) {
-					for (int xi = 0; xi < ys; ++xi) {
-						int px = x + yi * xd;
-						int py = y + xi;
+				for (int xi = 0; canDeploy && xi < xs; ++xi) {
+					for (int yi = 0; yi < ys; ++yi) {
+						int px = x + xi * xd;
+						int py = y + yi;
 						if (0 > px || 0 > py || XMAX-1 < px || YMAX-1 < py) {
 							canDeploy = false;
 							flag = true;
@@ -525,7 +525,7 @@ public class BattleFieldArea
 							} else {
 								canDeploy = fu.CanDeployWith(owner, ownerObstacle);
 							}
-							if (0 != yi || 0 != xi) {
+							if (0 != xi || 0 != yi) {
 								flag = true;
 							}
 							break;
