@@ -617,42 +617,42 @@ public class BuildingControl : ScriptBase
 		}
 		// Level 1 maps to entry 0. The index is clamped so that level 0 or a level past the table
 		// still picks a valid entry; for example, level 5 with 3 entries uses entry 2.
-		int num = Mathf.Clamp(buildingLevel - 1, 0, upgradeSprite.Length - 1);
-		string text = upgradeSprite[num];
-		string text2 = jbt.sprite;
-		string text3 = text2 + "-";
-		List<Transform> list = new List<Transform>();
+		int levelIndex = Mathf.Clamp(buildingLevel - 1, 0, upgradeSprite.Length - 1);
+		string partSpec = upgradeSprite[levelIndex];
+		string baseSprite = jbt.sprite;
+		string partPrefix = baseSprite + "-";
+		List<Transform> existingParts = new List<Transform>();
 		for (int i = 0; i < gameObject.transform.childCount; i++)
 		{
 			Transform child = gameObject.transform.GetChild(i);
 			string name = child.name;
 			if (name == "BuildingPart")
 			{
-				list.Add(child);
+				existingParts.Add(child);
 			}
 		}
 		// The spec string is read as back parts, then a bracketed base sprite, then front parts,
 		// for example "ab[c]de". Back parts start at z 0.9 and step down by 0.1 each, so each one
 		// sits slightly nearer than the one before. After ']' the front parts restart at -0.1, in
 		// front of the base.
-		int num2 = 0;
+		int partIndex = 0;
 		PartLayer partLayer = PartLayer.Back;
-		float num3 = 0.9f;
-		if (string.IsNullOrEmpty(text) || text == "[]")
+		float partZ = 0.9f;
+		if (string.IsNullOrEmpty(partSpec) || partSpec == "[]")
 		{
-			parentSprite.spriteId = parentSprite.GetSpriteIdByName(text2);
+			parentSprite.spriteId = parentSprite.GetSpriteIdByName(baseSprite);
 		}
 		// If the spec is empty or "[]", the parent keeps the plain type sprite. The loop then adds
 		// no parts, and every existing part is destroyed below.
-		char[] array = (text ?? string.Empty).ToCharArray();
-		char[] array2 = array;
+		char[] specChars = (partSpec ?? string.Empty).ToCharArray();
+		char[] array2 = specChars;
 		foreach (char c in array2)
 		{
 			if (c == ' ')
 			{
 				continue;
 			}
-			bool flag = false;
+			bool isPart = false;
 			switch (partLayer)
 			{
 			case PartLayer.Back:
@@ -661,51 +661,51 @@ public class BuildingControl : ScriptBase
 					partLayer = PartLayer.Base;
 					continue;
 				}
-				flag = true;
+				isPart = true;
 				break;
 			case PartLayer.Base:
 				if (c == ']')
 				{
 					partLayer = PartLayer.Front;
-					num3 = -0.1f;
+					partZ = -0.1f;
 				}
 				else
 				{
-					parentSprite.spriteId = parentSprite.GetSpriteIdByName(text3 + c);
+					parentSprite.spriteId = parentSprite.GetSpriteIdByName(partPrefix + c);
 				}
 				continue;
 			case PartLayer.Front:
-				flag = true;
+				isPart = true;
 				break;
 			}
-			if (!flag)
+			if (!isPart)
 			{
 				continue;
 			}
 			// Existing "BuildingPart" children are reused in order before new ones are created.
 			// This keeps repeated calls from piling up children.
-			Transform transform = null;
-			if (num2 < list.Count)
+			Transform part = null;
+			if (partIndex < existingParts.Count)
 			{
-				transform = list[num2++];
+				part = existingParts[partIndex++];
 			}
 			else
 			{
-				GameObject gameObject2 = NGUITools.AddChild(gameObject, WarcloudApp.BC.BuildingPartPrefab);
-				gameObject2.name = "BuildingPart";
-				transform = gameObject2.transform;
+				GameObject newPart = NGUITools.AddChild(gameObject, WarcloudApp.BC.BuildingPartPrefab);
+				newPart.name = "BuildingPart";
+				part = newPart.transform;
 			}
-			string spriteName = text3 + c;
-			tk2dSprite component = transform.GetComponent<tk2dSprite>();
-			component.SwitchCollectionAndSprite(parentSprite.collection, parentSprite.GetSpriteIdByName(spriteName));
-			transform.localPosition = new Vector3(0f, 0f, num3);
-			component.scale = parentSprite.scale;
-			num3 -= 0.1f;
+			string spriteName = partPrefix + c;
+			tk2dSprite partSprite = part.GetComponent<tk2dSprite>();
+			partSprite.SwitchCollectionAndSprite(parentSprite.collection, parentSprite.GetSpriteIdByName(spriteName));
+			part.localPosition = new Vector3(0f, 0f, partZ);
+			partSprite.scale = parentSprite.scale;
+			partZ -= 0.1f;
 		}
 		// Any parts left over from a longer earlier spec are removed here.
-		for (int k = num2; k < list.Count; k++)
+		for (int k = partIndex; k < existingParts.Count; k++)
 		{
-			UnityEngine.Object.Destroy(list[k].gameObject);
+			UnityEngine.Object.Destroy(existingParts[k].gameObject);
 		}
 	}
 
