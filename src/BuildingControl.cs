@@ -645,8 +645,7 @@ public class BuildingControl : ScriptBase
 		// If the spec is empty or "[]", the parent keeps the plain type sprite. The loop then adds
 		// no parts, and every existing part is destroyed below.
 		char[] specChars = (partSpec ?? string.Empty).ToCharArray();
-		char[] array2 = specChars;
-		foreach (char c in array2)
+		foreach (char c in specChars)
 		{
 			if (c == ' ')
 			{
