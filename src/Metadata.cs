@@ -589,7 +589,7 @@ public class VersionManager
 	/// </summary>
 	public string[] CompareVersions()
 	{
-		List< string > replE = new List< string >() ;
+		List< string > tablesToDownload = new List< string >() ;
 		
 		foreach ( var type in Metadata.Types )
 		{
@@ -619,11 +619,11 @@ public class VersionManager
 			// download.
 			if ( serverVersion != assetVersion && serverVersion != cacheVersion )
 			{
-				replE.Add( type ) ;
+				tablesToDownload.Add( type ) ;
 			}
 		}
 
-		return replE.ToArray() ;
+		return tablesToDownload.ToArray() ;
 	}
 
 	/// <summary>

@@ -836,9 +836,9 @@ namespace Helper
 
         public static void update_building(JsonBuilding _jb)
         {
-            Building car = Mode.Player.Buildings.LDict.Get(_jb.id);
-            car.Update(_jb);
-            BuildingControl bc = Util.GetBuildingControl(car.gameObject);
+            Building building = Mode.Player.Buildings.LDict.Get(_jb.id);
+            building.Update(_jb);
+            BuildingControl bc = Util.GetBuildingControl(building.gameObject);
             if (null != bc && null != bc.constructStat)
             {
                 if (null != _jb.construct_remain_time)
@@ -850,9 +850,9 @@ namespace Helper
 
         public static void update_builditem(JsonBuilding _jb, Building.STATE _s)
         {
-            Building car = Mode.Player.Buildings.LDict.Get(_jb.id);
-            car.Update(_jb);
-            BuildingControl bc = Util.GetBuildingControl(car.gameObject);
+            Building building = Mode.Player.Buildings.LDict.Get(_jb.id);
+            building.Update(_jb);
+            BuildingControl bc = Util.GetBuildingControl(building.gameObject);
 
             if (_s == Building.STATE.INSTANT_FINISH)
                 bc.InstantProduction();
@@ -2275,24 +2275,24 @@ namespace Helper
                 });
 
                 int deltaSum = 0;
-                List<JsonCombatUnit> outgoing = new List<JsonCombatUnit>(enemy.units);
+                List<JsonCombatUnit> remaining = new List<JsonCombatUnit>(enemy.units);
                 foreach (var item in temp)
                 {
-                    outgoing.Remove(item.jcu);
+                    remaining.Remove(item.jcu);
                     deltaSum += item.jut.leadership;
                     // The drop can overshoot the excess, as in the example above, so the remaining
                     // force can end up well below the cap.
                     if (deltaSum >= delta) break;
                 }
-                enemy.units = outgoing.ToArray();
+                enemy.units = remaining.ToArray();
             }
         }
 
         public static bool IsClearedInvasion(JsonInvasion ji)
         {
-            foreach (JsonNeighborSupport harp in Mode.me.supports.Values)
+            foreach (JsonNeighborSupport support in Mode.me.supports.Values)
             {
-                if (harp.category == "help-invasion" && ji.id == harp.target)
+                if (support.category == "help-invasion" && ji.id == support.target)
                 {
                     return true;
                 }
