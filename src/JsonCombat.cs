@@ -300,7 +300,6 @@ public class JsonCombatStatus
 			// different forces never tie. Force 0 starts at 0, force 1 at 0.00025, force 2 at
 			// 0.0005.
 			float t = 0.00025f * i;
-			var t2 = t;
             // The offset still advances past units with hp 0, so a survivor's position does not
             // depend on which of its teammates fell.
             foreach (var unit in force.units)
@@ -308,13 +307,13 @@ public class JsonCombatStatus
                 if (unit.hp > 0)
                 {
                     bool applyCombatAdvantage = !unit.IsEnemyUnit && givePlayerCombatAdvantage;  //npc에게도 이득 적용 변경
-                    unit.combat_speed = GameConfig.CombatSpeed(unit.speed, applyCombatAdvantage) + t2;
+                    unit.combat_speed = GameConfig.CombatSpeed(unit.speed, applyCombatAdvantage) + t;
                     list.Add(unit);
                 }
 
                 // 후공하는 편은 해당 편 제일 마지막 유닛이 전투전진시행을 하지 않았을 경우 오히려 제일 선공할 가능성 생김
                 // 후공하는 편은 제일 마지막 유닛이 무조건 후공하도록 보정.
-                t2 += 0.0005f;
+                t += 0.0005f;
 
             }
 			i++;

@@ -1089,8 +1089,7 @@ public class MysteryBoxDialog : MonoBehaviour {
 					box.SetIconResultAlpha (0f);
 				}
 
-				string name = jdt.name;
-				box.Label_Result.text = name;
+				box.Label_Result.text = jdt.name;
 			}
 		}
 	}
@@ -1150,8 +1149,7 @@ public class MysteryBoxDialog : MonoBehaviour {
 							isMapItem = true;
 						}
 
-						string itemName = jpt.name;
-						desc = string.Format(LangConf.GetText("text_notification_buy_desc"), itemName);
+						desc = string.Format(LangConf.GetText("text_notification_buy_desc"), jpt.name);
 						Util.AddNotification (title, desc);
 						if(DebugHelper.enableLog)
 							Debug.Log ("BuyProduct OK");
