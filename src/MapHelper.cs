@@ -176,7 +176,7 @@ public class MapHelper
 				int y = tileY - i;
 				
 				int _stat = GetMapStatus(x,y);
-				if(_stat != 0) return false;
+				if(_stat != TilePosition.Empty) return false;
 			}
 		}
 
