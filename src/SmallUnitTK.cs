@@ -74,9 +74,8 @@ public class SmallUnitTK : MonoBehaviour
 	public void UpdateDepth()
 	{
 		float depthLow   = Util.GetBuildingDepth(body.gameObject);
-		int sizeValue	 = unitSize;
 		// Body depth is offset by unitSize. The shadow always gets depth 30.
-		Util.ApplyBuildingDepth(body.gameObject, depthLow+sizeValue);
+		Util.ApplyBuildingDepth(body.gameObject, depthLow+unitSize);
 		Util.ApplyBuildingDepth(shadow.gameObject, 30f);
 	}
 	

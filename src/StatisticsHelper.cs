@@ -34,10 +34,9 @@ public class StatisticsHelper {
 		Hashtable table = new Hashtable();
 		try
 		{
-			string[] matchKeys = hKeys;
-			for (int i = 0; i < matchKeys.Length; i++)
+			for (int i = 0; i < hKeys.Length; i++)
 			{
-				string param = matchKeys[i];
+				string param = hKeys[i];
 				if (!("BALANCE_WARBOND" == param))
 				{
 					if (!("BALANCE_GOLD" == param))
@@ -82,9 +81,8 @@ public class StatisticsHelper {
 				}
 			}
 		}
-		catch (Exception exception)
+		catch (Exception e)
 		{
-			Exception e = exception;
 			if (DebugHelper.enableLog)
 			{
 				Debug.LogWarning(string.Concat("Statistics Error: ", e));
@@ -115,9 +113,8 @@ public class StatisticsHelper {
 				str = string.Concat(string.Empty, Mode.abs_me.force.level);
 			}
 		}
-		catch (Exception exception)
+		catch (Exception e)
 		{
-			Exception e = exception;
 			if (DebugHelper.enableLog)
 			{
 				Debug.LogWarning(string.Concat("Statistics Error: ", e));
@@ -168,9 +165,8 @@ public class StatisticsHelper {
 				combat = Mode.CurrentCombat.jvalue_;
 			}
 		}
-		catch (Exception exception)
+		catch (Exception e)
 		{
-			Exception e = exception;
 			if (DebugHelper.enableLog)
 			{
 				Debug.LogWarning(string.Concat("Statistics Error: ", e));
@@ -290,9 +286,8 @@ public class StatisticsHelper {
 				return true;
 			}
 		}
-		catch (Exception exception)
+		catch (Exception e)
 		{
-			Exception e = exception;
 			if (DebugHelper.enableLog)
 			{
 				Debug.LogWarning(string.Concat("Statistics Error: ", e));
@@ -488,9 +483,8 @@ public class StatisticsHelper {
 			// "Axis".
 			table.Add("playerFaction", (!("us" == Mode.abs_me.force.nationality) ? "Axis" : "Allies"));
 		}
-		catch (Exception exception)
+		catch (Exception e)
 		{
-			Exception e = exception;
 			if (DebugHelper.enableLog)
 			{
 				Debug.LogWarning(string.Concat("Statistics Error: ", e));
@@ -512,9 +506,8 @@ public class StatisticsHelper {
 			table = StatisticsHelper.MakeHeader();
 			json = table.toJson();
 		}
-		catch (Exception exception)
+		catch (Exception e)
 		{
-			Exception e = exception;
 			if (DebugHelper.enableLog)
 			{
 				Debug.LogWarning(string.Concat("Statistics Error: ", e));
@@ -537,9 +530,8 @@ public class StatisticsHelper {
 			string json = table.toJson();
 			Kochava.FireEvent("IAP_Purchase", json);
 		}
-		catch (Exception exception)
+		catch (Exception e)
 		{
-			Exception e = exception;
 			if (DebugHelper.enableLog)
 			{
 				Debug.LogWarning(string.Concat("Statistics Error: ", e));
@@ -558,9 +550,8 @@ public class StatisticsHelper {
 			string json = table.toJson();
 			Kochava.FireEvent("Battle_Begin", json);
 		}
-		catch (Exception exception)
+		catch (Exception e)
 		{
-			Exception e = exception;
 			if (DebugHelper.enableLog)
 			{
 				Debug.LogWarning(string.Concat("Statistics Error: ", e));
@@ -592,9 +583,8 @@ public class StatisticsHelper {
 			string json = table.toJson();
 			Kochava.FireEvent("Battle_Complete", json);
 		}
-		catch (Exception exception)
+		catch (Exception e)
 		{
-			Exception e = exception;
 			if (DebugHelper.enableLog)
 			{
 				Debug.LogWarning(string.Concat("Statistics Error: ", e));
@@ -611,9 +601,8 @@ public class StatisticsHelper {
 			// seconds later.
 			Util.StartCoroutine(StatisticsHelper.SendAddCoalitionScore("User_Levelup", StatisticsHelper.MakeHeader()));
 		}
-		catch (Exception exception)
+		catch (Exception e)
 		{
-			Exception e = exception;
 			if (DebugHelper.enableLog)
 			{
 				Debug.LogWarning(string.Concat("Statistics Error: ", e));
@@ -631,9 +620,8 @@ public class StatisticsHelper {
 			string json = table.toJson();
 			Kochava.FireEvent("Energy_Earn", json);
 		}
-		catch (Exception exception)
+		catch (Exception e)
 		{
-			Exception e = exception;
 			if (DebugHelper.enableLog)
 			{
 				Debug.LogWarning(string.Concat("Statistics Error: ", e));
@@ -651,9 +639,8 @@ public class StatisticsHelper {
 			string json = table.toJson();
 			Kochava.FireEvent("Energy_Spend", json);
 		}
-		catch (Exception exception)
+		catch (Exception e)
 		{
-			Exception e = exception;
 			if (DebugHelper.enableLog)
 			{
 				Debug.LogWarning(string.Concat("Statistics Error: ", e));
@@ -671,9 +658,8 @@ public class StatisticsHelper {
 			string json = table.toJson();
 			Kochava.FireEvent("Gold_Earn", json);
 		}
-		catch (Exception exception)
+		catch (Exception e)
 		{
-			Exception e = exception;
 			if (DebugHelper.enableLog)
 			{
 				Debug.LogWarning(string.Concat("Statistics Error: ", e));
@@ -691,9 +677,8 @@ public class StatisticsHelper {
 			string json = table.toJson();
 			Kochava.FireEvent("Gold_Spend", json);
 		}
-		catch (Exception exception)
+		catch (Exception e)
 		{
-			Exception e = exception;
 			if (DebugHelper.enableLog)
 			{
 				Debug.LogWarning(string.Concat("Statistics Error: ", e));
@@ -711,9 +696,8 @@ public class StatisticsHelper {
 			string json = table.toJson();
 			Kochava.FireEvent("WarBonds_Earn", json);
 		}
-		catch (Exception exception)
+		catch (Exception e)
 		{
-			Exception e = exception;
 			if (DebugHelper.enableLog)
 			{
 				Debug.LogWarning(string.Concat("Statistics Error: ", e));
@@ -731,9 +715,8 @@ public class StatisticsHelper {
 			string json = table.toJson();
 			Kochava.FireEvent("WarBonds_Spend", json);
 		}
-		catch (Exception exception)
+		catch (Exception e)
 		{
-			Exception e = exception;
 			if (DebugHelper.enableLog)
 			{
 				Debug.LogWarning(string.Concat("Statistics Error: ", e));
@@ -751,9 +734,8 @@ public class StatisticsHelper {
 			string json = table.toJson();
 			Kochava.FireEvent("Fuel_Earn", json);
 		}
-		catch (Exception exception)
+		catch (Exception e)
 		{
-			Exception e = exception;
 			if (DebugHelper.enableLog)
 			{
 				Debug.LogWarning(string.Concat("Statistics Error: ", e));
@@ -771,9 +753,8 @@ public class StatisticsHelper {
 			string json = table.toJson();
 			Kochava.FireEvent("Fuel_Spend", json);
 		}
-		catch (Exception exception)
+		catch (Exception e)
 		{
-			Exception e = exception;
 			if (DebugHelper.enableLog)
 			{
 				Debug.LogWarning(string.Concat("Statistics Error: ", e));
@@ -791,9 +772,8 @@ public class StatisticsHelper {
 			string json = table.toJson();
 			Kochava.FireEvent("Supplies_Earn", json);
 		}
-		catch (Exception exception)
+		catch (Exception e)
 		{
-			Exception e = exception;
 			if (DebugHelper.enableLog)
 			{
 				Debug.LogWarning(string.Concat("Statistics Error: ", e));
@@ -811,9 +791,8 @@ public class StatisticsHelper {
 			string json = table.toJson();
 			Kochava.FireEvent("Supplies_Spend", json);
 		}
-		catch (Exception exception)
+		catch (Exception e)
 		{
-			Exception e = exception;
 			if (DebugHelper.enableLog)
 			{
 				Debug.LogWarning(string.Concat("Statistics Error: ", e));
@@ -859,9 +838,8 @@ public class StatisticsHelper {
 				Kochava.FireEvent("DailyReward_Collect", json);
 			}
 		}
-		catch (Exception exception)
+		catch (Exception e)
 		{
-			Exception e = exception;
 			if (DebugHelper.enableLog)
 			{
 				Debug.LogWarning(string.Concat("Statistics Error: ", e));
@@ -898,9 +876,8 @@ public class StatisticsHelper {
 			string json = table.toJson();
 			Kochava.FireEvent("Mission_Complete", json);
 		}
-		catch (Exception exception)
+		catch (Exception e)
 		{
-			Exception e = exception;
 			if (DebugHelper.enableLog)
 			{
 				Debug.LogWarning(string.Concat("Statistics Error: ", e));
@@ -918,9 +895,8 @@ public class StatisticsHelper {
 			string json = table.toJson();
 			Kochava.FireEvent("Unit_Acquire", json);
 		}
-		catch (Exception exception)
+		catch (Exception e)
 		{
-			Exception e = exception;
 			if (DebugHelper.enableLog)
 			{
 				Debug.LogWarning(string.Concat("Statistics Error: ", e));
@@ -938,9 +914,8 @@ public class StatisticsHelper {
 			string json = table.toJson();
 			Kochava.FireEvent("Unit_MedalReroll", json);
 		}
-		catch (Exception exception)
+		catch (Exception e)
 		{
-			Exception e = exception;
 			if (DebugHelper.enableLog)
 			{
 				Debug.LogWarning(string.Concat("Statistics Error: ", e));
@@ -957,9 +932,8 @@ public class StatisticsHelper {
 			string json = table.toJson();
 			Kochava.FireEvent("Unit_Rename", json);
 		}
-		catch (Exception exception)
+		catch (Exception e)
 		{
-			Exception e = exception;
 			if (DebugHelper.enableLog)
 			{
 				Debug.LogWarning(string.Concat("Statistics Error: ", e));
@@ -976,9 +950,8 @@ public class StatisticsHelper {
 			string json = table.toJson();
 			Kochava.FireEvent("Aide_Appoint", json);
 		}
-		catch (Exception exception)
+		catch (Exception e)
 		{
-			Exception e = exception;
 			if (DebugHelper.enableLog)
 			{
 				Debug.LogWarning(string.Concat("Statistics Error: ", e));
@@ -992,9 +965,8 @@ public class StatisticsHelper {
 		{
 			Kochava.FireEvent("Aide_MedalReroll", StatisticsHelper.MakeHeaderString());
 		}
-		catch (Exception exception)
+		catch (Exception e)
 		{
-			Exception e = exception;
 			if (DebugHelper.enableLog)
 			{
 				Debug.LogWarning(string.Concat("Statistics Error: ", e));
@@ -1008,9 +980,8 @@ public class StatisticsHelper {
 		{
 			Kochava.FireEvent("Facebook_VisitFriend", StatisticsHelper.MakeHeaderString());
 		}
-		catch (Exception exception)
+		catch (Exception e)
 		{
-			Exception e = exception;
 			if (DebugHelper.enableLog)
 			{
 				Debug.LogWarning(string.Concat("Statistics Error: ", e));
@@ -1024,9 +995,8 @@ public class StatisticsHelper {
 		{
 			Kochava.FireEvent("Facebook_InviteFriend", StatisticsHelper.MakeHeaderString());
 		}
-		catch (Exception exception)
+		catch (Exception e)
 		{
-			Exception e = exception;
 			if (DebugHelper.enableLog)
 			{
 				Debug.LogWarning(string.Concat("Statistics Error: ", e));
@@ -1040,9 +1010,8 @@ public class StatisticsHelper {
 		{
 			Kochava.FireEvent("Facebook_Share", StatisticsHelper.MakeHeaderString());
 		}
-		catch (Exception exception)
+		catch (Exception e)
 		{
-			Exception e = exception;
 			if (DebugHelper.enableLog)
 			{
 				Debug.LogWarning(string.Concat("Statistics Error: ", e));
@@ -1056,9 +1025,8 @@ public class StatisticsHelper {
 		{
 			Kochava.FireEvent("Facebook_Login", StatisticsHelper.MakeHeaderString());
 		}
-		catch (Exception exception)
+		catch (Exception e)
 		{
-			Exception e = exception;
 			if (DebugHelper.enableLog)
 			{
 				Debug.LogWarning(string.Concat("Statistics Error: ", e));
@@ -1072,9 +1040,8 @@ public class StatisticsHelper {
 		{
 			Kochava.FireEvent("Raid_Retaliate", StatisticsHelper.MakeHeaderString());
 		}
-		catch (Exception exception)
+		catch (Exception e)
 		{
-			Exception e = exception;
 			if (DebugHelper.enableLog)
 			{
 				Debug.LogWarning(string.Concat("Statistics Error: ", e));
@@ -1091,9 +1058,8 @@ public class StatisticsHelper {
 			string json = table.toJson();
 			Kochava.FireEvent("Raid_SearchResult", json);
 		}
-		catch (Exception exception)
+		catch (Exception e)
 		{
-			Exception e = exception;
 			if (DebugHelper.enableLog)
 			{
 				Debug.LogWarning(string.Concat("Statistics Error: ", e));
@@ -1107,9 +1073,8 @@ public class StatisticsHelper {
 		{
 			Kochava.FireEvent("Coalition_Join", StatisticsHelper.MakeHeaderString());
 		}
-		catch (Exception exception)
+		catch (Exception e)
 		{
-			Exception e = exception;
 			if (DebugHelper.enableLog)
 			{
 				Debug.LogWarning(string.Concat("Statistics Error: ", e));
@@ -1123,9 +1088,8 @@ public class StatisticsHelper {
 		{
 			Kochava.FireEvent("Coalition_Leave", StatisticsHelper.MakeHeaderString());
 		}
-		catch (Exception exception)
+		catch (Exception e)
 		{
-			Exception e = exception;
 			if (DebugHelper.enableLog)
 			{
 				Debug.LogWarning(string.Concat("Statistics Error: ", e));
@@ -1139,9 +1103,8 @@ public class StatisticsHelper {
 		{
 			Kochava.FireEvent("Coalition_Chat", StatisticsHelper.MakeHeaderString());
 		}
-		catch (Exception exception)
+		catch (Exception e)
 		{
-			Exception e = exception;
 			if (DebugHelper.enableLog)
 			{
 				Debug.LogWarning(string.Concat("Statistics Error: ", e));
@@ -1160,9 +1123,8 @@ public class StatisticsHelper {
 			string json = table.toJson();
 			Kochava.FireEvent("Collect_Resource", json);
 		}
-		catch (Exception exception)
+		catch (Exception e)
 		{
-			Exception e = exception;
 			if (DebugHelper.enableLog)
 			{
 				Debug.LogWarning(string.Concat("Statistics Error: ", e));
@@ -1179,9 +1141,8 @@ public class StatisticsHelper {
 			string json = table.toJson();
 			Kochava.FireEvent("Achievement_Earn", json);
 		}
-		catch (Exception exception)
+		catch (Exception e)
 		{
-			Exception e = exception;
 			if (DebugHelper.enableLog)
 			{
 				Debug.LogWarning(string.Concat("Statistics Error: ", e));
@@ -1198,9 +1159,8 @@ public class StatisticsHelper {
 			string json = table.toJson();
 			Kochava.FireEvent("Tutorial_Complete", json);
 		}
-		catch (Exception exception)
+		catch (Exception e)
 		{
-			Exception e = exception;
 			if (DebugHelper.enableLog)
 			{
 				Debug.LogWarning(string.Concat("Statistics Error: ", e));
@@ -1217,9 +1177,8 @@ public class StatisticsHelper {
 			string json = table.toJson();
 			Kochava.FireEvent("Tutorial_Begin", json);
 		}
-		catch (Exception exception)
+		catch (Exception e)
 		{
-			Exception e = exception;
 			if (DebugHelper.enableLog)
 			{
 				Debug.LogWarning(string.Concat("Statistics Error: ", e));
@@ -1238,9 +1197,8 @@ public class StatisticsHelper {
 			string json = hashtable.toJson();
 			Kochava.FireEvent("Launch", json);
 		}
-		catch (Exception exception)
+		catch (Exception e)
 		{
-			Exception e = exception;
 			if (DebugHelper.enableLog)
 			{
 				Debug.LogWarning(string.Concat("Statistics Error: ", e));
@@ -1257,9 +1215,8 @@ public class StatisticsHelper {
 			string json = hashtable.toJson();
 			Kochava.FireEvent("Datasheet_Loading", json);
 		}
-		catch (Exception exception)
+		catch (Exception e)
 		{
-			Exception e = exception;
 			if (DebugHelper.enableLog)
 			{
 				Debug.LogWarning(string.Concat("Statistics Error: ", e));
@@ -1276,9 +1233,8 @@ public class StatisticsHelper {
 			string json = hashtable.toJson();
 			Kochava.FireEvent("TitleScreen_Complete", json);
 		}
-		catch (Exception exception)
+		catch (Exception e)
 		{
-			Exception e = exception;
 			if (DebugHelper.enableLog)
 			{
 				Debug.LogWarning(string.Concat("Statistics Error: ", e));
@@ -1295,9 +1251,8 @@ public class StatisticsHelper {
 			string json = hashtable.toJson();
 			Kochava.FireEvent("Assetbundle_Loading", json);
 		}
-		catch (Exception exception)
+		catch (Exception e)
 		{
-			Exception e = exception;
 			if (DebugHelper.enableLog)
 			{
 				Debug.LogWarning(string.Concat("Statistics Error: ", e));
@@ -1314,9 +1269,8 @@ public class StatisticsHelper {
 			string json = hashtable.toJson();
 			Kochava.FireEvent("TitleLogin", json);
 		}
-		catch (Exception exception)
+		catch (Exception e)
 		{
-			Exception e = exception;
 			if (DebugHelper.enableLog)
 			{
 				Debug.LogWarning(string.Concat("Statistics Error: ", e));

@@ -35,7 +35,6 @@ public class TweenRotationForever : UITweener
 
     static public TweenRotationForever Begin(GameObject go, float duration)
     {
-        TweenRotationForever comp = UITweener.Begin<TweenRotationForever>(go, duration);
-        return comp;
+        return UITweener.Begin<TweenRotationForever>(go, duration);
     }
 }

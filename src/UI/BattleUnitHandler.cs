@@ -1789,10 +1789,8 @@ public class BattleUnitHandler : DialogHandlerBase
     //--------------------------------------------------------------
     public void RefreshUnit(JsonUnit ju)
     {
-        foreach (var _slot in Owner.columns_)
+        foreach (_dialog_column column in Owner.columns_)
         {
-            _dialog_column column = _slot;
-
             if (column != null)
             {
                 // Only unit tabs (0 to 2) are refreshed, and only the first column with a matching
@@ -1814,10 +1812,8 @@ public class BattleUnitHandler : DialogHandlerBase
     // 배치 장벽 갱신
     public void RefreshAll()
     {
-        foreach (var _slot in Owner.columns_)
+        foreach (_dialog_column column in Owner.columns_)
         {
-            _dialog_column column = _slot;
-
             if (column != null)
             {
                 if (curCategory < 3)

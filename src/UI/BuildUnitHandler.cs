@@ -10,8 +10,7 @@ namespace UI {
 		protected override string GetCategoryText(int _idx)
 		{
 			string text = string.Empty;
-			int index = _idx;
-			switch ( index )
+			switch ( _idx )
 			{
 				case 0:
 					text = "text_category_infantry";		// 보병
