@@ -18,12 +18,12 @@ public class TagUtil
     {
         // A key is "Type@tagName". With no '@', or '@' as the first character, nothing is removed;
         // a type name that is not an ObjectType member makes Enum.Parse throw.
-        int hashIndex = _tagKey.IndexOf('@');
-        if (hashIndex > 0)
+        int atIndex = _tagKey.IndexOf('@');
+        if (atIndex > 0)
         {
-            string typeName = _tagKey.Substring(0, hashIndex);
+            string typeName = _tagKey.Substring(0, atIndex);
             ObjectType type = (ObjectType)System.Enum.Parse(ObjectType.Building.GetType(), typeName);
-            string tagName = _tagKey.Substring(hashIndex + 1);
+            string tagName = _tagKey.Substring(atIndex + 1);
             RemoveAction(type, tagName);
         }
     }
@@ -54,12 +54,12 @@ public class TagUtil
     public static void PushAction(string _tagKey, TagAction _action, TagActionStyle _style)
     {
         // Same "Type@tagName" split as RemoveAction: keys without a type before '@' are ignored.
-        int hashIndex = _tagKey.IndexOf('@');
-        if (hashIndex > 0)
+        int atIndex = _tagKey.IndexOf('@');
+        if (atIndex > 0)
         {
-            string typeName = _tagKey.Substring(0, hashIndex);
+            string typeName = _tagKey.Substring(0, atIndex);
             ObjectType type = (ObjectType)System.Enum.Parse(ObjectType.Building.GetType(), typeName);
-            string tagName = _tagKey.Substring(hashIndex + 1);
+            string tagName = _tagKey.Substring(atIndex + 1);
             PushAction(type, tagName, _action, _style);
         }
     }

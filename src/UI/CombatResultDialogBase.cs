@@ -508,9 +508,9 @@ namespace UI
 		{
 			int cash = 0;
 			int itemRepairCount = 0;
-			int itemApplyMineCount = 0;
+			int itemCureCount = 0;
 
-			UT.CombatViewHelper.GetReviveItemCount( out itemApplyMineCount, out itemRepairCount );
+			UT.CombatViewHelper.GetReviveItemCount( out itemCureCount, out itemRepairCount );
 
 			_BattleUnitReviveTotal script_totalrevive = TotalRevive_Button.GetComponent<_BattleUnitReviveTotal>();
 			script_totalrevive.units_ = new List<int>();
@@ -555,7 +555,7 @@ namespace UI
 					
 					script_totalrevive.units_.Add( cu.id );
 					// unit repair item
-					if ( "infantry" == unit.category && itemApplyMineCount <= 0 )
+					if ( "infantry" == unit.category && itemCureCount <= 0 )
 						NGUITools.SetActive(script_column.ReviveItemButton.mButton, false);
 					else if ( "infantry" != unit.category && itemRepairCount <= 0 )
 						NGUITools.SetActive(script_column.ReviveItemButton.mButton, false);
@@ -566,7 +566,7 @@ namespace UI
 			Units_Grid.Reposition();
 
 			TotalCashLabel.text = string.Empty + cash;
-			TotalCureLabel.text = string.Empty + itemApplyMineCount;
+			TotalCureLabel.text = string.Empty + itemCureCount;
 			TotalRepairLabel.text = string.Empty + itemRepairCount;
 
 			script_totalrevive.reqcash_ = cash;
@@ -691,9 +691,9 @@ namespace UI
 						}
 	                    
 						int ge_level = Mode.abs_me.force.level;
-						int lotus_level = invasion.level;
+						int invasion_level = invasion.level;
 	                    
-						Util_ServerValue.PVP.DefenseLevel def_level = Util_ServerValue.PVP.GetDefenseLevel(jcs, lotus_level);
+						Util_ServerValue.PVP.DefenseLevel def_level = Util_ServerValue.PVP.GetDefenseLevel(jcs, invasion_level);
 	                    
 						JsonRewardType sysbonus = JsonInvasion.GetSystemBonus(ge_level, jcs.is_neighbor, def_level);
 
@@ -808,16 +808,16 @@ namespace UI
 				// add landmark combat reward.exp bonus
 				if (isCampaign)
 				{
-					JsonRewardType abscbType = Mode.CurrentCombat.Type.reward;
-					if (abscbType != null)
+					JsonRewardType combatReward = Mode.CurrentCombat.Type.reward;
+					if (combatReward != null)
 					{
 						JsonCombat abscts0;
 						if (Mode.abs_me.combats.TryGetValue(Mode.CurrentCombat.Type.id, out abscts0))
 						{
-							abscbType = Util_ServerValue.GetAdjustCombatReward(abscbType, abscts0);
+							combatReward = Util_ServerValue.GetAdjustCombatReward(combatReward, abscts0);
 						}
 
-						float landmarkBonusExp = Util_ServerValue.GetLandmarkCombatBonusExp(abscbType.exp);
+						float landmarkBonusExp = Util_ServerValue.GetLandmarkCombatBonusExp(combatReward.exp);
 						if ( landmarkBonusExp > 0.0f)
 						{
 							RefreshReward(rewardCount++, "img_main_icon_exp", "+"+landmarkBonusExp, null);

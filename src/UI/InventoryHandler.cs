@@ -46,7 +46,7 @@ namespace UI
             this.items_ = new InventoryList();
             // One icon per tab, in tab order; the array always has six entries so it covers the
             // largest categoryCount.
-            string[] strArray = new string[6]
+            string[] iconNames = new string[6]
             {
                 "supply-2",
                 ("us" != Mode.nationality ? "category_unit_ger" : "category_unit"),
@@ -55,17 +55,17 @@ namespace UI
                 "shovel",
                 "blueprint_tank"
             };
-            for (int index1 = 0; index1 < this.categoryCount; ++index1)
+            for (int i = 0; i < this.categoryCount; ++i)
             {
-                _InventoryCategory inventoryCategory = this.Owner.Category_Buttons[index1].AddComponent<_InventoryCategory>();
+                _InventoryCategory inventoryCategory = this.Owner.Category_Buttons[i].AddComponent<_InventoryCategory>();
                 inventoryCategory.SetOwner(this);
-                inventoryCategory.mIndex = index1;
-                UISprite sprite = this.SetIcon(this.Owner.Category_Buttons[index1], strArray[index1]);
+                inventoryCategory.mIndex = i;
+                UISprite sprite = this.SetIcon(this.Owner.Category_Buttons[i], iconNames[i]);
                 if (sprite != null)
                 {
                     // Tool, misc and obstacle icons are fixed at 48 units and the blueprint icon
                     // at 60; the unit and item icons keep the size SetIcon gave them.
-                    switch (index1)
+                    switch (i)
                     {
                         case 0:
                         case 3:
@@ -73,7 +73,7 @@ namespace UI
                             Util.ResizeFixedSizeSprite(sprite, Vector3.one * 48f);
                             continue;
                         default:
-                            if (index1 == 5)
+                            if (i == 5)
                             {
                                 Util.ResizeFixedSizeSprite(sprite, Vector3.one * 60f);
                                 continue;
@@ -93,32 +93,32 @@ namespace UI
         protected override System.Collections.IEnumerable GetProduct(int _idx)
         {
             List<JsonGameItem> itemList = new List<JsonGameItem>();
-            foreach (JsonGameItem jsonGameItem1 in Mode.Player.inventoryItems.Values)
+            foreach (JsonGameItem gameItem in Mode.Player.inventoryItems.Values)
             {
-                if ("GameItem" == jsonGameItem1.kind)
+                if ("GameItem" == gameItem.kind)
                 {
-                    bool flag1 = Util.IsUsableResourceItem(jsonGameItem1);
-                    bool flag2 = Util.IsUsableInventoryItem(jsonGameItem1);
+                    bool isUsableResource = Util.IsUsableResourceItem(gameItem);
+                    bool isUsableInventory = Util.IsUsableInventoryItem(gameItem);
                     JsonGameItemType gameItemType;
-                    if (_idx == 0 && flag1 || _idx == 2 && !flag1 && flag2)
+                    if (_idx == 0 && isUsableResource || _idx == 2 && !isUsableResource && isUsableInventory)
                     {
-                        itemList.Add(jsonGameItem1);
+                        itemList.Add(gameItem);
                     }
-                    else if (!flag1 && !flag2 && Mode.meta.gameItemTypes.TryGetValue(jsonGameItem1.item_type, out gameItemType))
+                    else if (!isUsableResource && !isUsableInventory && Mode.meta.gameItemTypes.TryGetValue(gameItem.item_type, out gameItemType))
                     {
                         // Autoparts, blueprint and training-part items go only to tab 5, never to
                         // the misc or obstacle tabs.
                         if (!(gameItemType.category == "autoparts") && !(gameItemType.category == "blueprint") && !(gameItemType.category == "training-part"))
                         {
                             if (_idx == 3 && gameItemType.category != "obstacle" || _idx == 4 && gameItemType.category == "obstacle")
-                                itemList.Add(jsonGameItem1);
+                                itemList.Add(gameItem);
                         }
                         else if (_idx == 5)
-                            itemList.Add(jsonGameItem1);
+                            itemList.Add(gameItem);
                     }
                 }
-                else if (_idx == 1 && "Unit" == jsonGameItem1.kind)
-                    itemList.Add(jsonGameItem1);
+                else if (_idx == 1 && "Unit" == gameItem.kind)
+                    itemList.Add(gameItem);
             }
             // Only tabs 3 to 5 are sorted; the other tabs keep the dictionary's enumeration order.
             if (_idx == 3 || _idx == 4 || _idx == 5)
@@ -164,32 +164,32 @@ namespace UI
                     // Throws if item_type is not in the meta table; GetProduct only yields items
                     // whose type resolved or that passed the usable checks.
                     JsonGameItemType jsonGameItemType = Mode.meta.gameItemTypes[jsonGameItem.item_type];
-                    _dialog_column _dialog_column1 = this.AddColumn(this.Owner.Products_Grid);
-                    InventoryList.ResetInventoryItem(_dialog_column1, jsonGameItem, jsonGameItemType);
-                    _TooltipInvenItem tooltipInvenItem = _dialog_column1.Product.Button.AddComponent<_TooltipInvenItem>();
+                    _dialog_column itemColumn = this.AddColumn(this.Owner.Products_Grid);
+                    InventoryList.ResetInventoryItem(itemColumn, jsonGameItem, jsonGameItemType);
+                    _TooltipInvenItem tooltipInvenItem = itemColumn.Product.Button.AddComponent<_TooltipInvenItem>();
                     tooltipInvenItem.gameItemType = jsonGameItemType;
                     tooltipInvenItem.SetOwner(this);
-                    _UseItem useItem = _dialog_column1.Normal.Button.AddComponent<_UseItem>();
+                    _UseItem useItem = itemColumn.Normal.Button.AddComponent<_UseItem>();
                     useItem.mJsonGameItem = jsonGameItem;
                     useItem.SetOwner(this);
-                    useItem.column = _dialog_column1;
+                    useItem.column = itemColumn;
                     break;
                 case 1:
                     // The unit index is taken from the text after the first '-' in the item id, so
                     // an id with a non-numeric second part or with no '-' throws here.
-                    int num = int.Parse(jsonGameItem.id.Split('-')[1]);
-                    JsonUnit abUnit = Mode.abs_me.units[num];
+                    int unitId = int.Parse(jsonGameItem.id.Split('-')[1]);
+                    JsonUnit abUnit = Mode.abs_me.units[unitId];
                     JsonUnitType jsonUnitType = Mode.meta.unitTypes[abUnit.unit_type];
-                    _dialog_column _dialog_column2 = this.AddColumn(this.Owner.Products_Grid);
-                    this.items_.ResetInventoryUnit(_dialog_column2, abUnit, jsonUnitType);
-                    _TooltipInvenUnit tooltipInvenUnit = _dialog_column2.Product.Button.AddComponent<_TooltipInvenUnit>();
+                    _dialog_column unitColumn = this.AddColumn(this.Owner.Products_Grid);
+                    this.items_.ResetInventoryUnit(unitColumn, abUnit, jsonUnitType);
+                    _TooltipInvenUnit tooltipInvenUnit = unitColumn.Product.Button.AddComponent<_TooltipInvenUnit>();
                     tooltipInvenUnit.jsonUnit = abUnit;
                     tooltipInvenUnit.SetOwner(this);
-                    _PlaceInvenUnit placeInvenUnit = _dialog_column2.Normal.Button.AddComponent<_PlaceInvenUnit>();
+                    _PlaceInvenUnit placeInvenUnit = unitColumn.Normal.Button.AddComponent<_PlaceInvenUnit>();
                     placeInvenUnit.jsonUnit = abUnit;
                     placeInvenUnit.jsonGameItem = jsonGameItem;
                     placeInvenUnit.SetOwner(this);
-                    placeInvenUnit.column = _dialog_column2;
+                    placeInvenUnit.column = unitColumn;
                     break;
             }
         }
@@ -247,10 +247,10 @@ namespace UI
             {
                 try
                 {
-                    JsonGameItem c1 = (JsonGameItem)_col.ownerData;
-                    JsonGameItemType c2 = (JsonGameItemType)_col.ownerData2;
-                    InventoryList.ResetInventoryItem(_col, c1, c2);
-                    if (c1.count == 0)
+                    JsonGameItem item = (JsonGameItem)_col.ownerData;
+                    JsonGameItemType itemType = (JsonGameItemType)_col.ownerData2;
+                    InventoryList.ResetInventoryItem(_col, item, itemType);
+                    if (item.count == 0)
                         return false;
                 }
                 catch (System.Exception ex)
@@ -263,9 +263,9 @@ namespace UI
             {
                 try
                 {
-                    JsonUnit c1 = (JsonUnit)_col.ownerData;
-                    JsonUnitType c2 = (JsonUnitType)_col.ownerData2;
-                    this.items_.ResetInventoryUnit(_col, c1, c2);
+                    JsonUnit unit = (JsonUnit)_col.ownerData;
+                    JsonUnitType unitType = (JsonUnitType)_col.ownerData2;
+                    this.items_.ResetInventoryUnit(_col, unit, unitType);
                 }
                 catch (System.Exception ex)
                 {
@@ -294,34 +294,34 @@ namespace UI
         /// </summary>
         public void RefreshAll()
         {
-            List<_dialog_column> objList = new List<_dialog_column>();
-            List<string> stringList1 = new List<string>();
+            List<_dialog_column> emptiedColumns = new List<_dialog_column>();
+            List<string> shownItemIds = new List<string>();
             foreach (_dialog_column c in this.Owner.columns_)
             {
                 if (c != null)
                 {
                     if (this.isItemCategory)
                     {
-                        JsonGameItem jsonGameItem1 = (JsonGameItem)c.ownerData;
-                        JsonGameItem jsonGameItem2;
+                        JsonGameItem shownItem = (JsonGameItem)c.ownerData;
+                        JsonGameItem currentItem;
                         // The lookup uses abs_me.items, while GetProduct reads
                         // Player.inventoryItems; ids found here are recorded so they are not added
                         // a second time below.
-                        if (Mode.abs_me.items.TryGetValue(jsonGameItem1.id, out jsonGameItem2))
-                            stringList1.Add(jsonGameItem2.id);
+                        if (Mode.abs_me.items.TryGetValue(shownItem.id, out currentItem))
+                            shownItemIds.Add(currentItem.id);
                         else
-                            jsonGameItem1.count = 0;
+                            shownItem.count = 0;
                     }
                     if (!this.RefreshColumn(c))
-                        objList.Add(c);
+                        emptiedColumns.Add(c);
                 }
             }
-            bool flag = false;
-            if (objList.Count > 0)
+            bool changed = false;
+            if (emptiedColumns.Count > 0)
             {
-                foreach (_dialog_column column in objList)
+                foreach (_dialog_column column in emptiedColumns)
                     Object.Destroy(column.gameObject);
-                flag = true;
+                changed = true;
             }
             if (this.isItemCategory)
             {
@@ -329,14 +329,14 @@ namespace UI
                 {
                     // Contains is a linear search, so this pass is quadratic in the number of
                     // items.
-                    if (!stringList1.Contains(jsonGameItem.id))
+                    if (!shownItemIds.Contains(jsonGameItem.id))
                     {
                         this.AddColumn(this.categoryIndex, jsonGameItem);
-                        flag = true;
+                        changed = true;
                     }
                 }
             }
-            if (!flag)
+            if (!changed)
                 return;
             this.RepositionLater();
         }

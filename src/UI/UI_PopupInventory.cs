@@ -248,32 +248,32 @@ namespace UI
 					if (Mode.meta.gameItemTypes.TryGetValue(itemId, out gameItemType))
 					{
 						var isMineDetector = "mine-detector" == gameItemType.category;
-						var isDynaite = "dynamite" == gameItemType.category;
+						var isDynamite = "dynamite" == gameItemType.category;
 
 						// Every item that is not a mine detector or dynamite counts as an obstacle
 						// here, whether or not its category is "obstacle".
-						bool isObstacle = !isMineDetector && !isDynaite;
+						bool isObstacle = !isMineDetector && !isDynamite;
 
 						if ( gameItemType.category == "obstacle" || !isObstacle )
 						{
-							JsonCombatObstacleType comabt ;
+							JsonCombatObstacleType obstacleType ;
 							// Mine detectors and dynamite get in even without an obstacle entry,
-							// so comabt can be null further down.
-							if (Mode.meta.combatObstacleTypes.TryGetValue(gameItemType.id, out comabt) || !isObstacle)
+							// so obstacleType can be null further down.
+							if (Mode.meta.combatObstacleTypes.TryGetValue(gameItemType.id, out obstacleType) || !isObstacle)
 							{								
-								var isMine = ( comabt != null && comabt.category == "mine" );
-								if ( comabt != null)
+								var isMine = ( obstacleType != null && obstacleType.category == "mine" );
+								if ( obstacleType != null)
 								{
 									if (!isMine && !isObstacle)
 									{
 
 										// 장애물 HP
-										name += "\n[" + Util.ColorGameOrangeStr + "]" + LangConf.GetText("text_hp") + " " + comabt.hp;
+										name += "\n[" + Util.ColorGameOrangeStr + "]" + LangConf.GetText("text_hp") + " " + obstacleType.hp;
 									}
 									else if( isMine )
 									{
 										// 지뢰
-										name += "\n[" + Util.ColorGameOrangeStr + "]" + LangConf.GetText("text_ability_attack") + " " + comabt.damage;
+										name += "\n[" + Util.ColorGameOrangeStr + "]" + LangConf.GetText("text_ability_attack") + " " + obstacleType.damage;
 
 									}
 								}
@@ -292,7 +292,7 @@ namespace UI
 								// no longer be bought once the count reaches the cap.
 								if(isObstacle)
 								{
-									int maxCount = !isMine ? Util_ServerValue.PVP.GetMaxMyObstacleCount(comabt) : Util_ServerValue.PVP.GetMaxEnemyObstacleCount( comabt);
+									int maxCount = !isMine ? Util_ServerValue.PVP.GetMaxMyObstacleCount(obstacleType) : Util_ServerValue.PVP.GetMaxEnemyObstacleCount( obstacleType);
 									isReachable = count < maxCount;
 									_col.Have.Count.label_.text = TooltipUtil.GetMinMaxValueString( count, maxCount);
 								}
