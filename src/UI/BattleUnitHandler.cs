@@ -1900,8 +1900,7 @@ public class BattleUnitHandler : DialogHandlerBase
 
         if (jsonCombat != null && ju != null)
         {
-            // The result is named as if true means not usable, and the unit is refused when it is
-            // true.
+            // A unit type this combat does not allow is refused.
             bool isNotUsableUnitType = CombatHelper.IsUnusableUnitType(ju.unit_type, jsonCombat);
 
             if (isNotUsableUnitType)
