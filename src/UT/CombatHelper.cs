@@ -89,24 +89,24 @@ namespace UT
 		/// </summary>
 		public static int CalculateTotalFuel()
 		{
-			int list = 0;
+			int total = 0;
 			foreach (var fieldUnit in WarcloudApp.BF.CoreScript.MyFieldUnits.Values)
 			{
 				if (fieldUnit.bunit != null && fieldUnit.bunit.Type.jvalue_.combat_cost != null)
-					list += fieldUnit.bunit.Type.jvalue_.combat_cost.fuel;
+					total += fieldUnit.bunit.Type.jvalue_.combat_cost.fuel;
 			}
-			return list;
+			return total;
 		}
 
 		public static int CalculateTotalSupply()
 		{
-			int list = 0;
+			int total = 0;
 			foreach (var fieldUnit in WarcloudApp.BF.CoreScript.MyFieldUnits.Values)
 			{
 				if (fieldUnit.bunit != null && fieldUnit.bunit.Type.jvalue_.combat_cost != null)
-					list += fieldUnit.bunit.Type.jvalue_.combat_cost.supply;
+					total += fieldUnit.bunit.Type.jvalue_.combat_cost.supply;
 			}
-			return list;
+			return total;
 		}
 		
 		/// <summary>
