@@ -113,9 +113,9 @@ public class UnitBonusGrid : UI.ScriptBase
 	/// </summary>
 	Vector3 GetButtonPos(int index)
 	{
-		int row = index % maxWidth;
-		int col = index / maxWidth;
-		return new Vector3(row * width, -col * height, 0);
+		int col = index % maxWidth;
+		int row = index / maxWidth;
+		return new Vector3(col * width, -row * height, 0);
 	}
 
 	void HideTooltip()
