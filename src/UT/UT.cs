@@ -134,35 +134,35 @@ public class MemoryChecker
     }
 
     /// <summary>
-    /// Despite its name, the value is bytes per pixel: e.g. a 1024x1024 RGBA32 texture gives
+    /// The size in bytes, from each format's bytes per pixel: e.g. a 1024x1024 RGBA32 texture gives
     /// 1024*1024*4 = 4194304. Formats not listed default to 4.
     /// </summary>
     public static int GetTextureSize(Texture2D tex)
     {
-        float bitsPerPixel = 4;
+        float bytesPerPixel = 4;
         switch (tex.format)
         {
-            case TextureFormat.Alpha8: bitsPerPixel = 1; break;
-            case TextureFormat.ARGB4444: bitsPerPixel = 2; break;
-            case TextureFormat.RGB24: bitsPerPixel = 3; break;
-            case TextureFormat.RGBA32: bitsPerPixel = 4; break;
-            case TextureFormat.ARGB32: bitsPerPixel = 4; break;
-            case TextureFormat.RGB565: bitsPerPixel = 2; break;
-            case TextureFormat.DXT1: bitsPerPixel = 0.5f; break;
-            case TextureFormat.DXT5: bitsPerPixel = 1; break;
-            case TextureFormat.BGRA32: bitsPerPixel = 4; break;
-            case TextureFormat.PVRTC_RGB2: bitsPerPixel = 0.25f; break;
-            case TextureFormat.PVRTC_RGB4: bitsPerPixel = 0.5f; break;
-            case TextureFormat.PVRTC_RGBA2: bitsPerPixel = 0.25f; break;
-            case TextureFormat.PVRTC_RGBA4: bitsPerPixel = 0.5f; break;
-            case TextureFormat.ETC_RGB4: bitsPerPixel = 0.5f; break;
-            case TextureFormat.ATC_RGB4: bitsPerPixel = 4; break;
-            case TextureFormat.ATC_RGBA8: bitsPerPixel = 4; break;
-            case TextureFormat.ATF_RGB_DXT1: bitsPerPixel = 0.5f; break;
+            case TextureFormat.Alpha8: bytesPerPixel = 1; break;
+            case TextureFormat.ARGB4444: bytesPerPixel = 2; break;
+            case TextureFormat.RGB24: bytesPerPixel = 3; break;
+            case TextureFormat.RGBA32: bytesPerPixel = 4; break;
+            case TextureFormat.ARGB32: bytesPerPixel = 4; break;
+            case TextureFormat.RGB565: bytesPerPixel = 2; break;
+            case TextureFormat.DXT1: bytesPerPixel = 0.5f; break;
+            case TextureFormat.DXT5: bytesPerPixel = 1; break;
+            case TextureFormat.BGRA32: bytesPerPixel = 4; break;
+            case TextureFormat.PVRTC_RGB2: bytesPerPixel = 0.25f; break;
+            case TextureFormat.PVRTC_RGB4: bytesPerPixel = 0.5f; break;
+            case TextureFormat.PVRTC_RGBA2: bytesPerPixel = 0.25f; break;
+            case TextureFormat.PVRTC_RGBA4: bytesPerPixel = 0.5f; break;
+            case TextureFormat.ETC_RGB4: bytesPerPixel = 0.5f; break;
+            case TextureFormat.ATC_RGB4: bytesPerPixel = 4; break;
+            case TextureFormat.ATC_RGBA8: bytesPerPixel = 4; break;
+            case TextureFormat.ATF_RGB_DXT1: bytesPerPixel = 0.5f; break;
         }
 
         // Mipmaps are not included, and the int overflows above about 2 GB.
-        int size = (int)(tex.width * tex.height * bitsPerPixel);
+        int size = (int)(tex.width * tex.height * bytesPerPixel);
         return size;
     }
 
