@@ -179,7 +179,7 @@ public class UnitControl: UI.ScriptBase
             var ju = this.unit.ju_;
             var isDead = ju.hp == 0;
             var breathingYDelta = 10.0f;
-            var breathingDurationSeconds = 17.0f;
+            var breathingTopYDelta = 17.0f;
             var bodyColor = unit.body.color;
             
             bodyColor.a = (isDead == false ? 1.0f : 0.5f);
@@ -200,8 +200,8 @@ public class UnitControl: UI.ScriptBase
                 {
                     var tpos = pos;
                     // The dead unit bobs between the raised height and orgBodyHeight plus
-                    // breathingDurationSeconds, which is used here as a height offset.
-                    tpos.y = orgBodyHeight + breathingDurationSeconds;
+                    // breathingTopYDelta.
+                    tpos.y = orgBodyHeight + breathingTopYDelta;
                     
                     if (tween_effect)
                     {
