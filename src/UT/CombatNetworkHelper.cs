@@ -210,23 +210,20 @@ namespace UT
 						jvalue.max_turn = Util_ServerValue.Corps.GetMaxTurn(jvalue.version);
 						bool attacker_have_tactic = false;
 						bool defender_have_tactic = false;
-						// The names are crossed: an attacker tactic found in any result sets
-						// defender_have_tactic, and the reverse. The checks below use these flags
-						// with the same crossing, so the two must be changed together.
 						for(int k=0;k<results.Length;k++) {
 							if(results[k].attacker_tactic_order >= 0 && !string.IsNullOrEmpty(results[k].attacker_tactic_id))
-								defender_have_tactic = true;
-							if(results[k].defender_tactic_order >= 0 && !string.IsNullOrEmpty(results[k].defender_tactic_id))
 								attacker_have_tactic = true;
+							if(results[k].defender_tactic_order >= 0 && !string.IsNullOrEmpty(results[k].defender_tactic_id))
+								defender_have_tactic = true;
 						}
-						if(defender_have_tactic) {
+						if(attacker_have_tactic) {
 							jvalue.attacker_tactic_id = _issue.corpsCombat.myOriginalCorps.tactic_id;
 							jvalue.attacker_tactic_order = _issue.corpsCombat.myOriginalCorps.tactic_order;
 						}else {
 							jvalue.attacker_tactic_id = string.Empty;
 							jvalue.attacker_tactic_order = -1;
 						}
-						if(attacker_have_tactic) {
+						if(defender_have_tactic) {
 							jvalue.defender_tactic_id = _issue.corpsCombat.enemyOriginalCorps.tactic_id;
 							jvalue.defender_tactic_order = _issue.corpsCombat.enemyOriginalCorps.tactic_order;
 						}else {
