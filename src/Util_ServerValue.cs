@@ -3,7 +3,7 @@ using System.Collections;
 using UT;
 
 public class Util_ServerValue {
-	public const int FURY_MAX = 100;
+	public const int LEADERSHIP_MAX = 100;
     public const string AND_BUNDLE_ID = "com.fenrevio.warstory"; 
     public const string IOS_BUNDLE_ID = "com.jaltatro.warstory.one"; 
 	
@@ -1710,11 +1710,11 @@ public class Util_ServerValue {
         /// <summary>
         /// An unknown rank falls back to DefaultRank. If that is missing too, rankInfo stays null
         /// and this throws. Leadership is capped at ladder_combat_leadership_max, which defaults to
-        /// FURY_MAX.
+        /// LEADERSHIP_MAX.
         /// </summary>
         public static int GetLeadership(string rank)
         {
-            int leadershipMax = Util_ServerValue.GetConfigInt("ladder_combat_leadership_max", Util_ServerValue.FURY_MAX);
+            int leadershipMax = Util_ServerValue.GetConfigInt("ladder_combat_leadership_max", Util_ServerValue.LEADERSHIP_MAX);
 			
 			JsonRankInfo rankInfo;
 			Mode.meta.rankInfo.TryGetValue(rank, out rankInfo);
