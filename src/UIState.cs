@@ -4,9 +4,9 @@ using UnityEngine;
 public class UIState
 {
 	/// <summary>
-	/// One bit per UIProperty; adding a property means growing this size too.
+	/// One bit per UIProperty.
 	/// </summary>
-	private BitArray properties = new BitArray( 9, false );
+	private BitArray properties = new BitArray( (int)UIProperty.Max_Property, false );
 
     public enum State : int
 	{

@@ -877,8 +877,8 @@ public partial class Util
 			{
 				// Isometric layout: each step in i moves right 64 and up 32, each step in j moves
 				// left 64 and up 32. For i=2, j=1 the tile sits at (64, 96).
-				int xPos = ( i - j ) * 64;
-				int zPos = ( i + j ) * 32;
+				int xPos = ( i - j ) * WarcloudApp.TileWidthHalf;
+				int zPos = ( i + j ) * WarcloudApp.TileHeightHalf;
 
 				// Tiles are taken row-major from FloorTiles, so latticeSize must be at most 3 (9
 				// planes); with 4 the index reaches 15 and throws.
