@@ -926,8 +926,7 @@ public class UnitControl: UI.ScriptBase
         Vector3 centeredPos = Util.GetLattice(WarcloudApp.mapBuildingHelper, startPos);
         TilePosition[] posStatus = WarcloudApp.BC.camp.GetPosStatus(centeredPos, size);
 
-        // Only runs when the request was actually sent; a false return means a request was already
-        // pending or support is off, so no effect or supported mark is added.
+        // The unit settles only where every tile it would cover is empty.
         for (int i = 0; i < size * size; i++)
             if (posStatus[i].status != TilePosition.Empty)
                 return false;

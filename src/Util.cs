@@ -571,8 +571,8 @@ public partial class Util
         float fFixY = 0f;
         int size = Util.GetBuildingSize(_go);
         fFixY = size * WarcloudApp.TileHeightHalf;
-        // Worked example: a building at y = -320 with size 2 and TileHeightHalf 16 gets fFixY =
-        // 32, so the depth is (int)(100 + (320 - 32) / 16) = 118. The int cast drops fractions, so
+        // Worked example: a building at y = -320 with size 2 and TileHeightHalf 32 gets fFixY =
+        // 64, so the depth is (int)(100 + (320 - 64) / 16) = 116. The int cast drops fractions, so
         // buildings within 16 units of adjusted y share a depth.
         return (int)(100 + (-_go.transform.position.y - fFixY) / 16);
     }
@@ -583,8 +583,8 @@ public partial class Util
         int size = 1;
         fFixY = size * WarcloudApp.TileHeightHalf;
         // This is the same formula as GetCommonBuildingDepth, with the size fixed at 1 and the
-        // sign already flipped into a z value. Worked example: pos.y = -320 with TileHeightHalf 16
-        // gives -(int)(100 + 304 / 16) = -119.
+        // sign already flipped into a z value. Worked example: pos.y = -320 with TileHeightHalf 32
+        // gives -(int)(100 + 288 / 16) = -118.
         return -(int)(100 + (-pos.y - fFixY) / 16);
     }
 
