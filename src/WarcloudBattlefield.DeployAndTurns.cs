@@ -853,7 +853,7 @@ public partial class WarcloudBattlefield : MonoBehaviour
 				if( enemy.units != null ) {
 					// In the battle editor any boss unit in the enemy force turns on the boss HP
 					// panel as well.
-					isSecretWeaponCombat = Array.Find(enemy.units, bzb ?? (bzb=(JsonCombatUnit jcu) => {
+					isSecretWeaponCombat = Array.Find(enemy.units, sHasBossUnitPredicate ?? (sHasBossUnitPredicate=(JsonCombatUnit jcu) => {
 						return TypeUtil.isBossUnit(jcu.unit_type);
 					})) != null;
 				}
@@ -865,7 +865,7 @@ public partial class WarcloudBattlefield : MonoBehaviour
 			if( enemy.units != null ) {
 				// The first boss found in the enemy force gets the panel; none found means no
 				// panel.
-				boss = Array.Find(enemy.units, bzc ?? (bzc=(JsonCombatUnit jcu) => {
+				boss = Array.Find(enemy.units, sFindBossUnitPredicate ?? (sFindBossUnitPredicate=(JsonCombatUnit jcu) => {
 					return TypeUtil.isBossUnit(jcu.unit_type);
 				}));
 			}

@@ -21,8 +21,8 @@ public partial class WarcloudBattlefield : MonoBehaviour {
 	// The turn and unit of the last automatic command, so one round is never run twice.
 	string mAutoCommandFor;
 
-	static Predicate<JsonCombatUnit> bzb;
-	static Predicate<JsonCombatUnit> bzc;
+	static Predicate<JsonCombatUnit> sHasBossUnitPredicate;
+	static Predicate<JsonCombatUnit> sFindBossUnitPredicate;
 
 	// Cells of a drag that are previewed by the battle arrow.
 	const float battleArrowHeight = 40f;
