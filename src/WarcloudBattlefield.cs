@@ -658,13 +658,13 @@ public partial class WarcloudBattlefield : MonoBehaviour {
 			int max_leadership = _combatType.max_unit + Util_ServerValue.Combat.GetExtraCombatLeadership();
 
 			JsonCombatUnit[] enemyCombatUnits = _issue.corpsCombat.enemyForce.units;
-	    	List<JsonCombatUnitType> supportAndCommonUnits = new List<JsonCombatUnitType>();
+	    	List<JsonCombatUnitType> liveEnemyUnits = new List<JsonCombatUnitType>();
 	    	for( int ni = 0; ni < enemyCombatUnits.Length; ni++ ){
 		        if(enemyCombatUnits[ni].hp>0){
-		        	supportAndCommonUnits.Add(JsonCombatUnitType.Create(enemyCombatUnits[ni]));
+		        	liveEnemyUnits.Add(JsonCombatUnitType.Create(enemyCombatUnits[ni]));
 		        }
 	    	}
-	    	JsonCombatUnitType[] enemyRelayUnits = supportAndCommonUnits.ToArray();
+	    	JsonCombatUnitType[] enemyRelayUnits = liveEnemyUnits.ToArray();
 	        enemyUnitTypes = enemyRelayUnits;
 
 		}else if( _combatType.enemy_units != null ){
@@ -692,10 +692,10 @@ public partial class WarcloudBattlefield : MonoBehaviour {
 
 			// Only units that arrive at turn 0 are deployed now, or every unit in the battle
 			// editor.
-			bool disableVanillaAlphaEnforcer = jtbt.incoming_turn == 0;
-			disableVanillaAlphaEnforcer |= DebugConfig.isBattleEditor;
+			bool deployNow = jtbt.incoming_turn == 0;
+			deployNow |= DebugConfig.isBattleEditor;
 
-            if ( disableVanillaAlphaEnforcer ) {
+            if ( deployNow ) {
                 Helper.Net.FixEnemyUnit( jtbt );
 				CreateDeployUnit( jtbt, "enemy", false, JInvasion, _combatType, (_combatType.isTotalWar || _combatType.isCorpsCombat), _issue, loop );
             }
