@@ -28,7 +28,7 @@ public class CombatSimulator
         {
             bcg = delegate(StartBattle.Response response)
             {
-				if (Mode.CurrentCombat != null && Mode.CurrentCombat.IsProgress())
+				if (Mode.CurrentCombat != null && Mode.CurrentCombat.IsProgressOrEnded())
 				{
 					Mode.CurrentCombat.Update(response.combat);
 					

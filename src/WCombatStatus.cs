@@ -137,9 +137,9 @@ public class WCombatStatus
 		return false;
 	}
 	/// <summary>
-	/// This also returns true for any ended status, not only "progress".
+	/// True while the combat is in progress and also once it has ended (won, lost or retreated).
 	/// </summary>
-	public bool IsProgress()
+	public bool IsProgressOrEnded()
 	{
 		if(IsWinLose())
 			return true;

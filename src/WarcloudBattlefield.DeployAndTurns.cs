@@ -458,7 +458,7 @@ public partial class WarcloudBattlefield : MonoBehaviour
 	/// Enemy moves are prepared only while the combat is in progress.
 	/// </summary>
 	public void PrepareEnemyBattleRound(string [] _border) {
-		if (!Mode.CurrentCombat.IsProgress ())
+		if (!Mode.CurrentCombat.IsProgressOrEnded ())
 			return;
 		
 		StartCoroutine(CO_PrepareEnemyBattleRound(_border));
@@ -754,7 +754,7 @@ public partial class WarcloudBattlefield : MonoBehaviour
 			return ;
 		}
 	
-		if (Mode.CurrentCombat == null || !Mode.CurrentCombat.IsProgress()) {
+		if (Mode.CurrentCombat == null || !Mode.CurrentCombat.IsProgressOrEnded()) {
 			return ;
 		}
 	

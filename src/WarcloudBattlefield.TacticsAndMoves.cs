@@ -69,7 +69,7 @@ public partial class WarcloudBattlefield : MonoBehaviour {
 			if (activeFighter_ == null || activeFighter_.isEnemy) {
 				return false;
 			}
-			if (Mode.CurrentCombat == null || !Mode.CurrentCombat.IsProgress()) {
+			if (Mode.CurrentCombat == null || !Mode.CurrentCombat.IsProgressOrEnded()) {
 				return false;
 			}
 			bool ready = false;
@@ -493,7 +493,7 @@ public partial class WarcloudBattlefield : MonoBehaviour {
 	/// player picks its target. Waits for the fights still playing.
 	/// </summary>
 	public void PrepareMyBattleRound() {
-		if (Mode.CurrentCombat == null || !Mode.CurrentCombat.IsProgress()) {
+		if (Mode.CurrentCombat == null || !Mode.CurrentCombat.IsProgressOrEnded()) {
 			return;
 		}
 		if (inFight || listFightInfo.Count > 0) {
@@ -573,7 +573,7 @@ public partial class WarcloudBattlefield : MonoBehaviour {
 		if (fu == null || fu.bunit == null || fu.isEnemy || !fu.IsAlive()) {
 			return false;
 		}
-		if (inFight || Mode.CurrentCombat == null || !Mode.CurrentCombat.IsProgress()) {
+		if (inFight || Mode.CurrentCombat == null || !Mode.CurrentCombat.IsProgressOrEnded()) {
 			return false;
 		}
 		if (ContentsConfig.freeBattleMove) {

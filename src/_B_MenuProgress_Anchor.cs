@@ -531,7 +531,7 @@ public class _B_MenuProgress_Anchor : UI.ScriptBase
 			    yesCB: () => {
 			    	// The force win is skipped if the battle already finished while the prompt was
 			    	// open.
-			    	if (Mode.CurrentCombat != null && Mode.CurrentCombat.IsProgress())
+			    	if (Mode.CurrentCombat != null && Mode.CurrentCombat.IsProgressOrEnded())
 			    	{
 			    		//
 			    		// Force Win
