@@ -55,15 +55,15 @@ public partial class WarcloudBattlefield : MonoBehaviour
 		string[] array = name.Split(c);
 		if (array.Length == 5)
 		{
-			int num = int.Parse(array[1]);
-			int num2 = int.Parse(array[2]);
+			int x = int.Parse(array[1]);
+			int y = int.Parse(array[2]);
 			if ("1" == array[0])
 			{
-				return this.Field1_[num, num2];
+				return this.Field1_[x, y];
 			}
 			if ("2" == array[0])
 			{
-				return this.Field2_[num, num2];
+				return this.Field2_[x, y];
 			}
 		}
 		return null;
@@ -110,15 +110,15 @@ public partial class WarcloudBattlefield : MonoBehaviour
 		string[] array = name.Split(c);
 		if (array.Length == 5)
 		{
-			int num = int.Parse(array[1]);
-			int num2 = int.Parse(array[2]);
+			int x = int.Parse(array[1]);
+			int y = int.Parse(array[2]);
 			if ("1" == array[0])
 			{
-				return this.Field1_[num, num2];
+				return this.Field1_[x, y];
 			}
 			if ("2" == array[0])
 			{
-				return this.Field2_[num, num2];
+				return this.Field2_[x, y];
 			}
 		}
 		return null;
@@ -143,11 +143,11 @@ public partial class WarcloudBattlefield : MonoBehaviour
 		{
 			for (int j = 0; j < _size.y; j++)
 			{
-				int num = _x + i;
-				int num2 = _y + j;
-				if (this.IsValidBorder(num, num2))
+				int x = _x + i;
+				int y = _y + j;
+				if (this.IsValidBorder(x, y))
 				{
-					FieldUnit fieldUnit = fields[num, num2];
+					FieldUnit fieldUnit = fields[x, y];
 					if (!fieldUnit.isEmpty)
 					{
 						// A cell held by ignoreCheckBU itself still counts as free, so a unit can
@@ -177,10 +177,10 @@ public partial class WarcloudBattlefield : MonoBehaviour
 				// Columns are visited in the order given by searchIndexY rather than 0 to 4, so
 				// the first free footprint found depends on that order; rows are always scanned
 				// from 0 upward. Returns null if no footprint fits.
-				int num = this.searchIndexY[j];
-				if (this.IsEmptyBorder(fields, i, num, _size))
+				int y = this.searchIndexY[j];
+				if (this.IsEmptyBorder(fields, i, y, _size))
 				{
-					FieldUnit result = fields[i, num];
+					FieldUnit result = fields[i, y];
 					if (DebugHelper.enableLog)
 					{
 						UnityEngine.Debug.Log(string.Concat(new object[]
@@ -190,7 +190,7 @@ public partial class WarcloudBattlefield : MonoBehaviour
 							" --> (",
 							i,
 							", ",
-							num,
+							y,
 							")"
 						}));
 					}
@@ -203,13 +203,13 @@ public partial class WarcloudBattlefield : MonoBehaviour
 	
 	public FieldUnit GetEmptyBunkerBorder(BattleUnit bu, bool myField)
 	{
-		FieldUnit[,] array = (!myField) ? this.Field2_ : this.Field1_;
+		FieldUnit[,] fields = (!myField) ? this.Field2_ : this.Field1_;
 		for (int i = 0; i < 5; i++)
 		{
 			for (int j = 0; j < 5; j++)
 			{
-				int num = this.searchIndexY[j];
-				FieldUnit fieldUnit = array[i, num];
+				int y = this.searchIndexY[j];
+				FieldUnit fieldUnit = fields[i, y];
 				// Unlike GetEmptyBorder this checks only the single anchor cell and asks the cell
 				// itself whether the unit may deploy there, without checking a multi-cell
 				// footprint.
@@ -238,12 +238,12 @@ public partial class WarcloudBattlefield : MonoBehaviour
 				// becomes 4 - y, then the unit size minus one is subtracted so the exported cell
 				// is the opposite corner of the footprint. For example a 2x1 unit at x=1 on the
 				// left gives 4-1-1 = 2.
-				int num = (!current.isLeftArea) ? current.x : (4 - current.x);
-				int num2 = 4 - current.y;
-				num -= (int)(size_.x - 1f);
-				num2 -= (int)(size_.y - 1f);
-				list.Add(num.ToString());
-				list.Add(num2.ToString());
+				int x = (!current.isLeftArea) ? current.x : (4 - current.x);
+				int y = 4 - current.y;
+				x -= (int)(size_.x - 1f);
+				y -= (int)(size_.y - 1f);
+				list.Add(x.ToString());
+				list.Add(y.ToString());
 			}
 		}
 		return list;
@@ -251,16 +251,16 @@ public partial class WarcloudBattlefield : MonoBehaviour
 
 	public int GetDeployedUnitLeadership()
 	{
-		int num = 0;
+		int leadership = 0;
 		List<string> list = new List<string>();
 		foreach (FieldUnit current in this.myFieldUnits_.Values)
 		{
 			if (current.bunit != null && "cat-myunit" == current.category)
 			{
-				num += current.bunit.Type.jvalue_.leadership;
+				leadership += current.bunit.Type.jvalue_.leadership;
 			}
 		}
-		return num;
+		return leadership;
 	}
 
 	public List<string> GetDeployObstacleString()
@@ -271,7 +271,7 @@ public partial class WarcloudBattlefield : MonoBehaviour
 	public List<string> GetDeployObstacleString(bool onlyLeftSide)
 	{
 		List<string> list = new List<string>();
-		List<JsonPosition> list2 = new List<JsonPosition>();
+		List<JsonPosition> exportedPositions = new List<JsonPosition>();
 		foreach (FieldUnit current in this.obstacleUnits_.Values)
 		{
 			if (current.obstacle_ != null)
@@ -280,26 +280,26 @@ public partial class WarcloudBattlefield : MonoBehaviour
 				if (!onlyLeftSide || (onlyLeftSide && current.isLeftArea))
 				{
 					JsonCombatObstacle obstacle_ = current.obstacle_;
-					bool flag = false;
+					bool alreadyExported = false;
 					// Bunker entries are de-duplicated by position, since one bunker can occupy
 					// several field cells; other obstacle types are exported once per field cell
 					// even if they share a position.
 					if (obstacle_.obstacle_type.StartsWith("bunker"))
 					{
-						foreach (JsonPosition current2 in list2)
+						foreach (JsonPosition position in exportedPositions)
 						{
-							if (current2.x == obstacle_.x && current2.y == obstacle_.y)
+							if (position.x == obstacle_.x && position.y == obstacle_.y)
 							{
-								flag = true;
+								alreadyExported = true;
 							}
 						}
 					}
-					if (!flag)
+					if (!alreadyExported)
 					{
 						list.Add(obstacle_.obstacle_type);
 						list.Add(obstacle_.x.ToString());
 						list.Add(obstacle_.y.ToString());
-						list2.Add(new JsonPosition(obstacle_.x, obstacle_.y));
+						exportedPositions.Add(new JsonPosition(obstacle_.x, obstacle_.y));
 					}
 				}
 			}
@@ -319,15 +319,15 @@ public partial class WarcloudBattlefield : MonoBehaviour
 					JsonPosition jsonPosition = GetJsonPosition(current);
 					// The unit position is packed as x * 100 + y, for example (3, 4) becomes 304,
 					// and is followed by the mirrored footprint corner as in GetFieldUnitsString.
-					int num = jsonPosition.x * 100 + jsonPosition.y;
-					list.Add(num.ToString());
+					int packedPosition = jsonPosition.x * 100 + jsonPosition.y;
+					list.Add(packedPosition.ToString());
 					UnityEngine.Vector2 size_ = current.bunit.Type.size_;
-					int num2 = (!current.isLeftArea) ? current.x : (4 - current.x);
-					int num3 = 4 - current.y;
-					num2 -= (int)(size_.x - 1f);
-					num3 -= (int)(size_.y - 1f);
-					list.Add(num2.ToString());
-					list.Add(num3.ToString());
+					int x = (!current.isLeftArea) ? current.x : (4 - current.x);
+					int y = 4 - current.y;
+					x -= (int)(size_.x - 1f);
+					y -= (int)(size_.y - 1f);
+					list.Add(x.ToString());
+					list.Add(y.ToString());
 				}
 			}
 		}
@@ -339,12 +339,12 @@ public partial class WarcloudBattlefield : MonoBehaviour
 		JsonCombatUnit jsonCombatUnit = fu.bunit.jcvalue_;
 		JsonPosition jsonPosition = GetJsonPosition(fu);
 		// Units without combat data are exported at level 1.
-		int num = (jsonCombatUnit == null) ? 1 : jsonCombatUnit.level;
-		string text = string.Concat(new object[]
+		int level = (jsonCombatUnit == null) ? 1 : jsonCombatUnit.level;
+		string line = string.Concat(new object[]
 		{
 			fu.bunit.Type.jvalue_.id,
 			" ",
-			num,
+			level,
 			" ",
 			jsonPosition.x,
 			" ",
@@ -354,19 +354,19 @@ public partial class WarcloudBattlefield : MonoBehaviour
 		// at least one extra ability or extra visual; abilities come before visuals.
 		if (jsonCombatUnit != null && ((jsonCombatUnit.extraAbility != null && jsonCombatUnit.extraAbility.Length > 0) || (jsonCombatUnit.extraVisual != null && jsonCombatUnit.extraVisual.Length > 0)))
 		{
-			text += " low 0 ";
-			string text2 = string.Empty;
+			line += " low 0 ";
+			string events = string.Empty;
 			if (jsonCombatUnit.extraAbility != null)
 			{
 				string[] extraAbility = jsonCombatUnit.extraAbility;
 				for (int i = 0; i < extraAbility.Length; i++)
 				{
-					string text3 = extraAbility[i];
-					if (!string.IsNullOrEmpty(text2))
+					string ability = extraAbility[i];
+					if (!string.IsNullOrEmpty(events))
 					{
-						text2 += ",";
+						events += ",";
 					}
-					text2 += text3;
+					events += ability;
 				}
 			}
 			if (jsonCombatUnit.extraVisual != null)
@@ -374,17 +374,17 @@ public partial class WarcloudBattlefield : MonoBehaviour
 				string[] extraVisual = jsonCombatUnit.extraVisual;
 				for (int j = 0; j < extraVisual.Length; j++)
 				{
-					string text4 = extraVisual[j];
-					if (!string.IsNullOrEmpty(text2))
+					string visual = extraVisual[j];
+					if (!string.IsNullOrEmpty(events))
 					{
-						text2 += ",";
+						events += ",";
 					}
-					text2 += text4;
+					events += visual;
 				}
 			}
-			text += text2;
+			line += events;
 		}
-		return text;
+		return line;
 	}
 	
 	public void GetBattleEditorString(out string strMyUnits, out string strEnemyUnits, out string strObstacles)
@@ -461,31 +461,31 @@ public partial class WarcloudBattlefield : MonoBehaviour
 		}
 		if (jsonCombatUnitType.extraVisual != null && jsonCombatUnitType.extraVisual.Length > 0 || jsonCombatUnitType.extraAbility != null && jsonCombatUnitType.extraAbility.Length > 0)
 		{
-			string text = string.Empty;
+			string events = string.Empty;
 			if (jsonCombatUnitType.extraAbility != null)
 			{
-				string[] array = jsonCombatUnitType.extraAbility;
-				for (int i = 0; i < array.Length; i++)
+				string[] extraAbility = jsonCombatUnitType.extraAbility;
+				for (int i = 0; i < extraAbility.Length; i++)
 				{
-					string text2 = array[i];
-					if (!string.IsNullOrEmpty(text))
+					string ability = extraAbility[i];
+					if (!string.IsNullOrEmpty(events))
 					{
-						text += ",";
+						events += ",";
 					}
-					text += text2;
+					events += ability;
 				}
 			}
 			if (jsonCombatUnitType.extraVisual != null)
 			{
-				string[] array2 = jsonCombatUnitType.extraVisual;
-				for (int j = 0; j < array2.Length; j++)
+				string[] extraVisual = jsonCombatUnitType.extraVisual;
+				for (int j = 0; j < extraVisual.Length; j++)
 				{
-					string text3 = array2[j];
-					if (!string.IsNullOrEmpty(text))
+					string visual = extraVisual[j];
+					if (!string.IsNullOrEmpty(events))
 					{
-						text += ",";
+						events += ",";
 					}
-					text += text3;
+					events += visual;
 				}
 			}
 			// ai_type is always empty at this point, so any unit with extra abilities or visuals
@@ -502,24 +502,24 @@ public partial class WarcloudBattlefield : MonoBehaviour
 			{
 				jsonCombatUnitType.nickname = fu.bunit.Type.name_;
 			}
-			jsonCombatUnitType.events = text;
+			jsonCombatUnitType.events = events;
 		}
 		return jsonCombatUnitType;
 	}
 	
 	public void GetBattleEditorData(JsonCombatType jct, bool includePlayer)
 	{
-		int num = 0;
-		List<JsonCombatUnitType> list = new List<JsonCombatUnitType>();
-		List<JsonCombatUnitType> list2 = new List<JsonCombatUnitType>();
-		List<JsonCombatObstacleInstance> list3 = new List<JsonCombatObstacleInstance>();
+		int nextId = 0;
+		List<JsonCombatUnitType> enemyUnits = new List<JsonCombatUnitType>();
+		List<JsonCombatUnitType> npcUnits = new List<JsonCombatUnitType>();
+		List<JsonCombatObstacleInstance> obstacles = new List<JsonCombatObstacleInstance>();
 		string nationality = Mode.me.force.nationality;
 		foreach (FieldUnit current in this.myFieldUnits_.Values)
 		{
 			if (current.bunit != null && current.bunit.Type.nationality_ != nationality)
 			{
 				// Enemy units are numbered first, then the rest, sharing one running counter.
-				list.Add(this.CreateJsonCombatUnit(num++, current, jct));
+				enemyUnits.Add(this.CreateJsonCombatUnit(nextId++, current, jct));
 			}
 		}
 		foreach (FieldUnit current2 in this.myFieldUnits_.Values)
@@ -530,7 +530,7 @@ public partial class WarcloudBattlefield : MonoBehaviour
 				// jcvalue_ directly, so these units must carry combat data.
 				if (includePlayer || (!includePlayer && current2.bunit.jcvalue_.nickname != "player"))
 				{
-					list2.Add(this.CreateJsonCombatUnit(num++, current2, jct));
+					npcUnits.Add(this.CreateJsonCombatUnit(nextId++, current2, jct));
 				}
 			}
 		}
@@ -540,12 +540,12 @@ public partial class WarcloudBattlefield : MonoBehaviour
 			{
 				JsonCombatObstacle ob = current3.obstacle_;
 				JsonCombatObstacleInstance item = this.CreateCombatObstacleInstance(ob);
-				list3.Add(item);
+				obstacles.Add(item);
 			}
 		}
-		jct.enemy_units = list.ToArray();
-		jct.npc_units = list2.ToArray();
-		jct.obstacles = list3.ToArray();
+		jct.enemy_units = enemyUnits.ToArray();
+		jct.npc_units = npcUnits.ToArray();
+		jct.obstacles = obstacles.ToArray();
 	}
 	
 	public JsonCombatObstacleInstance CreateCombatObstacleInstance(JsonCombatObstacle ob)
@@ -599,72 +599,72 @@ public partial class WarcloudBattlefield : MonoBehaviour
 		{
 			return null;
 		}
-		tk2dSpriteAnimation tk2dSpriteAnimation = null;
+		tk2dSpriteAnimation spriteAnimation = null;
 		// When showDummyUnit is set, units on the right area use a placeholder animation instead
 		// of their own.
 		if (this.showDummyUnit && !_fu.isLeftArea)
 		{
-			tk2dSpriteAnimation = this.spriteAnimations_.GetDummy(_fu.bunit.Type.jvalue_);
+			spriteAnimation = this.spriteAnimations_.GetDummy(_fu.bunit.Type.jvalue_);
 		}
 		else
 		{
-			tk2dSpriteAnimation = this.spriteAnimations_.Get(_fu.bunit.Type.nationality_, _fu.bunit.Type.id_);
+			spriteAnimation = this.spriteAnimations_.Get(_fu.bunit.Type.nationality_, _fu.bunit.Type.id_);
 		}
-		GameObject gameObject;
-		if (null != tk2dSpriteAnimation)
+		GameObject unitObject;
+		if (null != spriteAnimation)
 		{
-			gameObject = (GameObject)UnityEngine.Object.Instantiate(this.prefabBattleUnitAni_);
+			unitObject = (GameObject)UnityEngine.Object.Instantiate(this.prefabBattleUnitAni_);
 		}
 		else
 		{
-			gameObject = (GameObject)UnityEngine.Object.Instantiate(this.prefabBattleUnit_);
+			unitObject = (GameObject)UnityEngine.Object.Instantiate(this.prefabBattleUnit_);
 		}
 		// The instantiated unit's collider is removed so clicks fall through to the lattice cells
 		// beneath it, which HitBorder reads by name.
-		if (gameObject.collider != null)
+		if (unitObject.collider != null)
 		{
-			UnityEngine.Object.Destroy(gameObject.collider);
+			UnityEngine.Object.Destroy(unitObject.collider);
 		}
-		gameObject.layer = LayerMask.NameToLayer("sprite");
+		unitObject.layer = LayerMask.NameToLayer("sprite");
 		if (_fu.isEnemy)
 		{
-			gameObject.name = _fu.bunit.jlink_.id_ + "-EnemyUnit";
+			unitObject.name = _fu.bunit.jlink_.id_ + "-EnemyUnit";
 		}
 		else
 		{
-			gameObject.name = _fu.bunit.jlink_.id_ + "-MyUnit";
+			unitObject.name = _fu.bunit.jlink_.id_ + "-MyUnit";
 		}
-		BattleUnitControl component = gameObject.GetComponent<BattleUnitControl>();
-		tk2dAnimatedSprite body = component.body;
+		BattleUnitControl control = unitObject.GetComponent<BattleUnitControl>();
+		tk2dAnimatedSprite body = control.body;
 		if (null != body)
 		{
-			body.anim = tk2dSpriteAnimation;
+			body.anim = spriteAnimation;
 			// Scale is multiplied, so it compounds with whatever scale the prefab already carries.
 			body.scale *= 0.7f;
 			body.Play("idle");
 		}
 		else if (DebugHelper.enableLog)
 		{
-			UnityEngine.Debug.LogError("not exist tk2dAnimatedSprite for UnitObject: " + gameObject.name);
+			UnityEngine.Debug.LogError("not exist tk2dAnimatedSprite for UnitObject: " + unitObject.name);
 		}
 		if (!_fu.isLeftArea)
 		{
 			// Units on the right area are mirrored so both sides face each other.
-			Util.SetReverseRender(gameObject);
+			Util.SetReverseRender(unitObject);
 		}
 		if (_fu.isEnemy)
 		{
-			gameObject.transform.parent = this.EnemyGroup.transform;
+			unitObject.transform.parent = this.EnemyGroup.transform;
 		}
 		else
 		{
-			gameObject.transform.parent = this.MyGroup.transform;
+			unitObject.transform.parent = this.MyGroup.transform;
 		}
-		if (component != null)
+		if (control != null)
 		{
-			component.SetBattleUnit(_fu.bunit);
+			control.SetBattleUnit(_fu.bunit);
 		}
-		return gameObject;
+		return unitObject;
 	}
 
 	public void RefreshAllUnitAnimation()
@@ -675,12 +675,12 @@ public partial class WarcloudBattlefield : MonoBehaviour
 		{
 			for (int j = 0; j < 5; j++)
 			{
-				FieldUnit jsonField = this.GetJsonField(i, j);
-				if (jsonField != null)
+				FieldUnit fu = this.GetJsonField(i, j);
+				if (fu != null)
 				{
-					if (jsonField.unitObject != null)
+					if (fu.unitObject != null)
 					{
-						this.RefreshUnitAnimation(jsonField);
+						this.RefreshUnitAnimation(fu);
 					}
 				}
 			}
@@ -696,13 +696,13 @@ public partial class WarcloudBattlefield : MonoBehaviour
 			{
 				if (battleUnitControl.body != null)
 				{
-					tk2dSpriteAnimation tk2dSpriteAnimation = this.spriteAnimations_.Get(fu.bunit.Type.nationality_, fu.bunit.Type.id_);
+					tk2dSpriteAnimation spriteAnimation = this.spriteAnimations_.Get(fu.bunit.Type.nationality_, fu.bunit.Type.id_);
 					// If no animation is found the current one keeps playing, but the unit binding
 					// and hiding visual are still refreshed.
-					if (tk2dSpriteAnimation != null)
+					if (spriteAnimation != null)
 					{
 						battleUnitControl.body.Stop();
-						battleUnitControl.body.anim = tk2dSpriteAnimation;
+						battleUnitControl.body.anim = spriteAnimation;
 						battleUnitControl.body.Play("idle");
 					}
 					battleUnitControl.SetBattleUnit(fu.bunit);
@@ -725,21 +725,21 @@ public partial class WarcloudBattlefield : MonoBehaviour
 		{
 			return null;
 		}
-		GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(this.prefabStanceImage_);
-		gameObject.transform.parent = _golattice.transform.parent;
+		GameObject stanceObject = (GameObject)UnityEngine.Object.Instantiate(this.prefabStanceImage_);
+		stanceObject.transform.parent = _golattice.transform.parent;
 		if (_enemy)
 		{
-			gameObject.transform.localPosition = _golattice.transform.localPosition + new Vector3(-80f, 70f, 0f);
+			stanceObject.transform.localPosition = _golattice.transform.localPosition + new Vector3(-80f, 70f, 0f);
 		}
 		else
 		{
-			gameObject.transform.localPosition = _golattice.transform.localPosition + new Vector3(80f, 70f, 0f);
+			stanceObject.transform.localPosition = _golattice.transform.localPosition + new Vector3(80f, 70f, 0f);
 		}
-		gameObject.renderer.material.mainTexture = Util.texTransparent_;
-		gameObject.renderer.material.SetColor("_Color", Util.White);
-		gameObject.renderer.material.mainTextureScale = new Vector2(1f, 1f);
-		gameObject.layer = LayerMask.NameToLayer("stance");
-		return gameObject;
+		stanceObject.renderer.material.mainTexture = Util.texTransparent_;
+		stanceObject.renderer.material.SetColor("_Color", Util.White);
+		stanceObject.renderer.material.mainTextureScale = new Vector2(1f, 1f);
+		stanceObject.layer = LayerMask.NameToLayer("stance");
+		return stanceObject;
 	}
 	
 	public GameObject AddBuffObject(GameObject _golattice, bool _enemy)
@@ -748,21 +748,21 @@ public partial class WarcloudBattlefield : MonoBehaviour
 		{
 			return null;
 		}
-		GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(this.prefabBuffImage_);
-		gameObject.transform.parent = _golattice.transform.parent;
+		GameObject buffObject = (GameObject)UnityEngine.Object.Instantiate(this.prefabBuffImage_);
+		buffObject.transform.parent = _golattice.transform.parent;
 		if (_enemy)
 		{
-			gameObject.transform.localPosition = _golattice.transform.localPosition + new Vector3(80f, -70f, 0f);
+			buffObject.transform.localPosition = _golattice.transform.localPosition + new Vector3(80f, -70f, 0f);
 		}
 		else
 		{
-			gameObject.transform.localPosition = _golattice.transform.localPosition + new Vector3(-80f, -70f, 0f);
+			buffObject.transform.localPosition = _golattice.transform.localPosition + new Vector3(-80f, -70f, 0f);
 		}
-		gameObject.renderer.material.mainTexture = Util.texTransparent_;
-		gameObject.renderer.material.SetColor("_Color", Util.White);
-		gameObject.renderer.material.mainTextureScale = new Vector2(1f, 1f);
-		gameObject.layer = LayerMask.NameToLayer("stance");
-		return gameObject;
+		buffObject.renderer.material.mainTexture = Util.texTransparent_;
+		buffObject.renderer.material.SetColor("_Color", Util.White);
+		buffObject.renderer.material.mainTextureScale = new Vector2(1f, 1f);
+		buffObject.layer = LayerMask.NameToLayer("stance");
+		return buffObject;
 	}
 	
 	public System.Collections.IEnumerator AddStatusObject(FieldUnit _fu, bool showUnitName)
@@ -782,8 +782,8 @@ public partial class WarcloudBattlefield : MonoBehaviour
 		{
 			yield break;
 		}
-		BattleUnitControl component = _fu.unitObject.GetComponent<BattleUnitControl>();
-		if (component != null)
+		BattleUnitControl control = _fu.unitObject.GetComponent<BattleUnitControl>();
+		if (control != null)
 		{
 			isUnit = true;
 		}
@@ -794,10 +794,10 @@ public partial class WarcloudBattlefield : MonoBehaviour
 		{
 			foreach (GameObject current in _fu.statusUI.attachUIList)
 			{
-				_battle_unit_hp_panel component2 = current.GetComponent<_battle_unit_hp_panel>();
-				if (component2 != null)
+				_battle_unit_hp_panel panel = current.GetComponent<_battle_unit_hp_panel>();
+				if (panel != null)
 				{
-					hpPanel = component2;
+					hpPanel = panel;
 					attachUI = current.gameObject.GetComponent<AttachUI>();
 					break;
 				}
@@ -807,20 +807,20 @@ public partial class WarcloudBattlefield : MonoBehaviour
 		// the old ones were deactivated; an inactive old pair is not reused.
 		if (attachUI == null || hpPanel == null || !attachUI.gameObject.activeInHierarchy || !hpPanel.gameObject.activeInHierarchy)
 		{
-			GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(WarcloudApp.BF.TT.BattleUnitStatusPrefab);
-			gameObject.transform.parent = _fu.unitObject.transform;
+			GameObject statusObject = (GameObject)UnityEngine.Object.Instantiate(WarcloudApp.BF.TT.BattleUnitStatusPrefab);
+			statusObject.transform.parent = _fu.unitObject.transform;
 			// The status panel hangs 180 units below the unit, while the hp panel is parented to
 			// the UI camera and follows the sprite through AttachUI.
-			gameObject.transform.localPosition = new Vector3(0f, -180f, -20f);
-			gameObject.layer = LayerMask.NameToLayer("sprite");
-			gameObject.transform.localRotation = Quaternion.Euler(0f, 0f, 0f);
+			statusObject.transform.localPosition = new Vector3(0f, -180f, -20f);
+			statusObject.layer = LayerMask.NameToLayer("sprite");
+			statusObject.transform.localRotation = Quaternion.Euler(0f, 0f, 0f);
 			GameObject battleUnitHPPrefab = WarcloudApp.BF.TT.BattleUnitHPPrefab;
-			GameObject gameObject2 = NGUITools.AddChild(WarcloudApp.UICam.mainObject, battleUnitHPPrefab);
-			gameObject2.transform.localPosition = battleUnitHPPrefab.transform.localPosition;
-			hpPanel = gameObject2.GetComponent<_battle_unit_hp_panel>();
-			attachUI = gameObject2.AddComponent<AttachUI>();
-			_fu.statusUI = gameObject.GetComponent<_BattleUnitStatusPanel>();
-			_fu.statusUI.SetUICamPanel(gameObject2, hpPanel);
+			GameObject hpPanelObject = NGUITools.AddChild(WarcloudApp.UICam.mainObject, battleUnitHPPrefab);
+			hpPanelObject.transform.localPosition = battleUnitHPPrefab.transform.localPosition;
+			hpPanel = hpPanelObject.GetComponent<_battle_unit_hp_panel>();
+			attachUI = hpPanelObject.AddComponent<AttachUI>();
+			_fu.statusUI = statusObject.GetComponent<_BattleUnitStatusPanel>();
+			_fu.statusUI.SetUICamPanel(hpPanelObject, hpPanel);
 			if (_fu.bunit != null)
 			{
 				if (TypeUtil.isBossUnit(_fu.bunit.Type.id_))
@@ -832,8 +832,8 @@ public partial class WarcloudBattlefield : MonoBehaviour
 		}
 		if (isUnit)
 		{
-			attachUI.Owner = component.body.gameObject;
-			Vector3 spriteSize = Util.GetSpriteSize(component.body);
+			attachUI.Owner = control.body.gameObject;
+			Vector3 spriteSize = Util.GetSpriteSize(control.body);
 			// The hp bar sits at the sprite's height but never lower than 180; for obstacles it
 			// sits 10 below the sprite top, or at the origin for sprites 10 high or less.
 			if (spriteSize.y > 180f)
@@ -848,8 +848,8 @@ public partial class WarcloudBattlefield : MonoBehaviour
 		else
 		{
 			attachUI.Owner = _fu.unitObject;
-			tk2dSprite component3 = _fu.unitObject.GetComponent<tk2dSprite>();
-			Vector3 spriteSize2 = Util.GetSpriteSize(component3);
+			tk2dSprite sprite = _fu.unitObject.GetComponent<tk2dSprite>();
+			Vector3 spriteSize2 = Util.GetSpriteSize(sprite);
 			if (spriteSize2.y > 10f)
 			{
 				attachUI.adjustPos = new Vector3(0f, spriteSize2.y - 10f, 0f);
@@ -902,10 +902,10 @@ public partial class WarcloudBattlefield : MonoBehaviour
 		{
 			if (_fu.obstacle_ != null)
 			{
-				BattleObstacleControl component4 = _fu.unitObject.GetComponent<BattleObstacleControl>();
-				if (component4 != null)
+				BattleObstacleControl obstacleControl = _fu.unitObject.GetComponent<BattleObstacleControl>();
+				if (obstacleControl != null)
 				{
-					component4.UpdateSprite();
+					obstacleControl.UpdateSprite();
 				}
 				_fu.SetHP(_fu.obstacle_.hp, _fu.obstacle_.hp_max, false);
 			}
