@@ -125,10 +125,10 @@ public class _dialog_unit_info_anchor : GameObjectTooltipBase
 			return;
 		}
 		this.Image_unit.Sync();
-		bool flag = Mode.IsMine();
+		bool isMine = Mode.IsMine();
 		if (ContentsConfig.enableRenameUnit)
 		{
-			NGUITools.SetActive(this.RenameButton, flag);
+			NGUITools.SetActive(this.RenameButton, isMine);
 		}
 		else
 		{
@@ -432,18 +432,18 @@ public class _dialog_unit_info_anchor : GameObjectTooltipBase
 		}
 		this.CloseSubDialogExcept("rename");
 		ObjectTag objectTag = ObjectTag.Find(ObjectType.Dialog, "rename");
-		GameObject gameObject;
+		GameObject panelObject;
 		if (objectTag == null)
 		{
-			gameObject = base.AddPrefab(WarcloudApp.UICam.mainObject.gameObject, this.Prefab_RenamePanel, "RenamePanel");
+			panelObject = base.AddPrefab(WarcloudApp.UICam.mainObject.gameObject, this.Prefab_RenamePanel, "RenamePanel");
 		}
 		else
 		{
-			gameObject = objectTag.gameObject;
+			panelObject = objectTag.gameObject;
 		}
-		unit_rename_panel component = gameObject.GetComponent<unit_rename_panel>();
+		unit_rename_panel component = panelObject.GetComponent<unit_rename_panel>();
 		component.SetUnit(this.handler_, this);
-		UIHelper.SetActive(gameObject, true);
+		UIHelper.SetActive(panelObject, true);
 	}
 
 	private int GetMedalIndex(int index)
@@ -471,18 +471,18 @@ public class _dialog_unit_info_anchor : GameObjectTooltipBase
 		}
 		this.CloseSubDialogExcept("bonus_manage");
 		ObjectTag objectTag = ObjectTag.Find(ObjectType.Dialog, "bonus_manage");
-		GameObject gameObject;
+		GameObject panelObject;
 		if (objectTag == null)
 		{
-			gameObject = base.AddPrefab(WarcloudApp.UICam.mainObject.gameObject, this.Prefab_BonusManagePanel, "UnitBonusManagePanel");
+			panelObject = base.AddPrefab(WarcloudApp.UICam.mainObject.gameObject, this.Prefab_BonusManagePanel, "UnitBonusManagePanel");
 		}
 		else
 		{
-			gameObject = objectTag.gameObject;
+			panelObject = objectTag.gameObject;
 		}
-		unit_bonus_manage_panel component = gameObject.GetComponent<unit_bonus_manage_panel>();
+		unit_bonus_manage_panel component = panelObject.GetComponent<unit_bonus_manage_panel>();
 		component.SetInfo(this.handler_, button, index, this.GetMedalIndex(index), this);
-		UIHelper.SetActive(gameObject, true);
+		UIHelper.SetActive(panelObject, true);
 	}
 
 	private void PopupBonusSelectPanel()
@@ -506,20 +506,20 @@ public class _dialog_unit_info_anchor : GameObjectTooltipBase
 			return;
 		}
 		this.CloseSubDialogExcept("bonus_select");
-		ObjectTag objectTag2 = ObjectTag.Find(ObjectType.Dialog, "bonus_select");
+		ObjectTag oldSelectTag = ObjectTag.Find(ObjectType.Dialog, "bonus_select");
 		// Any leftover select panel is briefly activated so it can run CloseDialog, and then
 		// marked for destruction. A fresh panel is always created afterwards.
-		if (objectTag2 != null && objectTag2.gameObject != null)
+		if (oldSelectTag != null && oldSelectTag.gameObject != null)
 		{
-			objectTag2.gameObject.SetActive(true);
-			objectTag2.gameObject.SendMessage("CloseDialog", SendMessageOptions.DontRequireReceiver);
-			objectTag2.SetDestroy();
+			oldSelectTag.gameObject.SetActive(true);
+			oldSelectTag.gameObject.SendMessage("CloseDialog", SendMessageOptions.DontRequireReceiver);
+			oldSelectTag.SetDestroy();
 		}
-		GameObject gameObject = base.AddPrefab(WarcloudApp.UICam.mainObject.gameObject, WarcloudApp.BC.UI.UnitBonusSelectPanelPrefab, "UnitBonusSelectPanel");
-		_unit_bonus_select_panel component2 = gameObject.GetComponent<_unit_bonus_select_panel>();
-		component2.Refresh(this.handler_.unit.unit_);
-		component2.eventReceiver = base.gameObject;
-		UIHelper.SetActive(gameObject, true);
+		GameObject panelObject = base.AddPrefab(WarcloudApp.UICam.mainObject.gameObject, WarcloudApp.BC.UI.UnitBonusSelectPanelPrefab, "UnitBonusSelectPanel");
+		_unit_bonus_select_panel selectPanel = panelObject.GetComponent<_unit_bonus_select_panel>();
+		selectPanel.Refresh(this.handler_.unit.unit_);
+		selectPanel.eventReceiver = base.gameObject;
+		UIHelper.SetActive(panelObject, true);
 	}
 
 	private void PopupSelectAIPanel()
@@ -550,19 +550,19 @@ public class _dialog_unit_info_anchor : GameObjectTooltipBase
 		}
 		this.CloseSubDialogExcept("ai_select");
 		ObjectTag objectTag = ObjectTag.Find(ObjectType.Dialog, "ai_select");
-		GameObject gameObject;
+		GameObject panelObject;
 		if (objectTag == null)
 		{
-			gameObject = base.AddPrefab(WarcloudApp.UICam.mainObject.gameObject, this.Prefab_AISelectPanel, "AISelectPanel");
+			panelObject = base.AddPrefab(WarcloudApp.UICam.mainObject.gameObject, this.Prefab_AISelectPanel, "AISelectPanel");
 		}
 		else
 		{
-			gameObject = objectTag.gameObject;
+			panelObject = objectTag.gameObject;
 		}
-		unit_ai_select_panel component = gameObject.GetComponent<unit_ai_select_panel>();
+		unit_ai_select_panel component = panelObject.GetComponent<unit_ai_select_panel>();
 		component.Refresh(this.handler_.unit.unit_.jvalue_);
 		component.eventReceiver = base.gameObject;
-		UIHelper.SetActive(gameObject, true);
+		UIHelper.SetActive(panelObject, true);
 	}
 
 	public void PopupDemotePanel()
@@ -669,9 +669,9 @@ public class _dialog_unit_info_anchor : GameObjectTooltipBase
 	{
 		this.Init();
 		this.CloseAllSubDialog();
-		bool flag = ContentsConfig.enableUnitPromote && ju.canPromote;
-		bool flag2 = ContentsConfig.enableUnitPromote && ju.wasPromote;
-		UIHelper.SetActive(this.Panel_PromoteComplete, flag2);
+		bool canPromote = ContentsConfig.enableUnitPromote && ju.canPromote;
+		bool wasPromoted = ContentsConfig.enableUnitPromote && ju.wasPromote;
+		UIHelper.SetActive(this.Panel_PromoteComplete, wasPromoted);
 		JsonUnitType jsonUnitType;
 		// With an unknown unit type the refresh stops here. Only the promote-complete panel has
 		// been updated so far.
@@ -688,15 +688,15 @@ public class _dialog_unit_info_anchor : GameObjectTooltipBase
 		this.Label_Leadership.text = jsonUnitType.leadership.ToString();
 		if (jsonUnitType.combat_cost != null)
 		{
-			bool flag3 = jsonUnitType.combat_cost.supply > 0;
-			bool flag4 = jsonUnitType.combat_cost.fuel > 0;
-			UIHelper.SetActive(this.Panel_DeploySupply, flag3);
-			UIHelper.SetActive(this.Panel_DeployFuel, flag4);
-			if (flag3)
+			bool needsSupply = jsonUnitType.combat_cost.supply > 0;
+			bool needsFuel = jsonUnitType.combat_cost.fuel > 0;
+			UIHelper.SetActive(this.Panel_DeploySupply, needsSupply);
+			UIHelper.SetActive(this.Panel_DeployFuel, needsFuel);
+			if (needsSupply)
 			{
 				this.Label_DeploySupply.text = jsonUnitType.combat_cost.supply.ToString();
 			}
-			if (flag4)
+			if (needsFuel)
 			{
 				this.Label_DeployFuel.text = jsonUnitType.combat_cost.fuel.ToString();
 			}
@@ -721,15 +721,15 @@ public class _dialog_unit_info_anchor : GameObjectTooltipBase
 		// refresh the panel's current state decides whether the icon is updated.
 		if (this.Panel_ChangeUnitAI.activeInHierarchy)
 		{
-			bool flag5 = this.CanChangeAI(jsonUnitType);
-			bool flag6 = this.CanChangeAI(this.unit_.jvalue_);
+			bool typeCanChangeAI = this.CanChangeAI(jsonUnitType);
+			bool unitCanChangeAI = this.CanChangeAI(this.unit_.jvalue_);
 			// The AI icon is hidden only when the type itself allows AI changes but the unit is
 			// not yet promoted. Otherwise it shows red when locked and pulses yellow when it can
 			// be used.
-			bool active = !flag5 || flag6;
+			bool active = !typeCanChangeAI || unitCanChangeAI;
 			UIHelper.SetActive(this.Sprite_ChangeUnitAI.gameObject, active);
-			this.Sprite_ChangeUnitAI.color = ((!flag6) ? Util.ColorDisableRed : Util.ColorGameYellow);
-			if (flag6)
+			this.Sprite_ChangeUnitAI.color = ((!unitCanChangeAI) ? Util.ColorDisableRed : Util.ColorGameYellow);
+			if (unitCanChangeAI)
 			{
 				TweenColor tweenColor = TweenColor.Begin(this.Sprite_ChangeUnitAI.gameObject, 0.7f, Color.white);
 				tweenColor.method = UITweener.Method.EaseInOut;
@@ -762,8 +762,8 @@ public class _dialog_unit_info_anchor : GameObjectTooltipBase
 		this.UpdateBuffCategory(ju, jsonUnitType);
 		// The HP bonus shows only when max HP is above the type's base HP. A zero or negative
 		// difference hides the bonus.
-		int num = ju.hp_max - jsonUnitType.hp;
-		string _bonusValue = (num <= 0) ? string.Empty : num.ToString();
+		int hpBonus = ju.hp_max - jsonUnitType.hp;
+		string _bonusValue = (hpBonus <= 0) ? string.Empty : hpBonus.ToString();
 		this.hpValue.SetValue(ju.hp + "/" + ju.hp_max, _bonusValue);
 		// hp_max and exp_max are divided by directly. These ratios assume both are above zero.
 		this.Slider_hp.sliderValue = ju.hp / (float)ju.hp_max;
@@ -789,9 +789,9 @@ public class _dialog_unit_info_anchor : GameObjectTooltipBase
 		}
 		// A promoted unit keeps the promote panel visible but loses the button, and instead gets
 		// the medal grid expand button.
-		UIHelper.SetActive(this.Promote.Panel, flag || flag2);
-		UIHelper.SetActive(this.Promote.Button, flag && !flag2);
-		UIHelper.SetActive(this.Button_ExpandMedalGrid, flag2);
+		UIHelper.SetActive(this.Promote.Panel, canPromote || wasPromoted);
+		UIHelper.SetActive(this.Promote.Button, canPromote && !wasPromoted);
+		UIHelper.SetActive(this.Button_ExpandMedalGrid, wasPromoted);
 		this.RefreshBonusGrid(ju);
 	}
 
@@ -826,24 +826,24 @@ public class _dialog_unit_info_anchor : GameObjectTooltipBase
 
 	private void RefreshBonusGrid(JsonUnit ju)
 	{
-		bool flag = false;
-		bool flag2 = Mode.IsMine();
-		bool flag3 = !string.IsNullOrEmpty(ju.combat);
-		bool flag4 = ju.hp == 0;
+		bool blockedByPromote = false;
+		bool isMine = Mode.IsMine();
+		bool inCombat = !string.IsNullOrEmpty(ju.combat);
+		bool isDead = ju.hp == 0;
 		// Levelling up is blocked only for the player's own units, while in combat or at zero HP.
-		// flag is always false here, so the promote branch below never runs.
-		bool flag5 = flag2 && (flag3 || flag4 || flag);
-		UIHelper.SetActive(this.Panel_BlockLevelUp, flag5);
+		// blockedByPromote is always false here, so the promote branch below never runs.
+		bool blockLevelUp = isMine && (inCombat || isDead || blockedByPromote);
+		UIHelper.SetActive(this.Panel_BlockLevelUp, blockLevelUp);
 		if (this.Panel_BlockLevelUp.activeInHierarchy)
 		{
-			if (flag)
+			if (blockedByPromote)
 			{
 				this.Local_BlockLevelUp.key = "BlockByPromote";
 				this.Sprite_BlockLevelUp.alpha = 0f;
 			}
 			else
 			{
-				this.Local_BlockLevelUp.key = ((!flag4) ? "BlockForCombat" : "BlockIsDead");
+				this.Local_BlockLevelUp.key = ((!isDead) ? "BlockForCombat" : "BlockIsDead");
 				this.Sprite_BlockLevelUp.alpha = 1f;
 			}
 		}
@@ -853,40 +853,40 @@ public class _dialog_unit_info_anchor : GameObjectTooltipBase
 		UIHelper.SetActive(this.Promote.Panel_Info, this.Promote.Panel.activeInHierarchy && !this.mShowBasicBonusGrid);
 		if (this.Promote.Button.activeInHierarchy)
 		{
-			UIHelper.EnableButton(this.Promote.Button, !flag3);
+			UIHelper.EnableButton(this.Promote.Button, !inCombat);
 		}
 	}
 
 	private void UpdateBuffCategory(JsonUnit ju, JsonUnitType jut)
 	{
-		string text = string.Empty;
-		string text2 = (!string.IsNullOrEmpty(ju.target_weight)) ? ju.target_weight : jut.target_weight;
+		string buffCategories = string.Empty;
+		string targetWeight = (!string.IsNullOrEmpty(ju.target_weight)) ? ju.target_weight : jut.target_weight;
 		// The unit's own target_weight wins over the type's. A buff category is listed only when
 		// the resulting weight is set and not "none".
-		if (!string.IsNullOrEmpty(text2) && text2 != "none" && !string.IsNullOrEmpty(jut.buff_category))
+		if (!string.IsNullOrEmpty(targetWeight) && targetWeight != "none" && !string.IsNullOrEmpty(jut.buff_category))
 		{
-			text += Localization.instance.Get("BuffCategory_" + jut.buff_category);
+			buffCategories += Localization.instance.Get("BuffCategory_" + jut.buff_category);
 		}
 		if (!string.IsNullOrEmpty(jut.fury_target_weight) && jut.fury_target_weight != "none" && !string.IsNullOrEmpty(jut.fury_buff_category))
 		{
-			if (!string.IsNullOrEmpty(text))
+			if (!string.IsNullOrEmpty(buffCategories))
 			{
-				text += ",";
+				buffCategories += ",";
 			}
-			text += Localization.instance.Get("BuffCategory_" + jut.fury_buff_category);
+			buffCategories += Localization.instance.Get("BuffCategory_" + jut.fury_buff_category);
 		}
-		bool flag = !string.IsNullOrEmpty(text);
-		UIHelper.SetActive(this.Panel_BuffCategory, flag);
-		if (flag)
+		bool hasBuffCategory = !string.IsNullOrEmpty(buffCategories);
+		UIHelper.SetActive(this.Panel_BuffCategory, hasBuffCategory);
+		if (hasBuffCategory)
 		{
-			this.Label_BuffCategory.text = text;
+			this.Label_BuffCategory.text = buffCategories;
 		}
 	}
 
 	private void OnPopupSelectBonus()
 	{
-		bool flag = !string.IsNullOrEmpty(this.handler_.unit.ju_.combat);
-		if (flag)
+		bool inCombat = !string.IsNullOrEmpty(this.handler_.unit.ju_.combat);
+		if (inCombat)
 		{
 			return;
 		}
@@ -1079,7 +1079,7 @@ public class _dialog_unit_info_anchor : GameObjectTooltipBase
 
 	public void AddUnitBonusComplete(_button_unit_bonus awardBtn)
 	{
-		bool flag = false;
+		bool found = false;
 		// Only the first in-flight button with the same medalID is moved to the done list. The
 		// loop breaks right after Remove, so the list is not enumerated after it changes.
 		foreach (_button_unit_bonus current in this.flyingBonusButtons)
@@ -1088,13 +1088,13 @@ public class _dialog_unit_info_anchor : GameObjectTooltipBase
 			{
 				this.flyingBonusButtons.Remove(current);
 				this.flyingBonusButtonsDone.Add(current);
-				flag = true;
+				found = true;
 				break;
 			}
 		}
 		// There is no matching flight, for example when no empty slot was found. The grid is
 		// redrawn straight away instead, so the award still shows.
-		if (!flag)
+		if (!found)
 		{
 			this.bonusGrid.RefreshUnit(this.unit_.jvalue_, this.mShowBasicBonusGrid);
 		}
