@@ -410,25 +410,25 @@ public partial class WarcloudBattlefield : MonoBehaviour
 				}
 			}
 		}
-		foreach (FieldUnit current2 in this.myFieldUnits_.Values)
+		foreach (FieldUnit current in this.myFieldUnits_.Values)
 		{
-			if (current2.bunit != null)
+			if (current.bunit != null)
 			{
-				if (current2.bunit.Type.nationality_ != nationality)
+				if (current.bunit.Type.nationality_ != nationality)
 				{
 					if (!string.IsNullOrEmpty(strEnemyUnits))
 					{
 						strEnemyUnits += "\n";
 					}
-					strEnemyUnits += this.GetBattleEditorUnitString(current2);
+					strEnemyUnits += this.GetBattleEditorUnitString(current);
 				}
 			}
 		}
-		foreach (FieldUnit current3 in this.obstacleUnits_.Values)
+		foreach (FieldUnit current in this.obstacleUnits_.Values)
 		{
-			if (current3.obstacle_ != null)
+			if (current.obstacle_ != null)
 			{
-				JsonCombatObstacle jsonCombatObstacle = current3.obstacle_;
+				JsonCombatObstacle jsonCombatObstacle = current.obstacle_;
 				if (!string.IsNullOrEmpty(strObstacles))
 				{
 					strObstacles += "\n";
@@ -522,23 +522,23 @@ public partial class WarcloudBattlefield : MonoBehaviour
 				enemyUnits.Add(this.CreateJsonCombatUnit(nextId++, current, jct));
 			}
 		}
-		foreach (FieldUnit current2 in this.myFieldUnits_.Values)
+		foreach (FieldUnit current in this.myFieldUnits_.Values)
 		{
-			if (current2.bunit != null && current2.bunit.Type.nationality_ == nationality)
+			if (current.bunit != null && current.bunit.Type.nationality_ == nationality)
 			{
 				// Units nicknamed "player" are left out unless includePlayer is set; this reads
 				// jcvalue_ directly, so these units must carry combat data.
-				if (includePlayer || (!includePlayer && current2.bunit.jcvalue_.nickname != "player"))
+				if (includePlayer || (!includePlayer && current.bunit.jcvalue_.nickname != "player"))
 				{
-					npcUnits.Add(this.CreateJsonCombatUnit(nextId++, current2, jct));
+					npcUnits.Add(this.CreateJsonCombatUnit(nextId++, current, jct));
 				}
 			}
 		}
-		foreach (FieldUnit current3 in this.obstacleUnits_.Values)
+		foreach (FieldUnit current in this.obstacleUnits_.Values)
 		{
-			if (current3.obstacle_ != null)
+			if (current.obstacle_ != null)
 			{
-				JsonCombatObstacle ob = current3.obstacle_;
+				JsonCombatObstacle ob = current.obstacle_;
 				JsonCombatObstacleInstance item = this.CreateCombatObstacleInstance(ob);
 				obstacles.Add(item);
 			}
@@ -574,9 +574,9 @@ public partial class WarcloudBattlefield : MonoBehaviour
 				}
 			}
 		}
-		foreach (FieldUnit current2 in this.obstacleUnits_.Values)
+		foreach (FieldUnit current in this.obstacleUnits_.Values)
 		{
-			this.DestroyObstacle(current2);
+			this.DestroyObstacle(current);
 		}
 	}
 	

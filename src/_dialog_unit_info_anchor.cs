@@ -245,17 +245,17 @@ public class _dialog_unit_info_anchor : GameObjectTooltipBase
 			}
 		}
 		this.flyingBonusButtons.Clear();
-		foreach (_button_unit_bonus current2 in this.flyingBonusButtonsDone)
+		foreach (_button_unit_bonus current in this.flyingBonusButtonsDone)
 		{
 			try
 			{
-				UnityEngine.Object.Destroy(current2.gameObject);
+				UnityEngine.Object.Destroy(current.gameObject);
 			}
-			catch (Exception exception2)
+			catch (Exception exception)
 			{
 				if (DebugHelper.enableLog)
 				{
-					Debug.LogWarning(exception2);
+					Debug.LogWarning(exception);
 				}
 			}
 		}
