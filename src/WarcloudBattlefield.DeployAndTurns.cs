@@ -114,13 +114,13 @@ public partial class WarcloudBattlefield : MonoBehaviour
 		}
 
 		if (_ji != null) {
-			foreach (JsonCombatUnit myField in _ji.enemy_units) {
-				if (myField.x == eut.x && myField.y == eut.y) {
+			foreach (JsonCombatUnit invasionUnit in _ji.enemy_units) {
+				if (invasionUnit.x == eut.x && invasionUnit.y == eut.y) {
 					JsonCombatUnit juv = bunit.jcvalue_;
 					if( juv != null )
 					{
-						juv.hp = myField.hp;
-						juv.hp_max = myField.hp_max;
+						juv.hp = invasionUnit.hp;
+						juv.hp_max = invasionUnit.hp_max;
 					}
 				}
 			}
