@@ -134,8 +134,7 @@ public class WJson
 
 			foreach(JsonCombatType ctitem in Mode.meta.combatTypes.Values) {
 				if( ctitem.combat_group_type == item.id ) {
-					WCombatType tactic = SingletonStringKeyDictionary<WCombatType>.Instance.Get(ctitem.id);
-					t.Combats.Add(tactic);
+					t.Combats.Add(SingletonStringKeyDictionary<WCombatType>.Instance.Get(ctitem.id));
 				}
 			}
 

@@ -16,8 +16,7 @@ public partial class WarcloudBattlefield : MonoBehaviour
 			{
 				if (this.Field2_[i, j].bunit != null)
 				{
-					string str2 = str;
-					str = str2 + this.Field2_[i, j].latticeObject.GetInstanceID() + "(" + this.Field2_[i, j].bunit.jlink_.id_ + "),";
+					str = str + this.Field2_[i, j].latticeObject.GetInstanceID() + "(" + this.Field2_[i, j].bunit.jlink_.id_ + "),";
 				}
 				else
 				{
@@ -433,10 +432,9 @@ public partial class WarcloudBattlefield : MonoBehaviour
 				{
 					strObstacles += "\n";
 				}
-				string str = strObstacles;
 				// Each obstacle line is "type x y hp", lines joined by newlines with no trailing
 				// newline.
-				strObstacles = str + jsonCombatObstacle.obstacle_type + " " + jsonCombatObstacle.x + " " + jsonCombatObstacle.y + " " + jsonCombatObstacle.hp;
+				strObstacles = strObstacles + jsonCombatObstacle.obstacle_type + " " + jsonCombatObstacle.x + " " + jsonCombatObstacle.y + " " + jsonCombatObstacle.hp;
 			}
 		}
 	}
@@ -539,8 +537,7 @@ public partial class WarcloudBattlefield : MonoBehaviour
 			if (current.obstacle_ != null)
 			{
 				JsonCombatObstacle ob = current.obstacle_;
-				JsonCombatObstacleInstance item = this.CreateCombatObstacleInstance(ob);
-				obstacles.Add(item);
+				obstacles.Add(this.CreateCombatObstacleInstance(ob));
 			}
 		}
 		jct.enemy_units = enemyUnits.ToArray();

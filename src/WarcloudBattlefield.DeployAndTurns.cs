@@ -288,8 +288,7 @@ public partial class WarcloudBattlefield : MonoBehaviour
 
 				// Obstacles already on the field are not created twice.
 				if (!IsExistFieldUnitObstacle(cobs.id)) {
-					JsonCombatObstacleInstance obsInst = CreateCombatObstacleInstance(cobs);
-					combatObstacles.Add( obsInst );
+					combatObstacles.Add( CreateCombatObstacleInstance(cobs) );
 				}
 			}
 			
@@ -675,8 +674,7 @@ public partial class WarcloudBattlefield : MonoBehaviour
 
 		foreach ( FieldUnitCheckInfo info in GetTargetFieldUnits())
 		{
-			FieldUnit fieldUnit_ = info.fu;
-			HideFieldUnit (fieldUnit_);
+			HideFieldUnit (info.fu);
 		}
 
 		Release();

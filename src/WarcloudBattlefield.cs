@@ -623,8 +623,7 @@ public partial class WarcloudBattlefield : MonoBehaviour {
         // GetJsonField returns null for an out-of-range position, and fu is used below without a
         // check.
         var fu = GetJsonField(bunit);
-        string category = myUnit ? "cat-myunit" : "enemy";
-        fu.category = category;
+        fu.category = myUnit ? "cat-myunit" : "enemy";
         AddUnit(bunit, fu, true);
 
 		// Dictionary.Add throws on a duplicate key, so each jlink_ key may be placed only once
@@ -664,8 +663,7 @@ public partial class WarcloudBattlefield : MonoBehaviour {
 		        	liveEnemyUnits.Add(JsonCombatUnitType.Create(enemyCombatUnits[ni]));
 		        }
 	    	}
-	    	JsonCombatUnitType[] enemyRelayUnits = liveEnemyUnits.ToArray();
-	        enemyUnitTypes = enemyRelayUnits;
+	        enemyUnitTypes = liveEnemyUnits.ToArray();
 
 		}else if( _combatType.enemy_units != null ){
 	        enemyUnitTypes = _combatType.enemy_units;
@@ -715,7 +713,6 @@ public partial class WarcloudBattlefield : MonoBehaviour {
 			return true;
 		}
 
-		bool skipInCombat_ = skipInCombat;
 		int supplyWeight = 0;
 		int fuelWeight = 0;
 		int leadership = 0;
@@ -747,7 +744,7 @@ public partial class WarcloudBattlefield : MonoBehaviour {
 							// Costs build up in list order, so an expensive early unit can push
 							// out cheaper later ones. A unit that does not fit is skipped without
 							// being charged, and the loop goes on.
-							if(skipInCombat_) {
+							if(skipInCombat) {
 								var combat_cost = TBUnit.Type.jvalue_.combat_cost;
 								var leadershipCost = TBUnit.Type.jvalue_.leadership;
 								if(supplyWeight + combat_cost.supply > supply || fuelWeight + combat_cost.fuel > fuel
