@@ -9,10 +9,10 @@ public partial class WarcloudBattlefield : MonoBehaviour
 	private void PrintBorder()
 	{
 		string str = string.Empty;
-		for (int i = 0; i < 5; i++)
+		for (int i = 0; i < BattleFieldArea.XMAX; i++)
 		{
 			str = "Line : " + i + " : ";
-			for (int j = 0; j < 5; j++)
+			for (int j = 0; j < BattleFieldArea.YMAX; j++)
 			{
 				if (this.Field2_[i, j].bunit != null)
 				{
@@ -72,8 +72,8 @@ public partial class WarcloudBattlefield : MonoBehaviour
 	{
 		// A negative coordinate means "pick at random" in the range 0 to 4; a coordinate of 5 or
 		// more is not clamped and will throw on the array access.
-		int x = (_x >= 0) ? _x : UnityEngine.Random.Range(0, 5);
-		int y = (_y >= 0) ? _y : UnityEngine.Random.Range(0, 5);
+		int x = (_x >= 0) ? _x : UnityEngine.Random.Range(0, BattleFieldArea.XMAX);
+		int y = (_y >= 0) ? _y : UnityEngine.Random.Range(0, BattleFieldArea.YMAX);
 		// Only the exact category "player" selects the first grid; every other value, including
 		// null, selects the second.
 		if (forceCategory == "player")
@@ -125,7 +125,7 @@ public partial class WarcloudBattlefield : MonoBehaviour
 
 	public bool IsValidBorder(int _x, int _y)
 	{
-		return _x >= 0 && _y >= 0 && _x < 5 && _y < 5;
+		return _x >= 0 && _y >= 0 && _x < BattleFieldArea.XMAX && _y < BattleFieldArea.YMAX;
 	}
 
 	public bool IsEmptyBorder(FieldUnit[,] fields, int _x, int _y, UnityEngine.Vector2 _size)
@@ -169,7 +169,7 @@ public partial class WarcloudBattlefield : MonoBehaviour
 	public FieldUnit GetEmptyBorder(UnityEngine.Vector2 _size, bool myField)
 	{
 		FieldUnit[,] fields = (!myField) ? this.Field2_ : this.Field1_;
-		for (int i = 0; i < 5; i++)
+		for (int i = 0; i < BattleFieldArea.XMAX; i++)
 		{
 			for (int j = 0; j < 5; j++)
 			{
@@ -203,7 +203,7 @@ public partial class WarcloudBattlefield : MonoBehaviour
 	public FieldUnit GetEmptyBunkerBorder(BattleUnit bu, bool myField)
 	{
 		FieldUnit[,] fields = (!myField) ? this.Field2_ : this.Field1_;
-		for (int i = 0; i < 5; i++)
+		for (int i = 0; i < BattleFieldArea.XMAX; i++)
 		{
 			for (int j = 0; j < 5; j++)
 			{

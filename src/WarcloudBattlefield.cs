@@ -221,9 +221,9 @@ public partial class WarcloudBattlefield : MonoBehaviour {
     {
         if ( Field1_ != null )
         {
-            for (int y = 0; y < 5; ++y)
+            for (int y = 0; y < BattleFieldArea.YMAX; ++y)
             {
-                for (int x = 0; x < 5; ++x)
+                for (int x = 0; x < BattleFieldArea.XMAX; ++x)
                 {
                     try {
 						var fu = Field1_[x, y];
@@ -274,9 +274,9 @@ public partial class WarcloudBattlefield : MonoBehaviour {
     {
         if ( Field2_ != null )
         {
-            for (int y = 0; y < 5; ++y)
+            for (int y = 0; y < BattleFieldArea.YMAX; ++y)
             {
-                for (int x = 0; x < 5; ++x)
+                for (int x = 0; x < BattleFieldArea.XMAX; ++x)
                 {
                     try {
 						var fu = Field2_[x, y];
