@@ -114,13 +114,13 @@ public abstract class corps_tab_ranking_base : MonoBehaviour
     /// cellHeight past basisObject. Indexes outside RankingItems are skipped, so the ends of the
     /// list are never overrun.
     /// </summary>
-    private void ShiftColumns(int current, int target, int count, bool addRight, GameObject basisObject)
+    private void ShiftColumns(int current, int target, int count, bool moveUp, GameObject basisObject)
     {
         Vector3 pos = basisObject.transform.localPosition;
         float interval = Grid.grid_.cellHeight;
         float offset = 0;
 
-        int sign = (addRight ? 1 : -1);
+        int sign = (moveUp ? 1 : -1);
         int j = 0;
 
         for (int i = 0; i < count; i++)
@@ -138,7 +138,7 @@ public abstract class corps_tab_ranking_base : MonoBehaviour
             if(mColumns.TryGetValue(idx_from, out go))
             {
                 mColumns.Remove(idx_from);
-                if (addRight)
+                if (moveUp)
                 {
                     pos.y += interval;
                     offset += interval;

@@ -95,15 +95,15 @@ public abstract class ladder_tab_ranking_base : MonoBehaviour
 	/// <summary>
 	/// count 만큼 이동
 	/// </summary>
-	private void ShiftColumns( int current, int target, int count, bool addRight, GameObject basisObject )
+	private void ShiftColumns( int current, int target, int count, bool moveUp, GameObject basisObject )
 		{		
 		Vector3 pos = basisObject.transform.localPosition;
 		float cellHeight = Grid.grid_.cellHeight;
 		
 		float shiftCellHeight = 0.0f;
 		
-		// Despite its name, addRight moves rows upward to show earlier entries.
-		int step = (addRight == true) ? 1 : -1;
+		// With moveUp, rows are placed above the basis row to show earlier entries.
+		int step = (moveUp == true) ? 1 : -1;
 		int offset = 0;
 		
 		for (int i = 0; i < count; i++) {
@@ -121,7 +121,7 @@ public abstract class ladder_tab_ranking_base : MonoBehaviour
 				mColumns.Remove(currIndex);
 				
 				// 이동
-				if (addRight) {
+				if (moveUp) {
 					pos.y += cellHeight;
 					shiftCellHeight += cellHeight; 
 				} else {

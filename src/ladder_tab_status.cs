@@ -443,14 +443,14 @@ public class ladder_tab_status : MonoBehaviour {
 	/// Moves up to count columns one cell-height apart, starting from basisObject. Pairs whose from
 	/// or to index falls outside historyItems are skipped.
 	/// </summary>
-	private void ShiftColumns(int current, int target, int count, bool addRight, GameObject basisObject) {		
+	private void ShiftColumns(int current, int target, int count, bool moveUp, GameObject basisObject) {		
 		
 		//basisObject와의 거리계산 부분. 위치가 벗어난 index 값을 보정하기 위해 rect를 벗어나 count 만큼에 대한 거리를 계산
 		//basisObject의 위치에 계속 포개짐
 		var basisPos = basisObject.transform.localPosition;
 		float item_length = Grid.grid_.cellHeight;
 		float sum = 0f;
-		int increaseValue = (addRight) ? 1 : -1;
+		int increaseValue = (moveUp) ? 1 : -1;
 		int move_index = 0;
 		
 		for (int i = 0; i < count; i++) {
@@ -470,7 +470,7 @@ public class ladder_tab_status : MonoBehaviour {
 				mColumns.Remove (from);
 				
 				//위치보정과 리스트에 함께 갱신한다.
-				if ( addRight ) {
+				if ( moveUp ) {
 					
 					basisPos.y += item_length;
 					sum += item_length;
