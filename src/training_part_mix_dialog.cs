@@ -66,17 +66,17 @@ public class training_part_mix_dialog : MonoBehaviour {
 	}
 
 	private void Refresh() {
-		// Despite its name, true means every tracked part is in the inventory; the Mix button is
-		// enabled only then. With no tracked parts it stays true.
-		bool isNeedMore = true;
+		// True when every tracked part is in the inventory; the Mix button is enabled only then.
+		// With no tracked parts it stays true.
+		bool hasAllParts = true;
 		for (int i = 0; i < items.Count; ++i) {
 			items[i].Refresh();
 			
 			// 부품 중 하나라도, Inventory에 없는 경우.. 
-			isNeedMore &= Util.HasItemInInventory(items[i].itemType.id);
+			hasAllParts &= Util.HasItemInInventory(items[i].itemType.id);
 		}
 		
-		UIHelper.EnableButton(Button_Mix, isNeedMore);
+		UIHelper.EnableButton(Button_Mix, hasAllParts);
 	}
 	
 	private void OnMix() {
