@@ -198,7 +198,7 @@ public class ranking_dialog : ScriptBase
 		if (ReQuery && !nowRecvData)
 		{
 			RemoveRankingData();
-			RequestSingleData();
+			RequestCorpsData();
 		}
 		else
 		{
@@ -241,10 +241,10 @@ public class ranking_dialog : ScriptBase
 	}
 
 	/// <summary>
-	/// Despite its name, tab 0 shows corps data. Cached corps data is rebuilt without a new
-	/// request; otherwise a fetch starts.
+	/// Tab 0 shows corps data. Cached corps data is rebuilt without a new request; otherwise a
+	/// fetch starts.
 	/// </summary>
-	private int UpdateSingleRankingData()
+	private int UpdateCorpsRankingData()
 	{
 		if (receivedCorpsLeaderboard != null)
 		{
@@ -253,7 +253,7 @@ public class ranking_dialog : ScriptBase
 		}
 
 		RemoveRankingData();
-		RequestSingleData();
+		RequestCorpsData();
 		return 0;
 	}
 
@@ -386,7 +386,7 @@ public class ranking_dialog : ScriptBase
 		Label_UpdateAlarm.text = LangConf.GetText("no_ladder_seasons_available");
 	}
 
-	private void RequestSingleData()
+	private void RequestCorpsData()
 	{
 		StartRequest(TabType.Single);
 
@@ -880,7 +880,7 @@ public class ranking_dialog : ScriptBase
 		int itemCount			= 0;
 		if (tabIndex == 0)
 		{
-			itemCount			= UpdateSingleRankingData();
+			itemCount			= UpdateCorpsRankingData();
 		}
 		else if (tabIndex == 1)
 		{
