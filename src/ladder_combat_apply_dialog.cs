@@ -92,8 +92,8 @@ public class ladder_combat_apply_dialog : MonoBehaviour {
 	
 	private void UpdateNPCFace(string langTitle)
 	{
-		var isAdjutant2 = Util.IsUS(langTitle);
-		NPC.SetFace(Mode.GetNPCType(isAdjutant2));
+		var isUS = Util.IsUS(langTitle);
+		NPC.SetFace(Mode.GetNPCType(isUS));
 	}
 	
 	public void SetHistory(string historyID, JsonLadderForce myForce, JsonLadderForce enemyForce)
