@@ -25,7 +25,7 @@ public class jsontest
 		
 		char quoteChar = "\"" [0];
 		// "が奇数個出ているか（文字列読込中か）
-		bool isQuoteEven = false;
+		bool inQuotes = false;
 		// 文字列を読み込んだ直後か
 		bool isKeyStringLoaded = false;
 		// 文字列格納用
@@ -45,20 +45,20 @@ public class jsontest
 			// end the string early.
 			if(c == quoteChar ) {
 				// ダブルクォーテーション処理
-				if(isQuoteEven) {
-					isQuoteEven = false;
+				if(inQuotes) {
+					inQuotes = false;
 					// Marks that a quoted string just closed, so an empty string "" is still
 					// stored as a value.
 					isKeyStringLoaded = true;
 					continue;
 				} else {
-					isQuoteEven = true;
+					inQuotes = true;
 					strword = string.Empty;
 					continue;
 				}
 			}
 			// Inside quotes every character, including braces and commas, is kept as text.
-			if(isQuoteEven) {
+			if(inQuotes) {
 				strword += c;
 				continue;
 			}
