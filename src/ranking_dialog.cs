@@ -158,7 +158,7 @@ public class ranking_dialog : ScriptBase
 		ObjectTag.Tagging(this.gameObject, ObjectType.Dialog, "ranking");
 
 		// Opens on the PVP tab.
-		SelectTab(1);
+		SelectTab((int)TabType.PVP);
 	}
 
 	private string singleRankingID
@@ -192,7 +192,7 @@ public class ranking_dialog : ScriptBase
 		}
 		else
 		{
-			ReQuery = ((Time.realtimeSinceStartup - requestedTime[0]) >= SingleRequestDelayTime);
+			ReQuery = ((Time.realtimeSinceStartup - requestedTime[(int)TabType.Single]) >= SingleRequestDelayTime);
 		}
 
 		if (ReQuery && !nowRecvData)
@@ -424,7 +424,7 @@ public class ranking_dialog : ScriptBase
 		try
 		{
 			// Responses that arrive after the user switched tabs are stored but not drawn.
-			if (curTabIndex == 0)
+			if (curTabIndex == (int)TabType.Single)
 			{
 				if (receivedCorpsLeaderboard != null)
 				{
@@ -506,7 +506,7 @@ public class ranking_dialog : ScriptBase
 	/// </summary>
 	System.Collections.IEnumerable	GetRankingItems()
 	{
-		if (curTabIndex == 0)
+		if (curTabIndex == (int)TabType.Single)
 		{
 			if (receivedCorpsLeaderboard != null)
 			{
@@ -540,7 +540,7 @@ public class ranking_dialog : ScriptBase
 				yield return new RankingItem();		// 하단에 여백을 제공하기 위한 코드
 			}
 		}
-		else if (curTabIndex == 1 && PVPRanking != null)		// PVP 
+		else if (curTabIndex == (int)TabType.PVP && PVPRanking != null)		// PVP 
 		{
 			int		topCount		= 0;
 			int		maxTopRanking	= 0;
@@ -878,11 +878,11 @@ public class ranking_dialog : ScriptBase
 		}
 
 		int itemCount			= 0;
-		if (tabIndex == 0)
+		if (tabIndex == (int)TabType.Single)
 		{
 			itemCount			= UpdateCorpsRankingData();
 		}
-		else if (tabIndex == 1)
+		else if (tabIndex == (int)TabType.PVP)
 		{
 			itemCount			= UpdatePVPRankingData();
 		}
