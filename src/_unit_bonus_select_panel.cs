@@ -512,11 +512,10 @@ public class _unit_bonus_select_panel : UI.GameObjectTooltipBase
 
 	void AddFeverPoint()
 	{
-		bool fever_enable = enable_fever;
 		// The gain is computed from the current medals being rerolled away: their ability bonuses
 		// are summed and mapped through GetFeverChangePoint. Nothing is added once the gauge
 		// reaches MaxFeverPoint, although a single gain can still push it past the maximum.
-		if (fever_enable && serverDataReceived && mFeverPoint < MaxFeverPoint)
+		if (enable_fever && serverDataReceived && mFeverPoint < MaxFeverPoint)
 		{
 			int bonusSum = 0;
 			for (int i = 0; i < ju_.next_medals.Length; i++)

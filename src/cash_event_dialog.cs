@@ -205,7 +205,6 @@ public class cash_event_dialog : MonoBehaviour
     void OnClickHelp()
     {
         // Throws if no purchase-reward event was found in Start, because mEvent stays null.
-        string desc = mEvent.description;
-        Util.AddHelpPanel(string.Empty, desc, null);
+        Util.AddHelpPanel(string.Empty, mEvent.description, null);
     }
 }

@@ -274,8 +274,7 @@ public class dialog_corps_main : MonoBehaviour {
 	}
 	void SelectTab(MainMenuTab tab)
 	{
-		MainMenuTab chosenTab = tab;
-		switch(chosenTab)
+		switch(tab)
 		{
 		case MainMenuTab.RANKING:
 			tabRanking.Activate();

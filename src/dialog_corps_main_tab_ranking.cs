@@ -182,8 +182,7 @@ public class dialog_corps_main_tab_ranking : corps_tab_ranking_base
 
             StatusInfoText.text = LangConf.GetText("ladder_retrieving_seasons_available");
 
-            var seasonid = season.id;
-            CorpsHelper.GetSeason (seasonid, new CorpsHelper.FetchCorpsLeaderboardListener (CorpsLeaderboardListener));
+            CorpsHelper.GetSeason (season.id, new CorpsHelper.FetchCorpsLeaderboardListener (CorpsLeaderboardListener));
 
             // About 16 checks at 0.5 seconds, roughly 8 seconds, for the leaderboard listener to
             // answer.

@@ -43,9 +43,8 @@ public class ladder_promote_info_panel : MonoBehaviour {
 		{
 			ShowPanel(true);
 			
-			string status = rating.status;
 			// Any status other than "up" is shown as demotion.
-			bool bPromote = status == "up";
+			bool bPromote = rating.status == "up";
 
 			if(Help_Promote != null)
 			{

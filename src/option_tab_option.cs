@@ -207,8 +207,7 @@ public class option_tab_option : MonoBehaviour {
 
 		// Opens at most one debug dialog, and only if none is already tagged.
 		if (ObjectTag.Find( ObjectType.Dialog , "debug" )==null) {
-			GameObject prefDialog = DebugDialogPrefab;
-			GameObject objDlg = Main.Script.AddPrefab( UICam.mainObject , prefDialog , "DebugDialog" );
+			GameObject objDlg = Main.Script.AddPrefab( UICam.mainObject , DebugDialogPrefab , "DebugDialog" );
 			objDlg.transform.localScale = Vector3.one;
 		}
 	}

@@ -110,8 +110,7 @@ public class revenge_column : MonoBehaviour
 	void		OnUnlock()
 	{
 		string title	= LangConf.GetText("RevengeColumnUnlockProduct");
-		int cash		= unlockCost;
-		Helper.View.Modal.ShowCoinBuyAsk(title, cash, delegate
+		Helper.View.Modal.ShowCoinBuyAsk(title, unlockCost, delegate
 		{
 			Request_Unlock();
 		},
