@@ -604,7 +604,7 @@ public class UIHelper
 		// before the extra texts are merged in.
 		if(WarcloudApp.Main.Script.isBasecamp) {
 			// 메타 정보를 갱신해준다.
-			WJson.LoadAllJason();
+			WJson.LoadAllJson();
 		}
 		UpdateLanguageText();
 	}

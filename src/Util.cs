@@ -982,8 +982,8 @@ public partial class Util
 
             ContentsConfig.Reset();
 
-            WJson.LoadAllJason();
-            PrintTime("LoadAllJason");
+            WJson.LoadAllJson();
+            PrintTime("LoadAllJson");
         }
 
         

@@ -20,7 +20,7 @@ public class WJson
 	/// The order matters. Operation types must exist before combat groups attach to them, and
 	/// combat types must exist before groups look them up.
 	/// </summary>
-	public static void LoadAllJason()
+	public static void LoadAllJson()
 	{
 		UpdateUnitType();
 		UpdateBuildingType();
