@@ -561,40 +561,40 @@ public class BuildingControl : ScriptBase
 		if (isAnimationObject)
 		{
 			UnityEngine.Object.Destroy(mSprite);
-			GameObject gameObject = (!(building_.Type.jvalue_.sprite == "dora")) ? WarcloudApp.BC.BuildingAnimationPrefab : WarcloudApp.BC.BuildingAnimationInAssetbundlePrefab;
-			tk2dAnimatedSprite component = gameObject.GetComponent<tk2dAnimatedSprite>();
-			tk2dAnimatedSprite tk2dAnimatedSprite = base.gameObject.AddComponent<tk2dAnimatedSprite>();
-			tk2dAnimatedSprite.collection = component.collection;
-			tk2dAnimatedSprite.spriteId = component.spriteId;
-			tk2dAnimatedSprite.clipId = component.GetClipIdByName(building_.Type.jvalue_.sprite);
-			tk2dAnimatedSprite.anim = component.anim;
-			tk2dAnimatedSprite.scale = component.scale;
-			tk2dAnimatedSprite.playAutomatically = true;
-			mSprite = tk2dAnimatedSprite;
+			GameObject animationPrefab = (!(building_.Type.jvalue_.sprite == "dora")) ? WarcloudApp.BC.BuildingAnimationPrefab : WarcloudApp.BC.BuildingAnimationInAssetbundlePrefab;
+			tk2dAnimatedSprite prefabAnimatedSprite = animationPrefab.GetComponent<tk2dAnimatedSprite>();
+			tk2dAnimatedSprite animatedSprite = base.gameObject.AddComponent<tk2dAnimatedSprite>();
+			animatedSprite.collection = prefabAnimatedSprite.collection;
+			animatedSprite.spriteId = prefabAnimatedSprite.spriteId;
+			animatedSprite.clipId = prefabAnimatedSprite.GetClipIdByName(building_.Type.jvalue_.sprite);
+			animatedSprite.anim = prefabAnimatedSprite.anim;
+			animatedSprite.scale = prefabAnimatedSprite.scale;
+			animatedSprite.playAutomatically = true;
+			mSprite = animatedSprite;
 		}
 		else if (mSprite != null)
 		{
 			if (GetComponent<tk2dAnimatedSprite>() != null)
 			{
 				UnityEngine.Object.Destroy(mSprite);
-				GameObject gameObject2 = WarcloudApp.BC.BuildingSpritePrefab;
-				tk2dSprite component2 = gameObject2.GetComponent<tk2dSprite>();
+				GameObject spritePrefab = WarcloudApp.BC.BuildingSpritePrefab;
+				tk2dSprite prefabSprite = spritePrefab.GetComponent<tk2dSprite>();
 				mSprite = base.gameObject.AddComponent<tk2dSprite>();
-				mSprite.collection = component2.collection;
-				mSprite.scale = component2.scale;
+				mSprite.collection = prefabSprite.collection;
+				mSprite.scale = prefabSprite.scale;
 			}
 			mSprite.spriteId = mSprite.GetSpriteIdByName(building_.Type.jvalue_.sprite);
 		}
-		bool flag = Util.IsGround(building_.Type.jvalue_);
-		if (flag || Util.IsRoad(building_.Type.jvalue_) || Util.IsTile(building_.Type.jvalue_))
+		bool isGround = Util.IsGround(building_.Type.jvalue_);
+		if (isGround || Util.IsRoad(building_.Type.jvalue_) || Util.IsTile(building_.Type.jvalue_))
 		{
-			Util.SetGroundShader(base.gameObject, flag);
+			Util.SetGroundShader(base.gameObject, isGround);
 		}
 		else
 		{
 			Util.SetBuildingShader(base.gameObject);
 		}
-		if (flag)
+		if (isGround)
 		{
 			originalLayerName = "ground";
 		}
