@@ -730,10 +730,10 @@ public class BuildingControl : ScriptBase
 			string name = child.name;
 			if (name == "BuildingPart")
 			{
-				tk2dSprite component = child.GetComponent<tk2dSprite>();
-				if (component != null)
+				tk2dSprite partSprite = child.GetComponent<tk2dSprite>();
+				if (partSprite != null)
 				{
-					component.scale = parentSprite.scale;
+					partSprite.scale = parentSprite.scale;
 				}
 			}
 		}
@@ -770,10 +770,10 @@ public class BuildingControl : ScriptBase
 	{
 		if (Util.IsGround(building_.jvalue_) && !mConstruct)
 		{
-			MeshCollider component = GetComponent<MeshCollider>();
-			if (component != null)
+			MeshCollider meshCollider = GetComponent<MeshCollider>();
+			if (meshCollider != null)
 			{
-				component.enabled = false;
+				meshCollider.enabled = false;
 			}
 		}
 	}
@@ -787,8 +787,8 @@ public class BuildingControl : ScriptBase
 	{
 		if (isNeededUpdateInDeactivated && WarcloudApp.TilePanel != null)
 		{
-			TilePanel component = WarcloudApp.TilePanel.GetComponent<TilePanel>();
-			component.AddToBuildingEventUpdater(base.gameObject, this);
+			TilePanel tilePanel = WarcloudApp.TilePanel.GetComponent<TilePanel>();
+			tilePanel.AddToBuildingEventUpdater(base.gameObject, this);
 		}
 		try
 		{
