@@ -871,12 +871,12 @@ public class BuildingControl : ScriptBase
 		if (isSelect && dragCam_ != null && dragCam_.edgeDrag)
 		{
 			Camera mainCamera = WarcloudApp.BC.Cameras.mainCamera;
-			Vector3 vector = Input.mousePosition;
-			Vector3 vector2 = mainCamera.ScreenToWorldPoint(vector);
-			base.gameObject.transform.position = vector2;
-			Vector3 vector3 = mainCamera.WorldToScreenPoint(startPos);
-			totalDelta.x = vector.x - vector3.x;
-			totalDelta.y = vector.y - vector3.y;
+			Vector3 mousePos = Input.mousePosition;
+			Vector3 mouseWorldPos = mainCamera.ScreenToWorldPoint(mousePos);
+			base.gameObject.transform.position = mouseWorldPos;
+			Vector3 startScreenPos = mainCamera.WorldToScreenPoint(startPos);
+			totalDelta.x = mousePos.x - startScreenPos.x;
+			totalDelta.y = mousePos.y - startScreenPos.y;
 			UpdateBuildingPos();
 		}
 	}
@@ -936,8 +936,8 @@ public class BuildingControl : ScriptBase
 		// level above 1 means an upgrade finished rather than a new build.
 		if (constructComplete)
 		{
-			bool flag = building_.jvalue_.level > 1;
-			if (!flag && isBarrack)
+			bool isUpgrade = building_.jvalue_.level > 1;
+			if (!isUpgrade && isBarrack)
 			{
 				Tutorial.SendEvent(Tutorial.Event.BarrackConstructCompleteDone, base.gameObject);
 			}
@@ -955,7 +955,7 @@ public class BuildingControl : ScriptBase
 			// sprite and its parts.
 			UpdateConstructStep(100);
 			AttachBuildingFX();
-			if (flag)
+			if (isUpgrade)
 			{
 				Util.StartCoroutine(PopupUpgradeComplete_Visual());
 			}
@@ -972,8 +972,8 @@ public class BuildingControl : ScriptBase
 				AttachConstructFX();
 				// During an upgrade the full-size scaffold sprite is shown for the whole time
 				// instead of growing through stages.
-				int num = (!isUpgradeProgress) ? constructStat_.GetPercent() : 100;
-				UpdateConstructStep(num);
+				int percent = (!isUpgradeProgress) ? constructStat_.GetPercent() : 100;
+				UpdateConstructStep(percent);
 				prevConstructStepComplete = false;
 			}
 			else
@@ -981,8 +981,8 @@ public class BuildingControl : ScriptBase
 				UpdateConstructStep(100);
 				// The notification plays only on the first frame after completion, not every
 				// frame.
-				bool flag2 = !prevConstructStepComplete;
-				if (flag2)
+				bool constructJustCompleted = !prevConstructStepComplete;
+				if (constructJustCompleted)
 				{
 					SFXTable.Play(SFX.NOTIFICATION);
 					Util.RefreshCommonTooltip();
@@ -1040,15 +1040,15 @@ public class BuildingControl : ScriptBase
 				}
 				// The sound and tooltip refresh fire once, on the change from in-progress to
 				// complete.
-				bool flag3 = !productComplete;
+				bool productJustCompleted = !productComplete;
 				if (isSelect)
 				{
-					if (flag3)
+					if (productJustCompleted)
 					{
 						Util.RefreshCommonTooltip();
 					}
 				}
-				if (flag3)
+				if (productJustCompleted)
 				{
 					SFXTable.Play(SFX.NOTIFICATION);
 				}
