@@ -1080,11 +1080,11 @@ public class BuildingControl : ScriptBase
 		{
 			if (remainTime > 3f)
 			{
-				int num = buildingSize;
+				int size = buildingSize;
 				// The horizontal spread is ±30% of a tile width times the building size. For
 				// example, size 2 gives up to ±0.6 tile widths.
-				float x = UnityEngine.Random.Range(-WarcloudApp.TileWidth, WarcloudApp.TileWidth) * 0.3f * num;
-				float y = UnityEngine.Random.Range(WarcloudApp.TileHeight, (WarcloudApp.TileHeight + 1) * num);
+				float x = UnityEngine.Random.Range(-WarcloudApp.TileWidth, WarcloudApp.TileWidth) * 0.3f * size;
+				float y = UnityEngine.Random.Range(WarcloudApp.TileHeight, (WarcloudApp.TileHeight + 1) * size);
 				Vector3 pos = new Vector3(x, y, base.gameObject.transform.localPosition.z);
 				Util.StartCoroutine(AddInstantFX(WarcloudApp.BC.FX.ConstructPrefab, "FX_Construct", pos, 4f));
 				if (!Util.IsPopupOperationMap())
@@ -1098,31 +1098,31 @@ public class BuildingControl : ScriptBase
 
 	private void AttachDropFX()
 	{
-		int num = buildingSize;
-		float y = WarcloudApp.TileHeight * 0.75f * num;
-		float y2 = WarcloudApp.TileHeight * 0.25f * num;
-		Vector3 pos = new Vector3(0f, y, base.gameObject.transform.localPosition.z);
-		Util.StartCoroutine(AddInstantFX(WarcloudApp.BC.FX.DropEffectPrefab, "FX_DropEffectFG", pos, 1f));
-		Vector3 pos2 = new Vector3(0f, y2, base.gameObject.transform.localPosition.z + 5f);
-		Util.StartCoroutine(AddInstantFX(WarcloudApp.BC.FX.DropEffectPrefab, "FX_DropEffectBG", pos2, 1f));
+		int size = buildingSize;
+		float fgY = WarcloudApp.TileHeight * 0.75f * size;
+		float bgY = WarcloudApp.TileHeight * 0.25f * size;
+		Vector3 fgPos = new Vector3(0f, fgY, base.gameObject.transform.localPosition.z);
+		Util.StartCoroutine(AddInstantFX(WarcloudApp.BC.FX.DropEffectPrefab, "FX_DropEffectFG", fgPos, 1f));
+		Vector3 bgPos = new Vector3(0f, bgY, base.gameObject.transform.localPosition.z + 5f);
+		Util.StartCoroutine(AddInstantFX(WarcloudApp.BC.FX.DropEffectPrefab, "FX_DropEffectBG", bgPos, 1f));
 	}
 
 	public void AttachSupportFX()
 	{
-		int num = buildingSize;
-		float x = UnityEngine.Random.Range(-WarcloudApp.TileWidth, WarcloudApp.TileWidth) * 0.3f * num;
-		float y = UnityEngine.Random.Range(WarcloudApp.TileHeight, (WarcloudApp.TileHeight + 1) * num);
+		int size = buildingSize;
+		float x = UnityEngine.Random.Range(-WarcloudApp.TileWidth, WarcloudApp.TileWidth) * 0.3f * size;
+		float y = UnityEngine.Random.Range(WarcloudApp.TileHeight, (WarcloudApp.TileHeight + 1) * size);
 		Vector3 pos = new Vector3(x, y, base.gameObject.transform.localPosition.z);
 		Util.StartCoroutine(AddInstantFX(WarcloudApp.BC.FX.ConstructPrefab, "FX_Construct", pos, 2.5f));
 	}
 
-	public void CullingActivation(bool val)
+	public void CullingActivation(bool visible)
 	{
 		if (FXDict != null)
 		{
-			foreach (GameObject value in FXDict.Values)
+			foreach (GameObject fx in FXDict.Values)
 			{
-				UIHelper.SetActive(value, val);
+				UIHelper.SetActive(fx, visible);
 			}
 		}
 	}
@@ -1135,10 +1135,10 @@ public class BuildingControl : ScriptBase
 			if (!string.IsNullOrEmpty(buildingFX) && buildingFX != "none")
 			{
 				AssetBundle asset = _Main.GetAsset("fx");
-				GameObject gameObject = asset.Load(buildingFX) as GameObject;
-				if (gameObject != null)
+				GameObject fxPrefab = asset.Load(buildingFX) as GameObject;
+				if (fxPrefab != null)
 				{
-					AddInfinityFX(gameObject, "FX_BuildingFX", gameObject.transform.localPosition, 0f);
+					AddInfinityFX(fxPrefab, "FX_BuildingFX", fxPrefab.transform.localPosition, 0f);
 				}
 			}
 		}
@@ -1156,8 +1156,8 @@ public class BuildingControl : ScriptBase
 
 	public void AttachFireFX(float showTime)
 	{
-		int num = buildingSize;
-		GameObject fxPrefab = (num < 3) ? WarcloudApp.BC.FX.FireCloudsSmallPrefab : WarcloudApp.BC.FX.FireCloudsBigPrefab;
+		int size = buildingSize;
+		GameObject fxPrefab = (size < 3) ? WarcloudApp.BC.FX.FireCloudsSmallPrefab : WarcloudApp.BC.FX.FireCloudsBigPrefab;
 		AddInfinityFX(fxPrefab, "FX_FireClouds", Vector3.zero, showTime);
 	}
 
@@ -1174,12 +1174,12 @@ public class BuildingControl : ScriptBase
 		}
 		if (FXDict != null)
 		{
-			GameObject value;
-			if (FXDict.TryGetValue(fxName, out value))
+			GameObject fx;
+			if (FXDict.TryGetValue(fxName, out fx))
 			{
 				FXDict.Remove(fxName);
-				value.transform.parent = null;
-				UnityEngine.Object.Destroy(value);
+				fx.transform.parent = null;
+				UnityEngine.Object.Destroy(fx);
 			}
 		}
 	}
@@ -1209,20 +1209,20 @@ public class BuildingControl : ScriptBase
 		{
 			return FXDict[fxName];
 		}
-		GameObject gameObject = AddPrefab(base.gameObject, fxPrefab, fxName);
+		GameObject fx = AddPrefab(base.gameObject, fxPrefab, fxName);
 		Vector3 lossyScale = base.gameObject.transform.lossyScale;
 		// The x sign comes from the prefab, not from pos, so the FX keeps the prefab's side even
 		// when the building is flipped.
 		float x = Mathf.Sign(fxPrefab.transform.localPosition.x) * Mathf.Abs(pos.x / lossyScale.x);
-		gameObject.transform.localPosition = new Vector3(x, pos.y / lossyScale.y, pos.z);
-		gameObject.transform.localRotation = fxPrefab.transform.localRotation;
-		gameObject.layer = fxPrefab.layer;
-		FXDict.Add(fxName, gameObject);
+		fx.transform.localPosition = new Vector3(x, pos.y / lossyScale.y, pos.z);
+		fx.transform.localRotation = fxPrefab.transform.localRotation;
+		fx.layer = fxPrefab.layer;
+		FXDict.Add(fxName, fx);
 		if (showTime > 0f)
 		{
 			Util.StartCoroutine(CO_RemoveInfinityEffect(fxName, showTime));
 		}
-		return gameObject;
+		return fx;
 	}
 
 	private IEnumerator CO_RemoveInfinityEffect(string fxName, float showTime)
@@ -1242,11 +1242,11 @@ public class BuildingControl : ScriptBase
 		if (isAnimationObject && GetComponent<tk2dAnimatedSprite>() != null)
 		{
 			UnityEngine.Object.Destroy(mSprite);
-			GameObject gameObject = WarcloudApp.BC.BuildingSpritePrefab;
-			tk2dSprite component = gameObject.GetComponent<tk2dSprite>();
+			GameObject spritePrefab = WarcloudApp.BC.BuildingSpritePrefab;
+			tk2dSprite prefabSprite = spritePrefab.GetComponent<tk2dSprite>();
 			mSprite = base.gameObject.AddComponent<tk2dSprite>();
-			mSprite.collection = component.collection;
-			mSprite.scale = component.scale;
+			mSprite.collection = prefabSprite.collection;
+			mSprite.scale = prefabSprite.scale;
 		}
 		mSprite.SwitchCollectionAndSprite(atlasBuildingCommon, spriteIdByName);
 	}
@@ -1257,20 +1257,20 @@ public class BuildingControl : ScriptBase
 		// construct status the stage is 5 (finished scaffold). At 100% with no status it is 0
 		// (real sprite). Negative input, such as the -1 sent when construction is requested, gives
 		// stage 1. That stage also switches to common depth and shows no progress tooltip.
-		int num = 0;
+		int step = 0;
 		if (percent <= 99)
 		{
-			num = 1 + percent / 25;
+			step = 1 + percent / 25;
 		}
 		else if (constructStat_ != null)
 		{
-			num = 5;
+			step = 5;
 		}
 		else
 		{
-			num = 0;
+			step = 0;
 		}
-		if (num == 0)
+		if (step == 0)
 		{
 			if (isAnimationObject)
 			{
@@ -1291,7 +1291,7 @@ public class BuildingControl : ScriptBase
 			{
 				UpdateCommonDepth();
 			}
-			SetConstructSprite(num);
+			SetConstructSprite(step);
 			ClearBuildingParts();
 			if (constructStat_ != null && constructStat_.Completed())
 			{
