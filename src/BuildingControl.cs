@@ -1439,10 +1439,10 @@ public class BuildingControl : ScriptBase
 		int commonBuildingDepth = Util.GetCommonBuildingDepth(base.gameObject);
 		float z = -commonBuildingDepth;
 		moveArrowObject.transform.position = new Vector3(position.x, position.y, z);
-		MoveArrow component = moveArrowObject.GetComponent<MoveArrow>();
-		if (component != null)
+		MoveArrow moveArrow = moveArrowObject.GetComponent<MoveArrow>();
+		if (moveArrow != null)
 		{
-			component.unitSize = buildingSize;
+			moveArrow.unitSize = buildingSize;
 		}
 	}
 
@@ -1597,21 +1597,21 @@ public class BuildingControl : ScriptBase
 		// half-tiles. With no previous movement it uses the default diagonal.
 		if (sContinueConstruct)
 		{
-			Vector3 vector = sContinueConstructPos;
-			Vector3 vector2 = sContinueConstructPos - sContinueConstructPreviousPos;
-			int num = (int)(vector2.x / WarcloudApp.TileWidthHalf);
-			int num2 = (int)(vector2.y / WarcloudApp.TileHeightHalf);
-			if (num == 0 && num2 == 0)
+			Vector3 nextPos = sContinueConstructPos;
+			Vector3 direction = sContinueConstructPos - sContinueConstructPreviousPos;
+			int halfTilesX = (int)(direction.x / WarcloudApp.TileWidthHalf);
+			int halfTilesY = (int)(direction.y / WarcloudApp.TileHeightHalf);
+			if (halfTilesX == 0 && halfTilesY == 0)
 			{
-				vector2 = sContinueConstructDefaultDir;
+				direction = sContinueConstructDefaultDir;
 			}
 			else
 			{
-				vector2.x = Mathf.Sign(num) * WarcloudApp.TileWidthHalf;
-				vector2.y = Mathf.Sign(num2) * WarcloudApp.TileHeightHalf;
+				direction.x = Mathf.Sign(halfTilesX) * WarcloudApp.TileWidthHalf;
+				direction.y = Mathf.Sign(halfTilesY) * WarcloudApp.TileHeightHalf;
 			}
-			vector += vector2 * buildingSize;
-			base.gameObject.transform.localPosition = vector;
+			nextPos += direction * buildingSize;
+			base.gameObject.transform.localPosition = nextPos;
 		}
 		else
 		{
@@ -1620,22 +1620,22 @@ public class BuildingControl : ScriptBase
 			// distance. If there is none, it starts at the screen centre.
 			if (isRefinery)
 			{
-				Vector3 position = WarcloudApp.BC.Cameras.groupObject.camera.transform.position;
-				float num3 = -1f;
+				Vector3 cameraPos = WarcloudApp.BC.Cameras.groupObject.camera.transform.position;
+				float nearestDistSq = -1f;
 				List<ObjectTag> tagTypeList = ObjectTag.GetTagTypeList(ObjectType.Building, "oil3");
-				foreach (ObjectTag item in tagTypeList)
+				foreach (ObjectTag oilSpot in tagTypeList)
 				{
-					Vector3 tilePos = mapHelper.GetTilePos(item.gameObject.transform.position);
+					Vector3 tilePos = mapHelper.GetTilePos(oilSpot.gameObject.transform.position);
 					if (!Util.IsOpenMapPos((int)tilePos.x, (int)tilePos.y))
 					{
 						continue;
 					}
-					Vector3 vector3 = item.gameObject.transform.position - position;
-					float num4 = vector3.x * vector3.x + vector3.y * vector3.y;
-					if (num3 < 0f || num4 < num3)
+					Vector3 offset = oilSpot.gameObject.transform.position - cameraPos;
+					float distSq = offset.x * offset.x + offset.y * offset.y;
+					if (nearestDistSq < 0f || distSq < nearestDistSq)
 					{
-						targetGround = item.gameObject;
-						num3 = num4;
+						targetGround = oilSpot.gameObject;
+						nearestDistSq = distSq;
 					}
 				}
 			}
@@ -1645,9 +1645,9 @@ public class BuildingControl : ScriptBase
 			}
 			else
 			{
-				Vector3 position2 = new Vector3(Screen.width * 0.5f, Screen.height * 0.5f, 0f);
-				Vector3 position3 = Camera.main.ScreenToWorldPoint(position2);
-				base.gameObject.transform.position = Util.GetConstructStartPos(building_, position3, buildingSize);
+				Vector3 screenCenter = new Vector3(Screen.width * 0.5f, Screen.height * 0.5f, 0f);
+				Vector3 worldCenter = Camera.main.ScreenToWorldPoint(screenCenter);
+				base.gameObject.transform.position = Util.GetConstructStartPos(building_, worldCenter, buildingSize);
 			}
 		}
 		UpdateBuildingPos();
