@@ -1812,17 +1812,17 @@ public class BuildingControl : ScriptBase
 				{
 					if (show && !objectTag.gameObject.activeInHierarchy)
 					{
-						tooltip_invade component = objectTag.gameObject.GetComponent<tooltip_invade>();
-						if (component != null && component.ji.isDefense && component.ji.status == "lose")
+						tooltip_invade invadeTooltip = objectTag.gameObject.GetComponent<tooltip_invade>();
+						if (invadeTooltip != null && invadeTooltip.ji.isDefense && invadeTooltip.ji.status == "lose")
 						{
 							UIHelper.SetActive(objectTag.gameObject, true);
-							component.SetAttacker(component.ji);
+							invadeTooltip.SetAttacker(invadeTooltip.ji);
 						}
 					}
 					else if (!show && objectTag.gameObject.activeInHierarchy)
 					{
-						tooltip_invade component2 = objectTag.gameObject.GetComponent<tooltip_invade>();
-						if (component2 != null && component2.ji.isDefense && component2.ji.status == "lose")
+						tooltip_invade invadeTooltip = objectTag.gameObject.GetComponent<tooltip_invade>();
+						if (invadeTooltip != null && invadeTooltip.ji.isDefense && invadeTooltip.ji.status == "lose")
 						{
 							UIHelper.SetActive(objectTag.gameObject, false);
 						}
@@ -2125,14 +2125,14 @@ public class BuildingControl : ScriptBase
 			if (!isRequested && !mDestroyed)
 			{
 				totalDelta += delta;
-				Vector3 vector = new Vector3(totalDelta.x, totalDelta.y, 0f);
+				Vector3 dragScreenPos = new Vector3(totalDelta.x, totalDelta.y, 0f);
 				Camera mainCamera = WarcloudApp.BC.Cameras.mainCamera;
 				// The screen delta becomes a world delta by taking the difference of two
 				// ScreenToWorldPoint results. This accounts for the current camera zoom.
-				Vector3 a = mainCamera.ScreenToWorldPoint(Vector3.zero);
-				Vector3 vector2 = mainCamera.ScreenToWorldPoint(vector);
-				Vector3 vector3 = vector2 - a;
-				base.gameObject.transform.position = startPos + vector3;
+				Vector3 originWorldPos = mainCamera.ScreenToWorldPoint(Vector3.zero);
+				Vector3 dragWorldPos = mainCamera.ScreenToWorldPoint(dragScreenPos);
+				Vector3 worldDelta = dragWorldPos - originWorldPos;
+				base.gameObject.transform.position = startPos + worldDelta;
 				UpdateBuildingPos();
 				HideAllTooltips(false);
 				if (Util.IsScreenEdge())
@@ -2194,11 +2194,11 @@ public class BuildingControl : ScriptBase
 		// the tile changes, unless forced.
 		if (forceUpdate || prevUpdateTilePos != tilePos)
 		{
-			List<GameObject> list = new List<GameObject>();
-			list.Add(base.gameObject);
+			List<GameObject> nearTiles = new List<GameObject>();
+			nearTiles.Add(base.gameObject);
 			try
 			{
-				list = Util.RefreshNearTiles(prevUpdateTilePos, buildingSize, list);
+				nearTiles = Util.RefreshNearTiles(prevUpdateTilePos, buildingSize, nearTiles);
 			}
 			catch (Exception ex)
 			{
@@ -2211,22 +2211,22 @@ public class BuildingControl : ScriptBase
 			{
 				base.SendMessage("RefreshTile", SendMessageOptions.DontRequireReceiver);
 			}
-			catch (Exception ex2)
+			catch (Exception ex)
 			{
 				if (DebugHelper.enableLog)
 				{
-					Debug.LogWarning(ex2);
+					Debug.LogWarning(ex);
 				}
 			}
 			try
 			{
-				Util.RefreshNearTiles(base.gameObject, list);
+				Util.RefreshNearTiles(base.gameObject, nearTiles);
 			}
-			catch (Exception ex3)
+			catch (Exception ex)
 			{
 				if (DebugHelper.enableLog)
 				{
-					Debug.LogWarning(ex3);
+					Debug.LogWarning(ex);
 				}
 			}
 			prevUpdateTilePos = tilePos;
@@ -2295,11 +2295,11 @@ public class BuildingControl : ScriptBase
 
 	private void OnTooltipBuildBombingItem()
 	{
-		GameObject gameObject = BuildingCommand.Popup_BuildBombingItem(building_);
-		if (gameObject != null)
+		GameObject popup = BuildingCommand.Popup_BuildBombingItem(building_);
+		if (popup != null)
 		{
 			WarcloudApp.Main.Script.uiState.SetState(UIState.State.Popup_CommonBuildingMenu);
-			UI.TooltipHelper.CommonTooltip.SlideDownBy(gameObject);
+			UI.TooltipHelper.CommonTooltip.SlideDownBy(popup);
 		}
 	}
 
@@ -2382,8 +2382,8 @@ public class BuildingControl : ScriptBase
 					// Resources are short. A "supply" or "fuel" result means buying can't help
 					// because the cap would be exceeded, so the placement is discarded. A "true"
 					// result offers to buy the shortfall with cash.
-					string text = Util.CheckResMaxExceed(building_.Type.BuildReqs);
-					switch (text)
+					string resMaxExceed = Util.CheckResMaxExceed(building_.Type.BuildReqs);
+					switch (resMaxExceed)
 					{
 					case "supply":
 						Util.ShowMessageBox(Localization.instance.Get("text_lack_supply_max"));
