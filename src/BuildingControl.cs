@@ -2569,7 +2569,7 @@ public class BuildingControl : ScriptBase
 		if (!showDestroyVisual)
 		{
 			focusTime = 0f;
-			GameObject gameObject = null;
+			GameObject popup = null;
 			string category_ = building_.Type.category_;
 			if (isHeadquarter)
 			{
@@ -2577,26 +2577,26 @@ public class BuildingControl : ScriptBase
 			}
 			else if (isBarrack)
 			{
-				gameObject = BuildingCommand.Popup_Barrack(building_);
+				popup = BuildingCommand.Popup_Barrack(building_);
 			}
 			else if ("oil" == category_)
 			{
-				gameObject = Util.PopupConstructDialog("refinery", 0);
+				popup = Util.PopupConstructDialog("refinery", 0);
 			}
 			else if (isAideHouse)
 			{
-				gameObject = BuildingCommand.Popup_Adjutant(building_);
+				popup = BuildingCommand.Popup_Adjutant(building_);
 			}
 			else if (isLadder)
 			{
 				if (Util_ServerValue.IsEnableConfig("ladder_enabled", false))
 				{
-					gameObject = BuildingCommand.Popup_Ladder();
+					popup = BuildingCommand.Popup_Ladder();
 				}
 			}
 			else if (isCorps)
 			{
-				gameObject = BuildingCommand.Popup_Corps();
+				popup = BuildingCommand.Popup_Corps();
 			}
 			else if (isResourceGenerator)
 			{
@@ -2604,7 +2604,7 @@ public class BuildingControl : ScriptBase
 			}
 			else if (isResearch)
 			{
-				gameObject = BuildingCommand.Popup_Research(building_);
+				popup = BuildingCommand.Popup_Research(building_);
 			}
 			else if (Util.IsPVPObject(building_))
 			{
@@ -2615,10 +2615,10 @@ public class BuildingControl : ScriptBase
 				string key = "tooltip_invader#" + building_.jvalue_.id;
 				ObjectTag.SendMessage(ObjectType.Button, key, "OnTooltipClick");
 			}
-			if (gameObject != null)
+			if (popup != null)
 			{
 				WarcloudApp.Main.Script.uiState.SetState(UIState.State.Popup_CommonBuildingMenu);
-				UI.TooltipHelper.CommonTooltip.SlideDownBy(gameObject);
+				UI.TooltipHelper.CommonTooltip.SlideDownBy(popup);
 			}
 		}
 	}
@@ -2659,25 +2659,25 @@ public class BuildingControl : ScriptBase
 
 	public void SetBuildingDirection(string direction)
 	{
-		GameObject gameObject = building_.gameObject;
-		Vector3 localScale = gameObject.transform.localScale;
+		GameObject buildingObject = building_.gameObject;
+		Vector3 localScale = buildingObject.transform.localScale;
 		// Facing is stored as the sign of the x scale. Positive means "L", so it is flipped only
 		// when it disagrees.
 		if (("R" == direction && localScale.x < 0f) || ("L" == direction && localScale.x > 0f))
 		{
-			gameObject.transform.localScale = new Vector3(0f - localScale.x, localScale.y, localScale.z);
+			buildingObject.transform.localScale = new Vector3(0f - localScale.x, localScale.y, localScale.z);
 		}
 	}
 
 	private void MoveComplete()
 	{
-		string text = building_.jvalue_.direction;
+		string savedDirection = building_.jvalue_.direction;
 		// The server is contacted only if the tile or facing actually changed. Otherwise the
 		// footprint is just restored.
-		bool flag = orgTilePos.x != curTilePos.x || orgTilePos.y != curTilePos.y || direction_ != text;
+		bool changed = orgTilePos.x != curTilePos.x || orgTilePos.y != curTilePos.y || direction_ != savedDirection;
 		if (CanSettle())
 		{
-			if (flag)
+			if (changed)
 			{
 				PopupScale();
 				if (DebugConfig.isMapEditor)
@@ -2699,7 +2699,7 @@ public class BuildingControl : ScriptBase
 		}
 		else
 		{
-			CancelMove(flag);
+			CancelMove(changed);
 			SFXTable.Play(SFXTable.ToSFX(building_.Type.jvalue_.click_sfx));
 		}
 	}
@@ -2735,12 +2735,12 @@ public class BuildingControl : ScriptBase
 
 	private void PopupScale()
 	{
-		TweenScale component = GetComponent<TweenScale>();
-		if (component != null)
+		TweenScale runningTween = GetComponent<TweenScale>();
+		if (runningTween != null)
 		{
 			// Snapping to the running tween's target first stops repeated pops from compounding
 			// the 1.1× scale.
-			base.transform.localScale = component.to;
+			base.transform.localScale = runningTween.to;
 		}
 		SetBuildingDirection(direction_);
 		Vector3 localScale = base.gameObject.transform.localScale;
