@@ -2867,15 +2867,15 @@ public class BuildingControl : ScriptBase
 			StartRequest("RequestEndUpgrade");
 			FinishUpgradeBuilding finishUpgradeBuilding = new FinishUpgradeBuilding(building_.jvalue_.id, instant);
 			finishUpgradeBuilding.prevCash = Mode.abs_me.force.cash;
-			FinishUpgradeBuilding req2 = finishUpgradeBuilding;
-			Util.RPC_Send(req2, new RPCHandlers(delegate(object req1, RPCClient client1)
+			FinishUpgradeBuilding snd = finishUpgradeBuilding;
+			Util.RPC_Send(snd, new RPCHandlers(delegate(object req, RPCClient client)
 			{
-				FinishUpgradeBuilding finishUpgradeBuilding2 = (FinishUpgradeBuilding)req1;
+				FinishUpgradeBuilding sent = (FinishUpgradeBuilding)req;
 				try
 				{
-					Net.update_force(finishUpgradeBuilding2.response.force);
-					Net.update_reward(finishUpgradeBuilding2.response.reward, base.gameObject);
-					Net.update_building(finishUpgradeBuilding2.response.building);
+					Net.update_force(sent.response.force);
+					Net.update_reward(sent.response.reward, base.gameObject);
+					Net.update_building(sent.response.building);
 				}
 				catch (Exception ex)
 				{
@@ -2910,24 +2910,24 @@ public class BuildingControl : ScriptBase
 			{
 				FinishConstructBuilding finishConstructBuilding = new FinishConstructBuilding(building_.jvalue_.id, instant);
 				finishConstructBuilding.prevCash = Mode.abs_me.force.cash;
-				FinishConstructBuilding req = finishConstructBuilding;
-				Util.RPC_Send(req, new RPCHandlers(delegate(object req1, RPCClient client1)
+				FinishConstructBuilding snd = finishConstructBuilding;
+				Util.RPC_Send(snd, new RPCHandlers(delegate(object req, RPCClient client)
 				{
-					FinishConstructBuilding finishConstructBuilding2 = (FinishConstructBuilding)req1;
+					FinishConstructBuilding sent = (FinishConstructBuilding)req;
 					try
 					{
 						focusTime = 0.01f;
 						constructComplete = true;
-						Net.update_force(finishConstructBuilding2.response.force);
-						Net.update_reward(finishConstructBuilding2.response.reward, base.gameObject);
-						Net.update_building(finishConstructBuilding2.response.building);
-						Util.AddBuildingComponent(base.gameObject, finishConstructBuilding2.response.building);
+						Net.update_force(sent.response.force);
+						Net.update_reward(sent.response.reward, base.gameObject);
+						Net.update_building(sent.response.building);
+						Util.AddBuildingComponent(base.gameObject, sent.response.building);
 					}
-					catch (Exception ex3)
+					catch (Exception ex)
 					{
 						if (DebugHelper.enableLog)
 						{
-							Debug.LogWarning(ex3);
+							Debug.LogWarning(ex);
 						}
 					}
 					EndRequest();
@@ -3005,9 +3005,9 @@ public class BuildingControl : ScriptBase
 		JsonBuildingItem curItem = building_.jvalue_.current_item;
 		bool isUnit = curItem.kind == "UnitType";
 		FinishBuildItem finishBuildItem = null;
-		if (isUnit && Mode.meta.unitTypes.TryGetValue(curItem.id, out var value))
+		if (isUnit && Mode.meta.unitTypes.TryGetValue(curItem.id, out var unitType))
 		{
-			int unitSize = Util.GetUnitSize(value);
+			int unitSize = Util.GetUnitSize(unitType);
 			if (WarcloudApp.BC.camp.GetRandomEmptyPos(unitSize, out var pos))
 			{
 				WarcloudApp.BC.camp.ReserveUnit("*", (int)pos.x, (int)pos.y, unitSize);
@@ -3022,20 +3022,20 @@ public class BuildingControl : ScriptBase
 		finishBuildItem.prevCash = Mode.abs_me.force.cash;
 		Util.RPC_Send(finishBuildItem, new RPCHandlers(delegate(object req, RPCClient client)
 		{
-			FinishBuildItem finishBuildItem2 = (FinishBuildItem)req;
+			FinishBuildItem sent = (FinishBuildItem)req;
 			ShowCompleteTooltipGather();
 			buildStat_.inProgress_ = false;
 			try
 			{
-				Net.update_builditem(finishBuildItem2.response.building, Building.STATE.BUILD_FINISH);
-				Net.update_force(finishBuildItem2.response.force);
-				Net.update_reward(finishBuildItem2.response.reward, base.gameObject);
+				Net.update_builditem(sent.response.building, Building.STATE.BUILD_FINISH);
+				Net.update_force(sent.response.force);
+				Net.update_reward(sent.response.reward, base.gameObject);
 			}
-			catch (Exception ex3)
+			catch (Exception ex)
 			{
 				if (DebugHelper.enableLog)
 				{
-					Debug.LogWarning(ex3);
+					Debug.LogWarning(ex);
 				}
 			}
 			HideTooltipProgress();
@@ -3045,17 +3045,17 @@ public class BuildingControl : ScriptBase
 				ObjectTag.BroadcastMessage(ObjectType.Dialog, "commonTooltip", "Refresh");
 				if (instant)
 				{
-					Dictionary<string, string> dictionary = new Dictionary<string, string>();
-					dictionary["builditem"] = curItem.id;
-					dictionary["cash"] = (finishBuildItem2.prevCash - finishBuildItem2.response.force.cash).ToString();
-					BaseExternalAPICaller.CallFlurryEvent("InstantBuildItem", dictionary, false);
+					Dictionary<string, string> eventParams = new Dictionary<string, string>();
+					eventParams["builditem"] = curItem.id;
+					eventParams["cash"] = (sent.prevCash - sent.response.force.cash).ToString();
+					BaseExternalAPICaller.CallFlurryEvent("InstantBuildItem", eventParams, false);
 				}
 			}
-			catch (Exception ex4)
+			catch (Exception ex)
 			{
 				if (DebugHelper.enableLog)
 				{
-					Debug.LogWarning(ex4);
+					Debug.LogWarning(ex);
 				}
 			}
 			EndRequest();
