@@ -3143,11 +3143,11 @@ public class BuildingControl : ScriptBase
 	{
 		try
 		{
-			GameObject gameObject = WarcloudApp.Main.Script.Create_tooltip_build_gather(WarcloudApp.Main.Object);
-			_tooltip_gather component = gameObject.GetComponent<_tooltip_gather>();
-			component.ShowGather(UI.TooltipUtil.GetCostIcon(_costValue), _costText);
-			component.Parent = base.gameObject;
-			component.AdjustPositionSpriteTop(WarcloudApp.BC.Cameras.mainCamera);
+			GameObject tooltipObject = WarcloudApp.Main.Script.Create_tooltip_build_gather(WarcloudApp.Main.Object);
+			_tooltip_gather gatherTooltip = tooltipObject.GetComponent<_tooltip_gather>();
+			gatherTooltip.ShowGather(UI.TooltipUtil.GetCostIcon(_costValue), _costText);
+			gatherTooltip.Parent = base.gameObject;
+			gatherTooltip.AdjustPositionSpriteTop(WarcloudApp.BC.Cameras.mainCamera);
 		}
 		catch (Exception ex)
 		{
@@ -3161,30 +3161,30 @@ public class BuildingControl : ScriptBase
 	private void ShowCompleteTooltipGather()
 	{
 		UI.MixedSprite mixedSprite = null;
-		string text = string.Empty;
+		string itemName = string.Empty;
 		if (tooltipComplete_ != null)
 		{
 			_tooltip_build_complete tooltip = tooltipComplete_.Tooltip;
 			mixedSprite = tooltip.Sprite;
-			text = tooltip.itemName;
+			itemName = tooltip.itemName;
 		}
 		else if (tooltipProgress_ != null && buildStat_.inProgress_)
 		{
-			_tooltip_build_progress tooltip2 = tooltipProgress_.Tooltip;
-			mixedSprite = tooltip2.Sprite_Icon;
+			_tooltip_build_progress tooltip = tooltipProgress_.Tooltip;
+			mixedSprite = tooltip.Sprite_Icon;
 			BuildType prodType_ = buildStat.prodType_;
 			if (prodType_ != null)
 			{
-				text = prodType_.name;
+				itemName = prodType_.name;
 			}
 		}
 		if (mixedSprite != null)
 		{
-			GameObject gameObject = WarcloudApp.Main.Script.Create_tooltip_build_gather(WarcloudApp.Main.Object);
-			_tooltip_gather component = gameObject.GetComponent<_tooltip_gather>();
-			component.ShowGather(mixedSprite, text);
-			component.Parent = base.gameObject;
-			component.AdjustPositionSpriteTop(WarcloudApp.BC.Cameras.mainCamera);
+			GameObject tooltipObject = WarcloudApp.Main.Script.Create_tooltip_build_gather(WarcloudApp.Main.Object);
+			_tooltip_gather gatherTooltip = tooltipObject.GetComponent<_tooltip_gather>();
+			gatherTooltip.ShowGather(mixedSprite, itemName);
+			gatherTooltip.Parent = base.gameObject;
+			gatherTooltip.AdjustPositionSpriteTop(WarcloudApp.BC.Cameras.mainCamera);
 		}
 	}
 
@@ -3196,35 +3196,35 @@ public class BuildingControl : ScriptBase
 			return;
 		}
 		string key = "tooltip_invader#" + building_.jvalue_.id;
-		GameObject gameObject = null;
-		tooltip_invade tooltip_invade2 = null;
+		GameObject tooltipObject = null;
+		tooltip_invade invadeTooltip = null;
 		if (ObjectTag.IsActive(ObjectType.Button, key))
 		{
 			ObjectTag objectTag = ObjectTag.Find(ObjectType.Button, key);
 			if (objectTag != null)
 			{
-				gameObject = objectTag.gameObject;
+				tooltipObject = objectTag.gameObject;
 			}
 		}
 		else
 		{
-			gameObject = WarcloudApp.Main.Script.Create_tooltip_invade(WarcloudApp.Main.ToolTipObject);
+			tooltipObject = WarcloudApp.Main.Script.Create_tooltip_invade(WarcloudApp.Main.ToolTipObject);
 		}
-		if (gameObject != null)
+		if (tooltipObject != null)
 		{
-			tooltip_invade2 = gameObject.GetComponent<tooltip_invade>();
-			tooltip_invade2.SetActive(true);
-			tooltip_invade2.SetAttacker(ji);
-			tooltip_invade2.Parent = base.gameObject;
-			tooltip_invade2.AdjustPositionSpriteTopEx(WarcloudApp.BC.Cameras.mainCamera, 45f);
-			ObjectTag.Tagging(gameObject, ObjectType.Button, key);
-			mInvadeTooltip = gameObject;
+			invadeTooltip = tooltipObject.GetComponent<tooltip_invade>();
+			invadeTooltip.SetActive(true);
+			invadeTooltip.SetAttacker(ji);
+			invadeTooltip.Parent = base.gameObject;
+			invadeTooltip.AdjustPositionSpriteTopEx(WarcloudApp.BC.Cameras.mainCamera, 45f);
+			ObjectTag.Tagging(tooltipObject, ObjectType.Button, key);
+			mInvadeTooltip = tooltipObject;
 			if (ContentsConfig.hidePVPLoseTooltip && ji.isDefense && ji.status == "lose")
 			{
 				Vector2 buildingBaseTilePos = Util.GetBuildingBaseTilePos(building_);
 				if (WarcloudApp.BC.cemetery.isOpen((int)buildingBaseTilePos.x, (int)buildingBaseTilePos.y))
 				{
-					tooltip_invade2.SetActive(false);
+					invadeTooltip.SetActive(false);
 				}
 			}
 		}
@@ -3294,15 +3294,15 @@ public class BuildingControl : ScriptBase
 				// whole tick was at 60 s and the next is at 70 s, so the result is 7+1 = 8 s.
 				if (buildItemCompleteTime.HasValue && Time.realtimeSinceStartup < building_.jvalue_.BuildItemCompleteTime.Value)
 				{
-					float num = building_.jvalue_.BuildItemCompleteTime.Value - Time.realtimeSinceStartup;
-					float num2 = building_.jvalue_.current_item.build_time;
-					float num3 = num2 - num;
-					float num4 = num2 / info.totalAmount;
-					float num5 = num3 / num4;
-					float num6 = (int)num5 * num4;
-					float num7 = num6 + num4;
-					float num8 = num7 - num3;
-					info.remainSecForOne = (int)(num8 + 1f);
+					float remainTime = building_.jvalue_.BuildItemCompleteTime.Value - Time.realtimeSinceStartup;
+					float buildTime = building_.jvalue_.current_item.build_time;
+					float elapsed = buildTime - remainTime;
+					float secPerUnit = buildTime / info.totalAmount;
+					float unitsDone = elapsed / secPerUnit;
+					float lastTickTime = (int)unitsDone * secPerUnit;
+					float nextTickTime = lastTickTime + secPerUnit;
+					float untilNextTick = nextTickTime - elapsed;
+					info.remainSecForOne = (int)(untilNextTick + 1f);
 				}
 				return true;
 			}
@@ -3321,85 +3321,85 @@ public class BuildingControl : ScriptBase
 
 	private ObjectTag FindInvasionFlagToClear(out string outInvasionID)
 	{
-		float num = 0f;
+		float nearestDist = 0f;
 		ObjectTag objectTag = null;
-		string value = string.Empty;
+		string invasionID = string.Empty;
 		foreach (KeyValuePair<string, ObjectTag> tagType in ObjectTag.GetTagTypeList(ObjectType.PVP))
 		{
-			ObjectTag value2 = tagType.Value;
-			string tagName = value2.tagName;
-			JsonInvasion value3;
-			if (Mode.abs_me.invasions.TryGetValue(tagName, out value3) && value3.isDefense && value3.status == "win")
+			ObjectTag flagTag = tagType.Value;
+			string tagName = flagTag.tagName;
+			JsonInvasion invasion;
+			if (Mode.abs_me.invasions.TryGetValue(tagName, out invasion) && invasion.isDefense && invasion.status == "win")
 			{
-				GameObject gameObject = value2.gameObject;
-				BuildingControl buildingControl = Util.GetBuildingControl(gameObject);
+				GameObject flagObject = flagTag.gameObject;
+				BuildingControl buildingControl = Util.GetBuildingControl(flagObject);
 				if (buildingControl != null)
 				{
-					Vector3 buildingTilePos = Util.GetBuildingTilePos(gameObject.transform.position);
+					Vector3 buildingTilePos = Util.GetBuildingTilePos(flagObject.transform.position);
 					float dist = GetDist((int)buildingTilePos.x, (int)buildingTilePos.y);
-					if (objectTag == null || dist < num)
+					if (objectTag == null || dist < nearestDist)
 					{
-						num = dist;
-						objectTag = value2;
-						value = value3.id;
+						nearestDist = dist;
+						objectTag = flagTag;
+						invasionID = invasion.id;
 					}
 				}
 			}
 		}
-		outInvasionID = value;
+		outInvasionID = invasionID;
 		return objectTag;
 	}
 
 	private List<UnitHealData> GetUnitsToHeal(int totalAmount)
 	{
-		List<UnitHealData> list = new List<UnitHealData>();
+		List<UnitHealData> units = new List<UnitHealData>();
 		foreach (KeyValuePair<string, ObjectTag> tagType in ObjectTag.GetTagTypeList(ObjectType.Unit))
 		{
-			ObjectTag value = tagType.Value;
-			GameObject gameObject = value.gameObject;
-			UnitControl unitControl = Util.GetUnitControl(gameObject);
+			ObjectTag unitTag = tagType.Value;
+			GameObject unitObject = unitTag.gameObject;
+			UnitControl unitControl = Util.GetUnitControl(unitObject);
 			if (unitControl == null)
 			{
 				continue;
 			}
 			JsonUnit ju_ = unitControl.unit.ju_;
-			if (string.IsNullOrEmpty(ju_.combat) && ju_.hp > 0 && ju_.hp < ju_.hp_max && Mode.meta.unitTypes.TryGetValue(ju_.unit_type, out var value2) && ((value2.category == "infantry" && isHospital) || (value2.category != "infantry" && isRepair)))
+			if (string.IsNullOrEmpty(ju_.combat) && ju_.hp > 0 && ju_.hp < ju_.hp_max && Mode.meta.unitTypes.TryGetValue(ju_.unit_type, out var unitType) && ((unitType.category == "infantry" && isHospital) || (unitType.category != "infantry" && isRepair)))
 			{
 				UnitHealData unitHealData = new UnitHealData();
-				unitHealData.ot = value;
+				unitHealData.ot = unitTag;
 				unitHealData.uc = unitControl;
 				unitHealData.dist = GetDist((int)ju_.x, (int)ju_.y);
 				unitHealData.hp = ju_.hp;
-				unitHealData.isInfantry = value2.category == "infantry";
-				list.Add(unitHealData);
+				unitHealData.isInfantry = unitType.category == "infantry";
+				units.Add(unitHealData);
 			}
 		}
-		list.Sort(UnitHealData.Compare);
-		return list;
+		units.Sort(UnitHealData.Compare);
+		return units;
 	}
 
 	public int GetDist(int tx, int ty)
 	{
 		int x = building_.jvalue_.x;
 		int y = building_.jvalue_.y;
-		int num = buildingSize;
-		int num2 = -1;
-		for (int i = 0; i < num; i++)
+		int size = buildingSize;
+		int minDist = -1;
+		for (int i = 0; i < size; i++)
 		{
-			for (int j = 0; j < num; j++)
+			for (int j = 0; j < size; j++)
 			{
 				int a = x + i;
 				int b = y + j;
 				// The distance uses the smaller of the two axis gaps, measured to the nearest
 				// footprint cell. It returns -1 only when the size is 0.
-				int num3 = Mathf.Min(Mathf.Abs(a - tx), Mathf.Abs(b - ty));
-				if (num2 < 0 || num3 < num2)
+				int cellDist = Mathf.Min(Mathf.Abs(a - tx), Mathf.Abs(b - ty));
+				if (minDist < 0 || cellDist < minDist)
 				{
-					num2 = num3;
+					minDist = cellDist;
 				}
 			}
 		}
-		return num2;
+		return minDist;
 	}
 
 	public static void ResetStatic()
