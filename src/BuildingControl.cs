@@ -3454,64 +3454,64 @@ public class BuildingControl : ScriptBase
 	private static List<int> GetPureResourceBuildings(out List<BulkGatherInfo> gatherInfos)
 	{
 		gatherInfos = new List<BulkGatherInfo>();
-		foreach (JsonBuilding value in Mode.me.buildings.Values)
+		foreach (JsonBuilding jb in Mode.me.buildings.Values)
 		{
-			if (!Mode.meta.buildingTypes.TryGetValue(value.building_type, out var value2) || !IsPureResourceCategory(value2.category))
+			if (!Mode.meta.buildingTypes.TryGetValue(jb.building_type, out var jbt) || !IsPureResourceCategory(jbt.category))
 			{
 				continue;
 			}
-			GameObject gameObject = TagUtil.FindBuilding(value.id);
-			if (gameObject == null)
+			GameObject buildingObject = TagUtil.FindBuilding(jb.id);
+			if (buildingObject == null)
 			{
 				continue;
 			}
-			BuildingControl buildingControl = Util.GetBuildingControl(gameObject);
+			BuildingControl buildingControl = Util.GetBuildingControl(buildingObject);
 			if (buildingControl != null && !buildingControl.isRequested && buildingControl.GetCollectResourceAmount(out var info) && info.canGather && (info.showSimple || buildingControl.isSelect))
 			{
-				gatherInfos.Add(new BulkGatherInfo(value, value2.category, info.curAmount));
+				gatherInfos.Add(new BulkGatherInfo(jb, jbt.category, info.curAmount));
 			}
 		}
 		JsonForce jsonForce = Mode.abs_me.force;
-		int num = jsonForce.coin;
-		int num2 = jsonForce.supply;
-		int num3 = jsonForce.fuel;
+		int coinStock = jsonForce.coin;
+		int supplyStock = jsonForce.supply;
+		int fuelStock = jsonForce.fuel;
 		int coinMax = Util_ServerValue.GetCoinMax();
-		int num4 = jsonForce.supply_max;
-		int num5 = jsonForce.fuel_max;
-		List<int> list = new List<int>();
+		int supplyMax = jsonForce.supply_max;
+		int fuelMax = jsonForce.fuel_max;
+		List<int> gatherBuildings = new List<int>();
 		gatherInfos.Sort(CompareBulkGatherInfo);
 		// Smaller amounts go first, and a building is picked only if its amount fits under the
 		// cap. The running totals are not increased, so each entry is checked on its own against
 		// the current stock.
 		foreach (BulkGatherInfo gatherInfo in gatherInfos)
 		{
-			if (gatherInfo.coin > 0 && num + gatherInfo.coin <= coinMax)
+			if (gatherInfo.coin > 0 && coinStock + gatherInfo.coin <= coinMax)
 			{
-				list.Add(gatherInfo.jb.id);
+				gatherBuildings.Add(gatherInfo.jb.id);
 			}
-			else if (gatherInfo.supply > 0 && num2 + gatherInfo.supply <= num4)
+			else if (gatherInfo.supply > 0 && supplyStock + gatherInfo.supply <= supplyMax)
 			{
-				list.Add(gatherInfo.jb.id);
+				gatherBuildings.Add(gatherInfo.jb.id);
 			}
-			else if (gatherInfo.fuel > 0 && num3 + gatherInfo.fuel <= num5)
+			else if (gatherInfo.fuel > 0 && fuelStock + gatherInfo.fuel <= fuelMax)
 			{
-				list.Add(gatherInfo.jb.id);
+				gatherBuildings.Add(gatherInfo.jb.id);
 			}
 		}
-		return list;
+		return gatherBuildings;
 	}
 
 	public void Request_Collect()
 	{
-		bool flag = false;
+		bool showBulkDialog = false;
 		if (ContentsConfig.enableBulkCollectResource && isPureResourceGenerator)
 		{
 			List<BulkGatherInfo> gatherInfos;
 			List<int> gatherBuildings = GetPureResourceBuildings(out gatherInfos);
 			// The bulk dialog appears only when at least two buildings could be collected.
 			// Otherwise it is a normal single collect.
-			flag = (gatherBuildings != null && gatherBuildings.Count > 1);
-			if (flag)
+			showBulkDialog = (gatherBuildings != null && gatherBuildings.Count > 1);
+			if (showBulkDialog)
 			{
 				Helper.View.Modal.ShowBulkCollectResource(gatherInfos, delegate
 				{
@@ -3522,7 +3522,7 @@ public class BuildingControl : ScriptBase
 				});
 			}
 		}
-		if (!flag)
+		if (!showBulkDialog)
 		{
 			StartCoroutine(CO_Request_Collect());
 		}
@@ -3532,10 +3532,10 @@ public class BuildingControl : ScriptBase
 	{
 		foreach (int gatherBuilding in gatherBuildings)
 		{
-			GameObject gameObject = TagUtil.FindBuilding(gatherBuilding);
-			if (gameObject != null)
+			GameObject buildingObject = TagUtil.FindBuilding(gatherBuilding);
+			if (buildingObject != null)
 			{
-				BuildingControl buildingControl = Util.GetBuildingControl(gameObject);
+				BuildingControl buildingControl = Util.GetBuildingControl(buildingObject);
 				if (buildingControl != null && !buildingControl.isRequested)
 				{
 					buildingControl.StartRequest(requestKey);
@@ -3548,10 +3548,10 @@ public class BuildingControl : ScriptBase
 	{
 		foreach (int gatherBuilding in gatherBuildings)
 		{
-			GameObject gameObject = TagUtil.FindBuilding(gatherBuilding);
-			if (gameObject != null)
+			GameObject buildingObject = TagUtil.FindBuilding(gatherBuilding);
+			if (buildingObject != null)
 			{
-				BuildingControl buildingControl = Util.GetBuildingControl(gameObject);
+				BuildingControl buildingControl = Util.GetBuildingControl(buildingObject);
 				if (buildingControl != null)
 				{
 					buildingControl.EndRequest();
@@ -3567,19 +3567,19 @@ public class BuildingControl : ScriptBase
 		BulkCollectBuilding bulkCollectBuilding = new BulkCollectBuilding(gatherBuildings.ToArray());
 		Util.RPC_Send(bulkCollectBuilding, new RPCHandlers(delegate(object req, RPCClient client)
 		{
-			BulkCollectBuilding bulkCollectBuilding2 = (BulkCollectBuilding)req;
-			int num = 0;
-			foreach (JsonBuilding building in bulkCollectBuilding2.response.buildings)
+			BulkCollectBuilding sent = (BulkCollectBuilding)req;
+			int rewardIndex = 0;
+			foreach (JsonBuilding building in sent.response.buildings)
 			{
 				try
 				{
-					Net.update_force(bulkCollectBuilding2.response.force);
-					GameObject gameObject = TagUtil.FindBuilding(building.id);
-					if (gameObject != null)
+					Net.update_force(sent.response.force);
+					GameObject buildingObject = TagUtil.FindBuilding(building.id);
+					if (buildingObject != null)
 					{
 						// The rewards array is assumed to follow the order of the buildings array.
-						Net.update_reward(bulkCollectBuilding2.response.rewards[num], gameObject);
-						BuildingControl buildingControl = Util.GetBuildingControl(gameObject);
+						Net.update_reward(sent.response.rewards[rewardIndex], buildingObject);
+						BuildingControl buildingControl = Util.GetBuildingControl(buildingObject);
 						if (buildingControl != null)
 						{
 							buildingControl.CollectResourceComplete();
@@ -3594,7 +3594,7 @@ public class BuildingControl : ScriptBase
 						Debug.LogWarning(ex);
 					}
 				}
-				num++;
+				rewardIndex++;
 			}
 			EndBulkRequest(gatherBuildings);
 		}, delegate
