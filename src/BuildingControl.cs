@@ -3713,18 +3713,18 @@ public class BuildingControl : ScriptBase
 						{
 							float showTime = 5f;
 							buildingControl.AttachFireFX(showTime);
-							JsonInvasion value;
-							if (Mode.abs_me.invasions.TryGetValue(invasionID, out value))
+							JsonInvasion invasion;
+							if (Mode.abs_me.invasions.TryGetValue(invasionID, out invasion))
 							{
-								Support.__UpdateInvasion(value);
+								Support.__UpdateInvasion(invasion);
 							}
 						}
 					}
-					catch (Exception ex2)
+					catch (Exception ex)
 					{
 						if (DebugHelper.enableLog)
 						{
-							Debug.LogWarning(ex2);
+							Debug.LogWarning(ex);
 						}
 					}
 				});
@@ -3766,11 +3766,11 @@ public class BuildingControl : ScriptBase
 							ObjectTag objectTag = ObjectTag.Find(ObjectType.Button, key);
 							if (objectTag != null)
 							{
-								Mode.abs_me.invasions.TryGetValue(invasionID, out var value);
-								tooltip_invade component = objectTag.gameObject.GetComponent<tooltip_invade>();
-								if (value != null && component != null)
+								Mode.abs_me.invasions.TryGetValue(invasionID, out var invasion);
+								tooltip_invade invadeTooltip = objectTag.gameObject.GetComponent<tooltip_invade>();
+								if (invasion != null && invadeTooltip != null)
 								{
-									component.SetAttacker(value);
+									invadeTooltip.SetAttacker(invasion);
 								}
 							}
 						}
@@ -3786,11 +3786,11 @@ public class BuildingControl : ScriptBase
 					tooltipRefinery_.Tooltip.ShowUnitHeal(damagedUnitIDs, prevUnitHPs);
 				}
 			}
-			catch (Exception ex2)
+			catch (Exception ex)
 			{
 				if (DebugHelper.enableLog)
 				{
-					Debug.LogWarning(ex2);
+					Debug.LogWarning(ex);
 				}
 			}
 			try
@@ -3799,11 +3799,11 @@ public class BuildingControl : ScriptBase
 				Net.update_reward(collectBuilding.response.reward, base.gameObject);
 				Net.update_building(collectBuilding.response.building);
 			}
-			catch (Exception ex3)
+			catch (Exception ex)
 			{
 				if (DebugHelper.enableLog)
 				{
-					Debug.LogWarning(ex3);
+					Debug.LogWarning(ex);
 				}
 			}
 			CollectResourceComplete();
@@ -3845,21 +3845,21 @@ public class BuildingControl : ScriptBase
 	{
 		CancelBuildItem cancelBuildItem = new CancelBuildItem(building_.jvalue_.id);
 		cancelBuildItem._target = buildStat;
-		CancelBuildItem req2 = cancelBuildItem;
+		CancelBuildItem snd = cancelBuildItem;
 		Delegate.MyOKHandler complete = delegate(object req, RPCClient client)
 		{
-			CancelBuildItem cancelBuildItem2 = (CancelBuildItem)req;
-			Net.update_force(cancelBuildItem2.response.force);
-			Net.update_reward(cancelBuildItem2.response.reward, base.gameObject);
-			Net.update_building(cancelBuildItem2.response.building);
-			Net.update_builditem(cancelBuildItem2.response.building, Building.STATE.BUILD_CANCEL);
-			BuildStatus buildStatus = (BuildStatus)cancelBuildItem2._target;
+			CancelBuildItem sent = (CancelBuildItem)req;
+			Net.update_force(sent.response.force);
+			Net.update_reward(sent.response.reward, base.gameObject);
+			Net.update_building(sent.response.building);
+			Net.update_builditem(sent.response.building, Building.STATE.BUILD_CANCEL);
+			BuildStatus buildStatus = (BuildStatus)sent._target;
 			buildStatus.inProgress_ = false;
 			HideTooltipComplete();
 			SFXTable.Play(SFX.TOO_BAD_2);
 			Util.RefreshCommonTooltip();
 		};
-		Util.RPC_Send(req2, new RPCHandlers(complete, delegate
+		Util.RPC_Send(snd, new RPCHandlers(complete, delegate
 		{
 		}));
 	}
