@@ -3878,20 +3878,20 @@ public class BuildingControl : ScriptBase
 		StartRequest("RequestMove");
 		Vector3 buildingTilePos = Util.GetBuildingTilePos(building_.gameObject.transform.position);
 		Util.UpdateBuildingPosStatus(building_, buildingTilePos, building_.jvalue_.id, update_status: false);
-		MoveBuilding req = new MoveBuilding(building_.jvalue_.id, x, y, direction_);
-		Util.RPC_Send(req, new RPCHandlers(delegate(object req1, RPCClient client1)
+		MoveBuilding snd = new MoveBuilding(building_.jvalue_.id, x, y, direction_);
+		Util.RPC_Send(snd, new RPCHandlers(delegate(object req, RPCClient client)
 		{
-			MoveBuilding moveBuilding = (MoveBuilding)req1;
+			MoveBuilding moveBuilding = (MoveBuilding)req;
 			try
 			{
 				mod.building_.Update(moveBuilding.response.target);
 				Net.update_reward(moveBuilding.response.reward, base.gameObject);
 			}
-			catch (Exception ex2)
+			catch (Exception ex)
 			{
 				if (DebugHelper.enableLog)
 				{
-					Debug.LogWarning(ex2);
+					Debug.LogWarning(ex);
 				}
 			}
 			try
@@ -3900,11 +3900,11 @@ public class BuildingControl : ScriptBase
 				Util.UpdateBuildingPosStatus(building_, buildingTilePos, building_.jvalue_.id);
 				OnUpdatePos(true);
 			}
-			catch (Exception ex4)
+			catch (Exception ex)
 			{
 				if (DebugHelper.enableLog)
 				{
-					Debug.LogWarning(ex4);
+					Debug.LogWarning(ex);
 				}
 			}
 			EndRequest();
@@ -3915,22 +3915,22 @@ public class BuildingControl : ScriptBase
 			{
 				CancelMove(true);
 			}
-			catch (Exception ex2)
+			catch (Exception ex)
 			{
 				if (DebugHelper.enableLog)
 				{
-					Debug.LogWarning(ex2);
+					Debug.LogWarning(ex);
 				}
 			}
 			try
 			{
 				EndRequest();
 			}
-			catch (Exception ex4)
+			catch (Exception ex)
 			{
 				if (DebugHelper.enableLog)
 				{
-					Debug.LogWarning(ex4);
+					Debug.LogWarning(ex);
 				}
 			}
 		}));
@@ -3980,19 +3980,19 @@ public class BuildingControl : ScriptBase
 		StartConstructBuilding startConstructBuilding = new StartConstructBuilding(name, x, y, direction_, ex_cash);
 		startConstructBuilding._target = building_.gameObject;
 		StartRequest("RequestConstruct");
-		Util.RPC_Send(startConstructBuilding, new RPCHandlers(delegate(object req1, RPCClient client1)
+		Util.RPC_Send(startConstructBuilding, new RPCHandlers(delegate(object req, RPCClient client)
 		{
-			StartConstructBuilding startConstructBuilding2 = (StartConstructBuilding)req1;
+			StartConstructBuilding sent = (StartConstructBuilding)req;
 			if (Mode.AtHome)
 			{
 				try
 				{
-					Net.update_force(startConstructBuilding2.response.force);
-					Net.update_reward(startConstructBuilding2.response.reward, base.gameObject);
-					GameObject gameObject = (GameObject)startConstructBuilding2._target;
-					BuildingType type = BuildingTypes.Instance.LDict.Get(startConstructBuilding2.buildingType);
-					Building building = (building_ = Mode.Player.Buildings.Add(startConstructBuilding2.response.building, type, gameObject));
-					Vector3 curBuildingTilePos2 = Util.GetBuildingTilePos(gameObject.transform.position);
+					Net.update_force(sent.response.force);
+					Net.update_reward(sent.response.reward, base.gameObject);
+					GameObject targetObject = (GameObject)sent._target;
+					BuildingType type = BuildingTypes.Instance.LDict.Get(sent.buildingType);
+					Building building = (building_ = Mode.Player.Buildings.Add(sent.response.building, type, targetObject));
+					Vector3 targetTilePos = Util.GetBuildingTilePos(targetObject.transform.position);
 					Tagging();
 					UpdateCollider();
 					if (building.Type.category_ == "refinery")
@@ -4002,51 +4002,51 @@ public class BuildingControl : ScriptBase
 					if (isDecoration)
 					{
 						UpdateDepth();
-						Util.AddBuildingComponent(base.gameObject, startConstructBuilding2.response.building);
+						Util.AddBuildingComponent(base.gameObject, sent.response.building);
 						constructComplete = true;
 					}
 					else
 					{
 						constructStat_ = new ConstructStatus(this);
 					}
-					Util.UpdateBuildingPosStatus(building, curBuildingTilePos2, building.jvalue_.id, update_status: false);
+					Util.UpdateBuildingPosStatus(building, targetTilePos, building.jvalue_.id, update_status: false);
 					OnUpdatePos();
-					building_.jvalue_ = startConstructBuilding2.response.building;
-					Net.update_building(startConstructBuilding2.response.building);
+					building_.jvalue_ = sent.response.building;
+					Net.update_building(sent.response.building);
 					try
 					{
 						ObjectTag.BroadcastMessage(ObjectType.Dialog, "construct", "RefreshAll");
 					}
-					catch (Exception ex3)
+					catch (Exception ex)
 					{
 						if (DebugHelper.enableLog)
 						{
-							Debug.LogWarning(ex3);
+							Debug.LogWarning(ex);
 						}
 					}
 					SFXTable.Play(SFX.BUILDING_CONSTRUCT);
 				}
-				catch (Exception ex5)
+				catch (Exception ex)
 				{
 					if (DebugHelper.enableLog)
 					{
-						Debug.LogWarning(ex5);
+						Debug.LogWarning(ex);
 					}
 				}
 			}
 			EndRequest();
-			if (!isDecoration && Mode.meta.buildingTypes.ContainsKey(startConstructBuilding2.response.building.building_type) && Mode.abs_me.account.allow_push && startConstructBuilding2.response.building.construct_remain_time.HasValue && startConstructBuilding2.response.building.construct_remain_time.HasValue)
+			if (!isDecoration && Mode.meta.buildingTypes.ContainsKey(sent.response.building.building_type) && Mode.abs_me.account.allow_push && sent.response.building.construct_remain_time.HasValue && sent.response.building.construct_remain_time.HasValue)
 			{
-				JsonBuildingType jsonBuildingType = Mode.meta.buildingTypes[startConstructBuilding2.response.building.building_type];
-				int id = startConstructBuilding2.response.building.id;
-				int? construct_remain_time = startConstructBuilding2.response.building.construct_remain_time;
+				JsonBuildingType jsonBuildingType = Mode.meta.buildingTypes[sent.response.building.building_type];
+				int id = sent.response.building.id;
+				int? construct_remain_time = sent.response.building.construct_remain_time;
 				BaseExternalAPICaller.CallPushAlarm(id, construct_remain_time.Value, jsonBuildingType.name + " " + LangConf.GetText("text_build_completed"));
 			}
-		}, delegate(object req1, RPCClient client1)
+		}, delegate(object req, RPCClient client)
 		{
 			Util.UpdateBuildingPosStatus(building_, curBuildingTilePos, 0);
-			StartConstructBuilding startConstructBuilding2 = (StartConstructBuilding)req1;
-			GameObject targetObject = (GameObject)startConstructBuilding2._target;
+			StartConstructBuilding sent = (StartConstructBuilding)req;
+			GameObject targetObject = (GameObject)sent._target;
 			UnityEngine.Object.Destroy(targetObject);
 			EndRequest();
 		}));
@@ -4062,8 +4062,8 @@ public class BuildingControl : ScriptBase
 
 	public void Editor_ConstructBuilding()
 	{
-		bool flag = "decoration" == building_.Type.category_;
-		if (!flag)
+		bool isDecoration = "decoration" == building_.Type.category_;
+		if (!isDecoration)
 		{
 			UpdateConstructStep(-1);
 		}
@@ -4082,12 +4082,12 @@ public class BuildingControl : ScriptBase
 		jsonBuilding.direction = direction_;
 		jsonBuilding.level = 1;
 		// The editor gives out the first free id from 1000 upwards.
-		int num = 1000;
-		while (Mode.me.buildings.ContainsKey(num))
+		int newId = 1000;
+		while (Mode.me.buildings.ContainsKey(newId))
 		{
-			num++;
+			newId++;
 		}
-		jsonBuilding.id = num;
+		jsonBuilding.id = newId;
 		jsonBuilding.category = building_.Type.id_;
 		Mode.me.buildings.update(jsonBuilding.id, jsonBuilding);
 		BuildingType type = BuildingTypes.Instance.LDict.Get(name);
@@ -4099,7 +4099,7 @@ public class BuildingControl : ScriptBase
 		{
 			BroadcastBuildings("OnConstructOilRefinery");
 		}
-		if (flag)
+		if (isDecoration)
 		{
 			UpdateDepth();
 		}
@@ -4136,9 +4136,9 @@ public class BuildingControl : ScriptBase
 	private void BroadcastBuildings(string msg)
 	{
 		Dictionary<string, ObjectTag> tagTypeList = ObjectTag.GetTagTypeList(ObjectType.Building);
-		foreach (ObjectTag value in tagTypeList.Values)
+		foreach (ObjectTag buildingTag in tagTypeList.Values)
 		{
-			BuildingControl buildingControl = Util.GetBuildingControl(value.gameObject);
+			BuildingControl buildingControl = Util.GetBuildingControl(buildingTag.gameObject);
 			if (buildingControl != null)
 			{
 				buildingControl.SendMessage(msg, building_, SendMessageOptions.DontRequireReceiver);
@@ -4179,38 +4179,38 @@ public class BuildingControl : ScriptBase
 		int ex_cash = ExchangePurchase.CalCash(upgradeCost);
 		StartUpgradeBuilding startUpgradeBuilding = new StartUpgradeBuilding(building_.jvalue_.id, ex_cash);
 		StartRequest("RequestUpgrade");
-		Util.RPC_Send(startUpgradeBuilding, new RPCHandlers(delegate(object req1, RPCClient client1)
+		Util.RPC_Send(startUpgradeBuilding, new RPCHandlers(delegate(object req, RPCClient client)
 		{
-			StartUpgradeBuilding startUpgradeBuilding2 = (StartUpgradeBuilding)req1;
+			StartUpgradeBuilding sent = (StartUpgradeBuilding)req;
 			try
 			{
-				building_.jvalue_ = startUpgradeBuilding2.response.building;
-				Net.update_force(startUpgradeBuilding2.response.force);
-				Net.update_reward(startUpgradeBuilding2.response.reward, base.gameObject);
+				building_.jvalue_ = sent.response.building;
+				Net.update_force(sent.response.force);
+				Net.update_reward(sent.response.reward, base.gameObject);
 				constructStat_ = new ConstructStatus(this);
-				Net.update_building(startUpgradeBuilding2.response.building);
+				Net.update_building(sent.response.building);
 				SFXTable.Play(SFX.BUILDING_CONSTRUCT);
 				UpdateConstructStep(100);
 				HideTooltipRefinery();
 				HideTooltipArsenal();
 				MarkChildrenDirty();
 			}
-			catch (Exception ex3)
+			catch (Exception ex)
 			{
 				if (DebugHelper.enableLog)
 				{
-					Debug.LogWarning(ex3);
+					Debug.LogWarning(ex);
 				}
 			}
 			try
 			{
 				ObjectTag.BroadcastMessage(ObjectType.Dialog, "commonTooltip", "Refresh");
 			}
-			catch (Exception ex5)
+			catch (Exception ex)
 			{
 				if (DebugHelper.enableLog)
 				{
-					Debug.LogWarning(ex5);
+					Debug.LogWarning(ex);
 				}
 			}
 			EndRequest();
