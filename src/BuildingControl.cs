@@ -4237,56 +4237,56 @@ public class BuildingControl : ScriptBase
 
 	private static int[] FindBuildingsForMix(JsonBuilding jbTarget, JsonBuildingType jbtTarget, int mixBuildingCount)
 	{
-		List<JsonBuilding> list = new List<JsonBuilding>();
+		List<JsonBuilding> candidates = new List<JsonBuilding>();
 		int max_upgrade_level = jbtTarget.max_upgrade_level;
-		foreach (JsonBuilding value in Mode.abs_me.buildings.Values)
+		foreach (JsonBuilding jb in Mode.abs_me.buildings.Values)
 		{
 			// Only buildings of the same type at max level can be merged. The nearest by Manhattan
 			// distance are used, and the target counts as one of them.
-			if (jbTarget.building_type == value.building_type && value.level == max_upgrade_level)
+			if (jbTarget.building_type == jb.building_type && jb.level == max_upgrade_level)
 			{
-				list.Add(value);
+				candidates.Add(jb);
 			}
 		}
-		if (list.Count < mixBuildingCount)
+		if (candidates.Count < mixBuildingCount)
 		{
 			return null;
 		}
-		list.Sort((JsonBuilding a, JsonBuilding b) => GetBuildingDist(jbTarget, a).CompareTo(GetBuildingDist(jbTarget, b)));
-		int[] array = new int[mixBuildingCount];
-		int num = 0;
-		foreach (JsonBuilding item in list)
+		candidates.Sort((JsonBuilding a, JsonBuilding b) => GetBuildingDist(jbTarget, a).CompareTo(GetBuildingDist(jbTarget, b)));
+		int[] mixBuildingIDs = new int[mixBuildingCount];
+		int found = 0;
+		foreach (JsonBuilding jb in candidates)
 		{
-			array[num] = item.id;
-			if (++num >= mixBuildingCount)
+			mixBuildingIDs[found] = jb.id;
+			if (++found >= mixBuildingCount)
 			{
 				break;
 			}
 		}
-		return array;
+		return mixBuildingIDs;
 	}
 
 	private static int GetBuildingDist(JsonBuilding a, JsonBuilding b)
 	{
-		int val = Mathf.Abs(a.x - b.x);
-		int val2 = Mathf.Abs(a.y - b.y);
-		return val + val2;
+		int dx = Mathf.Abs(a.x - b.x);
+		int dy = Mathf.Abs(a.y - b.y);
+		return dx + dy;
 	}
 
 	public static bool IsEnableMixUpgrade(JsonBuilding jb)
 	{
-		if (Mode.meta.buildingTypes.TryGetValue(jb.building_type, out var value))
+		if (Mode.meta.buildingTypes.TryGetValue(jb.building_type, out var jbt))
 		{
-			string id_up = value.id_up;
-			if (Mode.meta.buildingTypes.TryGetValue(id_up, out var value2))
+			string id_up = jbt.id_up;
+			if (Mode.meta.buildingTypes.TryGetValue(id_up, out var jbtUp))
 			{
-				if (value2.build_options == null || value2.build_options.Length == 0)
+				if (jbtUp.build_options == null || jbtUp.build_options.Length == 0)
 				{
 					return false;
 				}
-				int count = value2.build_options[0].count;
-				int[] array = FindBuildingsForMix(jb, value, count);
-				if (array == null || array.Length < count)
+				int count = jbtUp.build_options[0].count;
+				int[] mixBuildingIDs = FindBuildingsForMix(jb, jbt, count);
+				if (mixBuildingIDs == null || mixBuildingIDs.Length < count)
 				{
 					return false;
 				}
@@ -4308,10 +4308,10 @@ public class BuildingControl : ScriptBase
 	{
 		foreach (int id in buildingIDs)
 		{
-			GameObject gameObject = TagUtil.FindBuilding(id);
-			if (gameObject != null)
+			GameObject buildingObject = TagUtil.FindBuilding(id);
+			if (buildingObject != null)
 			{
-				BuildingControl buildingControl = Util.GetBuildingControl(gameObject);
+				BuildingControl buildingControl = Util.GetBuildingControl(buildingObject);
 				if (buildingControl != null)
 				{
 					buildingControl.mMixDisappear = true;
@@ -4332,31 +4332,31 @@ public class BuildingControl : ScriptBase
 			return;
 		}
 		string id_up = building_.Type.jvalue_.id_up;
-		if (Mode.meta.buildingTypes.TryGetValue(id_up, out var value))
+		if (Mode.meta.buildingTypes.TryGetValue(id_up, out var jbtUp))
 		{
-			if (value.build_options == null || value.build_options.Length == 0)
+			if (jbtUp.build_options == null || jbtUp.build_options.Length == 0)
 			{
 				return;
 			}
-			int count = value.build_options[0].count;
-			int[] array = FindBuildingsForMix(building_.jvalue_, building_.Type.jvalue_, count);
-			if (array == null || array.Length < count)
+			int count = jbtUp.build_options[0].count;
+			int[] mixBuildingIDs = FindBuildingsForMix(building_.jvalue_, building_.Type.jvalue_, count);
+			if (mixBuildingIDs == null || mixBuildingIDs.Length < count)
 			{
 				return;
 			}
 			int ex_cash = ExchangePurchase.CalCash(upgradeCost);
-			MixBuilding mixBuilding = new MixBuilding(id_up, array, ex_cash);
+			MixBuilding mixBuilding = new MixBuilding(id_up, mixBuildingIDs, ex_cash);
 			StartRequest("RequestUpgrade");
-			SetBuildingForMixDisappear(array, base.transform.localPosition);
-			Util.RPC_Send(mixBuilding, new RPCHandlers(delegate(object req1, RPCClient client1)
+			SetBuildingForMixDisappear(mixBuildingIDs, base.transform.localPosition);
+			Util.RPC_Send(mixBuilding, new RPCHandlers(delegate(object req, RPCClient client)
 			{
-				MixBuilding mixBuilding2 = (MixBuilding)req1;
+				MixBuilding sent = (MixBuilding)req;
 				try
 				{
-					building_.jvalue_ = mixBuilding2.response.building;
-					Net.update_force(mixBuilding2.response.force);
+					building_.jvalue_ = sent.response.building;
+					Net.update_force(sent.response.force);
 					constructStat_ = new ConstructStatus(this);
-					Net.update_building(mixBuilding2.response.building);
+					Net.update_building(sent.response.building);
 					SFXTable.Play(SFX.BUILDING_CONSTRUCT);
 					StartCoroutine(CO_DelayUpdateConstructStep(100, 1f));
 					HideTooltipRefinery();
@@ -4373,11 +4373,11 @@ public class BuildingControl : ScriptBase
 				{
 					ObjectTag.BroadcastMessage(ObjectType.Dialog, "commonTooltip", "Refresh");
 				}
-				catch (Exception ex2)
+				catch (Exception ex)
 				{
 					if (DebugHelper.enableLog)
 					{
-						Debug.LogWarning(ex2);
+						Debug.LogWarning(ex);
 					}
 				}
 				EndRequest();
