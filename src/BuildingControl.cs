@@ -4430,11 +4430,11 @@ public class BuildingControl : ScriptBase
 					Net.update_force(destroyBuilding.response.force);
 					Net.update_reward(destroyBuilding.response.reward, base.gameObject);
 				}
-				catch (Exception ex3)
+				catch (Exception ex)
 				{
 					if (DebugHelper.enableLog)
 					{
-						Debug.LogWarning(ex3);
+						Debug.LogWarning(ex);
 					}
 				}
 				try
@@ -4442,11 +4442,11 @@ public class BuildingControl : ScriptBase
 					RemoveBuilding();
 					this.DestroyBuilding();
 				}
-				catch (Exception ex5)
+				catch (Exception ex)
 				{
 					if (DebugHelper.enableLog)
 					{
-						Debug.LogWarning(ex5);
+						Debug.LogWarning(ex);
 					}
 				}
 				EndRequest();
@@ -4644,32 +4644,32 @@ public class BuildingControl : ScriptBase
 		}
 		try
 		{
-			StartBuildItem req = new StartBuildItem(building_.jvalue_.id, _type.kind_, _type.BuildTypeID, ex_cash);
-			Util.RPC_Send(req, new RPCHandlers(delegate(object req1, RPCClient client1)
+			StartBuildItem snd = new StartBuildItem(building_.jvalue_.id, _type.kind_, _type.BuildTypeID, ex_cash);
+			Util.RPC_Send(snd, new RPCHandlers(delegate(object req, RPCClient client)
 			{
-				StartBuildItem startBuildItem = (StartBuildItem)req1;
+				StartBuildItem startBuildItem = (StartBuildItem)req;
 				try
 				{
 					Net.update_force(startBuildItem.response.force);
 					Net.update_reward(startBuildItem.response.reward, base.gameObject);
 					Net.update_builditem(startBuildItem.response.building, Building.STATE.BUILD_START);
 				}
-				catch (Exception ex3)
+				catch (Exception ex)
 				{
 					if (DebugHelper.enableLog)
 					{
-						Debug.LogWarning(ex3);
+						Debug.LogWarning(ex);
 					}
 				}
 				try
 				{
 					ObjectTag.BroadcastMessage(ObjectType.Dialog, "commonTooltip", "Refresh");
 				}
-				catch (Exception ex5)
+				catch (Exception ex)
 				{
 					if (DebugHelper.enableLog)
 					{
-						Debug.LogWarning(ex5);
+						Debug.LogWarning(ex);
 					}
 				}
 				SFXTable.Play(SFX.BUILDING_PRODUCE);
@@ -4679,11 +4679,11 @@ public class BuildingControl : ScriptBase
 					{
 						Tutorial.SendEvent(Tutorial.Event.StartProductUnit);
 					}
-					catch (Exception ex7)
+					catch (Exception ex)
 					{
 						if (DebugHelper.enableLog)
 						{
-							Debug.LogWarning(ex7);
+							Debug.LogWarning(ex);
 						}
 					}
 				}
@@ -4771,10 +4771,10 @@ public class BuildingControl : ScriptBase
 		}
 		StartRequest("RequestHelp");
 		Mode.StartNeighborRequest();
-		SendSupport req = new SendSupport(Mode.JNeighbor.id, supportType, building_.jvalue_.id.ToString());
-		Util.RPC_Send(req, new RPCHandlers(delegate(object req1, RPCClient client1)
+		SendSupport snd = new SendSupport(Mode.JNeighbor.id, supportType, building_.jvalue_.id.ToString());
+		Util.RPC_Send(snd, new RPCHandlers(delegate(object req, RPCClient client)
 		{
-			SendSupport sendSupport = (SendSupport)req1;
+			SendSupport sendSupport = (SendSupport)req;
 			Mode.EndNeighborRequest();
 			try
 			{
@@ -4782,11 +4782,11 @@ public class BuildingControl : ScriptBase
 				Net.update_reward(sendSupport.response.reward, base.gameObject);
 				Net.update_neighbor(sendSupport.response.neighbor);
 			}
-			catch (Exception ex3)
+			catch (Exception ex)
 			{
 				if (DebugHelper.enableLog)
 				{
-					Debug.LogWarning(ex3);
+					Debug.LogWarning(ex);
 				}
 			}
 			EndRequest();
@@ -4813,11 +4813,11 @@ public class BuildingControl : ScriptBase
 			for (int i = 0; i < base.gameObject.transform.childCount; i++)
 			{
 				Transform child = base.gameObject.transform.GetChild(i);
-				tk2dSprite component = child.GetComponent<tk2dSprite>();
-				if (component != null)
+				tk2dSprite partSprite = child.GetComponent<tk2dSprite>();
+				if (partSprite != null)
 				{
-					Material sharedMaterial2 = AlphaTestMaterialSet.Instance.GetSharedMaterial(component.GetComponent<Renderer>().sharedMaterial.GetTexture("_MainTex"));
-					component.GetComponent<Renderer>().sharedMaterial = sharedMaterial2;
+					Material partSharedMaterial = AlphaTestMaterialSet.Instance.GetSharedMaterial(partSprite.GetComponent<Renderer>().sharedMaterial.GetTexture("_MainTex"));
+					partSprite.GetComponent<Renderer>().sharedMaterial = partSharedMaterial;
 				}
 			}
 		}
