@@ -457,8 +457,8 @@ public class BuildingControl : ScriptBase
 	{
 		get
 		{
-			int num = building_.Type.jvalue_.max_upgrade_level;
-			return building_.jvalue_.level > 0 && !isUpgradeProgress && (building_.jvalue_.level < num || (ContentsConfig.enable_building_mix && building_.jvalue_.level == num && building_.Type.jvalue_.isMixable));
+			int maxLevel = building_.Type.jvalue_.max_upgrade_level;
+			return building_.jvalue_.level > 0 && !isUpgradeProgress && (building_.jvalue_.level < maxLevel || (ContentsConfig.enable_building_mix && building_.jvalue_.level == maxLevel && building_.Type.jvalue_.isMixable));
 		}
 	}
 
