@@ -307,13 +307,13 @@ public class FightSceneSimpleNew : MonoBehaviour
 				UnityEngine.Vector3 basePos = f1.FUnit.latticeObject.transform.position;
 				FieldUnit farFU = null;
 				float maxSqrDist = 0f;
-				foreach (Fighter mFighter in info_.mDefenders.mFighters)
+				foreach (Fighter defender in info_.mDefenders.mFighters)
 				{
-					UnityEngine.Vector3 position = mFighter.FUnit.latticeObject.transform.position;
+					UnityEngine.Vector3 position = defender.FUnit.latticeObject.transform.position;
 					float sqrMagnitude = (basePos - position).sqrMagnitude;
 					if (farFU == null || sqrMagnitude > maxSqrDist)
 					{
-						farFU = mFighter.FUnit;
+						farFU = defender.FUnit;
 						maxSqrDist = sqrMagnitude;
 					}
 				}
@@ -333,13 +333,13 @@ public class FightSceneSimpleNew : MonoBehaviour
 		{
 			wbf_.ResetBattleUnitStatus_InFight(f1);
 		}
-		catch (Exception ex2)
+		catch (Exception ex)
 		{
 			wbf_.fightSceneErrorOccurred = true;
-			BaseExternalAPICaller.CallFlurryError("FightSceneSimpleNew", ex2.ToString(), "EXCEPTION");
+			BaseExternalAPICaller.CallFlurryError("FightSceneSimpleNew", ex.ToString(), "EXCEPTION");
 			if (DebugHelper.enableLog)
 			{
-				UnityEngine.Debug.LogWarning(ex2);
+				UnityEngine.Debug.LogWarning(ex);
 			}
 		}
 		if (info_ != null && info_.events_ != null)
@@ -362,16 +362,16 @@ public class FightSceneSimpleNew : MonoBehaviour
 			AttackRailwayGun(f1);
 			if (info_.mDefenders.mFighters.Count > 0)
 			{
-				foreach (Fighter mFighter2 in info_.mDefenders.mFighters)
+				foreach (Fighter defender in info_.mDefenders.mFighters)
 				{
 					if (idx == 0)
 					{
-						Util.FocusBattleUnit(mFighter2.FUnit.latticeObject);
+						Util.FocusBattleUnit(defender.FUnit.latticeObject);
 					}
 					// Defender actions run in parallel; only the first (idx 0) plays the
 					// attacker's own animation, the rest pass _noattack so the attacker is not
 					// animated once per target.
-					Util.StartCoroutine(ProcessAction(idx, f1, mFighter2, !info_.mAttackers.mIsMine, false, idx != 0));
+					Util.StartCoroutine(ProcessAction(idx, f1, defender, !info_.mAttackers.mIsMine, false, idx != 0));
 					idx++;
 				}
 			}
@@ -380,13 +380,13 @@ public class FightSceneSimpleNew : MonoBehaviour
 				Util.StartCoroutine(ProcessAction(idx, f1, null, !info_.mAttackers.mIsMine, false, idx != 0));
 			}
 		}
-		catch (Exception ex3)
+		catch (Exception ex)
 		{
 			wbf_.fightSceneErrorOccurred = true;
-			BaseExternalAPICaller.CallFlurryError("FightSceneSimpleNew", ex3.ToString(), "EXCEPTION");
+			BaseExternalAPICaller.CallFlurryError("FightSceneSimpleNew", ex.ToString(), "EXCEPTION");
 			if (DebugHelper.enableLog)
 			{
-				UnityEngine.Debug.LogWarning(ex3);
+				UnityEngine.Debug.LogWarning(ex);
 			}
 		}
 		// All attack coroutines must finish before buffs and the counterattack are shown, or their
@@ -403,18 +403,18 @@ public class FightSceneSimpleNew : MonoBehaviour
 		try
 		{
 			Clear(f1);
-			foreach (Fighter mFighter3 in info_.mDefenders.mFighters)
+			foreach (Fighter defender in info_.mDefenders.mFighters)
 			{
-				Clear(mFighter3);
+				Clear(defender);
 			}
 		}
-		catch (Exception ex4)
+		catch (Exception ex)
 		{
 			wbf_.fightSceneErrorOccurred = true;
-			BaseExternalAPICaller.CallFlurryError("FightSceneSimpleNew", ex4.ToString(), "EXCEPTION");
+			BaseExternalAPICaller.CallFlurryError("FightSceneSimpleNew", ex.ToString(), "EXCEPTION");
 			if (DebugHelper.enableLog)
 			{
-				UnityEngine.Debug.LogWarning(ex4);
+				UnityEngine.Debug.LogWarning(ex);
 			}
 		}
 		try
@@ -431,11 +431,11 @@ public class FightSceneSimpleNew : MonoBehaviour
 				{
 					if (string.IsNullOrEmpty(f2_first.HUnit._action))
 					{
-						foreach (Fighter mFighter4 in info_.mDefenders.mFighters)
+						foreach (Fighter defender in info_.mDefenders.mFighters)
 						{
-							if (mFighter4.HUnit != null && !string.IsNullOrEmpty(mFighter4.HUnit._action))
+							if (defender.HUnit != null && !string.IsNullOrEmpty(defender.HUnit._action))
 							{
-								f2_first = mFighter4;
+								f2_first = defender;
 								break;
 							}
 						}
@@ -456,13 +456,13 @@ public class FightSceneSimpleNew : MonoBehaviour
 				}
 			}
 		}
-		catch (Exception ex5)
+		catch (Exception ex)
 		{
 			wbf_.fightSceneErrorOccurred = true;
-			BaseExternalAPICaller.CallFlurryError("FightSceneSimpleNew", ex5.ToString(), "EXCEPTION");
+			BaseExternalAPICaller.CallFlurryError("FightSceneSimpleNew", ex.ToString(), "EXCEPTION");
 			if (DebugHelper.enableLog)
 			{
-				UnityEngine.Debug.LogWarning(ex5);
+				UnityEngine.Debug.LogWarning(ex);
 			}
 		}
 		while (0 < localWaits.Count)
@@ -472,23 +472,23 @@ public class FightSceneSimpleNew : MonoBehaviour
 		try
 		{
 			Clear(f1);
-			foreach (Fighter mFighter5 in info_.mDefenders.mFighters)
+			foreach (Fighter defender in info_.mDefenders.mFighters)
 			{
-				Clear(mFighter5);
+				Clear(defender);
 			}
 			Clear(f1);
-			foreach (Fighter mFighter6 in info_.mAttackers.mFighters)
+			foreach (Fighter attacker in info_.mAttackers.mFighters)
 			{
-				Clear(mFighter6);
+				Clear(attacker);
 			}
 		}
-		catch (Exception ex6)
+		catch (Exception ex)
 		{
 			wbf_.fightSceneErrorOccurred = true;
-			BaseExternalAPICaller.CallFlurryError("FightSceneSimpleNew", ex6.ToString(), "EXCEPTION");
+			BaseExternalAPICaller.CallFlurryError("FightSceneSimpleNew", ex.ToString(), "EXCEPTION");
 			if (DebugHelper.enableLog)
 			{
-				UnityEngine.Debug.LogWarning(ex6);
+				UnityEngine.Debug.LogWarning(ex);
 			}
 		}
 		try
@@ -496,13 +496,13 @@ public class FightSceneSimpleNew : MonoBehaviour
 			wbf_.UpdateLattice_FillBlank(false);
 			wbf_.fieldMgr.HideAllTileMark();
 		}
-		catch (Exception ex7)
+		catch (Exception ex)
 		{
 			wbf_.fightSceneErrorOccurred = true;
-			BaseExternalAPICaller.CallFlurryError("FightSceneSimpleNew", ex7.ToString(), "EXCEPTION");
+			BaseExternalAPICaller.CallFlurryError("FightSceneSimpleNew", ex.ToString(), "EXCEPTION");
 			if (DebugHelper.enableLog)
 			{
-				UnityEngine.Debug.LogWarning(ex7);
+				UnityEngine.Debug.LogWarning(ex);
 			}
 		}
 		if (info_ != null && info_.events_ != null)
@@ -517,11 +517,11 @@ public class FightSceneSimpleNew : MonoBehaviour
 			try
 			{
 				Fighter myFighter = null;
-				foreach (Fighter mFighter7 in myFighters)
+				foreach (Fighter fighter in myFighters)
 				{
-					if (mFighter7.FUnit != null && mFighter7.FUnit.bunit != null && mFighter7.FUnit.bunit.jcvalue_ != null && mFighter7.FUnit.bunit.jcvalue_.key == ld.key)
+					if (fighter.FUnit != null && fighter.FUnit.bunit != null && fighter.FUnit.bunit.jcvalue_ != null && fighter.FUnit.bunit.jcvalue_.key == ld.key)
 					{
-						myFighter = mFighter7;
+						myFighter = fighter;
 						break;
 					}
 				}
@@ -538,13 +538,13 @@ public class FightSceneSimpleNew : MonoBehaviour
 					buc.ShowLevelUpVisual();
 				}
 			}
-			catch (Exception ex8)
+			catch (Exception ex)
 			{
 				wbf_.fightSceneErrorOccurred = true;
-				BaseExternalAPICaller.CallFlurryError("FightSceneSimpleNew", ex8.ToString(), "EXCEPTION");
+				BaseExternalAPICaller.CallFlurryError("FightSceneSimpleNew", ex.ToString(), "EXCEPTION");
 				if (DebugHelper.enableLog)
 				{
-					UnityEngine.Debug.LogWarning(ex8);
+					UnityEngine.Debug.LogWarning(ex);
 				}
 			}
 			// Staggers multiple level-ups by 0.8 s each (scaled by battle speed) so their texts do
