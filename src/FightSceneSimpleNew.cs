@@ -702,8 +702,8 @@ public class FightSceneSimpleNew : MonoBehaviour
 				int curr = fi2.hp;
 				int hp_prev = fi2.FUnit.hp_prev;
 				int hp_healed = curr - hp_prev;
-				string text2 = string.Format(LangConf.GetText("battle-action-" + fi2.hit), hp_healed);
-				fi2.FUnit.ShowCommand(text2, Util.Green);
+				string actionText = string.Format(LangConf.GetText("battle-action-" + fi2.hit), hp_healed);
+				fi2.FUnit.ShowCommand(actionText, Util.Green);
 			}
 			else if (DebugHelper.enableLog)
 			{
@@ -1246,10 +1246,10 @@ public class FightSceneSimpleNew : MonoBehaviour
 		if (f.FUnit != null)
 		{
 			f.FUnit.ClearCommand();
-			BattleUnitControl component = f.FUnit.unitObject.GetComponent<BattleUnitControl>();
-			if (component != null)
+			BattleUnitControl buc = f.FUnit.unitObject.GetComponent<BattleUnitControl>();
+			if (buc != null)
 			{
-				tk2dAnimatedSprite body = component.body;
+				tk2dAnimatedSprite body = buc.body;
 				if (null != body)
 				{
 					body.Play("idle");
@@ -1377,19 +1377,19 @@ public class FightSceneSimpleNew : MonoBehaviour
 		{
 			return;
 		}
-		BattleUnitControl component = killedUnitObject.GetComponent<BattleUnitControl>();
-		if (component != null)
+		BattleUnitControl buc = killedUnitObject.GetComponent<BattleUnitControl>();
+		if (buc != null)
 		{
 			WarcloudApp.BF.Cameras.cameraImpact.ImpactRandom(new UnityEngine.Vector3(-5f, -5f, 15f), new UnityEngine.Vector3(5f, 5f, 20f), 0.05f);
-			component.ShowKilledVisual();
+			buc.ShowKilledVisual();
 		}
 		else
 		{
-			BattleObstacleControl component2 = killedUnitObject.GetComponent<BattleObstacleControl>();
-			if (component2 != null)
+			BattleObstacleControl obstacleControl = killedUnitObject.GetComponent<BattleObstacleControl>();
+			if (obstacleControl != null)
 			{
 				WarcloudApp.BF.Cameras.cameraImpact.ImpactRandom(new UnityEngine.Vector3(-5f, -5f, 15f), new UnityEngine.Vector3(5f, 5f, 20f), 0.05f);
-				component2.ShowBrokenVisual();
+				obstacleControl.ShowBrokenVisual();
 			}
 		}
 	}
