@@ -3085,10 +3085,9 @@ public class BuildingControl : ScriptBase
 			}
 			catch (Exception ex)
 			{
-				Exception ex2 = ex;
 				if (DebugHelper.enableLog)
 				{
-					Debug.LogError(ex2);
+					Debug.LogError(ex);
 				}
 			}
 		}
@@ -4566,12 +4565,11 @@ public class BuildingControl : ScriptBase
 				tKTweenAlpha.targetSprite = spr;
 			}
 		}
-		catch (Exception ex3)
+		catch (Exception ex)
 		{
-			Exception ex2 = ex3;
 			if (DebugHelper.enableLog)
 			{
-				Debug.LogError(ex2.ToString());
+				Debug.LogError(ex.ToString());
 			}
 			yield break;
 		}
@@ -4595,12 +4593,11 @@ public class BuildingControl : ScriptBase
 			{
 				mSprite.color = c;
 			}
-			catch (Exception ex5)
+			catch (Exception ex)
 			{
-				Exception ex4 = ex5;
 				if (DebugHelper.enableLog)
 				{
-					Debug.LogError(ex4.ToString());
+					Debug.LogError(ex.ToString());
 				}
 				yield break;
 			}
@@ -4614,12 +4611,11 @@ public class BuildingControl : ScriptBase
 		{
 			UnityEngine.Object.Destroy(base.gameObject);
 		}
-		catch (Exception ex5)
+		catch (Exception ex)
 		{
-			Exception ex2 = ex5;
 			if (DebugHelper.enableLog)
 			{
-				Debug.LogError(ex2.ToString());
+				Debug.LogError(ex.ToString());
 			}
 		}
 	}
