@@ -125,21 +125,21 @@ public class FightSceneSimpleNew : MonoBehaviour
 			yield return Util.StartCoroutine(CheckApplyBuff());
 		}
 		yield return Util.StartCoroutine(Start_PreAttack(null, info_.mDefenders.mFighters));
-		int idx2 = 0;
+		int idx = 0;
 		if (info_.mDefenders.mFighters.Count > 0)
 		{
 			foreach (Fighter f in info_.mDefenders.mFighters)
 			{
-				if (idx2 == 0)
+				if (idx == 0)
 				{
 					Util.FocusBattleUnit(f.FUnit.latticeObject);
 				}
 				// The index is captured before the increment so each coroutine gets its own
 				// DirectionInfo slot, and _noattack is evaluated after the increment, so it is
 				// always true here: with no attacker, no attacker-side animation is played.
-				int currentIdx = idx2;
-				idx2 = currentIdx + 1;
-				Util.StartCoroutine(ProcessAction(currentIdx, null, f, false, false, idx2 != 0));
+				int currentIdx = idx;
+				idx = currentIdx + 1;
+				Util.StartCoroutine(ProcessAction(currentIdx, null, f, false, false, idx != 0));
 				yield return new WaitForSeconds(0.1f * ContentsValue.battleSpeed);
 			}
 		}
@@ -183,10 +183,10 @@ public class FightSceneSimpleNew : MonoBehaviour
 			JsonCombatUnit ju = info_.history_.attacker;
 			if (!string.IsNullOrEmpty(ju._action))
 			{
-				Fighter i1 = info_.mAttackers.mFighters[0];
-				foreach (Fighter i2 in info_.mDefenders.mFighters)
+				Fighter attacker = info_.mAttackers.mFighters[0];
+				foreach (Fighter defender in info_.mDefenders.mFighters)
 				{
-					yield return Util.StartCoroutine(SelectAIAttack(i1, i2));
+					yield return Util.StartCoroutine(SelectAIAttack(attacker, defender));
 				}
 			}
 		}
@@ -827,10 +827,10 @@ public class FightSceneSimpleNew : MonoBehaviour
 		}
 		if (info_.history_.obstacles != null && fu.obstacle_ != null)
 		{
-			string key2 = fu.obstacle_.key;
+			string key = fu.obstacle_.key;
 			foreach (JsonCombatObstacle obstacle in info_.history_.obstacles)
 			{
-				if (obstacle.key == key2)
+				if (obstacle.key == key)
 				{
 					return true;
 				}
@@ -989,14 +989,14 @@ public class FightSceneSimpleNew : MonoBehaviour
 					UnitSoundTable.GetCombatSound(attacker.bunit.IsFemale()).PlaySFX(attacker.unitObject);
 				}
 				bool atFirst = true;
-				foreach (Fighter i2 in _defenders)
+				foreach (Fighter defender in _defenders)
 				{
 					if (atFirst)
 					{
 						atFirst = false;
-						if (!attacker.isAreaAttacker && i2.FUnit != null)
+						if (!attacker.isAreaAttacker && defender.FUnit != null)
 						{
-							wbf_.UpdateLattice_TargetSelected(attacker, i2.FUnit, info_.history_.attackerFury);
+							wbf_.UpdateLattice_TargetSelected(attacker, defender.FUnit, info_.history_.attackerFury);
 						}
 					}
 				}
@@ -1020,7 +1020,7 @@ public class FightSceneSimpleNew : MonoBehaviour
 				if (Mode.meta.tacticTypes.TryGetValue(tacticID, out jtt))
 				{
 					JsonPosition basisPos = info_.history_.hit_pos;
-					int centerX2 = wbf_.fieldMgr.areaWidth;
+					int centerX = wbf_.fieldMgr.areaWidth;
 					// Tactic and mine damage patterns use direction -1 as they come from no facing
 					// unit.
 					int tacticDirection = -1;
@@ -1028,7 +1028,7 @@ public class FightSceneSimpleNew : MonoBehaviour
 					bool ignoreSplashDamageByWall = jtt.damage_type != "railway howitzer";
 					DoAttackArea(basisPos, jtt.damage_pattern, tacticDirection, null, delegate(FieldUnit fu, int x, int y, int damage)
 					{
-						if ((basisPos.x < centerX2 && x >= centerX2) || (basisPos.x >= centerX2 && x < centerX2))
+						if ((basisPos.x < centerX && x >= centerX) || (basisPos.x >= centerX && x < centerX))
 						{
 							return;
 						}
@@ -1046,12 +1046,12 @@ public class FightSceneSimpleNew : MonoBehaviour
 				if (!string.IsNullOrEmpty(mineID) && Mode.meta.combatObstacleTypes.TryGetValue(mineID, out obsType))
 				{
 					JsonPosition basisPos = info_.history_.hit_pos;
-					int centerX3 = wbf_.fieldMgr.areaWidth;
+					int centerX = wbf_.fieldMgr.areaWidth;
 					int tacticDirection = -1;
 					bool isAttack = true;
 					DoAttackArea(basisPos, obsType.damage_pattern, tacticDirection, null, delegate(FieldUnit fu, int x, int y, int damage)
 					{
-						if ((basisPos.x < centerX3 && x >= centerX3) || (basisPos.x >= centerX3 && x < centerX3))
+						if ((basisPos.x < centerX && x >= centerX) || (basisPos.x >= centerX && x < centerX))
 						{
 							return;
 						}
@@ -1313,32 +1313,32 @@ public class FightSceneSimpleNew : MonoBehaviour
 		List<JsonEventApplyBuff> newBuffs = info_.events_.applybuff_events_;
 		// Removed buffs are hidden before new ones are shown, so a buff both removed and reapplied
 		// ends up visible.
-		foreach (JsonEventApplyBuff i1 in removeBuffs)
+		foreach (JsonEventApplyBuff removedBuff in removeBuffs)
 		{
-			if (!string.IsNullOrEmpty(i1.buff.category))
+			if (!string.IsNullOrEmpty(removedBuff.buff.category))
 			{
-				FieldUnit fu = wbf_.GetFieldUnit(i1.unit);
+				FieldUnit fu = wbf_.GetFieldUnit(removedBuff.unit);
 				if (fu != null && fu.unitObject != null)
 				{
 					BattleUnitControl buc = fu.unitObject.GetComponent<BattleUnitControl>();
 					if (buc != null)
 					{
-						buc.ShowBuff(i1.buff.category, false);
+						buc.ShowBuff(removedBuff.buff.category, false);
 					}
 				}
 			}
 		}
-		foreach (JsonEventApplyBuff i2 in newBuffs)
+		foreach (JsonEventApplyBuff appliedBuff in newBuffs)
 		{
-			if (!string.IsNullOrEmpty(i2.buff.category))
+			if (!string.IsNullOrEmpty(appliedBuff.buff.category))
 			{
-				FieldUnit fu = wbf_.GetFieldUnit(i2.unit);
+				FieldUnit fu = wbf_.GetFieldUnit(appliedBuff.unit);
 				if (fu != null && fu.unitObject != null)
 				{
 					BattleUnitControl buc2 = fu.unitObject.GetComponent<BattleUnitControl>();
 					if (buc2 != null)
 					{
-						buc2.ShowBuff(i2.buff.category, true);
+						buc2.ShowBuff(appliedBuff.buff.category, true);
 					}
 				}
 			}
