@@ -86,7 +86,7 @@ public class _dialog_map_expand : ModalPopupAsk
 		{
 			int nextLevel = Mode.abs_me.force.level;
 			
-			bool lackCount = false;
+			bool hasExpansionsLeft = false;
 			JsonLevelInfo jli;
 			if(Mode.meta.levelInfo.TryGetValue(nextLevel.ToString(), out jli))
 			{
@@ -96,22 +96,21 @@ public class _dialog_map_expand : ModalPopupAsk
 				//N> 베이스캠프 확장 가능 횟수 남은거 추가.
 				labelCount.text = string.Format(LangConf.GetText("text_map_expand_remain_count"), remainCount);
 				
-				// Despite its name, this is true when expansions remain, and the mark shows when
-				// none are left.
-				lackCount = remainCount > 0;
+				// True when expansions remain; the mark shows when none are left.
+				hasExpansionsLeft = remainCount > 0;
 				
-				UIHelper.SetActive(needMarkCount, !lackCount);
+				UIHelper.SetActive(needMarkCount, !hasExpansionsLeft);
 			}
 
 			labelValue.text = cost.ToString();
 
 			// The gold check is fixed to true here, so gold never blocks the button; AnswerOK
 			// handles a shortfall by sending the player to purchase.
-			bool lackGold = true;
+			bool hasEnoughGold = true;
 			
-			UIHelper.SetActive(needMarkGold, !lackGold);
+			UIHelper.SetActive(needMarkGold, !hasEnoughGold);
 
-			optionB = optionA && lackGold && lackCount;
+			optionB = optionA && hasEnoughGold && hasExpansionsLeft;
 		}
 		
 		if (DebugConfig.isMapEditor)
