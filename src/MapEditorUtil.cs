@@ -20,17 +20,17 @@ public class MapEditorUtil {
 
 	public static void EnableMapEditor(bool enable) {
 
-		// isMapEditor actually holds whether the normal base UI is shown, the opposite of enable.
-		bool isMapEditor = !enable;
+		// The normal base UI is shown when the editor is not.
+		bool showBaseUI = !enable;
 
-		UIHelper.SetActive(WarcloudApp.BC.UI.Top, isMapEditor);
-		UIHelper.SetActive(WarcloudApp.BC.UI.BottomLeft, isMapEditor);
-		ObjectTag.SetActive(ObjectType.Button, "gift", isMapEditor);
+		UIHelper.SetActive(WarcloudApp.BC.UI.Top, showBaseUI);
+		UIHelper.SetActive(WarcloudApp.BC.UI.BottomLeft, showBaseUI);
+		ObjectTag.SetActive(ObjectType.Button, "gift", showBaseUI);
 
 		// Each tagged object must exist, or Find returns null and this throws.
-		UIHelper.SetActive(ObjectTag.Find(ObjectType.Button, "inventory").gameObject, isMapEditor);
-		UIHelper.SetActive(ObjectTag.Find(ObjectType.Button, "operation").gameObject, isMapEditor);
-		UIHelper.SetActive(ObjectTag.Find(ObjectType.Dialog, "option_menu").gameObject, isMapEditor);
+		UIHelper.SetActive(ObjectTag.Find(ObjectType.Button, "inventory").gameObject, showBaseUI);
+		UIHelper.SetActive(ObjectTag.Find(ObjectType.Button, "operation").gameObject, showBaseUI);
+		UIHelper.SetActive(ObjectTag.Find(ObjectType.Dialog, "option_menu").gameObject, showBaseUI);
 
 		ObjectTag mapPanel = ObjectTag.Find(ObjectType.DEV, "mapEditor");
 		if (enable && mapPanel == null) {

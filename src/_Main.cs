@@ -684,13 +684,13 @@ public class _Main : UI.ScriptBase
 		// swapped.
 		Vector3 min = new Vector3(0.0f, 0.0f);
 		Vector3 max = new Vector3(Screen.width, Screen.height);
-		Vector3 min1 = WarcloudApp.UICam.uiCamera.camera.ScreenToWorldPoint(max);
-		Vector3 max2 = WarcloudApp.UICam.uiCamera.camera.ScreenToWorldPoint(min);	
+		Vector3 worldOfMax = WarcloudApp.UICam.uiCamera.camera.ScreenToWorldPoint(max);
+		Vector3 worldOfMin = WarcloudApp.UICam.uiCamera.camera.ScreenToWorldPoint(min);	
 		
-		float minX = Mathf.Min(max2.x, min1.x);
-		float maxX = Mathf.Max(max2.x, min1.x);
-		float minY = Mathf.Min(max2.y, min1.y);
-		float maxY = Mathf.Max(max2.y, min1.y);
+		float minX = Mathf.Min(worldOfMin.x, worldOfMax.x);
+		float maxX = Mathf.Max(worldOfMin.x, worldOfMax.x);
+		float minY = Mathf.Min(worldOfMin.y, worldOfMax.y);
+		float maxY = Mathf.Max(worldOfMin.y, worldOfMax.y);
 		
 		mUIRect.Set(minX, minY, maxX - minX, maxY - minY);
 	}
