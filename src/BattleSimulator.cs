@@ -2713,9 +2713,7 @@ class BattleSimulator
 		float hitBoost = attacker.GetHitBoost(defender, target);
 		float damageBoost = attacker.GetDamageBoost(defender, target);
 
-		// Here the hit boost is passed as the damage boost and, below, the damage boost as the hit
-		// boost. Expected damage depends on this exact argument order.
-		int damage = DamageRoll(attacker, defender, hitBoost, test);
+		int damage = DamageRoll(attacker, defender, damageBoost, test);
 		if (defender.Hp <= damage)
 		{
 			// A killing blow is weighted as three times its damage, so in target scoring a kill
@@ -2725,7 +2723,7 @@ class BattleSimulator
 		}
 
 		int finalHitBonus = 0;
-		float hitRate = HitRoll(attacker, defender, damageBoost, finalHitBonus, test) / 100f;
+		float hitRate = HitRoll(attacker, defender, hitBoost, finalHitBonus, test) / 100f;
 		info.damage = damage * hitRate;
 
 		return info;
