@@ -1965,7 +1965,8 @@ class BattleSimulator
 					var dot = t.GetBuff("dot");
 					if (dot != null)
 					{
-						// Cleansing a dot sends no remove event, unlike fire just below.
+						events.Add(new JsonEvent("remove-buff",
+							new JsonEventApplyBuff(t.Key, dot)));
 						DetachBuff(t, dot);
 						t.RemoveBuff(dot.category);
 					}
