@@ -2125,11 +2125,8 @@ namespace Helper
 
         public static void FixEnemyObstacles(JsonCombatObstacleInstance obsInst)
         {
-            // Both branches apply the same mirror, so every obstacle is flipped whatever side it
-            // is on: x=3 becomes 6 and x=6 becomes 3.
+            // Only obstacles on the player's half are mirrored, as in FixEnemyUnit: x=3 becomes 6.
             if (obsInst.x < 5)
-                obsInst.x = 9 - obsInst.x;
-            else
                 obsInst.x = 9 - obsInst.x;
         }
 
