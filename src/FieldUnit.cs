@@ -728,10 +728,7 @@ public class FieldUnit
 			var isLowerThreshold = (lastHPRatio > threshold && nowHPRatio <= threshold);
 			var isUpperThreshold = (lastHPRatio <= threshold && nowHPRatio > threshold);
 			if(isLowerThreshold || isUpperThreshold) {
-				// unitObject returns the unit object when one is present, so on a bunker with
-				// infantry inside this lookup finds no BattleObstacleControl and the sprite is not
-				// updated.
-				BattleObstacleControl bc = unitObject.GetComponent<BattleObstacleControl>();
+				BattleObstacleControl bc = obstacleObject.GetComponent<BattleObstacleControl>();
 				if (bc != null) {
 					bc.UpdateSprite();
 				}
