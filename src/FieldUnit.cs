@@ -26,7 +26,7 @@ public class FieldUnit
 	// ユニットが乗っていればユニットのオブジェクトを返す
 	// 乗っていなければ、バンカーのオブジェクトを返す
 	// 空白マスはnull
-	public GameObject    bunkerOrUnitObject	{ get { return (( mObstacleObject != null) ? mObstacleObject : mUnitObject); } }
+	public GameObject    bunkerOrUnitObject	{ get { return (( mUnitObject != null) ? mUnitObject : mObstacleObject); } }
 	public bool			 isInBunker			{get{return obstacle_ != null && obstacle_.hp > 0 && bunit_ != null;} }
 	public GameObject    obstacleObject		{ get { return mObstacleObject;} set { mObstacleObject=value;}} // 空白マスはnull
 	public GameObject    anyObject			{ get { return (( mUnitObject != null ) ? mUnitObject : mObstacleObject); } } // 任意の場所に表示されているオブジェクト
