@@ -612,13 +612,9 @@ public class BattleUnitControl : UI.ScriptBase
 			Quaternion q = body.transform.localRotation;
 			Vector3 localRot = q.eulerAngles;
 			
-			// Mathf.Sign returns 1 for zero, so a parent scale of 0 counts as unmirrored.
-			float parentSignX = Mathf.Sign( body.transform.parent.localScale.x );
-			
 			Vector3 targetRot = localRot;
-			// The tilt direction must take in the parent's mirrored x scale; otherwise a mirrored
-			// unit would fall facing into its bounce instead of away from it.
-			targetRot.z = parentSignX * xSign > 0 ? -90f : 90f;
+			// Tilt and bounce are both in the parent's (mirrored) local space, so xSign alone sets the fall.
+			targetRot.z = xSign > 0 ? -90f : 90f;
 
 			TweenRotation tr = TweenRotation.Begin( body.gameObject, 0.5f * ContentsValue.battleSpeed, Quaternion.Euler(targetRot) );
 			tr.method = UITweener.Method.EaseInOut;
