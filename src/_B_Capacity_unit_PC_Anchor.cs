@@ -178,9 +178,8 @@ public class _B_Capacity_unit_PC_Anchor : MonoBehaviour
 				bool playSound = (totalFuel != fuel);
 
 				int cost = fuel;
-				// The old amount is removed before the new one is added; a new cost of zero leaves
-				// the old amount in place.
-				if (cost != 0)
+				// The old amount is removed before the new one is added.
+				if (totalFuel != 0)
 				{
 					Util.RemoveDropReward(RewardValue.Fuel, totalFuel);
 				}
@@ -205,7 +204,7 @@ public class _B_Capacity_unit_PC_Anchor : MonoBehaviour
 				bool playSound = (totalSupply != supp);
 
 				int cost = supp;
-				if (cost != 0)
+				if (totalSupply != 0)
 				{
 					Util.RemoveDropReward(RewardValue.Supply, totalSupply);
 				}
