@@ -366,9 +366,8 @@ public class _B_MenuProgress_Anchor : UI.ScriptBase
 
 	private void CheckMaxSpeed()
 	{
-		// The default cap is 1x, unlike OnBattleSpeedClick, which defaults to 2x when there is no
-		// VIP entry.
-		int bonusMaxSpeed = 1;
+		// The default cap is 2x when there is no VIP entry, as in OnBattleSpeedClick.
+		int bonusMaxSpeed = 2;
 
 		var vipKey = "vip" +Util_ServerValue.vip_level;
 
@@ -432,7 +431,6 @@ public class _B_MenuProgress_Anchor : UI.ScriptBase
 		if (bonusMaxSpeed < nowSpeed)
 		{
 			battleSpeed = 1.0f;
-			nowSpeed = 1;
 		}
 
 		ContentsValue.battleSpeed = battleSpeed;
@@ -441,8 +439,7 @@ public class _B_MenuProgress_Anchor : UI.ScriptBase
 
 		UpdateBattleSpeedLabel();
 
-		// nowSpeed is already clamped to the cap at this point, so this condition never holds and
-		// the asterisk is never appended.
+		// A step blocked by the cap marks the label with an asterisk.
 		if (bonusMaxSpeed < nowSpeed)
 		{
 			Label_BattleSpeed.text = Label_BattleSpeed.text + "*";
