@@ -1614,7 +1614,7 @@ public class BattleUnitHandler : DialogHandlerBase
             }
             //----
 
-            if (WarcloudApp.BF.CoreScript.MyUnitCount == capacity.maxLeadership)
+            if (curLeadership == capacity.maxLeadership)
             {
                 // 숨기는 처리는 값 반영 후 처리 해준다. (전투 유닛 정보 중에 값 요청하여 반영이 되지 않기 때문에 여기서 처리한다)
                 return DeployStatus.Full;
