@@ -111,8 +111,7 @@ namespace UI
 				// 24 -> 48 -> 24, We requested 48 from UI but UI group convert it to 24 by itself.
 				if(us != null)
 				{
-				// Index 2 is the icon_dora button, which gets 60 instead of 48.
-				if( i == 2 )	// heal need bigger touch to use
+				if( i == 3 )	// heal need bigger touch to use
 					Util.ResizeFixedSizeSprite( us, Vector3.one * 60 );
 				else
 					Util.ResizeFixedSizeSprite( us, Vector3.one * 48 );
@@ -232,10 +231,8 @@ namespace UI
 		public override void ShowEmptyPanel()
 		{
 			string label;
-			// Index 3 is the heal/buff tab in this handler, yet it gets supply/energy item text.
-			// The switch below then overrides indices 4 and 2, so the result for 4 is always the
-			// energy text, even when supply mode is on.
-			if (categoryIndex == 3) {
+			// Index 4 is the supply or energy item tab.
+			if (categoryIndex == 4) {
 				if (ContentsConfig.tactic_require_supply)
 					label = "text_tactic_supply_item_empty";
 				else
@@ -244,9 +241,6 @@ namespace UI
 				label = "text_tactic_item_empty";
 			}
 			switch (categoryIndex) {
-			case 4:
-				label = "text_tactic_energy_item_empty";
-				break;
 			case 2:
 				label = "text_tactic_bomb_empty";
 				break;
