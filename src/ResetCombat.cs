@@ -27,12 +27,11 @@ public class ResetCombat : RPCRequest
         if (response != null)
         {
             client.me.force = response.force;
-            // There is no null check on units here, unlike RetreatCombat, so a reply without units
-            // throws.
-            foreach (JsonUnit u in response.units)
-            {
-                client.me.units.update(u.id, u);
-            }
+            if (response.units != null)
+                foreach (JsonUnit u in response.units)
+                {
+                    client.me.units.update(u.id, u);
+                }
             if (response.events != null)
             {
                 yield return client.StartCoroutine(client.OnEvents(response.events));
