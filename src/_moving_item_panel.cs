@@ -194,9 +194,8 @@ public class _moving_item_panel : MonoBehaviour
                     UpdateTargetPos();
                 }
 
-                // Both Drop and Moving divide by dropTime, so Moving (0.5 s) starts at about
-                // -0.43, is clamped to 0 and lingers before easing in.
-                float percentTime = 1 - (phaseRemainTime / dropTime);
+                // Each phase is timed against its own length: Drop by dropTime, Moving by gatherTime.
+                float percentTime = 1 - (phaseRemainTime / (phase == Phase.Moving ? gatherTime : dropTime));
                 if (percentTime <= 0)
                 {
                     percentTime = 0;
