@@ -71,6 +71,8 @@ namespace Game.Tests
 			try
 			{
 				JsonCombatType type = LadderHelper.CreateCombat(me.force.nickname, enemy, CombatSimulator.CURRENT_VERSION, -1);
+				// The enemy's sandbag at 5,3 is already on its own half and keeps its column.
+				Assert.Equal(new[] { "sandbag@5,3" }, type.obstacles.Select(o => o.obstacle_type + "@" + o.x + "," + o.y));
 				UT.CombatIssue issue = new UT.CombatIssue();
 				issue.ResetLadder(type, find.response.field, enemy, find.response.random_seed);
 				List<string> units = new List<string> { "101", "1", "2", "102", "1", "4" };
@@ -279,6 +281,37 @@ namespace Game.Tests
 			}
 		}
 
+		// A unit that weighs targets by area finishes off a wounded enemy that its blow would kill (the blow sized by its damage
+		// pattern, the hit chance by its hit pattern) before an unhurt one it is likelier to hit.
+		[Fact]
+		public void TheAIFinishesTheWoundedEnemyItsBlowWouldKill()
+		{
+			Login();
+			Mode.meta.unitTypes.FromString("id,name,category,nationality,size,hp,accuracy,evade,speed,range,fury,damage_type,damage_pattern,hit_pattern,target_weight\n"
+				+ "us-gunner,Gunner,infantry,us,1x1,100,80,10,20,5,100,rifle,2,3,area\n",
+				JsonUnitType.Parse, JsonUnitType.GetID, false);
+			try
+			{
+				JsonCombatUnit gunner = Unit("p0", 20, 100, 100, 0);
+				gunner.unit_type = "us-gunner";
+				gunner.x = 4;
+				JsonCombatUnit unhurt = Unit("e0", 10, 100, 10, 0);
+				unhurt.x = 5;
+				JsonCombatUnit wounded = Unit("e1", 10, 100, 10, 0);
+				wounded.x = 9;
+				wounded.y = 0;
+				wounded.hp = 90;
+				JsonCombatStatus combat = Field("kill-them-all", 0, gunner, unhurt, wounded);
+
+				Act();
+				Assert.Equal(new[] { 100, 0 }, combat.forces[1].units.Select(u => u.hp));
+			}
+			finally
+			{
+				Mode.meta.unitTypes.Remove("us-gunner");
+			}
+		}
+
 		Me Login()
 		{
 			game.LoadMetadata();
@@ -370,8 +403,8 @@ namespace Game.Tests
 			return u;
 		}
 
-		// A battle of two units on an empty field, started in the simulator as a loaded one is.
-		static JsonCombatStatus Field(string mode, int maxTurn, JsonCombatUnit mine, JsonCombatUnit enemy)
+		// A battle of the player's unit against the enemy's on an empty field, started in the simulator as a loaded one is.
+		static JsonCombatStatus Field(string mode, int maxTurn, JsonCombatUnit mine, params JsonCombatUnit[] enemy)
 		{
 			JsonCombatType type = new JsonCombatType();
 			type.id = "rules";
@@ -392,7 +425,7 @@ namespace Game.Tests
 			player.units = new[] { mine };
 			JsonCombatForce enemies = new JsonCombatForce();
 			enemies.category = "enemy";
-			enemies.units = new[] { enemy };
+			enemies.units = enemy;
 			combat.forces = new[] { player, enemies };
 			combat.ResetBattleOrder();
 
