@@ -3480,21 +3480,23 @@ public class BuildingControl : ScriptBase
 		List<int> gatherBuildings = new List<int>();
 		gatherInfos.Sort(CompareBulkGatherInfo);
 		// Smaller amounts go first, and a building is picked only if its amount fits under the
-		// cap. The running totals are not increased, so each entry is checked on its own against
-		// the current stock.
+		// cap together with the amounts already picked.
 		foreach (BulkGatherInfo gatherInfo in gatherInfos)
 		{
 			if (gatherInfo.coin > 0 && coinStock + gatherInfo.coin <= coinMax)
 			{
 				gatherBuildings.Add(gatherInfo.jb.id);
+				coinStock += gatherInfo.coin;
 			}
 			else if (gatherInfo.supply > 0 && supplyStock + gatherInfo.supply <= supplyMax)
 			{
 				gatherBuildings.Add(gatherInfo.jb.id);
+				supplyStock += gatherInfo.supply;
 			}
 			else if (gatherInfo.fuel > 0 && fuelStock + gatherInfo.fuel <= fuelMax)
 			{
 				gatherBuildings.Add(gatherInfo.jb.id);
+				fuelStock += gatherInfo.fuel;
 			}
 		}
 		return gatherBuildings;
