@@ -3389,9 +3389,9 @@ public class BuildingControl : ScriptBase
 			{
 				int a = x + i;
 				int b = y + j;
-				// The distance uses the smaller of the two axis gaps, measured to the nearest
+				// The distance uses the larger of the two axis gaps, measured to the nearest
 				// footprint cell. It returns -1 only when the size is 0.
-				int cellDist = Mathf.Min(Mathf.Abs(a - tx), Mathf.Abs(b - ty));
+				int cellDist = Mathf.Max(Mathf.Abs(a - tx), Mathf.Abs(b - ty));
 				if (minDist < 0 || cellDist < minDist)
 				{
 					minDist = cellDist;
