@@ -2661,7 +2661,7 @@ public class BuildingControl : ScriptBase
 	{
 		GameObject buildingObject = building_.gameObject;
 		Vector3 localScale = buildingObject.transform.localScale;
-		// Facing is stored as the sign of the x scale. Positive means "L", so it is flipped only
+		// Facing is stored as the sign of the x scale. Positive means "R", so it is flipped only
 		// when it disagrees.
 		if (("R" == direction && localScale.x < 0f) || ("L" == direction && localScale.x > 0f))
 		{
