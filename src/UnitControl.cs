@@ -1722,7 +1722,7 @@ public class UnitControl: UI.ScriptBase
         StartRequest("RequestToInven");
 
         // Set before the reply so CanDrag and OnDeselect treat the unit as gone; the failure
-        // handler does not reset it.
+        // handler clears it so the unit can be dragged and dismissed again.
         mDestroyed = true;
         int unitID = unit.ju_.id;
 
@@ -1748,6 +1748,7 @@ public class UnitControl: UI.ScriptBase
             },
             delegate (object _req, RPCClient client)
             {
+                mDestroyed = false;
                 CancelMove();
                 EndRequest();
             }
