@@ -34,9 +34,8 @@ public partial class Util {
             // tiles per side, 16 in all.
             for (int i = checkStep.GetLength(0), j = 0; j < i; j++)
             {
-                int s = step * 2;
-                // On step 0 the side length is zero, so this inner loop never runs and the centre
-                // tile itself is never tested by IsEmptyPos.
+                int s = Mathf.Max(1, step * 2);
+                // On step 0 the side length is one, so the centre tile itself is tested once.
                 for (int k = 0; k < s; k++)
                 {
                     if (mapHelper.IsEmptyPos(xx, yy, buildingSize))
