@@ -79,10 +79,10 @@ namespace Helper {
         }
 
         /// <summary>
-        /// Groups the current supports by sender. Entries are appended without clearing or checking
-        /// for duplicates, so calling this twice for the same data lists each support twice.
+        /// Groups the current supports by sender, in place of what an earlier call grouped.
         /// </summary>
         public static void AddSupports() {
+            mSupportDict.Clear();
             foreach (var j in Mode.abs_me.supports.Values) {
                 if (mSupportDict.ContainsKey(j.sender)) {
                     List<JsonNeighborSupport> list = mSupportDict[j.sender];
