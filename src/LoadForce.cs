@@ -99,7 +99,7 @@ public class LoadForce : RPCRequest {
     new FieldInfo(Field.Missions,	"missions",		ALWAYS_RELOAD),
     new FieldInfo(Field.Shield,		"shield",		ALWAYS_RELOAD),
     new FieldInfo(Field.Rating,		"rating",		ALWAYS_RELOAD),
-    new FieldInfo(Field.Vip,		"apprequests",	ALWAYS_RELOAD),
+    new FieldInfo(Field.Vip,		"vip",		ALWAYS_RELOAD),
     new FieldInfo(Field.DefenseFields,"defense_fields",DONT_RELOAD),
     new FieldInfo(Field.Neighbors,	"neighbors",	DONT_RELOAD),
     new FieldInfo(Field.Buildings,	"buildings",	_30_MIN),
