@@ -122,8 +122,8 @@ namespace Helper
                 if (req == null)
                 {
                     // This fallback is used when field loading is disabled or no field needed
-                    // reloading. Note that isFirstLoad is not passed on here.
-                    req = new LoadForce(false);
+                    // reloading.
+                    req = new LoadForce(isFirstLoad);
                 }
 
                 Util.PushActionHistory("Helper.View.ReloadBasecamp.RPC_Send_LoadForce");
