@@ -162,8 +162,8 @@ public partial class Util
 				return user_id.StartsWith("g");
 			}
 		}
-		// With no loaded force id, or on a build not listed above, the user is treated as a guest.
-		return true;
+		// With no loaded force id the user is not treated as a guest.
+		return false;
 	}
 
 	public static bool isShowGuestLevelLimitDialog()
