@@ -209,6 +209,7 @@ public class TutorialHelper : MonoBehaviour
 		}
 		
 		guide_panel guidePanel = Util.AddGuidePanel(id, null);
+		guidePanel.SetNPCType(npcType);
 		
 		ObjectTag ot = ObjectTag.Find(ObjectType.Dialog, "guide");
 		while(null != ot)
