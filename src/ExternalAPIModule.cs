@@ -990,10 +990,8 @@ public class ExternalAPIModule : MonoBehaviour {
 			// again from the response.
 			mSNSFriends.Clear ();
 			last_fb_friends_update_time = DateTime.Now;
-			FB.API ("me/friends?fields=installed,id,name,picture", HttpMethod.GET, FBFriendsCallback, ret);
-			// Set after the call is sent; a callback that ran synchronously would have its reset
-			// of this flag overwritten.
 			isWaitingFBFriendListResponse = true;
+			FB.API ("me/friends?fields=installed,id,name,picture", HttpMethod.GET, FBFriendsCallback, ret);
 		}
     }
 
