@@ -33,8 +33,9 @@ public class SendKakaoMsg : RPCRequest
     public override IEnumerator HandleResponse(RPCClient client)
     {
         if (response == null) yield break;
-        // Only the account is applied; the force and reward in the response are ignored here.
+        // The account and force are applied; the reward in the response is left to the callers.
         client.me.account = response.account;
+        client.me.force = response.force;
         if(response != null && response.events != null)
         {
             yield return client.StartCoroutine(client.OnEvents(response.events));
