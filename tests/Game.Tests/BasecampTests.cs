@@ -1,6 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using Xunit;
 
 namespace Game.Tests
@@ -202,6 +203,55 @@ namespace Game.Tests
 		{
 			game.LoadMetadata();
 			Assert.Equal(new[] { 0, 1, 1, 3 }, new[] { 59f, 60f, 600f, 1201f }.Select(Util_ServerValue.GetInstantCash));
+		}
+
+		// What the base works out from client.me: an invite's reply leaves its force; with room for one mine's gold (80) of
+		// the two, the bulk collect picks one mine, the depot and the refinery; a building's distance to a tile is the larger
+		// axis gap; the supports are grouped once however often the base is entered; a reload asks for the VIP field by name.
+		[Fact]
+		public void BaseWorksOutCollectsDistancesSupportsAndReloads()
+		{
+			Me me = Login(game);
+			me.force = null;
+			SendOK(new SendKakaoMsg("invite", "user-2001"));
+			Assert.Equal("force-1001", me.force.id);
+
+			me.force.coin = Util_ServerValue.GetCoinMax() - 100;
+			me.buildings[6].level = 1;
+			me.buildings[6].construct_remain_time = null;
+			Dictionary<int, BuildingControl> controls = new Dictionary<int, BuildingControl>();
+			try
+			{
+				foreach (int id in new[] { 1, 2, 3, 4, 6 })
+				{
+					JsonBuilding jb = me.buildings[id];
+					UnityEngine.GameObject go = new UnityEngine.GameObject(jb.building_type);
+					ObjectTag.Tagging(go, ObjectType.Building, TagName.BuildingName(jb.building_type, id.ToString()));
+					BuildingControl bc = Util.AddComponent_BuildingControl(new Building(jb, BuildingTypes.Instance.LDict.Get(jb.building_type), go), go);
+					typeof(BuildingControl).GetField("buildStat_", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(bc, new BuildStatus(bc));
+					controls[id] = bc;
+				}
+				List<int> picked = (List<int>)typeof(BuildingControl).GetMethod("GetPureResourceBuildings", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { null });
+				Assert.Equal(3, picked.Count);
+				Assert.Single(picked, id => id == 2 || id == 6);
+				Assert.Equal(new[] { 17, 2 }, new[] { controls[1].GetDist(20, 40), controls[1].GetDist(25, 24) });
+			}
+			finally
+			{
+				foreach (BuildingControl bc in controls.Values)
+					UnityEngine.Object.DestroyImmediate(bc.gameObject);
+			}
+
+			me.supports.update(1, new JsonNeighborSupport { id = 1, sender = "user-2001", category = "air-supply" });
+			me.supports.update(2, new JsonNeighborSupport { id = 2, sender = "user-2001", category = "quick-supply" });
+			Helper.Support.AddSupports();
+			Helper.Support.AddSupports();
+			Assert.Equal(new[] { 1, 2 }, Helper.Support.GetSupports("user-2001").Select(s => s.id));
+
+			LoadForce.FieldOption fields = new LoadForce.FieldOption();
+			fields.Add(LoadForce.Field.Vip);
+			fields.Add(LoadForce.Field.Apprequests);
+			Assert.Equal(new[] { "vip", "apprequests" }, fields.ToArray());
 		}
 
 		internal static IEnumerator Note(List<string> calls, string call)
