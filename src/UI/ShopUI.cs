@@ -262,11 +262,11 @@ namespace UI
 				// check waiting time for mystery box
 				forceWaiting = true;
 			}
-			// Returning here keeps the reservation made above without releasing it.
 			if( isCheckPopulation && Mode.abs_me.force.leadership + Owner.reserveBuyLeadership > Mode.abs_me.force.leadership_max )
 			{
 				SFXTable.Play( SFX.TOO_BAD_2 );
 				Helper.View.Modal.ShowSimpleConfirm( "text_dont_have_enough_leadership_max", null);
+				Owner.reserveBuyLeadership -= leadership;
 				return;
 			}
 			
