@@ -369,11 +369,9 @@ namespace UI
 				{
 					if (jgi.kind == "GameItemType")
 					{
-						// Always checks the first item, even while iterating later items.
-						JsonGenericItem item = productType.Items[0];
 						JsonGameItemType gitype;
                        
-						if( Mode.meta.gameItemTypes.TryGetValue( item.id, out gitype ) )
+						if( Mode.meta.gameItemTypes.TryGetValue( jgi.id, out gitype ) )
 						{
 							if( gitype.category == "coin")
 							{

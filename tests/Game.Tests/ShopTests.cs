@@ -1,3 +1,4 @@
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -72,6 +73,21 @@ namespace Game.Tests
 			{
 				product.version = version;
 			}
+		}
+
+		// Gold is refused when it would overflow the gold cap, wherever the gold item sits among the product's items.
+		[Fact]
+		public void ShopRefusesGoldOverTheCapInAnyItemOfTheProduct()
+		{
+			Me me = BasecampTests.Login(game);
+			me.force.coin = Util_ServerValue.GetCoinMax();
+			ProductType product = new ProductType { id_ = "heal-kit-and-gold" };
+			product.Items.Add(new JsonGenericItem { id = "heal-kit", kind = "GameItemType", count = 1 });
+			product.Items.Add(new JsonGenericItem { id = "coin-1000", kind = "GameItemType", count = 1 });
+			UI._BuyProduct buy = new GameObject("BuyProduct").AddComponent<UI._BuyProduct>();
+			buy.productType = product;
+
+			Assert.False((bool)typeof(UI._BuyProduct).GetMethod("CanBuyCoin", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(buy, null));
 		}
 
 		static bool CanBuy(int? level, int? cash)
