@@ -264,7 +264,7 @@ namespace UI
 								var isMine = ( obstacleType != null && obstacleType.category == "mine" );
 								if ( obstacleType != null)
 								{
-									if (!isMine && !isObstacle)
+									if (!isMine && isObstacle)
 									{
 
 										// 장애물 HP
