@@ -729,7 +729,7 @@ public class MysteryBoxDialog : MonoBehaviour {
 	}
 
 	IEnumerator CO_ShowResult() {
-		bool isSteelBox = true;
+		bool isSteelBox = false;
 		ItemBox selectedBox = null;
 		if (selectIndex >= 0 && selectIndex < ItemBoxes.Length) {
 			selectedBox = ItemBoxes [selectIndex];
@@ -737,8 +737,6 @@ public class MysteryBoxDialog : MonoBehaviour {
 
 		JsonGameItemType jit;
 		if (Mode.meta.gameItemTypes.TryGetValue (mBoxItemID, out jit)) {
-			// isSteelBox starts true, so OR-ing further conditions never changes it; the steel-box
-			// shake and explode path is always taken.
 			isSteelBox |= TypeUtil.isSteelBox (jit);
 		}
 
@@ -845,7 +843,7 @@ public class MysteryBoxDialog : MonoBehaviour {
 	}
 
 	IEnumerator CO_ShowResultDirect() {
-		bool isSteelBox = true;
+		bool isSteelBox = false;
 		ItemBox selectedBox = null;
 		if (selectIndex >= 0 && selectIndex < ItemBoxes.Length) {
 			selectedBox = ItemBoxes [selectIndex];
