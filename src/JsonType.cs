@@ -77,8 +77,7 @@ public class JsonProductType
 	public string name
 	{
 		get {
-			// Unlike the other texts, the fallback here is the id, not name_default.
-			return LangConf.GetText("ProductType["+id+"].name", id);
+			return LangConf.GetText("ProductType["+id+"].name", name_default);
 		}
 	}
 
@@ -1279,8 +1278,7 @@ public class JsonGameTip
 	//--- meta interface ---
 	
 	public static string GetID(JsonGameTip m) {
-		// The key is the translated title, not id, so it depends on the current language text.
-		return m.title;
+		return m.id;
 	}
 	
 	public static JsonGameTip Parse(DictReader r) {

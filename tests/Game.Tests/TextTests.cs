@@ -8,8 +8,11 @@ namespace Game.Tests
 	[Collection("Game")]
 	public class TextTests
 	{
+		readonly GameFixture game;
+
 		public TextTests(GameFixture game)
 		{
+			this.game = game;
 		}
 
 		// A ladder chat line, a customer-support and an invalid-name message give English text, not the key.
@@ -25,6 +28,19 @@ namespace Game.Tests
 			Assert.NotEqual(chat, LangConf.GetText(chat));
 			Assert.Equal("Your question was sent to customer support.", LangConf.GetText("text_cs_sent"));
 			Assert.Equal("The name has a word that cannot be used.", LangConf.GetText("text_name_invalid_word"));
+		}
+
+		// With no text in the language, a product is named by its table's name, not its id; and tips are kept by id,
+		// so two tips with the same title are both kept.
+		[Fact]
+		public void TablesFallBackToTheirNamesAndKeepTipsByID()
+		{
+			game.LoadMetadata();
+			Assert.Equal("Five Medical Kits", Mode.meta.productTypes["heal-kit-5"].name);
+
+			JsonCollection<string, JsonGameTip> tips = new JsonCollection<string, JsonGameTip>();
+			tips.FromString("id,title,sprite,text,disabled\n1,Tip,tip_collect,One.,0\n2,Tip,tip_heal,Two.,0\n", JsonGameTip.Parse, JsonGameTip.GetID);
+			Assert.Equal(new[] { "1", "2" }, tips.Keys);
 		}
 	}
 }
