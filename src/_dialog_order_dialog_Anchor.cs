@@ -104,10 +104,9 @@ public class _dialog_order_dialog_Anchor : ScriptBase
 		{
 			foreach (JsonGameEvent ge in GetGameEvents())
 			{
-				// The badge takes the value from the last unreceived event, not any of them.
-				if (ge.conditions[0].received == false)
+				if (ge.conditions[0].received == false && !ge.isChecked)
 				{
-					UIHelper.SetActive(panel_Event, !ge.isChecked);
+					UIHelper.SetActive(panel_Event, true);
 				}
 
 				// The first popup event puts a twinkle arrow on the event tab and stops the scan.
@@ -192,8 +191,8 @@ public class _dialog_order_dialog_Anchor : ScriptBase
 		// May close the whole dialog for the review or flurry missions, before anything else runs.
 		CheckReviewMission(_target);
 
-		// Marks as seen only when nothing is selected yet.
-		if (_target != null && _target.is_checked == false && mSelectedAchievement == null)
+		// Marks as seen when a mission other than the selected one is clicked.
+		if (_target != null && _target.is_checked == false && mSelectedAchievement != _target)
 		{
 			SendCheckMission(_target);
 		}
