@@ -738,12 +738,14 @@ public class _dialog_operation_map_Anchor : ScriptBase
 				++count;
 		}
 		
-		// Groups with exactly one combat still add to the cleared count but not to the maximum.
+		// Groups with exactly one combat are left out of both the cleared count and the maximum.
 		// Both totals are reset by SelectMap before each map rebuild.
 		if (jcgt.Combats.Count != 1)
+		{
 			MaxclearCount = MaxclearCount + jcgt.Combats.Count;
+			CurclearCount = CurclearCount + count;
+		}
 		
-		CurclearCount = CurclearCount + count;
 		return count;
 	}
 	
