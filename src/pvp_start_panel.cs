@@ -74,9 +74,7 @@ public class pvp_start_panel : MonoBehaviour
 			Label_SearchGold.text = szCoin;
 			Label_SearchNextGold.text = szCoin;
 		
-			// With a default of 0, a missing config hides the energy cost; OnStartAttack instead
-			// assumes a cost of 1.
-			int nPVPEnergy = Util_ServerValue.GetConfigInt("pvp_invasion_energy", 0);
+			int nPVPEnergy = Util_ServerValue.GetConfigInt("pvp_invasion_energy", 1);
 			if (nPVPEnergy > 0) {
 				PVPEnergy.text = nPVPEnergy.ToString();
 			}
