@@ -255,9 +255,7 @@ public class ladder_tab_ranking : ladder_tab_ranking_base
         var hasRank = string.IsNullOrEmpty(Mode.abs_me.force.rank) == false; // 유저가 자신이 랭크를 가지고 있으면 true, 자신이 문장 배치하지 않았으면 false
         if (!hasRank)
         {
-            // A player without a rank sees a "place first" hint only when the list is also empty.
-            if (ladderRankingItems == null || ladderRankingItems.Length == 0)
-                this.StatusInfoText.text = LangConf.GetText("LadderRankingUpdateAfterPlacing");
+            this.StatusInfoText.text = LangConf.GetText("LadderRankingUpdateAfterPlacing");
         }
         else
         {
