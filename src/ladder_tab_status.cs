@@ -281,7 +281,7 @@ public class ladder_tab_status : MonoBehaviour {
 			TimeSpan elspTime = DateTime.Now.Subtract(historyItemCreationTime);
 			aliveTime += (int)elspTime.TotalMinutes;
 			columnItem.SetValue(enemy, aliveTime, isWin, 
-				Mode.abs_me.force.id == history.attacker.user_id, history.applied);
+				UIHelper.IsMyUserID(history.attacker.user_id), history.applied);
 		}
 		// columnItem is used here without a null check, even though the check above allows it to
 		// be null.
