@@ -78,8 +78,8 @@ public class corps_list_item : MonoBehaviour {
 		_force = force;
 		_force_id = force.user_id;
 		
-		// The gold border marks only the row whose user id equals the local player's force id.
-		if(force.user_id == Mode.abs_me.force.id)
+		// The gold border marks only the local player's own row.
+		if(UIHelper.IsMyUserID(force.user_id))
 		{
 			if(goldBorder != null)
 			{
