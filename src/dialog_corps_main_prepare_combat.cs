@@ -448,8 +448,7 @@ public class dialog_corps_main_prepare_combat : MonoBehaviour
 		int deployCount	= Util_ServerValue.Corps.GetDeployForceCount ();
 		SetDeployTotalCount (deployCount);
 
-		// candidateCells is only appended to here and is not cleared, so each call adds a new set
-		// of entries.
+		candidateCells.Clear ();
 		RefreshItems (candidateGrid, myCorps, (go) => {
 			_prepare_corps_select_candidate_item select = go.AddComponent<_prepare_corps_select_candidate_item> ();						
 			select.Owner		= this;
