@@ -891,16 +891,14 @@ public class _modal_secretweapon_start : MonoBehaviour
 
     public void OnRecvSeasonData(string category, JsonSWSeason season)
     {
-        // A closed or missing season is shown even if it belongs to a tab that is no longer
-        // selected.
+        if (category != currentSelectedLeaderboard)
+            return;
+
         if (season == null || season.is_season_closed)
         {
             ShowSeasonClosed(season);
             return;
         }
-
-        if (category != currentSelectedLeaderboard)
-            return;
 
         OnSeasonLoaded();
         UpdateSeasonInfo(season);
