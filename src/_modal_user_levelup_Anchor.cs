@@ -195,13 +195,11 @@ public class _modal_user_levelup_Anchor : ScriptBase
 		// トレジャーラッシュが有効なワールドは増加に条件をつける
 		bool isConfigEvent = Util_ServerValue.GetConfigInt("coin_max_increase_by_div_level", 0) > 0;
 		bool isIncreaseEvent = false;
-		// show is computed while isIncreaseEvent is still false, so the later assignment does not
-		// affect it.
-		bool show = isConfigEvent && isIncreaseEvent;
 		if (!Version.isKorean() && !Version.isOneWorld())
 		{
 			isIncreaseEvent = Util_ServerValue.GetCoinMax_Vietnam(level) != Util_ServerValue.GetCoinMax_Vietnam(prevLevel);
 		}
+		bool show = isConfigEvent && isIncreaseEvent;
 
 		UIHelper.SetActive(Panel_GoldMax, show);
 
