@@ -64,7 +64,7 @@ public class _modal_ask_scout_basecamp_Anchor : MonoBehaviour {
 			cost = LangConf.GetText("text_subbutton_free");
 		}
 
-		fuelCost.SetColumn(CostValue.Fuel, "img_icon_fuel", fuel.ToString(),Mode.abs_me.force.fuel<fuel,false);
+		fuelCost.SetColumn(CostValue.Fuel, "img_icon_fuel", cost,Mode.abs_me.force.fuel<fuel,false);
 		scoutButton.isEnabled = (Mode.abs_me.force.fuel >= fuel);
 	}
 	
