@@ -29,8 +29,7 @@ public class coupon_input_dialog : MonoBehaviour {
 	{
 		string couponNumer = input.text;
 		
-		// The local check always uses 10, whatever length the title shows.
-		if(string.IsNullOrEmpty(couponNumer) || couponNumer.Length < 10)
+		if(string.IsNullOrEmpty(couponNumer) || couponNumer.Length < Util_ServerValue.GetConfigInt("promotion_coupon_length", 10))
 		{
 			Helper.View.Modal.ShowSimpleConfirm("text_promotion_coupon_error_wrong_number");
 			return;
