@@ -48,7 +48,7 @@ public partial class Util {
                     yy += checkStep[j, 1];
                 }
 
-                // Ring 0 has no sides to walk, so the remaining directions are skipped.
+                // Ring 0 is the centre tile alone, so the remaining directions are skipped.
                 if (step == 0) break;
             }
         }
