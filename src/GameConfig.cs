@@ -380,15 +380,15 @@ public class GameConfig
 				}
 				combatScore = ( int )( combatScore * Util_ServerValue.GetConfigFloat("totalwar_combat_score_magnification", 1.2f) );
 				
-				int tacticsScore = originalScoreTotalEnemy - originalScoreTotal;
-				if( tacticsScore > 0 ) {
-					extraScore = extraScore + tacticsScore * 30;
-				}
 				// This assignment rebuilds extraScore from scratch. The tactic part is capped at
 				// 600 by default, and multi-kill is weighted by 10 here.
 				extraScore = Math.Min( Util_ServerValue.GetConfigInt("totalwar_max_tacticscore_per_wave", 600), stat.tactic * 20 );
 				extraScore = extraScore + stat.critical * 10;
 				extraScore = extraScore + stat.score_multi_kill * 10;
+				int tacticsScore = originalScoreTotalEnemy - originalScoreTotal;
+				if( tacticsScore > 0 ) {
+					extraScore = extraScore + tacticsScore * 30;
+				}
 			}
 		}
 
