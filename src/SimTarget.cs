@@ -560,8 +560,7 @@ public abstract class SimTarget
     /// <summary>
     /// Lists the cells lying between the target and column xBound in every row the target covers. A
     /// target left of xBound fills from xBound - 1 down to its furthest right cell; otherwise it
-    /// fills from xBound up to its furthest left cell. Only the first cell met per row sets the
-    /// extent.
+    /// fills from xBound up to its furthest left cell. Every cell counts toward the extent.
     /// </summary>
     public List<JsonPosition> GetBlockObstaclePositions(List<JsonPosition> targetPositions, int xBound)
     {
@@ -576,14 +575,14 @@ public abstract class SimTarget
             if (!yVals.Contains(p.y))
             {
                 yVals.Add(p.y);
-                if (xVal < 0)
-                {
-                    xVal = p.x;
-                }
-                else
-                {
-                    xVal = !right ? Mathf.Min(xVal, p.x) : Mathf.Max(xVal, p.x);
-                }
+            }
+            if (xVal < 0)
+            {
+                xVal = p.x;
+            }
+            else
+            {
+                xVal = !right ? Mathf.Min(xVal, p.x) : Mathf.Max(xVal, p.x);
             }
         }
 
