@@ -672,9 +672,10 @@ namespace UI
 				RewardLabel.text = LangConf.GetText("text_reward");
 
 				JsonCombatType type = Mode.CurrentCombat.Type;
-				// This is the combat type's own reward object. The AddReward calls below change it
-				// in place for invasions.
-				reward = type.reward;
+				// A copy of the combat type's own reward, so the AddReward calls below for invasions
+				// leave the type's reward as it is.
+				reward = new JsonRewardType();
+				reward.AddReward(type.reward);
 	        
 				if (type.isInvasion)
 				{
