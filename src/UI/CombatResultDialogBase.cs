@@ -966,7 +966,8 @@ namespace UI
 		public void SetCombatResult(JsonSocialRanking jr, JsonRewardType _completeReward)
 		{
 			completeReward = _completeReward;
-            UnityEngine.Debug.Log(completeReward.items.Length.ToString());
+            if (completeReward != null && completeReward.items != null)
+                UnityEngine.Debug.Log(completeReward.items.Length.ToString());
 			// 초기화.
 			if ( null == jr )
 			{
