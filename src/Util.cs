@@ -635,10 +635,8 @@ public partial class Util
     }
 
     // multiply transform position
-    public static void EachMultiflyTransform(Vector3 _v3, float _x, float _y, float _z)
+    public static void EachMultiflyTransform(ref Vector3 _v3, float _x, float _y, float _z)
     {
-        // _v3 is a struct passed by value, so the scaled vector is lost when the method returns
-        // and the caller's value is unchanged.
         _v3 = new Vector3(_v3.x * _x, _v3.y * _y, _v3.z * _z);
     }
 
