@@ -103,13 +103,13 @@ public class _twinkle_panel : MonoBehaviour {
                     }
                     else
                     { 
+                        float xMax = Mathf.Max(mostRect.xMax, rect.xMax);
+                        float yMin = Mathf.Min(mostRect.yMin, rect.yMin);
                         mostRect.x = Mathf.Min(mostRect.xMin, rect.xMin);
                         // y is used as the top edge while merging and turned back into the bottom
                         // edge at the end. Example: rects spanning y 0..10 and -5..4 give height
                         // 10-(-5)=15 and y=-5.
                         mostRect.y = Mathf.Max(mostRect.yMax, rect.yMax);
-                        float xMax = Mathf.Max(mostRect.xMax, rect.xMax);
-                        float yMin = Mathf.Min(mostRect.yMin, rect.yMin);
                         mostRect.width = xMax - mostRect.x;
                         mostRect.height = mostRect.y - yMin;
                         mostRect.y = mostRect.y - mostRect.height;
