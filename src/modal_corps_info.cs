@@ -503,6 +503,9 @@ public class modal_corps_info : modal_corps_chat
 			var go = Instantiate( memberListItemPrefab ) as GameObject;
 			var comp = go.GetComponent<modal_corps_info_list_item>();
 			comp.SetEmpty();
+			var column = go.AddComponent<_corps_defensefield>();
+			column.listitem = comp;
+			defense_field_columns.Add(column);
 			
 			go.transform.parent = defensefield_grid.transform;
 			go.transform.localPosition = new Vector3( 0, 0, -1 );
