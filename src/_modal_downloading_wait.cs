@@ -151,7 +151,6 @@ public class _modal_downloading_wait : MonoBehaviour
 		else
 		{
 			string url = "http://cdn.assets.example/warstory_assets_" + Util.RPC.host_key + "_" + Version.version + ".txt"; 
-			url = "http://files.storage.example/pf/D6833474_95_889620682";
 			yield return StartCoroutine ( Download( true , url , ver_file_path ) );
 		}
 
