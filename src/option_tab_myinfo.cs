@@ -301,17 +301,15 @@ public class option_tab_myinfo : MonoBehaviour {
 	}
 
 	void OnGoToSupport() {
-		// These links all read the community_page_link key, so if it is set every one opens the
-		// same address; only the fallbacks differ.
-		Application.OpenURL( Util_ServerValue.GetConfig( "community_page_link" , "http://support.publisher.example/tickets/submit" ) );
+		Application.OpenURL( Util_ServerValue.GetConfig( "support_page_link" , "http://support.publisher.example/tickets/submit" ) );
 	}
 
 	void OnGoToTermsOfService() {
-		Application.OpenURL( Util_ServerValue.GetConfig( "community_page_link" , "http://www.publisher.example/legal/terms-of-service" ) );
+		Application.OpenURL( Util_ServerValue.GetConfig( "terms_of_service_page_link" , "http://www.publisher.example/legal/terms-of-service" ) );
 	}
 	
 	void OnGoToPrivacyPolicy() {
-		Application.OpenURL( Util_ServerValue.GetConfig( "community_page_link" , "http://www.publisher.example/legal/privacy-policy" ) );
+		Application.OpenURL( Util_ServerValue.GetConfig( "privacy_policy_page_link" , "http://www.publisher.example/legal/privacy-policy" ) );
 	}
 
 	void UpdateME() {
