@@ -102,11 +102,21 @@ namespace Game.Tests
 			Assert.Equal(group.totalwarfuel, DefenseHelper.getRemainFuel());
 
 			// NewCombat's total war start.
-			StartCombat start = new StartCombat(wave.id, new[] { "101", "1", "2" }, wave.difficulty);
+			List<string> units = new List<string> { "101", "1", "2" };
+			StartCombat start = new StartCombat(wave.id, units.ToArray(), wave.difficulty);
 			game.Send(start);
 			Assert.Null(start.error);
 			Assert.True(start.response.combat.isTotalWar);
 			Assert.Same(start.response.force, me.force);
+
+			// The wave's score: before any blow, the bonus is 30 for each point of leadership the enemy has over the player.
+			UT.CombatIssue issue = new UT.CombatIssue();
+			issue.Reset(wave);
+			CombatSimulator.Instance.enable_file_save = false;
+			JsonCombatStatus combat = CombatSimulator.Instance.LocalStart(wave, units, null, null, wave.difficulty, issue, 0, start.response.combat.aides, start.response.combat);
+			Func<int, int> leadership = side => combat.forces[side].units.Sum(u => Mode.meta.unitTypes[u.unit_type].leadership);
+			Assert.True(leadership(1) > leadership(0));
+			Assert.Equal((leadership(1) - leadership(0)) * 30, GameConfig.GetCombatScore(combat, null).scores[3]);
 		}
 
 		static JsonSWSeason ReadAgo(int seconds)
