@@ -312,6 +312,17 @@ namespace Game.Tests
 			}
 		}
 
+		// What stands between a target and the middle column: for a 2x2 bunker left of it, the columns from the middle down to
+		// the bunker's front, not its back.
+		[Fact]
+		public void TheWayToAWideTargetEndsAtItsFront()
+		{
+			Login();
+			SimObstacle bunker = new SimObstacle(new JsonCombatObstacle { obstacle_type = "bunker", x = 1, y = 2 });
+			List<JsonPosition> way = bunker.GetBlockObstaclePositions(bunker.positions, 5);
+			Assert.Equal(new[] { "4,2", "3,2", "2,2", "4,3", "3,3", "2,3" }, way.Select(p => p.x + "," + p.y));
+		}
+
 		Me Login()
 		{
 			game.LoadMetadata();
