@@ -119,6 +119,44 @@ namespace Game.Tests
 			}
 		}
 
+		// A highlight put on a button (Util.AddTwinklePanel) frames all its box colliders: here a second one left of and above the first.
+		[Fact]
+		public void TwinkleFrameCoversEveryCollider()
+		{
+			GameObject prefab = new GameObject("twinkle");
+			_twinkle_panel source = prefab.AddComponent<_twinkle_panel>();
+			source.Sprite_BG = new GameObject("bg").AddComponent<UISlicedSprite>();
+			source.Sprite_BG.transform.parent = prefab.transform;
+			source.Sprite_Arrow = new GameObject("arrow");
+			source.Sprite_Arrow.transform.parent = prefab.transform;
+			GameObject button = new GameObject("button");
+			AddBox(button, new Vector3(0, 0, 0), new Vector3(100, 40, 1));
+			AddBox(button, new Vector3(-60, 30, 0), new Vector3(40, 40, 1));
+			WarcloudApp.Common.TwinklePrefab = prefab;
+			try
+			{
+				Transform frame = Util.AddTwinklePanel(button, false, _twinkle_panel.ArrowDir.Up).GetComponent<_twinkle_panel>().Sprite_BG.transform;
+				game.RunUntil(() => frame.localScale != Vector3.one, 2);
+
+				Assert.Equal(new Vector3(130, 70, 1), frame.localScale);
+				Assert.Equal(new Vector3(-15, 15, 0), frame.localPosition);
+			}
+			finally
+			{
+				WarcloudApp.Common.TwinklePrefab = null;
+				UnityEngine.Object.Destroy(button);
+				UnityEngine.Object.Destroy(prefab);
+			}
+		}
+
+		static void AddBox(GameObject parent, Vector3 position, Vector3 size)
+		{
+			GameObject child = new GameObject("box");
+			child.transform.parent = parent.transform;
+			child.transform.localPosition = position;
+			child.AddComponent<BoxCollider>().size = size;
+		}
+
 		static IEnumerator Note(List<string> calls, string call)
 		{
 			calls.Add(call);

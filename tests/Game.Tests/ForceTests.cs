@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
@@ -58,6 +60,32 @@ namespace Game.Tests
 
 			Util.SendAllowFlurry();
 			game.RunUntil(() => me.account.allow_flurry, 10);
+		}
+
+		// The profile tab's support, terms and privacy buttons each open their own address, not the server's community link.
+		[Fact]
+		public void ProfileLinksOpenTheirOwnPages()
+		{
+			game.LoadMetadata();
+			Mode.meta.configs["community_page_link"] = new JsonGameConfig { id = "community_page_link", value = "https://community.example/" };
+			GameObject tab = new GameObject("myinfo");
+			tab.AddComponent<option_tab_myinfo>();
+			List<string> opened = new List<string>();
+			Application.RegisterLogCallback((text, stack, type) => { if (text.StartsWith("OpenURL ")) opened.Add(text.Substring(8)); });
+			try
+			{
+				tab.SendMessage("OnGoToSupport");
+				tab.SendMessage("OnGoToTermsOfService");
+				tab.SendMessage("OnGoToPrivacyPolicy");
+			}
+			finally
+			{
+				Application.RegisterLogCallback(null);
+				Mode.meta.configs.Remove("community_page_link");
+				Object.DestroyImmediate(tab);
+			}
+			Assert.Equal(new[] { "http://support.publisher.example/tickets/submit", "http://www.publisher.example/legal/terms-of-service",
+				"http://www.publisher.example/legal/privacy-policy" }, opened);
 		}
 	}
 }
