@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
@@ -111,7 +112,8 @@ namespace Game.Tests
 			}
 		}
 
-		// A found enemy's base is loaded, its own units defend it (CombatDeploy), and the attack is fought to its end.
+		// A found enemy's base is loaded, its own units defend it (CombatDeploy), and the attack is fought to its end; the result dialog
+		// shows the win's rewards and the social ranking.
 		[Fact]
 		public void PvPAttackFightsTheFoundEnemysUnits()
 		{
@@ -123,6 +125,8 @@ namespace Game.Tests
 			LoadEnemy load = new LoadEnemy(enemy.id, "find");
 			game.Send(load);
 			Assert.Null(load.error);
+			// Its tank is down (hp 0), so only its rifleman defends.
+			game.Rpc.neighbor.units[302].hp = 0;
 
 			// The load's success handler, the enemy base's load and PVPHelper.StartInvasion.
 			UT.CombatIssue issue = new UT.CombatIssue();
@@ -142,7 +146,7 @@ namespace Game.Tests
 			Assert.NotEmpty(issue.JDefenseEnemyUnits);
 			Assert.All(issue.JDefenseEnemyUnits, u => Assert.Contains(u.original, game.Rpc.neighbor.units.Keys));
 
-			List<string> units = new List<string> { "101", "1", "2", "102", "1", "4" };
+			List<string> units = new List<string> { "103", "1", "2", "101", "1", "4" };
 			StartCombat start = new StartCombat(type.id, false, units.ToArray(), UT.CombatNetworkHelper.GetUnitEnemyDeployString(issue.JDefenseEnemyUnits), UT.CombatNetworkHelper.GetObstacleDeployString(type.obstacles, null, null));
 			game.Send(start);
 			Assert.Null(start.error);
@@ -153,6 +157,31 @@ namespace Game.Tests
 
 			Fight(combat);
 			Assert.Equal(combat.forces[1].units.All(u => u.hp == 0) ? "win" : "lose", combat.status);
+			Assert.Equal("win", combat.status);
+
+			// The dialog (inactive, so that its Start stays out) adds the raid's and the fame bonus to a copy: shown again, the rewards
+			// are the same and the type's reward is untouched. A reward with no items still lets the ranking show.
+			Mode.abs_me.invasions.update(type.id, new JsonInvasion { id = type.id, coin_taken = 50 });
+			Mode.meta.configs.update("pvp_fame_invasion_win", new JsonGameConfig { id = "pvp_fame_invasion_win", value = "2" });
+			GameObject go = new GameObject("combat_result");
+			go.SetActive(false);
+			_B_CombatResult_dialog_Anchor dialog = go.AddComponent<_B_CombatResult_dialog_Anchor>();
+			dialog.VictoryPanel = dialog.DefeatPanel = new GameObject("panel").AddComponent<UIPanel>();
+			dialog.TotalRevive_Button = go;
+			dialog.BackgroundSprite = go.AddComponent<UISlicedSprite>();
+			dialog.VictoryIcon = dialog.Sprite_Rank = go.AddComponent<UISprite>();
+			dialog.RewardLabel = go.AddComponent<UILabel>();
+			dialog.Rewards = Enumerable.Range(0, 6).Select(i => new UI.SpriteLabel { mSprite = go.AddComponent<UISprite>(), mLabel = go.AddComponent<UILabel>(), mDeco = go.AddComponent<UISprite>() }).ToArray();
+			dialog.ResetCombat(combat, null, false, string.Empty, null);
+			string[] shown = dialog.Rewards.Select(r => r.mLabel.text).ToArray();
+			dialog.UpdateRewards(combat);
+			Assert.Equal(shown, dialog.Rewards.Select(r => r.mLabel.text));
+			Assert.Equal(new[] { 0, 0 }, new[] { type.reward.coin, type.reward.fame });
+
+			dialog.Label_RankDesc = go.AddComponent<UILabel>();
+			dialog.rankingColumns = new combat_result_ranking_column[0];
+			dialog.SetCombatResult(new JsonSocialRanking { rankings = new[] { new JsonSocialRankingItem { user_id = me.account.user_id, rank = 4 } } }, new JsonRewardType());
+			Assert.Equal(string.Format(LangConf.GetText("text_combat_result_ranking_up"), -5), dialog.Label_RankDesc.text);
 		}
 
 		// The PvP defence as the editor saves it (units and obstacles as id, x, y in turn): the field of the reply holds them.
