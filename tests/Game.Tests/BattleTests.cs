@@ -162,7 +162,6 @@ namespace Game.Tests
 			// The dialog (inactive, so that its Start stays out) adds the raid's and the fame bonus to a copy: shown again, the rewards
 			// are the same and the type's reward is untouched. A reward with no items still lets the ranking show.
 			Mode.abs_me.invasions.update(type.id, new JsonInvasion { id = type.id, coin_taken = 50 });
-			Mode.meta.configs.update("pvp_fame_invasion_win", new JsonGameConfig { id = "pvp_fame_invasion_win", value = "2" });
 			GameObject go = new GameObject("combat_result");
 			go.SetActive(false);
 			_B_CombatResult_dialog_Anchor dialog = go.AddComponent<_B_CombatResult_dialog_Anchor>();
